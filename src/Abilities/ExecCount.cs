@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using Cards;
+
+namespace Abilities
+{
+    abstract partial class OrderedItem : IComparable< OrderedItem >
+    {
+        public int Rank { get; private set; }
+        public OrderedItem( int rank ) { this.Rank = rank; }
+        /// <summary>
+        /// Items of different types are ordered by Rank alone; items of the same type are ordered
+        /// by CompareKind.
+        /// </summary>
+        public int CompareTo( OrderedItem other )
+        {
+            if ( GetType() != other.GetType() )
+                return this.Rank.CompareTo( other.Rank );
+            return CompareKind( other );
+        }
+        /// <summary>
+        /// Equality needs the same concrete type and a CompareKind result of zero. GetHashCode
+        /// stays per instance, so equal items can hash differently.
+        /// </summary>
+        public override bool Equals( object obj )
+        {
+            if ( GetType() != obj.GetType() )
+                return false;
+            return this.CompareKind( obj as OrderedItem ) == 0;
+        }
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+    }
+
+    abstract class RuleBase<T0> : Ability where T0 : OrderedItem
+    {
+        private T0[] items;
+        protected abstract T0[] ToEffect( CardText cardData );
+        protected abstract Skill ToEffect( T0 value );
+        public T0[] Items { get { return items; } protected set { items = value; } }
+
+        public RuleBase()
+        {
+        }
+
+        public override bool Check( ref RuleSource source )
+        {
+            // The first rule parses the card text and caches the values in the ref source; later
+            // rules reuse them.
+            if ( !( source is RuleResult ) )
+            {
+                var result = new RuleResult( source.Source );
+                result.Values = this.ToEffect( source.Source );
+                source = result;
+            }
+            RuleResult current = (RuleResult)source;
+
+            // Passes only when the two sets hold the same values: each rule item must be present
+            // in the card, and each card value must be one of the rule items.
+            if ( Array.Exists< T0 >( Items , item => !Array.Exists< T0 >( current.Values , value => item.Equals( value ) ) ) ) return false;
+            if ( Array.Exists< T0 >( current.Values , IsNotInItems ) ) return false;
+
+            return true;
+        }
+
+        public override bool MatchesEffects( Skill[] effects )
+        {
+            foreach ( Skill effect in effects )
+            {
+                RuleBase<T0> other = effect as RuleBase<T0>;
+                if ( other != null && other.Category == this.Category )
+                {
+                    // Two rules of the same category match when they share at least one item.
+                    if ( Array.Exists< T0 >( Items , item => Array.Exists< T0 >( other.Items , value => item.Equals( value ) ) ) == true )
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Gathers the distinct items of all rules in the category and sorts them with CompareTo.
+        /// </summary>
+        protected virtual T0[] CollectItems()
+        {
+            List<T0> getList = new List<T0>();
+            foreach ( RuleBase<T0> rule in this.Category.Members )
+            {
+                foreach ( T0 item in rule.Items )
+                    if ( !getList.Exists( existing => existing.Equals( item ) ) )
+                        getList.Add( item );
+            }
+            getList.Sort( ( a , b ) => a.CompareTo( b ) );
+
+            return getList.ToArray();
+        }
+        private bool IsNotInItems( T0 value )
+        {
+            return !Array.Exists< T0 >( Items , ( item ) => value.Equals( item ) );
+        }
+        private class RuleResult : RuleSource
+        {
+            public T0[] Values { get; set; }
+            public RuleResult( CardText source ) : base( source ) { }
+        }
+    }
+}

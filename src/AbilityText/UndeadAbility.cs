@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Cards;
+using Abilities;
+using App.Settings;
+
+namespace AbilityText {
+	/// <summary>
+	/// Parses 【不死：…】 labels into either cost entries or entries for named cards.
+	/// </summary>
+	class UndeadAbility: RuleBase<UndeadAbility.UndeadEntry> {
+		private static Regex costPattern=new Regex("【不死：コスト(?<cost>[^】]+)】");
+		private static Regex genealogyPattern=new Regex("【不死：(?<Genealogy>[^】]+)】");
+
+		public UndeadAbility() {
+		}
+
+		public bool ContainsCard(CardRecord3 card) {
+			foreach(UndeadAbility.CardEntry entry in Array.FindAll<UndeadAbility.UndeadEntry>(this.Items, new Predicate<UndeadAbility.UndeadEntry>(UndeadAbility.IsCardEntry))) {
+				if(entry.Card==card)
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Only the first label that matches either pattern is used; the rest are skipped.
+		/// </summary>
+		protected override UndeadAbility.UndeadEntry[] ToEffect(CardText text) {
+			List<UndeadAbility.UndeadEntry> entries=new List<UndeadAbility.UndeadEntry>();
+			foreach(string label in text.StepLabels) {
+				Match match=UndeadAbility.costPattern.Match(label);
+				// The cost pattern is tried first, because the more general genealogy pattern
+				// would also match コスト labels.
+				if(match.Success) {
+					string costs=match.Groups["cost"].Value;
+					string[] parts=costs.Split('/');
+					foreach(string part in parts) {
+						int cost;
+						// Cost parts that are not numbers are skipped without an error.
+						if(int.TryParse(part, out cost)) {
+							UndeadAbility.CostEntry costEntry=new UndeadAbility.CostEntry();
+							costEntry.Cost=cost;
+							entries.Add(costEntry);
+						}
+
+					}
+					return entries.ToArray();
+				}
+				else {
+					match=UndeadAbility.genealogyPattern.Match(label);
+					if(match.Success) {
+						string genealogies=match.Groups["Genealogy"].Value;
+						string[] names=genealogies.Split('/');
+						for(int index=0; index<names.Length; index++) {
+							UndeadAbility.GenealogyMatcher matcher=new UndeadAbility.GenealogyMatcher(names[index]);
+							// Names with no matching keyword in the repository add no entry.
+							CardRecord3 record=CardRepository.Colors.Records.Find(new Predicate<CardRecord3>(matcher.MatchesName));
+							if(record!=null) {
+								UndeadAbility.CardEntry cardEntry=new UndeadAbility.CardEntry();
+								cardEntry.Card=record;
+								entries.Add(cardEntry);
+							}
+
+						}
+						return entries.ToArray();
+					}
+				}
+			}
+			return new UndeadAbility.UndeadEntry[0];
+		}
+
+		protected override Skill Resolve() {
+			return new UndeadAbility();
+		}
+
+		private static bool IsCardEntry(UndeadAbility.UndeadEntry entry) {
+			return entry is UndeadAbility.CardEntry;
+		}
+
+        /// <summary>
+        /// The kind passed to OrderedItem separates cost entries (1) from card entries (2).
+        /// </summary>
+        internal abstract class UndeadEntry : OrderedItem {
+            public UndeadEntry(int kind) : base(kind) { }
+        }
+        private class CostEntry : UndeadAbility.UndeadEntry {
+            public int Cost;
+            public CostEntry() : base(1) { }
+            public override int CompareEntry(OrderedItem other) {
+                // The cast assumes the other entry is also a cost entry; the kind value is
+                // expected to keep mixed kinds apart.
+                return this.Cost.CompareTo(((UndeadAbility.CostEntry)other).Cost);
+            }
+            public override string Rank {
+                get {
+                    return String.Format("コスト{0}", this.Cost.ToString());
+                }
+            }
+        }
+        private class CardEntry : UndeadAbility.UndeadEntry {
+            public CardRecord3 Card;
+            public CardEntry() : base(2) { }
+            public override int CompareEntry(OrderedItem other) {
+                return this.Card.Keyword.CompareTo(((UndeadAbility.CardEntry)other).Card.Keyword);
+            }
+            public override string Rank {
+                get {
+                    return String.Format("{0}", this.Card.Keyword.ToString());
+                }
+            }
+        }
+		private sealed class GenealogyMatcher {
+			public string Name;
+			public GenealogyMatcher(string name) {
+				this.Name=name;
+			}
+			public bool MatchesName(CardRecord3 record) {
+				return record.Keyword==this.Name;
+			}
+		}
+	}
+}

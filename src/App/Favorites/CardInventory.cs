@@ -1,0 +1,263 @@
+namespace App.Favorites
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Holds owned card counts as one combined deck plus one deck per card set, and tracks whether
+    /// they differ from what was last saved.
+    /// </summary>
+    internal class CardInventory
+    {
+        public readonly Deck OwnedCards;
+        public readonly Deck[] CardSets;
+        private bool isModified;
+
+        /// <summary>
+        /// Single shared instance, created the first time this property is read through the nested
+        /// holder class.
+        /// </summary>
+        public static CardInventory Instance
+        {
+            get
+            {
+                return InstanceHolder.Shared;
+            }
+        }
+
+        public event EventHandler Changed;
+
+        private void OnChanged(EventArgs e)
+        {
+            if (this.Changed != null)
+            {
+                this.Changed(this, e);
+            }
+        }
+
+        public bool IsModified
+        {
+            get
+            {
+                return this.isModified;
+            }
+            private set
+            {
+                this.isModified = value;
+            }
+        }
+
+        /// <summary>
+        /// Builds a deck of the cards whose color flags have only the given index set. Each kept
+        /// card's count becomes the sum of its counts across all non-null sets, or null when that
+        /// sum is zero.
+        /// </summary>
+        private Deck CreateColorDeck(int color)
+        {
+            Deck deck = new Deck();
+            using (
+                List<DeckCard>.Enumerator enumerator = deck.GetEnumerator())
+            {
+
+                Predicate<DeckCard> predicate = null;
+                ItemRefPredicate matcher = new ItemRefPredicate();
+
+                while (
+                    enumerator.MoveNext())
+                {
+                    matcher.target = enumerator.Current;
+                    bool skip = false;
+                    // A card is skipped if the flag at the given color is off or any other flag is
+                    // on, so cards with more than one color never qualify.
+                    for (int index = 0; index < matcher.target.Card.ColorFlags.Length; index++)
+                    {
+                        if (index == color && !matcher.target.Card.ColorFlags[index])
+                        {
+                            skip = true;
+                            break;
+                        }
+                        if (index != color && matcher.target.Card.ColorFlags[index])
+                        {
+                            skip = true;
+                            break;
+                        }
+                    }
+                    if (skip)
+                    {
+                        continue;
+                    }
+                    int total = 0;
+                    foreach (Deck set in this.CardSets)
+                    {
+                        if (set != null)
+                        {
+                            Deck source = set;
+                            // The predicate is created once and reused; it reads matcher.target,
+                            // which changes on every pass, so every search still matches the
+                            // current card.
+                            if (predicate == null)
+                            {
+                                Predicate<DeckCard> newPredicate = new Predicate<DeckCard>(
+                                    matcher.SameRef);
+                                predicate = newPredicate;
+                            }
+                            // Find returns null when a set has no entry for this card, and reading
+                            // Count on it would throw, so every set is assumed to hold an entry
+                            // for every card.
+                            DeckCard found = source.Find(
+                                predicate);
+                            int? count = found.Count;
+                            total += (!count.HasValue ? 0 : count.GetValueOrDefault());
+                            // Reading a set's count also clears it to null in that set.
+                            found.Count = null;
+                        }
+                    }
+                    matcher.target.Count = (total == 0 ? null : new int?(total));
+                }
+            }
+            return deck;
+        }
+
+        /// <summary>
+        /// Asks the user only when there are unsaved changes. Answering No keeps IsModified set, so
+        /// the question comes up again on the next call.
+        /// </summary>
+        public void PromptSave()
+        {
+            if (!this.IsModified)
+            {
+                return;
+            }
+            DialogResult dialogResult = MessageBox.Show("保有数を保存しますか？", "保存確認", MessageBoxButtons.YesNo, MessageBoxIcon.Question);
+            if (dialogResult == DialogResult.No)
+            {
+                return;
+            }
+            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetFilePath(global::App.Settings.ToggleState.Off));
+            file.Decks = this.CardSets;
+            // An empty counts array is written, so only the per-set decks carry owned counts.
+            file.Counts = new int[0];
+            file.Save();
+            // Cleared only after Save returns; if Save throws, the data stays marked as modified.
+            this.IsModified = false;
+        }
+        private class InstanceHolder
+        {
+            public static readonly CardInventory Shared = new CardInventory();
+        }
+        /// <summary>
+        /// Applies a count change on one side to the matching card on the other side, either
+        /// per-set decks or the owned deck.
+        /// </summary>
+        private sealed class CountUpdater
+        {
+            public bool isUpdating;
+            public CardInventory owner;
+
+            public void ApplyToSets(object sender, DeckCard.CostChangedEventArgs e)
+            {
+                SourceItemMatcher matcher = new SourceItemMatcher();
+                matcher.source = this;
+                // Re-entry guard: changing card.Count below may raise another change event that
+                // calls back into this updater. Returning here keeps the delta from being applied
+                // twice.
+                if (this.isUpdating)
+                {
+                    return;
+                }
+                this.isUpdating = true;
+                matcher.target = (DeckCard) sender;
+                // SetIndex picks the per-set deck, so it must lie within the CardSets range; the
+                // matching card must exist in that deck.
+                DeckCard card = this.owner.CardSets[matcher.target.Card.SetIndex].Find(
+                    new Predicate<DeckCard>(matcher.SameRef));
+                // A missing count counts as zero, so a delta of +1 on null gives 1.
+                card.Count = new int?((card.Count.HasValue ? card.Count.Value : 0) + e.Delta);
+                int? count = card.Count;
+                if ((count.GetValueOrDefault() == 0) && (count != null))
+                {
+                    // A count that reaches zero stays 0 unless the change was a removal, in which
+                    // case it becomes null.
+                    if (e.IsRemoved)
+                    {
+                        card.Count = null;
+                    }
+                }
+                this.owner.OnChanged(EventArgs.Empty);
+                this.owner.IsModified = true;
+                // If anything above throws, this line is skipped and the flag stays set, so every
+                // later update is ignored.
+                this.isUpdating = false;
+            }
+
+            public void ApplyToOwned(object sender, DeckCard.CostChangedEventArgs e)
+            {
+                TargetItemMatcher matcher = new TargetItemMatcher();
+                matcher.source = this;
+                if (this.isUpdating)
+                {
+                    return;
+                }
+                this.isUpdating = true;
+                matcher.target = (DeckCard) sender;
+                DeckCard card = this.owner.OwnedCards.Find(
+                    new Predicate<DeckCard>(matcher.SameRef));
+                card.Count = new int?((card.Count.HasValue ? card.Count.Value : 0) + e.Delta);
+                int? count = card.Count;
+                if ((count.GetValueOrDefault() == 0) && (count != null))
+                {
+                    if (e.IsRemoved)
+                    {
+                        card.Count = null;
+                    }
+                }
+                this.owner.OnChanged(EventArgs.Empty);
+                this.owner.IsModified = true;
+                this.isUpdating = false;
+            }
+            private sealed class SourceItemMatcher
+            {
+                public CountUpdater source;
+                public DeckCard target;
+
+                /// <summary>
+                /// Matches by Card reference, not by value.
+                /// </summary>
+                public bool SameRef(DeckCard item)
+                {
+                    return (object)item.Card == (object)this.target.Card;
+                }
+            }
+            private sealed class TargetItemMatcher
+            {
+                public CountUpdater source;
+                public DeckCard target;
+
+                public bool SameRef(DeckCard item)
+                {
+                    return (object)item.Card == (object)this.target.Card;
+                }
+            }
+        }
+        private sealed class ItemRefFilter
+        {
+            public CountUpdater owner;
+            public DeckCard target;
+
+            public bool SameRef(DeckCard item)
+            {
+                return (object)item.Card == (object)this.target.Card;
+            }
+        }
+        private sealed class ItemRefPredicate
+        {
+            public DeckCard target;
+
+            public bool SameRef(DeckCard item)
+            {
+                return (object)item.Card == (object)this.target.Card;
+            }
+        }
+    }
+}

@@ -1,0 +1,145 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace App.Filters {
+	class RangeFilterColumn : ColumnFilterMenu2, System.Collections.IComparer {
+		public RangeFilterColumn(System.Windows.Forms.DataGridViewColumn column)
+			: base(column, false) {
+		}
+
+		protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
+			RangeFilterItem lower = new RangeFilterItem();
+			lower.Text = "下限";
+			RangeFilterItem lowerMenu = lower;
+			RangeFilterItem upper = new RangeFilterItem();
+			upper.Text = "上限";
+			RangeFilterItem upperMenu = upper;
+
+			List<ColumnFilterMenu2.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenu2.FilterMenuItem>();
+			// Makes exact items 0 to 6; the lower-bound submenu skips 0 and the upper-bound
+			// submenu skips 6, because "at least 0" and "at most 6" would not narrow the list.
+			for (int i = 0; i <= 6; i++) {
+				RangeFilterItem valueItem = new RangeFilterItem();
+				valueItem.Text = i.ToString();
+				valueItem.ExactValue = i;
+				RangeFilterItem exactItem = valueItem;
+				if (i != 0) {
+					lowerMenu.DropDownItems.Add(new RangeFilterItem() {
+						Text = i.ToString(),
+						MinValue = i
+					});
+				}
+				if (i != 6) {
+					upperMenu.DropDownItems.Add(new RangeFilterItem() {
+						Text = i.ToString(),
+						MaxValue = i
+					});
+				}
+				items.Add(exactItem);
+			}
+			items.Add(new RangeFilterItem() { Text = "多色", IsMultiColor = true });
+
+			RangeFilterItem color = new RangeFilterItem();
+			color.Text = "色";
+			RangeFilterItem colorMenu = color;
+			items.Add(colorMenu);
+
+			foreach (Cards.Card.Element2 type in global::Cards.Card.AllElements()) {
+				RangeFilterItem elementItem = new RangeFilterItem();
+				elementItem.AttributeValue = type;
+				RangeFilterItem item = elementItem;
+				item.Text = global::Cards.Card.FormatElements(new global::Cards.Card.Element2[] { type });
+				colorMenu.DropDownItems.Add(item);
+			}
+
+			// The upper and lower submenus are added last, upper first, and only when they hold
+			// items.
+			if (upperMenu.DropDownItems.Count != 0)
+				items.Add(upperMenu);
+
+			if (lowerMenu.DropDownItems.Count != 0)
+				items.Add(lowerMenu);
+
+			return items;
+		}
+
+		public int Compare(object a, object b) {
+			global::CardBrowser.RecordRow x = (global::CardBrowser.RecordRow)a;
+			global::CardBrowser.RecordRow y = (global::CardBrowser.RecordRow)b;
+			// A row without a card compares equal to everything, so such rows keep no fixed place.
+			if (x.Card == null || y.Card == null)
+				return 0;
+
+			// Colour amount weighs 1000 per unit, so it decides the order and Cost only breaks
+			// ties; for example amount 2 with cost 5 gives 2005 and sorts after amount 1 with cost
+			// 999, which gives 1999.
+			int cost1 = x.Card.ColorCost.Amount * 1000 + x.Card.Cost;
+			int cost2 = y.Card.ColorCost.Amount * 1000 + y.Card.Cost;
+			int c = cost1.CompareTo(cost2);
+
+			if (SortDirection == System.ComponentModel.ListSortDirection.Ascending) //昇順
+				return c;
+			else //降順
+				return -c;
+		}
+
+		protected class RangeFilterItem : ColumnFilterMenu2.FilterMenuItem {
+			public int? ExactValue;
+			public global::Cards.Card.Element2? AttributeValue;
+			public int? MinValue;
+			public int? MaxValue;
+			public bool IsMultiColor;
+
+			public override string Apply() {
+				if (IsMultiColor)
+					return "多色";
+
+				if (ExactValue.HasValue) {
+					int value = ExactValue.Value;
+					return value.ToString();
+				}
+				else if (MinValue.HasValue) {
+					int min = MinValue.Value;
+					return min.ToString() + "以上";
+				}
+				else if (MaxValue.HasValue) {
+					return MaxValue.Value.ToString() + "以下";
+
+				}
+				else if (AttributeValue.HasValue) {
+					return this.Text;
+				}
+				return string.Empty;
+			}
+
+			public override bool Matches(DataGridViewCell cell) {
+				global::Cards.Card.CardCost x = (global::Cards.Card.CardCost)cell.Value;
+				// A multi-colour item that does not match still goes on to the checks below; with
+				// none of those set, it ends at the null test.
+				if (IsMultiColor) {
+					if (1 < x.Elements.Length)
+						return true;
+				}
+				if (ExactValue.HasValue) {
+					return ExactValue.Equals(x.Amount);
+				}
+				else if (MinValue.HasValue) {
+					// A null cell counts as amount 0 for the bound checks, so "at most n" always
+					// keeps it.
+					return MinValue.Value <= (cell.Value == null ? 0 : x.Amount);
+				}
+				else if (MaxValue.HasValue) {
+					return (cell.Value == null ? 0 : x.Amount) <= MaxValue.Value;
+				}
+				else if (AttributeValue.HasValue) {
+					// A colour only matches when the amount is non-zero, so a cost of 0 never
+					// counts as any colour.
+					return x.Amount != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element2 z) { return z == AttributeValue.Value; });
+				}
+				// An item with no condition set matches only cells with no value.
+				return cell.Value == null;
+			}
+		}
+	}
+}

@@ -1,0 +1,109 @@
+using System;
+using App.Settings;
+using Cards;
+
+namespace App.Furigana
+{
+	/// <summary>
+	/// フレーバーテキストの取り込み
+	/// </summary>
+	internal class FlavorTextImporter : CardDataFile, ICatalog
+	{
+		public FlavorTextImporter() : base( Attribute2.Variant11 )
+		{
+			ExpectedVersion = "フレーバーテキスト";
+		}
+
+		/// <summary>
+		/// Returns false and changes nothing when LoadIfCurrent returns null.
+		/// </summary>
+		public bool Import()
+		{
+			string[] lines;
+			if( ( lines = LoadIfCurrent() ) == null )
+			{
+				return false;
+			}
+			// The first two lines are skipped. Each remaining row needs at least two tab-separated
+			// columns: the full name, then escaped text.
+			for( int i = 2; i < lines.Length; i++ )
+			{
+				string[] columns = lines[i].Split( '\t' );
+				// Each row does a linear search over all cards; unknown names are skipped.
+				Card card = CardRepository.Cards.AllCards.Find( c => c.FullName == columns[0] );
+				if( card != null )
+				{
+					card.Notes = Uri.UnescapeDataString( columns[1] );
+					// A "-" after unescaping means the card has no text, stored as null.
+					if( card.Notes == "-" )
+					{
+						card.Notes = null;
+					}
+				}
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// 英語表記の取り込み
+	/// </summary>
+	internal class EnglishNameImporter : CardDataFile, ICatalog
+	{
+		public EnglishNameImporter() : base( Attribute2.Variant12 )
+		{
+			ExpectedVersion = "英語表記";
+		}
+
+		public bool Import()
+		{
+			string[] lines;
+			if( ( lines = LoadIfCurrent() ) == null )
+			{
+				return false;
+			}
+			// Same row layout as the flavor table: two skipped lines, then name and escaped text.
+			for( int i = 2; i < lines.Length; i++ )
+			{
+				string[] columns = lines[i].Split( '\t' );
+				Card card = CardRepository.Cards.AllCards.Find( c => c.FullName == columns[0] );
+				if( card != null )
+				{
+					card.Flavor = Uri.UnescapeDataString( columns[1] );
+				}
+			}
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// カード読み仮名の取り込み
+	/// </summary>
+	internal class KanaImporter : CardDataFile, ICatalog
+	{
+		public KanaImporter() : base( Attribute2.Variant13 )
+		{
+			ExpectedVersion = "カード読み仮名";
+		}
+
+		public bool Import()
+		{
+			string[] lines;
+			if( ( lines = LoadIfCurrent() ) == null )
+			{
+				return false;
+			}
+			// Same row layout as the other importers; the unescaped text is stored as-is.
+			for( int i = 2; i < lines.Length; i++ )
+			{
+				string[] columns = lines[i].Split( '\t' );
+				Card card = CardRepository.Cards.AllCards.Find( c => c.FullName == columns[0] );
+				if( card != null )
+				{
+					card.AlternateTitle = Uri.UnescapeDataString( columns[1] );
+				}
+			}
+			return true;
+		}
+	}
+}

@@ -1,0 +1,613 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Net;
+using System.IO;
+using System.Windows.Forms;
+
+namespace App.Images
+{
+    /// <summary>カード画像の取得元の基底クラス</summary>
+    abstract class ObservableSource
+    {
+        //------------------------------------------------------------------------
+        ///<summary>読み込みが終了したときに呼ばれる</summary>
+        public event EventHandler Changed;
+
+        private Dictionary<global::Cards.Card, int> m_dic_byCardCode = new Dictionary<global::Cards.Card, int>();
+
+        public abstract Image Load(global::Cards.Card card, int index);
+
+        protected void OnChanged(System.EventArgs e)
+        {
+            if (this.Changed != null)
+            { this.Changed(this, e); }
+        }
+    }  // ObservableSource
+
+
+
+
+    //---------------------------------------------------------------------------
+
+    /// <summary>Web上の画像ファイル取り扱い処理</summary>
+    class ImageLoader : ObservableSource
+    {
+        ///<summary>取得を試みた画像のURL</summary>
+        private List<string> m_list_all_already_dld_path;
+        ///<summary>ダウンロード中の画像</summary>
+        private List<PendingDownload> m_list_allReady;
+        ///<summary>次にダウンロードする候補</summary>
+        private ImageSource.ImageQueue m_craw_hagama_data;
+        ///<summary>ダウンロード開始までの待ち時間</summary>
+        private Timer m_timer_downloadWait;
+
+        /// <summary>コンストラクタ</summary>
+        public ImageLoader()
+        {
+            if (!Directory.Exists(global::App.Settings.AppPaths.mc))
+            {
+                Directory.CreateDirectory(global::App.Settings.AppPaths.mc);
+            }
+            this.m_list_all_already_dld_path = new List<string>();
+            this.m_list_allReady = new List<PendingDownload>();
+            this.m_timer_downloadWait = new Timer { Interval = 500 };
+            this.m_timer_downloadWait.Tick += this.OnTimerTick;
+        }
+
+
+        /// <summary>
+        /// 引数に渡したカードの画像を返す。
+        /// 未取得の場合はダウンロードを予約して null を返す
+        /// </summary>
+        /// <param name="card">カード</param>
+        /// <param name="index">何番目の画像か</param>
+        public override Image Load(global::Cards.Card card, int index)
+        {
+            ImageSource.ImageQueue dataObj = global::App.Settings.CardRepository.Extras.CreateQueue(card);
+
+            // 登録情報があった場合
+            if ( this.m_list_allReady.Exists(r => r.Queue.Card == card) )
+            {
+                //取得途中の場合はnull返却
+                return null;
+            }
+
+            if (card == null)
+            {
+                return null;
+            }
+
+            while (true)
+            {
+                //指定したカードの，指定した番号の画像ファイル名を求める
+                string fileName = dataObj.HasMatches(index);
+
+                // A URL already tried is treated as unavailable so the loop moves on to the next
+                // rule instead of downloading it again.
+                if (this.m_list_all_already_dld_path.Exists(r => r == fileName))
+                {
+                    fileName = null;
+                }
+
+                if (dataObj.IsExhausted)  //格納取得した画像の数が０枚のとき
+                {
+                    // When no usable rule exists, only the first image slot falls back to the last
+                    // shown card image; other slots get null.
+                    return (index == 0) ? CardBrowser.CardUpdatePanel.LastCardImage : null;
+                }
+
+                // Resolving the path also moves or removes a copy stored directly in the image
+                // folder, so the cached file is found in the card set folder.
+                string filePath = ResolveFilePath(dataObj);
+
+                try
+                {
+                    var bitmap = this.LoadBitmap(filePath);
+                    //検索ファイルのＤＬが終了したとき
+                    if ( bitmap != null )
+                    {
+                        return bitmap;
+                    }
+
+                    // When the file is missing and this rule has no new URL, the loop advances to
+                    // the next rule; with a fresh URL it leaves to schedule a download.
+                    if (fileName == null)
+                    {
+                        if (!dataObj.HasRules)
+                        {
+                            return index == 0 ? CardBrowser.CardUpdatePanel.LastCardImage : null;
+                        }
+                        dataObj.Advance();
+                        continue;
+                    }
+                }
+                catch
+                {
+                    return index == 0 ? CardBrowser.CardUpdatePanel.LastCardImage : null;
+                }
+                break;
+            }
+
+            // Only one card is pending at a time: a newer request replaces the queued one and
+            // restarts the 500 ms wait, so rapid browsing downloads just the last card shown.
+            lock (this.m_list_allReady)
+            {
+                if (this.m_list_allReady.Exists(r => r.Queue.Card == dataObj.Card) == false)
+                {
+                    this.m_craw_hagama_data = dataObj;
+                    // Disabling then enabling restarts the Timer's interval.
+                    this.m_timer_downloadWait.Enabled = false;
+                    this.m_timer_downloadWait.Enabled = true;
+                }
+                return null;
+            }
+        }
+
+
+
+
+        ///<summary>待ち時間の経過後にダウンロードを開始する</summary>
+        private void OnTimerTick(object sender, System.EventArgs e)
+        {
+            // The timer is one-shot; it is re-enabled only by a new request or a retry.
+            this.m_timer_downloadWait.Enabled = false;
+
+            if ( this.m_craw_hagama_data == null ) return;
+
+            ImageSource.ImageQueue dataObj = this.m_craw_hagama_data;
+            // Clearing the slot before starting lets a retry or new request queue the next card.
+            this.m_craw_hagama_data = null;
+
+            //ダウンロードする画像のURL
+            string dlTargetFileName = dataObj.HasMatches(0);
+            var uri = new Uri(dlTargetFileName);
+
+            try
+            {
+                PendingDownload d = new PendingDownload(uri, dataObj);
+                this.m_list_allReady.Add(d);
+                // The event names are crossed: Downloaded is raised when no image was obtained and
+                // goes to the retry handler, Failed is raised on success.
+                d.Downloaded += new EventHandler(OnDownloadRetry);
+                d.Failed += new EventHandler(OnDownloadFinished);
+                d.Start();
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine(ex.StackTrace);
+                Console.WriteLine(ex.Message);
+            }
+        }
+
+        ///<summary>画像ファイルを読み込む（読めないファイルは消す）</summary>
+        private Bitmap LoadBitmap(string fileName)
+        {
+            if (!File.Exists(fileName)) {
+                return null;
+            }
+            try {
+                // A file that GDI+ cannot read as an image throws ArgumentException; it is deleted
+                // so a later request downloads it again.
+                return new Bitmap(fileName);
+            }
+            catch (ArgumentException) {
+                File.Delete(fileName);  //ファイルを消す
+                return null;
+            }
+        }
+
+        ///<summary>画像の保存先パスを求める（フォルダ直下にあるファイルはカードセットのフォルダへ移す）</summary>
+        private static string ResolveFilePath(ImageSource.ImageQueue queue)
+        {
+            string bfFileNm = queue.CurrentFileName();
+            string flatPath = ToFlatPath(bfFileNm);
+            string setPath = ToCardSetPath(queue, bfFileNm);
+            // If the set folder copy exists the flat copy is removed; otherwise the flat copy is
+            // moved there, so at most one copy remains.
+            if ( flatPath != setPath )
+            {
+                if ( File.Exists(setPath) )
+                {
+                    File.Delete(flatPath);
+                }
+                else if ( File.Exists(flatPath) )
+                {
+                    File.Move(flatPath, setPath);
+                }
+            }
+            return setPath;
+        }
+
+
+        private static string ToFlatPath(string fileName)
+        {
+            return Path.Combine(global::App.Settings.AppPaths.mc, fileName);
+        }
+
+        ///<summary>カードセットごとのフォルダ内のパスを求める</summary>
+        private static string ToCardSetPath(ImageSource.ImageQueue dataObj, string fileName)
+        {
+            string name = dataObj.Card.FullName;
+            string text = string.Empty;
+            // The set folder is the part of the full name before the first hyphen; a name without
+            // a hyphen uses the image folder itself.
+            if (name.Contains("-"))
+            {
+                text = name.Substring(0, name.IndexOf('-'));
+            }
+            string path = Path.Combine(global::App.Settings.AppPaths.mc, text);
+            if ( !Directory.Exists(path) )
+            {
+                try
+                {
+                    Directory.CreateDirectory(path);
+                }
+                catch
+                {
+                    // If the set folder cannot be created, files are kept directly in the image
+                    // folder.
+                    path = global::App.Settings.AppPaths.mc;
+                }
+            }
+            return Path.Combine(path, fileName);
+        }
+
+        ///<summary>画像が得られなかったとき、次の候補のダウンロードを予約する</summary>
+        private void OnDownloadRetry(object sender, System.EventArgs e)
+        {
+            lock (this.m_list_allReady)
+            {
+                PendingDownload dataObj = (PendingDownload)sender;
+                // The failed URL is remembered so Load does not select it again.
+                this.m_list_all_already_dld_path.Add(dataObj.Queue.HasMatches(0));
+                this.m_list_allReady.Remove(dataObj);
+
+                //次の候補
+                dataObj.Queue.Advance();
+                // The next rule is queued only if it yields a URL and no other card is waiting;
+                // otherwise listeners are told to reload.
+                if (dataObj.Queue.HasMatches(0) != null && this.m_craw_hagama_data == null)
+                {
+                    this.m_craw_hagama_data = dataObj.Queue;
+                    this.m_timer_downloadWait.Enabled = true;
+                    return;
+                }
+                this.OnChanged(System.EventArgs.Empty);
+            }
+        }
+
+        ///<summary>画像を取得できたとき</summary>
+        private void OnDownloadFinished(object sender, System.EventArgs e)
+        {
+            lock (this.m_list_allReady)
+            {
+                var dataObj = (PendingDownload)sender;
+                this.m_list_allReady.Remove(dataObj);
+                this.OnChanged(System.EventArgs.Empty);
+            }
+        }
+
+
+        /// <summary>候補になるカード画像のダウンロードに関する情報</summary>
+        private class PendingDownload
+        {
+            private WebClient m_client;
+            private Uri wewdog_uri;
+
+            ///<summary>画像が得られなかったとき（画像以外の応答・失敗・キャンセル）に呼ばれる</summary>
+            public event EventHandler Downloaded;
+
+            ///<summary>画像の取得に成功したときに呼ばれる</summary>
+            public event EventHandler Failed;
+
+            public ImageSource.ImageQueue Queue { get; private set; }
+
+            public PendingDownload(Uri uri, ImageSource.ImageQueue queue)
+            {
+                this.Queue = queue;
+                this.wewdog_uri = uri;
+            }
+
+            public void Start()
+            {
+                this.m_client = new System.Net.WebClient();
+                this.m_client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(this.OnDownloadFileCompleted);
+                this.m_client.DownloadFileAsync(this.wewdog_uri, ResolveFilePath(this.Queue));
+            }
+
+            private void OnDownloaded(System.EventArgs e)
+            {
+                if (this.Downloaded != null)
+                { this.Downloaded(this, e); }
+            }
+
+            private void OnFailed(System.EventArgs e)
+            {
+                if (this.Failed != null)
+                { this.Failed(this, e); }
+            }
+
+            private void OnDownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
+            {
+                // A response that is not an image, such as an error page, is treated as no image
+                // even if the transfer finished.
+                string contentType = this.m_client.ResponseHeaders == null ? null : this.m_client.ResponseHeaders["Content-type"];
+                if (contentType == null || !contentType.Contains("image"))
+                {
+                    this.OnDownloaded(System.EventArgs.Empty);
+                    return;
+                }
+                if (e.Error != null)
+                {
+                    this.OnDownloaded(System.EventArgs.Empty);
+                    // A failed transfer may leave a partial file, which is deleted so it is not
+                    // read as a cached image.
+                    string fileName = this.Queue.CurrentFileName();
+                    if (File.Exists(fileName))
+                    {
+                        File.Delete(fileName);
+                    }
+                }
+                else if (e.Cancelled)
+                {
+                    this.OnDownloaded(System.EventArgs.Empty);
+                }
+                else
+                {
+                    this.OnFailed(System.EventArgs.Empty);
+                }
+            }
+        }
+    }  // class  ImageLoader
+
+
+
+    /// <summary>画像URLの定義データ</summary>
+    class ImageSource : global::Cards.CardDataFile, global::Cards.ICatalog
+    {
+        private System.Collections.Generic.List<ImageRule> m_arr_legal_image;
+        private static System.Comparison<ImageRule> s_cmp_legal_image;
+
+        public ImageSource() : base(global::App.Settings.Attribute2.Variant7) { base.ExpectedVersion = "画像URL"; }
+
+
+        /// <summary>
+        /// 画像URLの定義を読み込み、コードの長い順に並べる
+        /// </summary>
+        public bool LoadRules()
+        {
+            string[] misrt;
+            if ((misrt = LoadIfCurrent()) == null)
+            {
+                return false;
+            }
+            else
+            {
+                this.m_arr_legal_image = new System.Collections.Generic.List<ImageRule>();
+                // The first two lines of the file are skipped; rule lines start at index 2.
+                for (int di = 2; di < misrt.Length; di++)
+                {
+                    ImageRule jp = new ImageRule(misrt[di]);
+                    // Lines with fewer than three tab fields leave Code null and are ignored.
+                    if (jp.Code != null) { this.m_arr_legal_image.Add(jp); }
+                }
+                System.Collections.Generic.List<ImageRule> cmp_legal_image = this.m_arr_legal_image;
+                if (s_cmp_legal_image == null)
+                    s_cmp_legal_image = new System.Comparison<ImageRule>(CompareRules);
+                // Longer codes sort first so the most specific rules are tried before broader
+                // wildcard ones; ties go by code, then by shorter URL template.
+                cmp_legal_image.Sort(s_cmp_legal_image);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// カードのコードに一致する画像の候補を集める
+        /// </summary>
+        /// <param name="card">カード</param>
+        public ImageQueue CreateQueue(global::Cards.Card card)
+        {
+            var arr_canditate_list = new System.Collections.Generic.List<ImageRule>();
+
+            string cc = NormalizeCode(card);
+            // collect images that has same card code.
+            arr_canditate_list = this.m_arr_legal_image.FindAll(r => r.Matches(cc));
+
+            return new ImageQueue(arr_canditate_list, card, cc);
+        }
+
+
+
+        /// <summary>
+        /// カードのコードに一致する完全一致条件の数を求める
+        /// </summary>
+        /// <param name="card">カード</param>
+        public int CountRules(global::Cards.Card card)
+        {
+            string code = NormalizeCode(card);
+            return this.m_arr_legal_image.FindAll(r => r.IsExactCode && r.Matches(code)).Count;
+        }
+
+        private string NormalizeCode(global::Cards.Card card)
+        {
+            string atStr = card.FullName;
+            // A five-character name not starting with "X-" has any "X-" replaced by "X" before
+            // matching.
+            if (atStr.Length == 5 && !atStr.StartsWith("X-")) {
+                atStr = atStr.Replace("X-", "X");
+            }
+            return atStr;
+        }
+
+        private static int CompareRules(ImageRule x, ImageRule y)
+        {
+            if (x.Code.Length != y.Code.Length)
+            { return y.Code.Length.CompareTo(x.Code.Length); }
+            if (x.Code != y.Code)
+            { return x.Code.CompareTo(y.Code); }
+            return (x.UrlTemplate == null ? 0 : x.UrlTemplate.Length).CompareTo(y.UrlTemplate == null ? 0 : y.UrlTemplate.Length);
+        }
+
+
+        /// <summary>カードの画像候補の列</summary>
+        public class ImageQueue
+        {
+            private System.Collections.Generic.List<ImageRule> m_list;
+            private string m_txt;
+            public global::Cards.Card Card { get; private set; }
+            public bool IsExhausted
+            {
+                // A restriction rule at the head means the card's images are blocked, which Load
+                // treats the same as having no rules.
+                get { return this.m_list.Count == 0 || m_list[0].IsRestriction; }
+            }
+            public ImageQueue(System.Collections.Generic.List<ImageRule> rules, global::Cards.Card card, string code)
+            {
+                this.m_list = rules;
+                this.Card = card;
+                this.m_txt = code;
+            }
+
+            public bool HasRules { get { return this.m_list.Count != 0; } }
+
+
+
+            /// <summary>
+            /// マッチする画像のURLを取得
+            /// </summary>
+            public string HasMatches(int index)
+            {
+                if (this.m_list.Count == 0) { return null; }
+                // Index 0 does not consume rules; a higher index drops wildcard rules and counts
+                // only exact-code rules, e.g. index 2 skips the first exact rule and keeps the
+                // second as the only rule left.
+                if (index == 0)
+                {
+                    return m_list[0].BuildUrl(m_txt);
+                }
+                else
+                {
+                    ImageRule oj = null;
+                    int num = index;
+                    do
+                    {
+                        oj = this.m_list[0];
+                        if (oj.IsExactCode)
+                        {
+                            if (num == 1)
+                            {
+                                // The queue is reduced to the chosen rule so later calls to
+                                // HasMatches(0) and CurrentFileName refer to it.
+                                this.m_list.Clear();
+                                this.m_list.Add(oj);
+                                return oj.BuildUrl(this.m_txt);
+                            }
+                            this.m_list.RemoveAt(0);
+                            num--;
+                        }
+                        else
+                        {
+                            this.m_list.RemoveAt(0);
+                        }
+                    } while (this.m_list.Count != 0);
+                    return null;
+                }
+            }
+
+            public string CurrentFileName()
+            {
+                if (this.m_list.Count == 0) { return null; }
+                return m_list[0].BuildFallbackUrl(this.m_txt);
+            }
+
+            public void Advance()
+            {
+                if (this.m_list.Count == 0) { return; }
+                this.m_list.RemoveAt(0);
+            }
+        }  // class  ImageQueue
+
+
+        /// <summary>
+        /// 制限コード、ファイル名条件データの格納クラス
+        /// </summary>
+        public class ImageRule
+        {
+            private string m_fallbackTemplate;
+            private System.Text.RegularExpressions.Regex m_reg_filename;
+
+            ///<summary>コードの正規表現</summary>
+            private System.Text.RegularExpressions.Regex Pattern
+            {
+                get { return this.m_reg_filename; }
+                set { this.m_reg_filename = value; }
+            }
+
+            ///<summary>一致条件文字列 or 制限コード</summary>
+            public string Code     { get; private set; }
+            /// <summary>画像URLの書式</summary>
+            public string UrlTemplate { get; private set; }
+            ///<summary>制限コード条件か</summary>
+            public bool IsRestriction { get; private set; }
+            ///<summary>コードの完全一致条件か</summary>
+            public bool IsExactCode { get; private set; }
+
+
+            /// <summary>
+            /// タブ区切りの定義行を読み込む
+            /// </summary>
+            public ImageRule(string line)
+            {
+                string[] pq = line.Split(new char[] { '\t' });
+                if (pq.Length < 3)
+                {
+                    this.Code = null;
+                    return;
+                }
+                this.Code = pq[0].Trim();
+                if (this.Code.Contains("*"))
+                {
+                    // A "*" becomes ".*" and the pattern is anchored only at the start, so "AB*"
+                    // matches any code beginning with "AB".
+                    this.Pattern = new System.Text.RegularExpressions.Regex("^" + this.Code.Replace("*", ".*"));
+                }
+                else
+                {
+                    this.IsExactCode = true;
+                }
+                this.UrlTemplate = pq[1].Trim();
+                if (this.UrlTemplate.Length == 0) { this.UrlTemplate = null; }
+                this.m_fallbackTemplate = pq[2].Trim();
+                // A rule with neither a URL nor a file name is a restriction and is never counted
+                // as an exact code.
+                if (this.UrlTemplate == null && this.m_fallbackTemplate.Length == 0)
+                {
+                    this.IsRestriction = true;
+                    this.IsExactCode = false;
+                }
+            }
+
+
+            public bool Matches(string code)
+            {
+                if ( this.Pattern != null && this.Pattern.ToString().StartsWith("^BS11-") ) Console.WriteLine(code);
+
+                // Rules without a wildcard match only an identical code.
+                return (this.Pattern == null) ? (code == this.Code) : this.Pattern.Match(code).Success;
+            }
+            ///<summary>コードを埋め込んだ画像URLを求める</summary>
+            public string BuildUrl(string code)
+            {
+                if (this.UrlTemplate == null)
+                { return null; }
+                return this.UrlTemplate.Replace("{code}", code);
+            }
+            ///<summary>コードを埋め込んだファイル名を求める</summary>
+            public string BuildFallbackUrl(string code)
+            {
+                return this.m_fallbackTemplate.Replace("{code}", code);
+            }
+        }  // class  ImageRule
+    }
+}

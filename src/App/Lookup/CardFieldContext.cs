@@ -1,0 +1,60 @@
+using App.Settings;
+using Cards;
+using App.Images;
+
+namespace App.Lookup
+{
+  /// <summary>
+  /// カード情報をテンプレートに埋め込むためのパラメータを提供する。
+  /// </summary>
+  class CardFieldContext : Formatting.ColorMap
+  {
+    /// <summary>対象カード。</summary>
+    public Card Card;
+
+    public override string Localize(string key)
+    {
+      string text = key;
+      switch (text)
+      {
+        default:
+          // An unknown key yields a visible marker with the key, so template typos appear in the
+          // output instead of failing.
+          return "<不明なパラメータ:" + key + ">";
+
+        case "name":
+          return this.Card.Title;
+        case "code":
+          return this.Card.ShortName;
+        case "cost":
+          return this.Card.Cost.ToString();
+        case "reduce":
+          return this.Card.ColorCost.ToDisplayString();
+        case "rarity":
+          return this.Card.Series.Rarity;
+        case "cardcolorcode":
+          return this.GetColorName(this.Card.Colors);
+        case "cardcolor":
+          return Card.GetColorText(this.Card.Colors);
+        case "cardtype":
+          return Card.GetTypeText(this.Card.CardType);
+        // The "englishname" key reads Flavor and "flavor" reads Notes; templates depend on these
+        // exact pairings.
+        case "englishname":
+          return this.Card.Flavor;
+        case "flavor":
+          return this.Card.Notes;
+        case "imageurl":
+          ImageSource.ImageQueue queue = CardRepository.Extras.CreateQueue(this.Card);
+          // Gives empty text when the image queue has no entries left.
+          return queue.IsExhausted ? string.Empty : queue.HasMatches(0);
+      }
+    }
+
+    public override bool IsLoaded()
+    {
+      // Always false, so a TemplateText bound to this context always renders empty.
+      return false;
+    }
+  }
+}

@@ -1,0 +1,29 @@
+using Cards;
+using Formatting;
+
+namespace App.Lookup
+{
+	/// <summary>
+	/// These index types differ only in type arguments; all behaviour comes from TemplateProvider.
+	/// </summary>
+	internal class NumericIndex : TemplateProvider< int, CardFieldContext >
+	{
+		public NumericIndex( string name, CardFieldContext context ) : base( name, context )
+		{
+		}
+	}
+
+	internal class ReferenceIndex : TemplateProvider< CardRecord, CardFieldContext >
+	{
+		public ReferenceIndex( string name, CardFieldContext context ) : base( name, context )
+		{
+		}
+	}
+
+	internal class OrdinalIndex : TemplateProvider< int, CardFieldContext >
+	{
+		public OrdinalIndex( string name, CardFieldContext context ) : base( name, context )
+		{
+		}
+	}
+}

@@ -1,0 +1,189 @@
+namespace App.Printing
+{
+    using App.Favorites;
+    using App.Settings;
+    using Cards;
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Modal dialog that waits until every card with a positive count in the deck has an image,
+    /// then closes with IsComplete set.
+    /// </summary>
+    internal class ImageLoadForm : Form
+    {
+        private IContainer components;
+        private ProgressBar progressBar;
+        private Button cancelButton;
+        private List<Card> pendingCards;
+        private Dictionary<Card, Image> loadedImages;
+        private bool isComplete;
+        private Deck limits;
+
+        public ImageLoadForm()
+        {
+            this.InitializeComponent();
+            this.IsComplete = false;
+            this.LoadedImages = new Dictionary<Card, Image>();
+        }
+
+        private void InitializeComponent()
+        {
+            this.progressBar = new ProgressBar();
+            this.cancelButton = new Button();
+            base.SuspendLayout();
+            this.progressBar.Location = new Point(0x16, 0x17);
+            this.progressBar.Name = "_ProgressBar";
+            this.progressBar.Size = new Size(290, 0x16);
+            this.progressBar.TabIndex = 0;
+            this.cancelButton.Location = new Point(0x75, 0x3e);
+            this.cancelButton.Name = "_Cancel";
+            this.cancelButton.Size = new Size(0x62, 0x1c);
+            this.cancelButton.TabIndex = 1;
+            this.cancelButton.Text = "キャンセル";
+            this.cancelButton.UseVisualStyleBackColor = true;
+            this.cancelButton.Click += new EventHandler(this.OnCancelClick);
+            base.AutoScaleDimensions = new SizeF(6f, 12f);
+            base.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(340, 0x66);
+            base.Controls.Add(this.cancelButton);
+            base.Controls.Add(this.progressBar);
+            base.FormBorderStyle = FormBorderStyle.FixedToolWindow;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "ImageLoad";
+            this.ShowIcon = false;
+            this.ShowInTaskbar = false;
+            base.StartPosition = FormStartPosition.CenterParent;
+            this.Text = "画像読み出し";
+            base.Shown += new EventHandler(this.OnShown);
+            base.FormClosed += new FormClosedEventHandler(this.OnFormClosed);
+            base.ResumeLayout(false);
+        }
+
+        /// <summary>
+        /// Work starts once the dialog is shown, so Limits must be set before showing; cards with
+        /// null or zero count are skipped.
+        /// </summary>
+        private void OnShown(object a, EventArgs b)
+        {
+            this.pendingCards = new List<Card>();
+            foreach (DeckCard g in this.Limits)
+            {
+                int? nullable = g.Count;
+                if (nullable.HasValue && (0 < g.Count.Value))
+                {
+                    this.pendingCards.Add(g.Card);
+                }
+            }
+            this.progressBar.Minimum = 0;
+            this.progressBar.Maximum = this.pendingCards.Count;
+            // Subscribes before the first attempt, so an image arriving mid-pass still triggers
+            // another pass.
+            AppServices.Cards.ImageLoaded += new EventHandler(this.OnImageLoaded);
+            this.LoadImages();
+        }
+
+        protected override void Dispose(bool a)
+        {
+            if (a && (this.components != null))
+            {
+                this.components.Dispose();
+            }
+            base.Dispose(a);
+        }
+
+        private void OnCancelClick(object a, EventArgs b)
+        {
+            base.Close();
+        }
+
+        private void OnImageLoaded(object a, EventArgs b)
+        {
+            this.LoadImages();
+        }
+
+        /// <summary>
+        /// Takes cards in order. It first asks for the image at the stored index plus one, then
+        /// falls back to index 0. If index 0 is also not ready, it returns and waits for
+        /// ImageLoaded to retry. A stored index of 0 asks for 0 directly.
+        /// </summary>
+        private void LoadImages()
+        {
+            while (this.pendingCards.Count != 0)
+            {
+                Card key = this.pendingCards[0];
+                int num = AppServices.Cards.GetImageIndex(key);
+                while (true)
+                {
+                    Image image = AppServices.Cards.GetImage(key, (num == 0) ? 0 : (num + 1));
+                    if (image != null)
+                    {
+                        this.LoadedImages[key] = image;
+                        this.pendingCards.RemoveAt(0);
+                        this.progressBar.Value = this.LoadedImages.Count;
+                        this.progressBar.Refresh();
+                        break;
+                    }
+                    if (num == 0)
+                    {
+                        return;
+                    }
+                    num = 0;
+                }
+            }
+            // Reached only once every card has loaded; a cancelled close leaves IsComplete false.
+            if (this.pendingCards.Count == 0)
+            {
+                this.IsComplete = true;
+                base.Close();
+            }
+        }
+
+        private void OnFormClosed(object a, FormClosedEventArgs b)
+        {
+            // Unsubscribing matters because the service outlives this dialog and would keep
+            // calling a closed form.
+            AppServices.Cards.ImageLoaded -= new EventHandler(this.OnImageLoaded);
+        }
+
+        public Dictionary<Card, Image> LoadedImages
+        {
+            get
+            {
+                return this.loadedImages;
+            }
+            private set
+            {
+                this.loadedImages = value;
+            }
+        }
+
+        public bool IsComplete
+        {
+            get
+            {
+                return this.isComplete;
+            }
+            private set
+            {
+                this.isComplete = value;
+            }
+        }
+
+        public Deck Limits
+        {
+            get
+            {
+                return this.limits;
+            }
+            set
+            {
+                this.limits = value;
+            }
+        }
+    }
+}

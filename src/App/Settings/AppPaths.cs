@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Resources;
+using System.Windows.Forms;
+namespace App.Settings {
+  internal static class AppPaths {
+    /// <summary>
+    /// ユーザー設定のパス
+    /// </summary>
+    public static string UserDirectory;
+    /// <summary>
+    /// カードを保存する設定のパス
+    /// </summary>
+    public static string TemplateDirectory;
+    /// <summary>
+    /// マスターのパス
+    /// </summary>
+    public static string MasterDirectory;
+    /// <summary>
+    /// カードのキャッシュを保存するフォルダのパス
+    /// </summary>
+    public static string ImageCacheDirectory;
+    /// <summary>
+    /// テキストを保存するフォルダのフォルダのパス
+    /// </summary>
+    public static string TextCacheDirectory;
+    private static string masterFolderName;
+    private static string templateFolderName;
+    private static string userFolderName;
+    private static string imageCacheFolderName;
+    private static string textCacheFolderName;
+    private static Dictionary<Attribute2, string> masterPaths;
+    private static Dictionary<OptionKind, string> templatePaths;
+    private static Dictionary<ToggleState, string> userPaths;
+    /// <summary>
+    /// 本体があるフォルダのパス
+    /// </summary>
+    public static readonly string StartupDirectory;
+
+    static AppPaths() {
+      masterFolderName = "master";
+      templateFolderName = "template";
+      userFolderName = "user";
+      imageCacheFolderName = "imagecache";
+      textCacheFolderName = "textcache";
+
+      StartupDirectory = System.Windows.Forms.Application.StartupPath;
+      // The current working directory overrides the startup path, so every default folder is
+      // relative to where the process was started.
+      StartupDirectory = System.IO.Directory.GetCurrentDirectory();
+
+      AppPaths.masterPaths = new Dictionary<Attribute2, string>();
+      AppPaths.templatePaths = new Dictionary<OptionKind, string>();
+      AppPaths.userPaths = new Dictionary<ToggleState, string>();
+      AppPaths.MasterDirectory = System.IO.Path.Combine(StartupDirectory, masterFolderName);
+      AppPaths.TemplateDirectory = System.IO.Path.Combine(StartupDirectory, templateFolderName);
+      AppPaths.UserDirectory = System.IO.Path.Combine(StartupDirectory, userFolderName);
+      AppPaths.ImageCacheDirectory = System.IO.Path.Combine(StartupDirectory, imageCacheFolderName);
+      AppPaths.TextCacheDirectory = System.IO.Path.Combine(StartupDirectory, textCacheFolderName);
+      // Command-line options such as /master=path override each default folder.
+      CommandLineParsing.CommandLineOptions options = new CommandLineParsing.CommandLineOptions("/", "=", true);
+
+      AppPaths.MasterDirectory = options.GetOption("master", AppPaths.MasterDirectory);
+      AppPaths.TemplateDirectory = options.GetOption("template", AppPaths.TemplateDirectory);
+      AppPaths.UserDirectory = options.GetOption("user", AppPaths.UserDirectory);
+      AppPaths.ImageCacheDirectory = options.GetOption("image", AppPaths.ImageCacheDirectory);
+      AppPaths.TextCacheDirectory = options.GetOption("textcache", AppPaths.TextCacheDirectory);
+      // Called from the static constructor; a failure to create folders is reported only through
+      // the ignored return value.
+      AppPaths.EnsureDirectories();
+    }
+    /// <summary>
+    /// ファイルの移動そしてフォルダの作成
+    /// </summary>
+    public static bool EnsureDirectories() {
+      // Existence is recorded before creating the folders, since afterward they always exist and
+      // the move check would never fire.
+      bool flag = !Directory.Exists(AppPaths.UserDirectory);
+      bool flag2 = !Directory.Exists(AppPaths.TemplateDirectory);
+      try {
+        Directory.CreateDirectory(AppPaths.MasterDirectory);
+        Directory.CreateDirectory(AppPaths.TemplateDirectory);
+        Directory.CreateDirectory(AppPaths.UserDirectory);
+      }
+      catch {
+        // Folder creation errors are swallowed; the caller gets false and no files are moved.
+        return false;
+      }
+      // Template and user files are moved out of the master folder only when their folder was
+      // newly created. A later run never moves them again.
+      if (flag2) {
+        AppPaths.MoveFiles<OptionKind>(AppPaths.TemplateDirectory, (OptionKind kind) => AppPaths.GetTemplateFileName(kind), AppPaths.AllTemplateKinds());
+      }
+      if (flag) {
+        // The image and text cache folders are not created here.
+        AppPaths.MoveFiles<ToggleState>(AppPaths.UserDirectory, (ToggleState kind) => AppPaths.GetUserFileName(kind), ToggleState.Off, ToggleState.On);
+      }
+      return true;
+    }
+    
+    private static void MoveFiles<T>(string path, Converter<T, string> converter, params T[] kinds) {
+      foreach (T fileType in kinds) {
+        string text = Path.Combine(AppPaths.MasterDirectory, converter(fileType));
+        string text2 = Path.Combine(path, converter(fileType));
+        // An existing file at the destination is never overwritten; the master copy then stays in
+        // place.
+        if (File.Exists(text) && !File.Exists(text2)) {
+          File.Move(text, text2);
+        }
+      }
+    }
+    /// <summary>
+    /// 取得するファイルごとのパス
+    /// </summary>
+    public static string GetMasterFilePath(Attribute2 kind) {
+      string text;
+      // Paths are cached on first use, so folder changes made after that are not reflected. The
+      // cache is a plain Dictionary with no locking.
+      if (!AppPaths.masterPaths.TryGetValue(kind, out text)) {
+        text = Path.Combine(AppPaths.MasterDirectory, AppPaths.GetMasterFileName(kind));
+        AppPaths.masterPaths[kind] = text;
+      }
+      return text;
+    }
+    /// <summary>
+    /// ファイルごとのパス
+    /// </summary>
+    public static string GetTemplateFilePath(OptionKind kind) {
+      string text;
+      if (!AppPaths.templatePaths.TryGetValue(kind, out text)) {
+        text = Path.Combine(AppPaths.TemplateDirectory, AppPaths.GetTemplateFileName(kind));
+        AppPaths.templatePaths[kind] = text;
+      }
+      return text;
+    }
+    /// <summary>
+    /// ファイルごとのパス
+    /// </summary>
+    public static string GetUserFilePath(ToggleState kind) {
+      string text;
+      if (!AppPaths.userPaths.TryGetValue(kind, out text)) {
+        text = Path.Combine(AppPaths.UserDirectory, AppPaths.GetUserFileName(kind));
+        AppPaths.userPaths[kind] = text;
+      }
+      return text;
+    }
+    /// <summary>
+    /// 全ファイルタイプ
+    /// </summary>
+    public static Attribute2[] AllMasterFileKinds() {
+      Array values = Enum.GetValues(typeof(Attribute2));
+      // The cast works because Enum.GetValues returns an array of the enum's own type.
+      return (Attribute2[])values;
+    }
+    /// <summary>
+    /// 全ファイルタイプ
+    /// </summary>
+    public static OptionKind[] AllTemplateKinds() {
+      Array values = Enum.GetValues(typeof(OptionKind));
+      return (OptionKind[])values;
+    }
+    /// <summary>
+    /// 取得するファイルごとのファイル名
+    /// </summary>
+    public static string GetMasterFileName(Attribute2 kind) {
+      Attribute2 c = kind;
+      switch (c) {
+        case Attribute2.Variant0:
+          return "cardlist.txt";
+        case Attribute2.Variant1:
+          return "kouka.txt";
+        case Attribute2.Variant2:
+          return "keitou.txt";
+        case Attribute2.Variant3:
+          return "cardname.txt";
+        case Attribute2.Variant4:
+          return "koukastep.txt";
+        case Attribute2.Variant5:
+          return "rarity.txt";
+        case Attribute2.Variant6:
+          return "yomi.txt";
+        case Attribute2.Variant7:
+          return "imageurl.txt";
+        case Attribute2.Variant8:
+          return "brave.txt";
+        case Attribute2.Variant9:
+          return "ultimate.txt";
+        case Attribute2.Variant10:
+          return "pack.txt";
+        case Attribute2.Variant11:
+          return "flavor.txt";
+        case Attribute2.Variant12:
+          return "englishname.txt";
+        case Attribute2.Variant13:
+          return "cardyomi.txt";
+        case Attribute2.Variant14:
+          return "limit.txt";
+        case Attribute2.Variant15:
+          return "url.txt";
+      }
+      // Enum values without a file name throw instead of returning a path.
+      throw new ArgumentOutOfRangeException("kind");
+    }
+    /// <summary>
+    /// ファイルごとのファイル名
+    /// </summary>
+    public static string GetTemplateFileName(OptionKind kind) {
+      OptionKind a2 = kind;
+      switch (a2) {
+        case OptionKind.None:
+          return "decktemplate.txt";
+        case OptionKind.First:
+          return "cardtemplate.txt";
+        case OptionKind.Second:
+          return "mailtemplate.txt";
+      }
+      throw new ArgumentOutOfRangeException("kind");
+    }
+    /// <summary>
+    /// ファイルごとのファイル名
+    /// </summary>
+    private static string GetUserFileName(ToggleState kind) {
+      ToggleState b = kind;
+      switch (b) {
+        case ToggleState.Off:
+          return "reserve.txt";
+        case ToggleState.On:
+          return "favorites.txt";
+      }
+      throw new ArgumentOutOfRangeException("kind");
+    }
+  }
+}

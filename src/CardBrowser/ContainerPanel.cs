@@ -1,0 +1,11 @@
+namespace CardBrowser
+{
+	using System.Windows.Forms;
+
+	internal class ContainerPanel : Panel
+	{
+		public ContainerPanel()
+		{
+		}
+	}
+}

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using System.Reflection;
+using Cards;
+using Cells;
+
+namespace CardBrowser
+{
+    /// <summary>
+    /// Grid row bound to one Card. Cell positions depend on the grid's column order, so Bind must
+    /// follow that layout exactly.
+    /// </summary>
+    class RecordRow : DataGridViewRow, IObject
+    {
+        private Card m_Card;
+        public Card Card
+        {
+            get { return m_Card; }
+        }
+
+        protected FilterCheckCell[] filterCells;
+        public FilterCheckCell[] Conditions
+        {
+            get { return filterCells; }
+        }
+
+        private PropertyInfo m_Prop;
+
+        private int m_Index;
+        public int Index
+        {
+            get { return m_Index; }
+            set { m_Index = value; }
+        }
+
+        private bool m_IsDummy = false;
+        public bool IsDummy
+        {
+            get { return m_IsDummy; }
+            set { m_IsDummy = value; }
+        }
+
+        /// <summary>
+        /// The index walk skips cells filled elsewhere. Positions: Cells[3] holds the group name,
+        /// 6–11 hold StatusCell powers 0–5, 12–17 hold AttackCell indexes 0–5, Cells[23] holds the
+        /// cost, and the walk ends at 27.
+        /// </summary>
+        public void Bind(Card card)
+        {
+            m_Card = card;
+            int index = 0;
+            index++;
+            index++;
+            index++;
+            Cells[index++].Value = Card.GetGroupName(m_Card.CardType);
+            index++;
+            index++;
+
+            ((StatusCell)Cells[index++]).Power = 0;
+            ((StatusCell)Cells[index++]).Power = 1;
+            ((StatusCell)Cells[index++]).Power = 2;
+            ((StatusCell)Cells[index++]).Power = 3;
+            ((StatusCell)Cells[index++]).Power = 4;
+            ((StatusCell)Cells[index++]).Power = 5;
+
+            ((AttackCell)Cells[index++]).Index = 0;
+            ((AttackCell)Cells[index++]).Index = 1;
+            ((AttackCell)Cells[index++]).Index = 2;
+            ((AttackCell)Cells[index++]).Index = 3;
+            ((AttackCell)Cells[index++]).Index = 4;
+            ((AttackCell)Cells[index++]).Index = 5;
+
+            index++;
+            index++;
+            index++;
+            index++;
+            index++;
+
+            Cells[index++].Value = m_Card.Cost;
+
+            index++;
+            index++;
+            index++;
+
+            // Collects only the check cells marked as search targets; Conditions exposes this set.
+            List<FilterCheckCell> list = new List<FilterCheckCell>();
+            foreach (object obj in Cells)
+            {
+                if (obj is FilterCheckCell)
+                {
+                    if (((FilterCheckCell)obj).IsSearchTarget)
+                    {
+                        list.Add((FilterCheckCell)obj);
+                    }
+                }
+            }
+            // In virtual mode, cells keeping their own state are refreshed after binding.
+            if (this.DataGridView.VirtualMode)
+            {
+                foreach (object obj in Cells)
+                {
+                    if (obj is ICellState)
+                    {
+                        ((ICellState)obj).Refresh();
+                    }
+                }
+            }
+            filterCells = list.ToArray();
+
+            // Looked up once per bind; null if no non-public instance property with this name
+            // exists.
+            m_Prop = GetProperty(typeof(DataGridViewElement), "StateInternal");
+        }
+
+        /// <summary>
+        /// Resets every stateful cell and marks the row as a dummy.
+        /// </summary>
+        public void ResetFilters()
+        {
+            foreach (object obj in Cells)
+            {
+                if (obj is ICellState)
+                {
+                    ((ICellState)obj).Reset();
+                }
+            }
+            IsDummy = true;
+        }
+
+        /// <summary>
+        /// When StateInternal was found, this writes the Visible bit directly into the row state
+        /// instead of going through the public Visible setter. Otherwise it falls back to Visible.
+        /// </summary>
+        public bool RowVisible
+        {
+            set
+            {
+                DataGridViewElementStates dges;
+                if (value)
+                {
+                    dges = State | DataGridViewElementStates.Visible;
+                }
+                else
+                {
+                    dges = State & ~DataGridViewElementStates.Visible;
+                }
+                if (m_Prop != null)
+                {
+                    m_Prop.SetValue(this, dges, null);
+                }
+                else
+                {
+                    this.Visible = value;
+                }
+            }
+        }
+
+        /// <summary>
+        /// Returns the first non-public instance property named prop, or null if there is none.
+        /// Members of other kinds with the same name are ignored.
+        /// </summary>
+        private PropertyInfo GetProperty(Type type, string prop)
+        {
+            const BindingFlags INSTANCE_MEMBER = BindingFlags.Instance | BindingFlags.NonPublic;
+            foreach (MemberInfo m in type.GetMembers(INSTANCE_MEMBER))
+            {
+                if (m.Name == prop)
+                {
+                    if (m.MemberType == MemberTypes.Property)
+                    {
+                        return (PropertyInfo)m;
+                    }
+                }
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using Abilities;
+using Cards;
+using Formatting;
+
+namespace CardCatalog
+{
+	internal class AbilityListLoader : TemplateProvider< Skill, CountingContext >
+	{
+		public Card Card;
+
+		public AbilityListLoader( string name, CountingContext context ) : base( name, context )
+		{
+		}
+
+		protected override Skill[] Render()
+		{
+			// Returns an empty array instead of null when the card has no component list.
+			if( Card.ComponentCards != null )
+			{
+				return Card.ComponentCards;
+			}
+			return new Skill[0];
+		}
+	}
+}

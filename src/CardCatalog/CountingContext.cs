@@ -1,0 +1,30 @@
+namespace CardCatalog
+{
+	using Cards;
+
+	internal class CountingContext : Formatting.ColorMap
+	{
+		public App.Favorites.Deck printer;
+
+		public override string Localize(string key)
+		{
+			foreach (Card.CardType2 cardType in Card.CardTypeOrder())
+			{
+				if (Card.CardTypeKey(cardType) + "_count" == key)
+				{
+					return this.printer.CountByColor(cardType).ToString();
+				}
+			}
+			return "<不明なパラメータ:" + key + ">";
+		}
+
+		public override bool IsLoaded()
+		{
+			if (this.CardCount != 0 && CardCounter.periodCount % this.CardCount == 0)
+			{
+				return true;
+			}
+			return this.CardTypeCount != 0 && CardCounter.totalCount % this.CardTypeCount == 0;
+		}
+	}
+}

@@ -1,0 +1,48 @@
+using System.Collections.Generic;
+
+namespace Cards {
+	class EffectTimingList : CardDataFile, ICatalog {
+		private List<EffectEntry> items;
+		private List<EffectEntry> sortedItems;
+
+		public List<EffectEntry> Items {
+			get { return items; }
+			private set { items = value; }
+		}
+
+		/// <summary>
+		/// Despite its name, this holds the entries sorted by query length, longest first.
+		/// </summary>
+		public List<EffectEntry> FilePath {
+			get { return sortedItems; }
+			private set { sortedItems = value; }
+		}
+
+		public EffectTimingList()
+			: base(global::App.Settings.Attribute2.Variant4) {
+			base.ExpectedVersion = "効果発動タイミング";
+		}
+
+		public bool Load() {
+			string[] rows;
+			if ((rows = LoadIfCurrent()) == null)
+				return false;
+
+			Items = new List<EffectEntry>();
+			// Starts at 2 because the first two rows of the file are not timing entries; each
+			// later row must hold a tab, or EffectEntry throws.
+			for (int i = 2; i < rows.Length; i++) {
+				EffectEntry entry = new EffectEntry(rows[i]);
+				Items.Add(entry);
+			}
+
+			FilePath = new List<EffectEntry>(this.Items);
+			// Longest query first, so a search over this list meets a longer phrase before any
+			// shorter one contained in it.
+			FilePath.Sort(delegate(EffectEntry x, EffectEntry y) {
+				return y.Info.Query.Length.CompareTo(x.Info.Query.Length);
+			});
+			return true;
+		}
+	}
+}

@@ -1,0 +1,188 @@
+using System.Collections.Generic;
+using System;
+using App.Settings;
+
+namespace Cards
+{
+	/// <summary>
+	/// 特種カード情報
+	/// </summary>
+	class SpecialCardList : CardDataFile, ICatalog
+	{
+		/// <summary>
+		/// 特種カード一覧
+		/// </summary>
+		private List<CardGroup2> _SpecialCards;
+
+		/// <summary>
+		/// 特種カード一覧
+		/// </summary>
+		public List<CardGroup2> SpecialCards
+		{
+			get
+			{
+				return this._SpecialCards;
+			}
+			private set
+			{
+				this._SpecialCards = value;
+			}
+		}
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public SpecialCardList() : base(Attribute2.Variant3)
+		{
+			this.ExpectedVersion = "特種カード名";
+		}
+
+		/// <summary>
+		/// 読出し
+		/// </summary>
+		public bool Load()
+		{
+			// A null result means the file could not be read, and SpecialCards keeps its earlier
+			// list.
+			var values = LoadIfCurrent();
+
+			if (values == null)
+			{
+				return false;
+			}
+
+			this.SpecialCards = new List<CardGroup2>();
+			// The first two lines of the file are skipped as headers, and each later line becomes
+			// one group.
+			for (var i = 2; i < values.Length; i++)
+			{
+				var item = new CardGroup2(values[i]);
+				this.SpecialCards.Add(item);
+			}
+
+			return true;
+		}
+	}
+
+	/// <summary>
+	/// 特殊カード名
+	/// </summary>
+	class CardGroup2
+	{
+		/// <summary>
+		/// 条件
+		/// </summary>
+		public readonly TokenPair[] Pairs;
+
+		/// <summary>
+		/// カード一覧
+		/// </summary>
+		private Card[] _Cards;
+
+		/// <summary>
+		/// カード一覧
+		/// </summary>
+		public Card[] Cards
+		{
+			get
+			{
+				// The matching cards are found on first access and then cached, so changes to the
+				// card list afterwards are not seen.
+				if (this._Cards == null)
+				{
+					Search();
+				}
+
+				return this._Cards;
+			}
+		}
+
+		/// <summary>
+		/// コンストラクタ
+		/// </summary>
+		public CardGroup2(string value)
+		{
+			var list = value.Split('\t');
+
+			// A line with fewer than two tab-separated fields, or with unequal comma counts,
+			// leaves Pairs null.
+			if (list.Length < 2)
+			{
+				return;
+			}
+
+			var c1s = list[0].Split(',');
+			var c2s = list[1].Split(',');
+
+			if (c1s.Length != c2s.Length)
+			{
+				return;
+			}
+
+			this.Pairs = new TokenPair[c1s.Length];
+			for (var i = 0; i < c1s.Length; i++)
+			{
+				this.Pairs[i] = new TokenPair(c1s[i], c2s[i]);
+			}
+		}
+
+		/// <summary>
+		/// カード検索
+		/// </summary>
+		private void Search()
+		{
+			// This goes through CardRepository.Cards, which can load the whole card list and can
+			// also return null.
+			var cards = CardRepository.Cards.Items.FindAll(this.HasSpecialCardName);
+			this._Cards = cards.ToArray();
+		}
+
+		/// <summary>
+		/// 特殊カード名を含むかどうか
+		/// </summary>
+		private bool HasSpecialCardName(Card card)
+		{
+			if (card.Effect == null)
+			{
+				return false;
+			}
+
+			foreach (var ef in card.Effect.Texts)
+			{
+				// A match needs the key wrapped in 「」 brackets, so "「A」" matches key A but a bare
+				// A does not. If Pairs is null, Array.Exists throws.
+				if (Array.Exists(Pairs, (c) => ef.Contains($"「{c.Key}」")))
+				{
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// 条件情報
+		/// </summary>
+		public class TokenPair
+		{
+			/// <summary>
+			/// キー
+			/// </summary>
+			public readonly string Key;
+
+			/// <summary>
+			/// 値
+			/// </summary>
+			public readonly string Value;
+
+			/// <summary>
+			/// コンストラクタ
+			/// </summary>
+			public TokenPair(string cond1, string cond2)
+			{
+				this.Key = cond1;
+				this.Value = cond2;
+			}
+		}
+	}
+}

@@ -1,0 +1,189 @@
+namespace Charting
+{
+    using System.Collections.Generic;
+    using System.Drawing;
+    using System.Drawing.Drawing2D;
+
+    /// <summary>
+    /// Draws average summoning cost against the number of cards in play, with one line each for
+    /// Spirit/Brave and Nexus cards.
+    /// </summary>
+    internal class CostChart
+    {
+        private const int MaxCostLevel = 6;
+        private Pen gridPen = new Pen(Color.LightGray, 0.5f);
+        private Pen linePen = new Pen(Color.Black, 0.5f);
+        private Font labelFont = new Font("ＭＳ ゴシック", 8f);
+        private Brush nexusBrush = Brushes.Red;
+        private Brush spiritBrush = Brushes.Blue;
+        private Brush extraBrush = Brushes.Green;
+        private float[] spiritCosts;
+        private float[] nexusCosts;
+        private float[] extraCosts;
+        /// <summary>
+        /// SetSeries and DrawChart share this lock, so a draw never sees a mix of old and new
+        /// arrays.
+        /// </summary>
+        private object syncRoot = new object();
+
+        public CostChart(int length)
+        {
+            // The length sets the number of x-axis points, labelled 0 to length-1 by DrawGrid.
+            this.spiritCosts = new float[length];
+            this.nexusCosts = new float[length];
+            this.extraCosts = new float[length];
+        }
+
+        /// <summary>
+        /// Stores the given arrays as they are. DrawGrid takes its x-axis point count from
+        /// spiritCosts.
+        /// </summary>
+        public void SetSeries(float[] spiritCosts, float[] nexusCosts, float[] extraCosts)
+        {
+            lock (this.syncRoot)
+            {
+                this.spiritCosts = spiritCosts;
+                this.nexusCosts = nexusCosts;
+                this.extraCosts = extraCosts;
+            }
+        }
+
+        public void DrawChart(Graphics graphics, Rectangle bounds)
+        {
+            lock (this.syncRoot)
+            {
+                graphics.Clear(Color.White);
+                graphics.SmoothingMode = SmoothingMode.AntiAlias;
+                Rectangle rectangle = bounds;
+                // The shift leaves 30 px at the left for the y labels and 20 px at the top for the
+                // title and legend. The width and height cuts leave 10 px at the right and 23 px
+                // below for the x labels. For example, a 454x179 area gives a 414x136 plot.
+                rectangle.Offset(30, 20);
+                rectangle.Width -= 40;
+                rectangle.Height -= 43;
+                this.DrawGrid(graphics, rectangle);
+                // A series whose first value is zero is treated as having no data and is not
+                // drawn.
+                if (this.nexusCosts[0] != 0f)
+                {
+                    this.DrawSeries(graphics, rectangle, this.nexusCosts, this.nexusBrush);
+                }
+                if (this.spiritCosts[0] != 0f)
+                {
+                    this.DrawSeries(graphics, rectangle, this.spiritCosts, this.spiritBrush);
+                }
+            }
+        }
+
+        private void DrawSeries(Graphics graphics, Rectangle bounds, float[] values, Brush brush)
+        {
+            List<PointF> list = new List<PointF>();
+            for (int i = 0; i < values.Length; i++)
+            {
+                // X spreads the points evenly from left to right. Y maps cost 0 to the bottom and
+                // cost 6 to the top. With a height of 136, a cost of 3 lands 68 px down.
+                PointF point = new PointF(
+                    (float)bounds.Width * i / (values.Length - 1),
+                    bounds.Height - (bounds.Height * values[i]) / 6f);
+                point.X += bounds.Left;
+                point.Y += bounds.Top;
+                list.Add(point);
+            }
+            graphics.DrawLines(this.linePen, list.ToArray());
+            foreach (PointF point in list)
+            {
+                graphics.FillEllipse(
+                    brush,
+                    point.X - 3f,
+                    point.Y - 3f,
+                    6f,
+                    6f);
+            }
+        }
+
+        private void DrawGrid(Graphics a, Rectangle b)
+        {
+            for (int i = 0; i < this.spiritCosts.Length; i++)
+            {
+                float x = (float)(b.Width * i / (this.spiritCosts.Length - 1) + b.Left);
+                a.DrawLine(this.gridPen, x, b.Top, x, b.Bottom);
+                string text = i.ToString();
+                SizeF sizeF = a.MeasureString(text, this.labelFont);
+                a.DrawString(text, this.labelFont, Brushes.Black, x - sizeF.Width / 2f, b.Bottom + 2);
+            }
+            // Seven horizontal lines mark costs 0 to 6, which matches the /6 scale in DrawSeries.
+            for (int j = 0; j <= 6; j++)
+            {
+                float y = b.Height - (b.Height * j) / 6 + b.Top;
+                a.DrawLine(this.gridPen, b.Left, y, b.Right, y);
+                string label = j.ToString();
+                SizeF labelSize = a.MeasureString(label, this.labelFont);
+                a.DrawString(label, this.labelFont, Brushes.Black, b.Left - labelSize.Width, y - labelSize.Height / 2f);
+            }
+            a.DrawLine(this.gridPen, b.Left, b.Top, b.Left, b.Bottom);
+            a.DrawLine(this.gridPen, b.Left, b.Bottom, b.Right, b.Bottom);
+            StringFormat format = new StringFormat
+            {
+                Alignment = StringAlignment.Center,
+                LineAlignment = StringAlignment.Center
+            };
+            StringFormat format2 = new StringFormat
+            {
+                Alignment = StringAlignment.Center,
+                LineAlignment = StringAlignment.Center,
+                FormatFlags = StringFormatFlags.DirectionVertical
+            };
+            string s = "展開枚数別平均召喚コスト";
+            SizeF textSize = a.MeasureString(s, this.labelFont);
+            a.DrawString(
+                s,
+                this.labelFont,
+                Brushes.Black,
+                new RectangleF(30 + b.Left, 2f, textSize.Width, textSize.Height),
+                format);
+
+            // Each legend entry starts 10 px after the end of the previous text, so the entries
+            // never overlap.
+            float offset = textSize.Width + 10f;
+
+            s = "●スピリット/ブレイヴ";
+            textSize = a.MeasureString(s, this.labelFont);
+            a.DrawString(
+                s,
+                this.labelFont,
+                this.spiritBrush,
+                new RectangleF(30f + offset + b.Left, 2f, textSize.Width, textSize.Height),
+                format);
+
+            offset += textSize.Width + 10f;
+
+            s = "●ネクサス";
+            textSize = a.MeasureString(s, this.labelFont);
+            a.DrawString(
+                s,
+                this.labelFont,
+                this.nexusBrush,
+                new RectangleF(30f + offset + b.Left, 2f, textSize.Width, textSize.Height),
+                format);
+
+            s = "フィールド展開枚数";
+            textSize = a.MeasureString(s, this.labelFont);
+            a.DrawString(
+                s,
+                this.labelFont,
+                Brushes.Black,
+                new RectangleF(((b.Width / 2) - (textSize.Width / 2f)) + b.Left, b.Bottom + 12, textSize.Width, textSize.Height),
+                format);
+
+            s = "平均召喚コスト";
+            // The zero-width rectangle with vertical direction centres the axis title down the
+            // left margin.
+            a.DrawString(
+                s,
+                this.labelFont,
+                Brushes.Black,
+                new RectangleF(b.Left - 20, b.Top, 0f, b.Height),
+                format2);
+        }
+    }
+}

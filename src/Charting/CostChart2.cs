@@ -1,0 +1,368 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using Cards;
+
+namespace Charting
+{
+	class CostChart2
+	{
+		/// <summary>
+		/// コスト別マスのスピリット・ブレイヴ枚数
+		/// </summary>
+		public class CostEntry
+		{
+
+			/// <summary>
+			/// 枚数
+			/// </summary>
+			public int Quantity = 0;
+
+			private Card.Element2[] cards;
+			/// <summary>
+			/// スピリット・ブレイヴのリスト
+			/// コスト計算の都合上多色対応
+			/// </summary>
+			public Card.Element2[] Cards {
+				get { return cards; }
+				private set { cards = value; }
+			}
+
+
+			/// <summary>
+			/// Duplicate colours are dropped and first-seen order is kept. This order decides the
+			/// left-to-right stripes in DrawFill.
+			/// </summary>
+			public CostEntry( Card.Element2[] colors )
+			{
+				List<Card.Element2> colorList = new List<Card.Element2>();
+
+				foreach ( var item in colors )
+				{
+					if ( colorList.Exists( _ => _ == item )== false )
+					{
+						colorList.Add( item );
+					}
+				}
+
+				this.Cards = colorList.ToArray();
+			}
+
+			/// <summary>
+			/// Colour sets are compared as sets, ignoring order and repeats. For example, {Red,
+			/// Blue} matches {Blue, Red, Red}, but {Red} does not match {Red, Blue}.
+			/// </summary>
+			public bool IsCompatibleWith( Card.Element2[] colors )
+			{
+				if ( Array.Exists( Cards, _ => Array.Exists( colors, _2 => _2 == _ )==false )== true )
+				{
+					return false;
+				}
+
+				if ( Array.Exists( colors, _ => Array.Exists( Cards, _2 => _2 == _ )==false )== true )
+				{
+					return false;
+				}
+
+
+				return true;
+			}
+		}
+
+		private List<CostEntry>[] list = null;
+		private List<CostEntry>[] list_sub = null;
+		private int max_count;
+		private int max_count_2;
+
+		private Pen LinePen = new Pen( Color.LightGray, 0.5f );
+		private Pen DashPen = new Pen( Color.LightGray, 0.5f ) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash };
+		private Pen NumPen = new Pen( Color.Black, 0.5f );
+		private Font text_font = new Font( "ＭＳ ゴシック", 8 );
+
+		private Brush SpiritBrush = Brushes.Red;
+		private Brush BraceBrush = Brushes.Blue;
+
+		private object lock_object = new object();
+
+		/// <summary>
+		/// 全コスト、0とX除くコスト数をセットする
+		/// </summary>
+		/// <param name="cost_size"></param>
+		public CostChart2( int cost_size )
+		{
+			// There is one bucket per cost from 0 to cost_size inclusive, hence the +1.
+			list = new List<CostEntry>[cost_size + 1];
+			list_sub = new List<CostEntry>[cost_size + 1];
+
+			for ( int i = 0; i < cost_size + 1; i++ )
+			{
+				list[i] = new List<CostEntry>();
+				list_sub[i] = new List<CostEntry>();
+			}
+		}
+
+		/// <summary>
+		/// The maxima are recomputed under the same lock Paint uses, so a paint never sees new
+		/// buckets with stale scales.
+		/// </summary>
+		public void SetBuckets( List<CostEntry>[] data1, List<CostEntry>[] data2 )
+		{
+			lock ( lock_object )
+			{
+				list = data1;
+				list_sub = data2;
+
+				max_count = 0;
+				Array.ForEach( data1, _ => AddForMaxCount( _ ) );
+				max_count_2 = 0;
+				Array.ForEach( data2, _ => AddForMaxCount2( _ ) );
+			}
+		}
+
+		/// <summary>
+		/// 描画
+		/// </summary>
+		public void Paint( Graphics grap, Rectangle rect )
+		{
+			lock ( lock_object )
+			{
+				grap.Clear( Color.White );
+
+				// With nothing in the upper chart, the chart stays blank. This also keeps the
+				// divisions below away from zero.
+				if ( max_count == 0 )
+				{
+					return;
+				}
+
+				Rectangle r = rect;
+
+				r.Offset( 30, 20 );
+				r.Width = r.Width - 40;
+				r.Height = r.Height - 43;
+
+				// Integer division happens before the multiply. For example, with a height of 300
+				// and maxima 10 and 5: 300/15 = 20, giving abs = 200 and 20 pixels per card. Any
+				// remainder is left unused at the bottom.
+				float abs = r.Height / ( max_count + max_count_2 ) * max_count;
+				float height = abs / max_count;
+
+				RectangleF r2 = new RectangleF( r.X, r.Top, r.Width, abs );
+
+				//headertext
+				DrawHeaderString( grap, r );
+
+				//罫線描画
+				DrawFrame( grap, r2, max_count, true, height );
+
+				//そしてコストバー描画
+				DrawFill( grap, r2, list, BraceBrush, max_count, height );
+
+
+				// Mirrors about the line at r.Top + abs. A point at y maps to 2(r.Top + abs) − y,
+				// so the second chart reuses the same drawing code but grows downward from the
+				// shared baseline.
+				grap.ScaleTransform( 1, -1 );
+				grap.TranslateTransform( 0, -( r.Top + abs ) * 2 );
+
+				//罫線描画
+				DrawFrame( grap, r2, max_count_2, false, height );
+
+				//そしてコストバー描画
+				DrawFill( grap, r2, list_sub, SpiritBrush, max_count_2, height );
+
+				grap.ResetTransform();
+				DrawFooterString( grap, r2 );
+
+			}
+		}
+
+		/// <summary>
+		/// 横のバー全描画
+		/// </summary>
+		/// <param name="grap"></param>
+		/// <param name="frame"></param>
+		/// <param name="ary"></param>
+		private void DrawFill( Graphics grap, RectangleF frame, List<CostEntry>[] ary, Brush brush, int max_count, float height )
+		{
+			float cost_width = frame.Width / ary.Length;
+
+			for ( int i = 0; i < ary.Length; i++ )
+			{
+				var class_ary = ary[i].ToArray();
+
+				// Each bar keeps 10% of its column width as a gap on either side.
+				float l = cost_width * i + frame.Left + ( cost_width * 0.1f );
+				float r = l + ( cost_width - ( cost_width * 0.2f ) );
+				float top = frame.Bottom;
+
+				foreach ( var item in class_ary )
+				{
+					if ( item.Quantity == 0 )
+					{
+						continue;
+					}
+
+					// Entries are stacked upward from the bottom edge in list order.
+					top -= height * item.Quantity;
+					RectangleF rect = new RectangleF( l, top, r - l, height * item.Quantity );
+
+					if ( item.Cards.Length == 1 )
+					{
+						grap.FillRectangle( Card.BrushFor( item.Cards[0] ), rect );
+					}
+					else if ( rect.Width != 0 && rect.Height != 0 )
+					{
+						// The whole bar is first filled with the last colour, so any rounding gap
+						// at the right edge shows a real colour.
+						grap.FillRectangle( Card.BrushFor( item.Cards[item.Cards.Length - 1] ), rect );
+
+						// n colours need n solid stripes and n−1 blends between them. For example,
+						// 3 colours give 5 stripes of a fifth of the width each.
+						float width2 = rect.Width / ( item.Cards.Length * 2 - 1 );
+
+						//まずは最初
+						var col_1 = item.Cards[0];
+						RectangleF rect_1 = new RectangleF( rect.X, rect.Y, width2, rect.Height );
+
+						grap.FillRectangle( Card.BrushFor( col_1 ), rect_1 );
+						rect_1.X += width2;
+
+						//残り色を描画
+						for ( int j = 1; j < item.Cards.Length; j++ )
+						{
+							var next_col = item.Cards[j];
+							this.DrawLinerGrad( grap, Card.ColorFor( col_1 ), Card.ColorFor( next_col ), rect_1 );
+
+							rect_1.X += width2;
+
+							grap.FillRectangle( Card.BrushFor( next_col ), rect_1 );
+							rect_1.X += width2;
+
+							col_1 = next_col;
+						}
+					}
+
+					grap.DrawRectangle( Pens.DarkGray, rect.X, rect.Y, rect.Width, rect.Height );
+				}
+			}
+		}
+
+		/// <summary>
+		/// グラデーションを描画
+		/// </summary>
+		/// <param name="grap"></param>
+		/// <param name="cl_1"></param>
+		/// <param name="cl_2"></param>
+		/// <param name="rect"></param>
+		private void DrawLinerGrad( Graphics grap, Color cl_1, Color cl_2, RectangleF rect )
+		{
+			using ( var brush = new System.Drawing.Drawing2D.LinearGradientBrush( rect, cl_1, cl_2, System.Drawing.Drawing2D.LinearGradientMode.Horizontal ) )
+			{
+				// TileFlipX keeps the edge pixels of the brush from wrapping to the opposite
+				// colour.
+				brush.WrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipX;
+				grap.FillRectangle( brush, rect );
+			}
+
+		}
+
+		/// <summary>
+		/// 点線テキスト等罫線描画
+		/// </summary>
+		private void DrawFrame( Graphics grap, RectangleF rect, int max, bool is_str, float height )
+		{
+			// Gridlines are drawn every 5 cards, solid on multiples of 10 and dashed otherwise.
+			// Labels appear only on the upper chart, since the lower one is drawn mirrored.
+			for ( int i = 0; i <= max; i += 5 )
+			{
+				float line_height = rect.Bottom - height * i;
+
+				if ( i % 10 == 0 )
+				{
+					grap.DrawLine( LinePen, rect.Left, line_height, rect.Right, line_height );
+				}
+				else
+				{
+					grap.DrawLine( DashPen, rect.Left, line_height, rect.Right, line_height );
+				}
+
+				if ( is_str == true )
+				{
+					var txtsize = grap.MeasureString( i.ToString(), text_font );
+					grap.DrawString( i.ToString(), text_font, Brushes.Black, rect.Left - txtsize.Width, line_height - txtsize.Height / 2 );
+				}
+			}
+		}
+
+		/// <summary>
+		/// フッター部分の描画
+		/// </summary>
+		private void DrawFooterString( Graphics grap, RectangleF rect )
+		{
+			StringFormat stf = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+
+			grap.DrawLine( LinePen, rect.Left, rect.Bottom, rect.Right, rect.Bottom );
+
+			// Footer columns follow list's length, which assumes list_sub has the same number of
+			// cost buckets.
+			var w = rect.Width / list.Length;
+
+			for ( int i = 0; i < list.Length; i++ )
+			{
+				float offset_x2 = w / 2 + w * i + rect.Left;
+				string cost_num = i.ToString();
+
+				grap.DrawString( cost_num, text_font, Brushes.Black, offset_x2, rect.Bottom, stf );
+			}
+		}
+
+		/// <summary>
+		/// ヘッダー部分の描画
+		/// </summary>
+		/// <param name="grap"></param>
+		/// <param name="rect"></param>
+		private void DrawHeaderString( Graphics grap, Rectangle rect )
+		{
+			StringFormat stfheader = new StringFormat() { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
+			StringFormat stfheader2 = new StringFormat() { Alignment = StringAlignment.Far, LineAlignment = StringAlignment.Center };
+			string msg = "コスト別枚数";
+
+			SizeF size = grap.MeasureString( msg, text_font );
+			grap.DrawString( msg, text_font, Brushes.Black, new RectangleF( rect.Left + 30, 2, size.Width, size.Height ), stfheader );
+
+			msg = "スピリット/ブレイヴ";
+
+			grap.DrawString( msg, text_font, Brushes.Black, new RectangleF( rect.Left, rect.Top - 20, rect.Width, 20 ), stfheader2 );
+
+
+			msg = "ネクサス";
+
+			grap.DrawString( msg, text_font, Brushes.Black, new RectangleF( rect.Left, rect.Bottom, rect.Width, 20 ), stfheader2 );
+		}
+
+		/// <summary>
+		/// 最大値設定用
+		/// </summary>
+		/// <param name="list"></param>
+		private void AddForMaxCount( List<CostEntry> list )
+		{
+			Int32 count = 0;
+			list.ForEach( _ => count += _.Quantity );
+
+			max_count = Math.Max( max_count, count );
+		}
+
+		/// <summary>
+		/// 最大値設定用2
+		/// </summary>
+		/// <param name="list"></param>
+		private void AddForMaxCount2( List<CostEntry> list )
+		{
+			Int32 count = 0;
+			list.ForEach( _ => count += _.Quantity );
+
+			max_count_2 = Math.Max( max_count_2, count );
+		}
+	}
+}

@@ -1,0 +1,60 @@
+namespace DataGridCells
+{
+    using App.Favorites;
+    using System;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Checkbox cell showing whether a deck card has a nonzero count.
+    /// </summary>
+    internal class TriStateCheckCell : DataGridViewCheckBoxCell
+    {
+        private DeckCard deckCard;
+
+        public TriStateCheckCell()
+        {
+            base.ValueType = typeof(bool);
+        }
+
+        public void WriteBack()
+        {
+            // Checked writes a count of 1; unchecked writes null, not 0, which clears the count.
+            this.Limit.Count = ((base.Value != null) && ((bool) base.Value)) ? new int?(1) : null;
+        }
+
+        private void OnCostChanged(object A_1, DeckCard.CostChangedEventArgs A_2)
+        {
+            this.UpdateValue();
+        }
+
+        private void UpdateValue()
+        {
+            if (this.Limit.Count.HasValue)
+            {
+                int? nullable = this.Limit.Count;
+                // Only a count of exactly 0 or null shows as unchecked.
+                if ((nullable.GetValueOrDefault() != 0) || !nullable.HasValue)
+                {
+                    base.Value = true;
+                    return;
+                }
+            }
+            base.Value = false;
+        }
+
+        public DeckCard Limit
+        {
+            get
+            {
+                return this.deckCard;
+            }
+            // Unlike NullableIntCell, the old deck card's handler is not detached here.
+            set
+            {
+                this.deckCard = value;
+                this.UpdateValue();
+                this.deckCard.CostChanged += new DeckCard.CostChangedHandler(this.OnCostChanged);
+            }
+        }
+    }
+}

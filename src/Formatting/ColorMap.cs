@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+
+namespace Formatting {
+  internal abstract class ColorMap {
+    private Dictionary<Cards.Card.Element2, string> colorNames;
+    public int CardCount;
+    public int CardTypeCount;
+    public abstract string Localize(string text);
+    public abstract bool IsLoaded();
+    public void LoadColorNames(string text) {
+      // Each line is "color,name"; blank lines and lines without a comma are skipped. A later line
+      // for the same colour overwrites the earlier one.
+      string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+      this.colorNames = new Dictionary<Cards.Card.Element2, string>();
+      foreach (string line in lines) {
+        fields = line.Split(new char[] { ',' });
+        if (2 <= fields.Length) {
+          // Only the first character of a non-mixed field is used; an empty first field throws.
+          Cards.Card.Element2 cost = fields[0] == "混色" ? Cards.Card.Element2.Mixed : Cards.Card.ElementFromChar(fields[0][0]);
+          this.colorNames[cost] = fields[1];
+        }
+      }
+    }
+    public string GetColorName(Cards.Card.Element2[] elements) {
+      string str;
+      // Zero or several elements map to Mixed; an empty array therefore looks up Mixed rather than
+      // failing.
+      Cards.Card.Element2 cost = elements.Length == 1 ? elements[0] : Cards.Card.Element2.Mixed;
+      if (colorNames.TryGetValue(cost, out str)) {
+        return str;
+      }
+      return "未設定の色:" + Cards.Card.ElementsToString(new Cards.Card.Element2[] { cost });
+    }
+    public void LoadCardCounts(string text) {
+      string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+      // Also replaces colorNames with an empty map, so names loaded earlier are lost and
+      // GetColorName then returns the unset text.
+      this.colorNames = new Dictionary<Cards.Card.Element2, string>();
+      foreach (string line in lines) {
+        fields = line.Split(new char[] { ',' });
+        if (2 <= fields.Length) {
+          if (fields[0] == "cardcount") {
+            // int.Parse throws on a non-numeric count.
+            this.CardCount = int.Parse(fields[1]);
+          }
+          if (fields[0] == "cardtypecount") {
+            this.CardTypeCount = int.Parse(fields[1]);
+          }
+        }
+      }
+    }
+  }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace Formatting
+{
+  class TemplateText<T0> : ITextProvider where T0 : ColorMap
+  {
+    #region _プロパティ
+    public string Template;
+    private SectionedTemplate<T0> source;
+    private T0 context;
+    /// <summary>
+    /// Matches "&lt;%key&gt;" placeholders; the key runs up to the first '&gt;' and cannot be
+    /// empty.
+    /// </summary>
+    private static Regex keyPattern = new Regex(@"\<%(?<key>[^\>]+)\>");
+    #endregion
+
+    public TemplateText(string template, SectionedTemplate<T0> source, T0 context)
+    {
+      this.Template = template;
+      this.source = source;
+      this.context = context;
+    }
+
+    public string Render()
+    {
+      string text;
+      // When the context reports not loaded, the whole template renders as empty text instead of
+      // leaving placeholders.
+      if (this.context.IsLoaded())
+      {
+        text = keyPattern.Replace(this.Template, new MatchEvaluator(this.ReplaceKey));
+      }
+      else
+      {
+        text = string.Empty;
+      }
+
+      return text;
+    }
+
+    private string ReplaceKey(Match match)
+    {
+      // Each key is looked up through the source template's Localize, not through the context.
+      string text = this.source.Localize(match.Groups["key"].Value);
+      return text;
+    }
+  }
+}

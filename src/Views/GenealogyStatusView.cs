@@ -1,0 +1,223 @@
+namespace Views
+{
+    using App.Favorites;
+    using Cards;
+    using System;
+    using System.Collections.Generic;
+    using System.ComponentModel;
+    using System.Drawing;
+    using System.Windows.Forms;
+
+    /// <summary>
+    /// Grid of lineage tallies for a deck; the selection is published as distinct records through
+    /// Changed.
+    /// </summary>
+    internal class GenealogyStatusView : UserControl, IEventHandler
+    {
+        private IContainer components;
+        private DataGridView _List;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
+        private DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
+        private DataGridViewTextBoxColumn Column1;
+        private DataGridViewTextBoxColumn Column2;
+        private DataGridViewTextBoxColumn Column3;
+        private bool isUpdating;
+        private CardRecord3[] selectedRecords;
+
+        protected override void Dispose(bool disposing)
+        {
+            if ((disposing && (this.components != null)))
+            {
+                this.components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        private void InitializeComponent()
+        {
+            DataGridViewCellStyle dataGridViewCellStyle1 = new DataGridViewCellStyle();
+            DataGridViewCellStyle dataGridViewCellStyle2 = new DataGridViewCellStyle();
+            DataGridViewCellStyle dataGridViewCellStyle3 = new DataGridViewCellStyle();
+            DataGridViewCellStyle dataGridViewCellStyle4 = new DataGridViewCellStyle();
+            DataGridViewCellStyle dataGridViewCellStyle5 = new DataGridViewCellStyle();
+            this._List = new DataGridView();
+            this.Column1 = new DataGridViewTextBoxColumn();
+            this.Column2 = new DataGridViewTextBoxColumn();
+            this.Column3 = new DataGridViewTextBoxColumn();
+            this.dataGridViewTextBoxColumn1 = new DataGridViewTextBoxColumn();
+            this.dataGridViewTextBoxColumn2 = new DataGridViewTextBoxColumn();
+            ((ISupportInitialize) this._List).BeginInit();
+            base.SuspendLayout();
+            this._List.AllowUserToAddRows = false;
+            this._List.AllowUserToDeleteRows = false;
+            this._List.AllowUserToResizeColumns = false;
+            this._List.AllowUserToResizeRows = false;
+            this._List.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
+            DataGridViewColumnCollection columns = this._List.Columns;
+            DataGridViewColumn[] newColumns = new DataGridViewColumn[] {
+                this.Column1, this.Column2, this.Column3
+             };
+            columns.AddRange(newColumns);
+            this._List.Dock = DockStyle.Fill;
+            this._List.Location = new Point(0, 0);
+            this._List.Name = "_List";
+            this._List.RowHeadersVisible = false;
+            this._List.RowTemplate.Height = 0x15;
+            this._List.Size = new Size(0x22b, 0xea);
+            this._List.TabIndex = 0;
+            this._List.SelectionChanged += new EventHandler(this.OnListSelectionChanged);
+            dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            this.Column1.DefaultCellStyle = dataGridViewCellStyle1;
+            this.Column1.Frozen = true;
+            this.Column1.HeaderText = "系統";
+            this.Column1.Name = "Column1";
+            this.Column1.ReadOnly = true;
+            this.Column1.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.Column1.Width = 40;
+            dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleRight;
+            this.Column2.DefaultCellStyle = dataGridViewCellStyle2;
+            this.Column2.Frozen = true;
+            this.Column2.HeaderText = "枚数";
+            this.Column2.Name = "Column2";
+            this.Column2.ReadOnly = true;
+            this.Column2.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.Column2.Width = 40;
+            dataGridViewCellStyle3.Alignment = DataGridViewContentAlignment.MiddleRight;
+            this.Column3.DefaultCellStyle = dataGridViewCellStyle3;
+            this.Column3.Frozen = true;
+            this.Column3.HeaderText = "関連";
+            this.Column3.Name = "Column3";
+            this.Column3.ReadOnly = true;
+            this.Column3.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.Column3.Width = 40;
+            dataGridViewCellStyle4.Alignment = DataGridViewContentAlignment.MiddleCenter;
+            this.dataGridViewTextBoxColumn1.DefaultCellStyle = dataGridViewCellStyle4;
+            this.dataGridViewTextBoxColumn1.Frozen = true;
+            this.dataGridViewTextBoxColumn1.HeaderText = "系統";
+            this.dataGridViewTextBoxColumn1.Name = "dataGridViewTextBoxColumn1";
+            this.dataGridViewTextBoxColumn1.ReadOnly = true;
+            this.dataGridViewTextBoxColumn1.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.dataGridViewTextBoxColumn1.Width = 40;
+            dataGridViewCellStyle5.Alignment = DataGridViewContentAlignment.MiddleRight;
+            this.dataGridViewTextBoxColumn2.DefaultCellStyle = dataGridViewCellStyle5;
+            this.dataGridViewTextBoxColumn2.Frozen = true;
+            this.dataGridViewTextBoxColumn2.HeaderText = "枚数";
+            this.dataGridViewTextBoxColumn2.Name = "dataGridViewTextBoxColumn2";
+            this.dataGridViewTextBoxColumn2.ReadOnly = true;
+            this.dataGridViewTextBoxColumn2.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.dataGridViewTextBoxColumn2.Width = 40;
+            base.AutoScaleDimensions = new SizeF(6f, 12f);
+            base.AutoScaleMode = AutoScaleMode.Font;
+            base.Controls.Add(this._List);
+            base.Name = "GenealogyStatus";
+            base.Size = new Size(0x22b, 0xea);
+            ((ISupportInitialize) this._List).EndInit();
+            base.ResumeLayout(false);
+        }
+
+        public event EventHandler Changed;
+
+        private void OnChanged(EventArgs e)
+        {
+            if (this.Changed != null)
+            {
+                this.Changed(this, e);
+            }
+        }
+
+        public CardRecord3[] SelectedRecords
+        {
+            get
+            {
+                return this.selectedRecords;
+            }
+            private set
+            {
+                this.selectedRecords = value;
+            }
+        }
+
+        public GenealogyStatusView()
+        {
+            this.InitializeComponent();
+            this.SelectedRecords = new CardRecord3[0];
+        }
+
+        public void Handle(Deck deck)
+        {
+            // Suppresses selection events while rows are rebuilt. UpdateSelection then runs once
+            // at the end, so Changed fires once per rebuild.
+            this.isUpdating = true;
+            this._List.Rows.Clear();
+            foreach (DeckAnalysis.ResourceTally tally in DeckAnalysis.TallyByResource(deck))
+            {
+                int index = this._List.Rows.Add(new CardRow());
+                CardRow row = (CardRow) this._List.Rows[index];
+                row.Bind(tally);
+            }
+            this.isUpdating = false;
+            this.UpdateSelection();
+        }
+
+        private void OnListSelectionChanged(object sender, EventArgs e)
+        {
+            if (this.isUpdating)
+            {
+                return;
+            }
+            this.UpdateSelection();
+        }
+
+        public void UpdateSelection()
+        {
+            List<CardRecord3> list = new List<CardRecord3>();
+            // Several selected cells may lie in the same row; the reference check below keeps each
+            // record once.
+            foreach (DataGridViewCell cell in this._List.SelectedCells)
+            {
+                CardMatcher matcher = new CardMatcher();
+                matcher.Card = ((CardRow) cell.OwningRow).Card;
+                if (list.Exists(new Predicate<CardRecord3>(matcher.Matches)) == false)
+                {
+                    list.Add(matcher.Card);
+                }
+            }
+            this.SelectedRecords = list.ToArray();
+            this.OnChanged(EventArgs.Empty);
+        }
+        private class CardRow : DataGridViewRow
+        {
+            private CardRecord3 card;
+
+            public CardRecord3 Card
+            {
+                get
+                {
+                    return this.card;
+                }
+                private set
+                {
+                    this.card = value;
+                }
+            }
+
+            public void Bind(DeckAnalysis.ResourceTally tally)
+            {
+                Card = tally.Record;
+                base.Cells[0].Value = tally.Record.Keyword;
+                base.Cells[1].Value = tally.Score;
+                // A zero total shows as an empty cell instead of 0.
+                base.Cells[2].Value = (tally.Total == 0) ? null : ((object) tally.Total);
+            }
+        }
+        private sealed class CardMatcher
+        {
+            public CardRecord3 Card;
+
+            public bool Matches(CardRecord3 record)
+            {
+                return (object) record == (object) this.Card;
+            }
+        }
+    }
+}

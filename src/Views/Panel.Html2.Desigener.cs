@@ -1,0 +1,102 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace Views
+{
+    /// <summary>
+    /// カードのHTMLコードを表示するユーザーコントロール
+    /// </summary>
+    partial class HtmlSourcePanel : UserControl
+    {
+        /// <summary>
+        /// Required method for Designer support - do not modify
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void DesignerBricks()
+        {
+            this._ToClipBord = new System.Windows.Forms.Button();
+            this._HtmlCode = new System.Windows.Forms.TextBox();
+            // panel4 and label5 are locals, so nothing outside this method can reach them after
+            // construction.
+            Panel panel4 = new System.Windows.Forms.Panel();
+            Label label5;
+            // Layout stays suspended while children are added and docked. It resumes at the end,
+            // so only one layout pass runs.
+            panel4.SuspendLayout();
+            this.SuspendLayout();
+            // 
+            // panel4
+            // 
+            panel4.Controls.Add(this._ToClipBord);
+            label5 = new System.Windows.Forms.Label();
+            panel4.Controls.Add(label5);
+            panel4.Dock = System.Windows.Forms.DockStyle.Top;
+            panel4.Location = new System.Drawing.Point(0, 0);
+            panel4.Name = "panel4";
+            panel4.Size = new System.Drawing.Size(511, 21);
+            panel4.TabIndex = 11;
+            // 
+            // _ToClipBord
+            // 
+            this._ToClipBord.Dock = System.Windows.Forms.DockStyle.Right;
+            // Dock Right overrides this location. The value agrees with it anyway: 511 - 97 = 414.
+            this._ToClipBord.Location = new System.Drawing.Point(414, 0);
+            this._ToClipBord.Name = "_ToClipbord";
+            this._ToClipBord.Size = new System.Drawing.Size(97, 21);
+            this._ToClipBord.TabIndex = 8;
+            this._ToClipBord.Text = "クリップボードへ";
+            this._ToClipBord.UseVisualStyleBackColor = true;
+            // The button is wired to the copy handler here, so renaming the handler means changing
+            // both files.
+            this._ToClipBord.Click += new System.EventHandler(this.__IndicateFromOutsideToStop);
+            // 
+            // label5
+            // 
+            label5.AutoSize = true;
+            label5.Font = new System.Drawing.Font("ＭＳ Ｐゴシック", 11.25F, System.Drawing.FontStyle.Regular, GraphicsUnit.Point, ((byte)(128)));
+            label5.Location = new System.Drawing.Point(3, 3);
+            label5.Name = "label5";
+            label5.Size = new System.Drawing.Size(115, 15);
+            label5.TabIndex = 6;
+            label5.Text = "Web公開用コード";
+            // 
+            // _HtmlCode
+            // 
+            this._HtmlCode.BackColor = System.Drawing.SystemColors.Window;
+            this._HtmlCode.Dock = System.Windows.Forms.DockStyle.Fill;
+            this._HtmlCode.Font = new System.Drawing.Font("ＭＳ ゴシック", 9F, System.Drawing.FontStyle.Regular, GraphicsUnit.Point, ((byte)(128)));
+            // y = 21 matches panel4's height. With Dock Fill the box takes the remaining 245 - 21
+            // = 224 pixels.
+            this._HtmlCode.Location = new System.Drawing.Point(0, 21);
+            this._HtmlCode.Multiline = true;
+            this._HtmlCode.Name = "_HtmlCode";
+            // ReadOnly with WordWrap off keeps each HTML line intact and unedited before copying.
+            this._HtmlCode.ReadOnly = true;
+            this._HtmlCode.ScrollBars = System.Windows.Forms.ScrollBars.Both;
+            this._HtmlCode.Size = new System.Drawing.Size(511, 224);
+            this._HtmlCode.TabIndex = 10;
+            this._HtmlCode.WordWrap = false;
+
+            // 
+            // HtmlStatus
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+            this.Controls.Add(this._HtmlCode);
+            // Add order matters for docking. panel4, added last, is docked first and claims the
+            // top strip; the Fill textbox gets what remains.
+            this.Controls.Add(panel4);
+            // This name differs from the class name. It is only the control's identifier.
+            this.Name = "HtmlStatus";
+            this.Size = new System.Drawing.Size(511, 245);
+
+            panel4.ResumeLayout(false);
+            panel4.PerformLayout();
+            this.ResumeLayout(false);
+            this.PerformLayout();
+
+        }
+    }
+}
