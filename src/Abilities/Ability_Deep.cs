@@ -94,7 +94,7 @@ namespace Abilities
         {
             #region パターン配置を作る
 
-            var found = global::App.Settings.CardRepository.Cards.All.FindAll(this.IsMatch);
+            var found = global::App.Settings.CardRepository.Cards.Items.FindAll(this.IsMatch);
             matchingCards = found.ToArray();
             #endregion
 

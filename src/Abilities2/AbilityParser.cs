@@ -32,7 +32,7 @@ namespace Abilities2
             Table = new List<CardEntry>();
 
             // 起動時に、全てのアビリティ文字列をテーブルに放り込み
-            foreach (var card in global::App.Settings.CardRepository.Cards.All)
+            foreach (var card in global::App.Settings.CardRepository.Cards.Items)
             {
                 if (card.Effect != null)
                 {
@@ -104,7 +104,7 @@ namespace Abilities2
             // The result is mapped back to the master card list, so a card with several matching
             // texts is listed once, in master-list order.
             List<CardEntry> found = root.Apply(Table);
-            this.Matches = global::App.Settings.CardRepository.Cards.All.FindAll(delegate(Cards.Card card)
+            this.Matches = global::App.Settings.CardRepository.Cards.Items.FindAll(delegate(Cards.Card card)
             {
                 return found.Exists(delegate(CardEntry entry)
                 {

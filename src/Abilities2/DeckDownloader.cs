@@ -41,7 +41,7 @@ namespace Abilities2
             for (Match match = regex.Match(site); match.Success; match = match.NextMatch())
             {
                 // コードに一致するカードを探す
-                Card card = CardRepository.CardRepository2.Cards.Find(u => u.FullName == match.Groups["code"].Value);
+                Card card = CardRepository.Cards.Items.Find(u => u.FullName == match.Groups["code"].Value);
                 // A code with no known card is still kept, with zero copies and the matched text,
                 // so it stays visible.
                 if (card == null)

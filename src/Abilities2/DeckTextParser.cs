@@ -27,7 +27,7 @@ namespace Abilities2
             {
                 // 一行のデッキリストを作成する
                 ReadingResolver resolver = new ReadingResolver(s, false, false);
-                this.Entries.Add(new DeckEntry(resolver.Cards, s, resolver.Count));
+                this.Entries.Add(new DeckEntry(resolver.Matches, s, resolver.Count));
             }
         }
     }

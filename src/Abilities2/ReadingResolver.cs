@@ -106,7 +106,7 @@ namespace Abilities2
         void m_sort()
         {
             System.Collections.Generic.List<Candidate> list1
-                = global::App.Settings.CardRepository.Cards.a.ConvertAll<Candidate>(m_createSortCandidate);
+                = global::App.Settings.CardRepository.Cards.Items.ConvertAll<Candidate>(m_createSortCandidate);
             System.Collections.Generic.List<Candidate> list = list1;
             // Candidates whose constructor nulled Card did not qualify and are dropped here.
             list = list.FindAll(m_isFirstSortCanditate);
@@ -219,7 +219,7 @@ namespace Abilities2
                 int cc = 0;
                 // The label option chooses which reading string of the card is compared against
                 // the query.
-                string findwrd = codeSortLabel ? this.Card.RelatedCards : this.Card.SameNameCards;
+                string findwrd = codeSortLabel ? this.Card.AlternateTitleKana : this.Card.TitleKana;
                 m_addData(findwrd, query, ref aa, ref bb, ref cc);
                 // The streak stored while scanning is the longest run before a miss; the final run
                 // and a +1 offset are added here.
@@ -232,7 +232,7 @@ namespace Abilities2
                 {
                     foreach (global::Cards.Card.CardType2 cardType in global::Cards.Card.CardTypeOrder())
                     {
-                        string bfRes = global::Cards.Card.b(cardType);
+                        string bfRes = global::Cards.Card.CardTypeName(cardType);
                         if (query.Contains(bfRes))
                         {
                             if (this.Misses <= bfRes.Length)

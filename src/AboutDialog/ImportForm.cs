@@ -196,12 +196,12 @@ namespace AboutDialog
 
 			foreach ( DeckEntryBase.DeckEntry item in Analysis.Entries )
 			{
-				HighlightItem baselist = new HighlightItem( item.Name );
+				HighlightItem baselist = new HighlightItem( item.Text );
 				this._BaseList.Items.Add( baselist );
 
 				// Rows are added to both lists in the same order. UpdateHighlight relies on this
 				// to pair a row with its source line by index.
-				ImportItem importlist = new ImportItem( item.Cards, item.Quantity );//取り込んだ行の列
+				ImportItem importlist = new ImportItem( item.Cards, item.Count );//取り込んだ行の列
 				this._ImportList.Items.Add( importlist );
 
 				this.UpdateHighlight( importlist );
@@ -249,7 +249,7 @@ namespace AboutDialog
 			{
 				if ( item.Card != null )
 				{
-					this.Cards.Find( _ => _.Card == item.Card.Card ).Count = item.Card.Count;
+					this.Cards.Find( _ => _.Card == item.Card.Card ).Quantity = item.Card.Quantity;
 				}
 			}
 
@@ -435,14 +435,14 @@ namespace AboutDialog
 				{
 					DeckCard nextInfo = new DeckCard( info.Card );
 
-					nextInfo.Count = this.quantity;
+					nextInfo.Quantity = this.quantity;
 
 					this.Card = nextInfo;
 
-					this.HasNext = info.Next;
+					this.HasNext = info.IsPartial;
 
 					Text = Card.Card.Title;
-					this.SubItems[1].Text = Card.Count.Value.ToString() + "枚";
+					this.SubItems[1].Text = Card.Quantity.Value.ToString() + "枚";
 				}
 
 				this.List.Enqueue( info );

@@ -11,6 +11,7 @@ using CardBrowser;
 using Cards;
 using Configuration;
 using Views;
+using CardList = CardBrowser.CardList;
 
 namespace AboutDialog {
 	// 構築画面
@@ -35,15 +36,15 @@ namespace AboutDialog {
 		private CardUpdatePanel _Version;
 		private ExternalLinkLabel _CardLink2;
 		private DeckStatus _DeckStatus;
-		private CustomTabControl _StatusTab2;
-		private CustomTabControl _StatusTab1;
-		private DeckHtmlStatusControl _HtmlStatus;
-		private CustomTabControl _MainTab;
+		private SettingsTabControl _StatusTab2;
+		private SettingsTabControl _StatusTab1;
+		private HtmlCodePanel _HtmlStatus;
+		private SettingsTabControl _MainTab;
 		private ColumnSelector _ColumnSelector;
 		private Button _Copy;
 		private ExternalLinkLabel _CardLink3;
 		private ExternalLinkLabel _CardLink4;
-		private CardHtmlStatusControl _CardHtmlStatus;
+		private HtmlSourcePanel _CardHtmlStatus;
 		private TabPage tabPage11;
 		private ReserveStatusControl _ReserveStatus;
 		private CheckBox _KanaEnable;
@@ -52,10 +53,10 @@ namespace AboutDialog {
 		private Button _Print3;
 		private AbilityStatusControl _AbilityStatus;
 		private GenealogyStatusView _GenealogyStatus;
-		private DeckGraphControl _DeckGraph;
+		private DeckGraphPanel _DeckGraph;
 		private Button _Import;
 		private ExternalLinkLabel _CardLink6;
-		private DrawStatusControl _DrawStatus;
+		private DrawStatusView _DrawStatus;
 		private ContainerPanel _ColumnSelectorOwner1;
 		private ContainerPanel _ColumnSelectorOwner2;
 		private ProbabilityGraphControl _ProbabilityGraph;
@@ -88,7 +89,7 @@ namespace AboutDialog {
 			this._CardList.LoadCards();
 			// Unsubscribed nowhere in the code here, so each window stays reachable from the
 			// static store after it closes.
-			CardInventory.ReserveStore.Changed += new EventHandler( this._ReserveChangedEvent );
+			CardInventory.Instance.Changed += new EventHandler( this._ReserveChangedEvent );
 
 			// 保持数表示する
 			this.RefreshReserveCount();
@@ -100,7 +101,7 @@ namespace AboutDialog {
 
 		// 保持情報の表示
 		private void RefreshReserveCount() {
-			this._ReserveCountLabel.Text = string.Format( "保有数 {0}枚", CardInventory.ReserveStore.OwnedCards.TotalCount().ToString() );
+			this._ReserveCountLabel.Text = string.Format( "保有数 {0}枚", CardInventory.Instance.OwnedCards.TotalCount().ToString() );
 		}
 
 		// 保持情報の変更時
@@ -145,14 +146,14 @@ namespace AboutDialog {
 			DeckFile SaveFile = new DeckFile( this.FilePath_ );
 			// The deck title text is stored in the Author field.
 			SaveFile.Author = this._Title.Text;
-			SaveFile.Memo = this._Memo.Text;
+			SaveFile.Comment = this._Memo.Text;
 			SaveFile.Decks = this._CardList.GetCardLists();
-			SaveFile.ColumnSettings = this._CardList.GetColumnSettings();
+			SaveFile.Counts = this._CardList.GetColumnSettings();
 			SaveFile.Save();
 
 			// 保持更新
-			CardInventory.ReserveStore.PromptSave();
-			FavoritesSaver.DeckSession.SaveIfDirty();
+			CardInventory.Instance.PromptSave();
+			FavoritesSaver.Instance.SaveIfDirty();
 
 			// 変更フラグを下げる
 			this._CardList.IsChanged = false;
@@ -266,15 +267,15 @@ namespace AboutDialog {
 		// 列の選択
 		private void _CardList_ColumnClicked( object sender, CardList.IndexArgs e ) {
 			Deck Copy = this._CardList.GetDeck( e.Index );
-			this._StatusTab1.SetDeck( Copy );
-			this._StatusTab2.SetDeck( Copy );
+			this._StatusTab1.ApplySettings( Copy );
+			this._StatusTab2.ApplySettings( Copy );
 		}
 
 		// 列番号の変更
 		private void _CardList_ColumnIndexChanged( object sender, CardList.ColumnIndexArgs e ) {
 			Deck Copy = this._CardList.GetDeck( e.Index );
-			this._StatusTab1.SetDeck( Copy );
-			this._StatusTab2.SetDeck( Copy );
+			this._StatusTab1.ApplySettings( Copy );
+			this._StatusTab2.ApplySettings( Copy );
 		}
 
 		// カード選択
@@ -308,7 +309,7 @@ namespace AboutDialog {
 		}
 
 		// 確率計算からのカード選択
-		private void _DrawStatus_CardSelected( object sender, DrawStatusControl.ProbabilityArgs e ) {
+		private void _DrawStatus_CardSelected( object sender, DrawStatusView.CardSelectedArgs e ) {
 			this.ShowCard( e.Card );
 		}
 
@@ -320,17 +321,17 @@ namespace AboutDialog {
 			this._CardLink3.Card = Card;
 			this._CardLink4.Card = Card;
 			this._CardLink6.Card = Card;
-			this._CardHtmlStatus.SetCard( Card );
+			this._CardHtmlStatus.SetSource( Card );
 			this._CardExtraStatus.ShowCard( Card );
-			this._ImagePanel.SetCard( Card );
+			this._ImagePanel.SetSource( Card );
 		}
 
 		// 編集列 選択式の変更時
 		private void _ColumnSelector_IndexChanged( object sender, ColumnSelector.IndexChangedEventArgs e ) {
 			Deck Copy = this._CardList.GetDeckByNumber( e.ColumnIndex );
-			this._MainTab.SetDeck( Copy );
-			this._StatusTab1.SetDeck( Copy );
-			this._StatusTab2.SetDeck( Copy );
+			this._MainTab.ApplySettings( Copy );
+			this._StatusTab1.ApplySettings( Copy );
+			this._StatusTab2.ApplySettings( Copy );
 		}
 
 		// かな表示チェックボックス
@@ -419,7 +420,7 @@ namespace AboutDialog {
 			if ( Ret != DialogResult.OK ) {
 				return;
 			}
-			Deck ImportedDeck = Form.ImportedDeck;
+			Deck ImportedDeck = Form.Cards;
 
 			// 選択されているデッキのコーナーに追加
 			CardList Me;
@@ -460,7 +461,7 @@ namespace AboutDialog {
 			System.Windows.Forms.Label label2;
 			System.Windows.Forms.Panel panel2;
 			Views.FlaggedTabPage tabPage2;
-			Views.ColorStatusControl _ColorStatus;
+			Views.ColorStatusPanel _ColorStatus;
 			Views.FlaggedTabPage tabPage3;
 			Views.CostStatusControl _CostStatus;
 			Views.FlaggedTabPage tabPage6;
@@ -497,12 +498,12 @@ namespace AboutDialog {
 			this._Save = new System.Windows.Forms.Button();
 			this._Title = new System.Windows.Forms.TextBox();
 			this._AddNewColumn = new System.Windows.Forms.Button();
-			this._StatusTab1 = new Views.CustomTabControl();
-			this._HtmlStatus = new Views.DeckHtmlStatusControl();
-			this._CardHtmlStatus = new Views.CardHtmlStatusControl();
+			this._StatusTab1 = new Views.SettingsTabControl();
+			this._HtmlStatus = new Views.HtmlCodePanel();
+			this._CardHtmlStatus = new Views.HtmlSourcePanel();
 			this.tabPage13 = new System.Windows.Forms.TabPage();
 			this._CardExtraStatus = new Views.CardExtraStatus();
-			this._StatusTab2 = new Views.CustomTabControl();
+			this._StatusTab2 = new Views.SettingsTabControl();
 			this._GenealogyStatus = new Views.GenealogyStatusView();
 			this._AbilityStatus = new Views.AbilityStatusControl();
 			this._Splitter2 = new System.Windows.Forms.Splitter();
@@ -516,7 +517,7 @@ namespace AboutDialog {
 			this._ImagePanelSplitter = new System.Windows.Forms.Splitter();
 			this._ImagePanel = new App.Images.ImagePanel();
 			this._CardList = new CardBrowser.CardList();
-			this._DeckGraph = new Views.DeckGraphControl();
+			this._DeckGraph = new Views.DeckGraphPanel();
 			this._Memo = new System.Windows.Forms.TextBox();
 			this._DeckStatus = new Views.DeckStatus();
 			this._ActionButton = new System.Windows.Forms.Button();
@@ -524,20 +525,20 @@ namespace AboutDialog {
 			this._ColumnSelectorOwner1 = new CardBrowser.ContainerPanel();
 			this._ColumnSelector = new CardBrowser.ColumnSelector();
 			this._ProbabilityGraph = new Views.ProbabilityGraphControl();
-			this._DrawStatus = new Views.DrawStatusControl();
+			this._DrawStatus = new Views.DrawStatusView();
 			this._ColumnSelectorOwner2 = new CardBrowser.ContainerPanel();
 			this._Version = new CardBrowser.CardUpdatePanel();
 			this._Splitter1 = new System.Windows.Forms.Splitter();
 			this._ReserveCountLabel = new System.Windows.Forms.Label();
 			this.toolTip1 = new System.Windows.Forms.ToolTip( this.components );
-			this._MainTab = new Views.CustomTabControl();
+			this._MainTab = new Views.SettingsTabControl();
 			this.tabPage11 = new System.Windows.Forms.TabPage();
 			this._ReserveStatus = new Views.ReserveStatusControl();
 			panel1 = new System.Windows.Forms.Panel();
 			label2 = new System.Windows.Forms.Label();
 			panel2 = new System.Windows.Forms.Panel();
 			tabPage2 = new Views.FlaggedTabPage();
-			_ColorStatus = new Views.ColorStatusControl();
+			_ColorStatus = new Views.ColorStatusPanel();
 			tabPage3 = new Views.FlaggedTabPage();
 			_CostStatus = new Views.CostStatusControl();
 			tabPage6 = new Views.FlaggedTabPage();
@@ -724,7 +725,7 @@ namespace AboutDialog {
 			// 
 			// _StatusTab1
 			// 
-			this._StatusTab1.Selector = null;
+			this._StatusTab1.Host = null;
 			this._StatusTab1.Controls.Add( tabPage2 );
 			this._StatusTab1.Controls.Add( tabPage3 );
 			this._StatusTab1.Controls.Add( tabPage6 );
@@ -857,7 +858,7 @@ namespace AboutDialog {
 			// 
 			// _StatusTab2
 			// 
-			this._StatusTab2.Selector = null;
+			this._StatusTab2.Host = null;
 			this._StatusTab2.Controls.Add( tabPage4 );
 			this._StatusTab2.Controls.Add( tabPage5 );
 			this._StatusTab2.Dock = System.Windows.Forms.DockStyle.Right;
@@ -978,7 +979,7 @@ namespace AboutDialog {
 			this._CardLink1.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
 			this._CardLink1.AutoSize = true;
 			this._CardLink1.Card = null;
-			this._CardLink1.Target = CardBrowser.ExternalLinkLabel.LinkTarget.Reading;
+			this._CardLink1.CardLinkTarget = CardBrowser.ExternalLinkLabel.LinkTarget.Reading;
 			this._CardLink1.Location = new System.Drawing.Point( 377, 4 );
 			this._CardLink1.Name = "_CardLink1";
 			this._CardLink1.Size = new System.Drawing.Size( 26, 12 );
@@ -992,7 +993,7 @@ namespace AboutDialog {
 			this._CardLink4.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
 			this._CardLink4.AutoSize = true;
 			this._CardLink4.Card = null;
-			this._CardLink4.Target = CardBrowser.ExternalLinkLabel.LinkTarget.Discussion;
+			this._CardLink4.CardLinkTarget = CardBrowser.ExternalLinkLabel.LinkTarget.Discussion;
 			this._CardLink4.Location = new System.Drawing.Point( 250, 4 );
 			this._CardLink4.Name = "_CardLink4";
 			this._CardLink4.Size = new System.Drawing.Size( 40, 12 );
@@ -1006,7 +1007,7 @@ namespace AboutDialog {
 			this._CardLink2.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
 			this._CardLink2.AutoSize = true;
 			this._CardLink2.Card = null;
-			this._CardLink2.Target = CardBrowser.ExternalLinkLabel.LinkTarget.Rules;
+			this._CardLink2.CardLinkTarget = CardBrowser.ExternalLinkLabel.LinkTarget.Rules;
 			this._CardLink2.Location = new System.Drawing.Point( 345, 4 );
 			this._CardLink2.Name = "_CardLink2";
 			this._CardLink2.Size = new System.Drawing.Size( 28, 12 );
@@ -1020,7 +1021,7 @@ namespace AboutDialog {
 			this._CardLink3.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
 			this._CardLink3.AutoSize = true;
 			this._CardLink3.Card = null;
-			this._CardLink3.Target = CardBrowser.ExternalLinkLabel.LinkTarget.RandomCard;
+			this._CardLink3.CardLinkTarget = CardBrowser.ExternalLinkLabel.LinkTarget.RandomCard;
 			this._CardLink3.Location = new System.Drawing.Point( 296, 4 );
 			this._CardLink3.Name = "_CardLink3";
 			this._CardLink3.Size = new System.Drawing.Size( 43, 12 );
@@ -1034,7 +1035,7 @@ namespace AboutDialog {
 			this._CardLink6.Anchor = ( ( System.Windows.Forms.AnchorStyles )( ( System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right ) ) );
 			this._CardLink6.AutoSize = true;
 			this._CardLink6.Card = null;
-			this._CardLink6.Target = CardBrowser.ExternalLinkLabel.LinkTarget.LatestSet;
+			this._CardLink6.CardLinkTarget = CardBrowser.ExternalLinkLabel.LinkTarget.LatestSet;
 			this._CardLink6.Location = new System.Drawing.Point( 407, 4 );
 			this._CardLink6.Name = "_CardLink6";
 			this._CardLink6.Size = new System.Drawing.Size( 29, 12 );
@@ -1294,7 +1295,7 @@ namespace AboutDialog {
 			this._DrawStatus.Name = "_DrawStatus";
 			this._DrawStatus.Size = new System.Drawing.Size( 592, 290 );
 			this._DrawStatus.TabIndex = 0;
-			this._DrawStatus.CardSelected += new Views.DrawStatusControl.DrawStatusHandler( this._DrawStatus_CardSelected );
+			this._DrawStatus.CardSelected += new Views.DrawStatusView.CardSelectedHandler( this._DrawStatus_CardSelected );
 			// 
 			// panel10
 			// 
@@ -1362,7 +1363,7 @@ namespace AboutDialog {
 			// 
 			// _MainTab
 			// 
-			this._MainTab.Selector = null;
+			this._MainTab.Host = null;
 			this._MainTab.Controls.Add( tabPage1 );
 			this._MainTab.Controls.Add( tabPage7 );
 			this._MainTab.Controls.Add( tabPage12 );

@@ -508,6 +508,21 @@ namespace App.Printing2
             this.stateBinder.TrackBindable(this);
         }
 
+        /// <summary>
+        /// 倍率を指定した場合のみ、その倍率を復元します。(0 = 自動)
+        /// </summary>
+        public void Restore(global::Configuration.SettingsBinder binder)
+        {
+            double zoom = (double)binder.LoadMember(typeof(double), "Zoom", 0.0);
+            if (zoom > 0)
+                this.PrintPreviewControl.Zoom = zoom;
+        }
+
+        public void Apply(global::Configuration.SettingsBinder binder)
+        {
+            binder.SaveMember<double>("Zoom", this.PrintPreviewControl.AutoZoom ? 0.0 : this.PrintPreviewControl.Zoom, 0.0);
+        }
+
         #endregion
     }
 }
@@ -917,7 +932,43 @@ namespace App.Settings
             private set;
         }
 
+        /// <summary>
+        /// 一覧のカラムを表示項目設定に登録し (初回はセーブ内容を読込)、表示状態を設定に合わせます。
+        /// </summary>
+        public void ApplyColumns(System.Windows.Forms.DataGridViewColumn[] columns)
+        {
+            for (int i = 0; i < columns.Length; i++)
+            {
+                CardSetting setting;
+
+                if (!this.Columns.TryGetValue(columns[i].HeaderText, out setting))
+                {
+                    setting = new CardSetting();
+                    setting.Name = columns[i].HeaderText;
+                    setting.Order = i;
+                    this.dataStorage.LoadSettings(setting, "UserSetting_" + setting.Name);
+                    this.Columns.Add(setting.Name, setting);
+                }
+
+                columns[i].Visible = setting.Selected;
+            }
+        }
+
         #endregion
+
+        /// <summary>
+        /// ユーザ設定をセーブし、変更を通知します。
+        /// </summary>
+        public void Save()
+        {
+            // 既定値 (表示) のカラムはキーの削除のみでファイルに書かれないため、学年の保存より先に行う
+            foreach (CardSetting setting in this.Columns.Values)
+                this.dataStorage.SaveSettings(setting, "UserSetting_" + setting.Name);
+
+            this.dataStorage.SaveSettings(this, "UserSetting");
+
+            this.OnChanged(System.EventArgs.Empty);
+        }
 
         #endregion
     }
@@ -945,7 +996,7 @@ namespace App.Settings
             this.Columns =
                 new Dictionary<string, CardSetting>();
 
-            this.dataStorage.Register(this, "UserSetting");
+            this.dataStorage.LoadSettings(this, "UserSetting");
         }
 
         #endregion
@@ -964,6 +1015,7 @@ namespace App.Settings
             /// <summary>
             /// 表示対象として選択されているかどうか
             /// </summary>
+            [global::Configuration.Persist("Selected", true)]
             public bool Selected;
             /// <summary>
             /// 表示順位
@@ -1012,7 +1064,7 @@ namespace App.Furigana
         public FuriganaAnnotator()
             : base(global::App.Settings.Attribute2.Variant6)
         {
-            this.ExpectedVersion = "読み仮名";
+            this.Title = "読み仮名";
         }
 
         #endregion
@@ -1330,7 +1382,7 @@ namespace App.Favorites
             {
                 // Always writes to the path for ToggleState.On, as a single-deck file with no
                 // indexes.
-                var created = new DeckFile(global::App.Settings.AppPaths.GetPath(
+                var created = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(
                     global::App.Settings.ToggleState.On));
 
                 file = created;
@@ -1343,7 +1395,7 @@ namespace App.Favorites
                 target.Decks = decks;
             }
 
-            file.Indexes = new int[] { };
+            file.Counts = new int[] { };
 
             file.Save();
 
@@ -1362,6 +1414,25 @@ namespace App.Favorites
             this.OnChanged(EventArgs.Empty);
 
             this.IsDirty = true;
+        }
+
+        #endregion
+
+        #region コンストラクタ //
+
+        /// <summary>
+        /// お気に入りファイル (user/favorites.txt) を読み込む
+        /// </summary>
+        private FavoritesSaver()
+        {
+            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.On);
+            var file = new DeckFile(path);
+            file.Decks = new Deck[0];
+            if (System.IO.File.Exists(path))
+                file.Load();
+            this.Store = file.Decks.Length != 0 ? file.Decks[0] : new Deck();
+            foreach (var item in this.Store)
+                item.CostChanged += this.OnCostChanged;
         }
 
         #endregion

@@ -1042,14 +1042,14 @@ private Card[] selectedCards;
 private System.Timers.Timer refreshTimer;
 
 public event EventHandler Changed;
-public event IndexHandler CodeColumnMenu;
+public event IndexHandler ColumnClicked;
 public event ColumnIndexHandler ColumnIndexChanged;
 public event CardSelectedHandler CardSelected;
-public event IndexHandler GenealogyColumnMenu;
-public event IndexHandler NumericColumnMenu;
+public event IndexHandler ColumnAdded;
+public event IndexHandler ColumnRemoved;
 public event TextHandler TextDropped;
 
-public bool Modified {
+public bool IsChanged {
   get { return modified; }
   set {
     if (modified != value) {
@@ -1102,11 +1102,11 @@ public CardList() {
   AppServices.Settings.Changed += OnSettingsChanged;
   filterStrip = new FilterStripManager(_ToolStripContainer.BottomToolStripPanel);
   filterStrip.Changed += OnFilterStripChanged;
-  filterStrip.Applied += OnFilterStripApplied;
+  filterStrip.AllClear += OnFilterStripApplied;
   InitializeFilterButtons();
   // The block icon list needs the repository; without it the combo stays empty and IsReady stays
   // false.
-  if (CardRepository.Instance != null) {
+  if (CardRepository.Cards != null) {
     _BlockIconSelect.PopulateBlockIcons();
   }
 }
@@ -1293,7 +1293,7 @@ private void ApplyColumnVisibility(List<DataGridViewColumn> hiddenColumns, Filte
     bool flag = true;
     UserSettings.CardSetting setting;
 
-    if (AppServices.Settings.ColumnSettings.TryGetValue(column.HeaderText, out setting)) {
+    if (AppServices.Settings.Columns.TryGetValue(column.HeaderText, out setting)) {
       flag = setting.Selected;
     }
 
@@ -1302,13 +1302,13 @@ private void ApplyColumnVisibility(List<DataGridViewColumn> hiddenColumns, Filte
     column.Visible = hiddenColumns.Exists(c => c == column) ? false : flag;
   }
 
-  // The strip's updating state is read before and after CurrentGroup is set; filtering runs only
-  // when neither read reports an update in progress.
-  bool updating = this.filterStrip.IsUpdating;
+  // The strip's open state is read before and after NameFilterMode is set; filtering runs only
+  // when neither read finds an open strip (an open strip filters through AllClear).
+  bool updating = this.filterStrip.HasFilter;
 
-  this.filterStrip.CurrentGroup = filter;
+  this.filterStrip.NameFilterMode = filter;
 
-  if (!updating && !this.filterStrip.IsUpdating) {
+  if (!updating && !this.filterStrip.HasFilter) {
     this.ApplyFilter(null, null);
   }
 }
@@ -1319,9 +1319,9 @@ private void OnChanged(EventArgs e) {
   }
 }
 
-private void OnCodeColumnMenu(IndexArgs e) {
-  if (CodeColumnMenu != null) {
-    CodeColumnMenu(this, e);
+private void OnColumnClicked(IndexArgs e) {
+  if (ColumnClicked != null) {
+    ColumnClicked(this, e);
   }
 }
 
@@ -1337,15 +1337,15 @@ private void OnCardSelected(CardArgs e) {
   }
 }
 
-private void OnGenealogyColumnMenu(IndexArgs e) {
-  if (GenealogyColumnMenu != null) {
-    GenealogyColumnMenu(this, e);
+private void OnColumnAdded(IndexArgs e) {
+  if (ColumnAdded != null) {
+    ColumnAdded(this, e);
   }
 }
 
-private void OnNumericColumnMenu(IndexArgs e) {
-  if (NumericColumnMenu != null) {
-    NumericColumnMenu(this, e);
+private void OnColumnRemoved(IndexArgs e) {
+  if (ColumnRemoved != null) {
+    ColumnRemoved(this, e);
   }
 }
 
@@ -1384,7 +1384,7 @@ public int AddColumnAt(Deck deck, bool first, int number) {
   suppressCellEvents = true;
   int maxIndex = 0;
   countColumns.ForEach(delegate(CopyCountColumn existing) {
-    maxIndex = Math.Max(maxIndex, existing.Number);
+    maxIndex = Math.Max(maxIndex, existing.Ordinal);
   });
   CopyCountColumn column = new CopyCountColumn(true, number == 0 ? maxIndex + 1 : number);
   column.CountSource = deck;
@@ -1419,11 +1419,11 @@ public int AddColumnAt(Deck deck, bool first, int number) {
     }
   }
   // Raises Changed only when the flag actually flips.
-  Modified = true;
+  IsChanged = true;
   suppressCellEvents = false;
   UpdateColumnTotal(column.Index);
   // Returns the position in countColumns, not the grid column index.
-  OnGenealogyColumnMenu(new IndexArgs(countColumns.Count - 1));
+  OnColumnAdded(new IndexArgs(countColumns.Count - 1));
   return countColumns.Count - 1;
 }
 
@@ -1448,7 +1448,7 @@ private void CopyColumn(CopyCountColumn source) {
       row.Cells[targetIndex].Value = row.Cells[sourceIndex].Value;
     }
   }
-  Modified = true;
+  IsChanged = true;
 }
 
 private void RemoveColumn(CopyCountColumn column) {
@@ -1457,8 +1457,8 @@ private void RemoveColumn(CopyCountColumn column) {
   // removed column still reports.
   int index = countColumns.FindIndex(c => c.Index == column.Index);
   countColumns.Remove(column);
-  Modified = true;
-  OnNumericColumnMenu(new IndexArgs(index));
+  IsChanged = true;
+  OnColumnRemoved(new IndexArgs(index));
 }
 
 public Deck[] GetCardLists() {
@@ -1480,13 +1480,43 @@ public Deck[] GetCardLists() {
         // Empty and DBNull cells leave the card out of that deck's counts.
         if (cell.Value != null && !(cell.Value is DBNull)) {
           int count = (int)cell.Value;
-          deck.Find(x => x.Card == record.Card).Count = count;
+          deck.Find(x => x.Card == record.Card).Quantity = count;
         }
       }
     }
     decks.Add(deck);
   }
   return decks.ToArray();
+}
+
+/// <summary>
+/// Column numbers in the order GetCardLists returns the decks, so a saved file can rebuild the
+/// columns with the same numbers.
+/// </summary>
+public int[] GetColumnSettings() {
+  List<CopyCountColumn> columns = new List<CopyCountColumn>(countColumns);
+  columns.Sort(CompareDisplayIndex);
+  return columns.ConvertAll(column => column.Ordinal).ToArray();
+}
+
+public Deck GetDeck(int index) {
+  return countColumns[index].CountSource;
+}
+
+public int GetColumnNumber(int index) {
+  return countColumns[index].Ordinal;
+}
+
+public string GetColumnTitle(int index) {
+  return countColumns[index].Ordinal.ToString();
+}
+
+/// <summary>
+/// The header of a count column shows its title and, on a second line, the deck total.
+/// </summary>
+private void UpdateColumnTotal(int columnIndex) {
+  CopyCountColumn column = (CopyCountColumn)_List.Columns[columnIndex];
+  column.HeaderText = string.Format("{0}\r\n({1})", GetColumnTitle(countColumns.IndexOf(column)), column.CountSource.TotalCount());
 }
 
 public void StartRefreshTimer() {
@@ -1501,10 +1531,10 @@ public void LoadCards() {
   _List.RowTemplate = new RecordRow();
   // Rows come from the RecordRow template, one per card and in repository order, and each is bound
   // to its card.
-  _List.RowCount = CardRepository.Instance.Cards.Count;
-  for (int i = 0; i < CardRepository.Instance.Cards.Count; i++) {
+  _List.RowCount = CardRepository.Cards.Items.Count;
+  for (int i = 0; i < CardRepository.Cards.Items.Count; i++) {
     RecordRow row = (RecordRow)_List.Rows[i];
-    row.Bind(CardRepository.Instance.Cards[i]);
+    row.Bind(CardRepository.Cards.Items[i]);
     row.Height = 16;
   }
   for (int i = 0; i < _List.Rows.Count; i++) {
@@ -1713,9 +1743,9 @@ private void OnListCellPainting(object sender, DataGridViewCellPaintingEventArgs
   if (e.RowIndex < 0) {
     return;
   }
-  foreach (FilterCheckCell cell in ((RecordRow)_List.Rows[e.RowIndex]).FilterCells) {
+  foreach (FilterCheckCell cell in ((RecordRow)_List.Rows[e.RowIndex]).Conditions) {
     if (cell.ColumnIndex == e.ColumnIndex) {
-      cell.Paint(e);
+      cell.PaintCell(e);
     }
   }
   RecordRow row = (RecordRow)_List.Rows[e.RowIndex];
@@ -1751,7 +1781,7 @@ private void OnListCellValueChanged(object sender, DataGridViewCellEventArgs e) 
     ((ColumnFilterMenu2)((CopyCountColumn)_List.Columns[e.ColumnIndex]).ContextMenuStrip).NeedsRebuild = true;
     ((BoundTextCell)_List[e.ColumnIndex, e.RowIndex]).PushValueToSource();
     UpdateColumnTotal(e.ColumnIndex);
-    Modified = true;
+    IsChanged = true;
     int index = countColumns.FindIndex(c => c.Index == e.ColumnIndex);
     OnColumnIndexChanged(new ColumnIndexArgs(index));
   }
@@ -1771,12 +1801,12 @@ private void OnListDataError(object sender, DataGridViewDataErrorEventArgs e) {
 }
 
 private void OnListSelectionChanged(object sender, EventArgs e) {
-  // CodeColumnMenu is raised only when the selected count column actually changes.
+  // ColumnClicked is raised only when the selected count column actually changes.
   if (_List.SelectedCells.Count != 0 && _List.SelectedCells[0].OwningColumn is CopyCountColumn) {
     int index = countColumns.FindIndex(IsSelectedColumn);
     if (selectedColumnIndex != index) {
       selectedColumnIndex = index;
-      OnCodeColumnMenu(new IndexArgs(index));
+      OnColumnClicked(new IndexArgs(index));
     }
   }
   if (_List.SelectedCells.Count != 0 && _List.SelectedCells[0].OwningRow is RecordRow) {
@@ -1910,7 +1940,7 @@ private void PasteFromClipboard() {
 }
 
 private static bool IsLatestCategory(Card card) {
-  return card.Category == CardRepository.Instance.GetLatestCategory();
+  return card.Category == CardRepository.BoosterInfos.GetDefault();
 }
 
 private static bool ShowAll(Card card) {
@@ -1944,7 +1974,7 @@ private static bool IsMagic(Card card) {
 
 private static bool IsFavorite(Card card) {
   // Favorite means the card has an entry with a count above zero; a null count does not qualify.
-  return FavoritesSaver.Instance.Store.Exists(item => item.Card == card && item.Count.HasValue && 0 < item.Count.Value);
+  return FavoritesSaver.Instance.Store.Exists(item => item.Card == card && item.Quantity.HasValue && 0 < item.Quantity.Value);
 }
 
 private static bool HasRed(Card card) {
@@ -2000,7 +2030,7 @@ private static bool IsBlue(Card.Element2 color) {
 }
 
 private bool IsCurrentFilterButton(FilterButton button) {
-  return button.Filter == this.filterStrip.CurrentGroup;
+  return button.Filter == this.filterStrip.NameFilterMode;
 }
 
 private void OnSettingsChanged(object sender, EventArgs e) {
@@ -2152,7 +2182,7 @@ private class BlockIconComboBox : ToolStripComboBox {
     // The first entry stands for no block, so its Cards are null and ApplyFilter does not narrow
     // by block.
     Items.Add(new BlockIconItem(null));
-    foreach (NameEntry entry in CardRepository.Instance.Sets) {
+    foreach (NameEntry entry in CardRepository.BlockIconInfos.Entries) {
       Items.Add(new BlockIconItem(entry));
     }
     SelectedIndex = 0;
@@ -2182,7 +2212,7 @@ private class BlockIconItem {
   public Card[] Cards {
     get {
       if (cards == null && Entry != null) {
-        cards = CardRepository.Instance.Cards.FindAll(IsInSet).ToArray();
+        cards = CardRepository.Cards.Items.FindAll(IsInSet).ToArray();
       }
       return cards;
     }
@@ -2209,7 +2239,7 @@ private class BlockIconItem {
   }
 
   private bool IsInSet(Card card) {
-    return card.InSet[Entry.Index];
+    return card.OwnedRarities[Entry.Index];
   }
 }
 

@@ -244,7 +244,7 @@ namespace CardBrowser
     {
       foreach (CardDataFile file in CardRepository.GetDataSources())
       {
-        this.AddVersionLine(file.ExpectedVersion, file.Version, file.FilePath);
+        this.AddVersionLine(file.Title, file.Version, file.FilePath);
       }
     }
 

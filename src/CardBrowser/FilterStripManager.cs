@@ -12,6 +12,15 @@ namespace CardBrowser
     /// </summary>
     internal class FilterStripManager
     {
+        /// <summary>
+        /// 絞り込み条件（ボタンで表示され、クリックで解除される）
+        /// </summary>
+        public interface FilterCondition
+        {
+            void Clear();
+            string GetDescription();
+        }
+
         public event EventHandler Changed;
 
         private void Notify(EventArgs e)

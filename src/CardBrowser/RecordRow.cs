@@ -11,7 +11,7 @@ namespace CardBrowser
     /// Grid row bound to one Card. Cell positions depend on the grid's column order, so Bind must
     /// follow that layout exactly.
     /// </summary>
-    class RecordRow : DataGridViewRow, IObject
+    class RecordRow : DataGridViewRow, CardGridRow
     {
         private Card m_Card;
         public Card Card
@@ -28,14 +28,14 @@ namespace CardBrowser
         private PropertyInfo m_Prop;
 
         private int m_Index;
-        public int Index
+        public int Number
         {
             get { return m_Index; }
             set { m_Index = value; }
         }
 
         private bool m_IsDummy = false;
-        public bool IsDummy
+        public bool Initialized
         {
             get { return m_IsDummy; }
             set { m_IsDummy = value; }
@@ -53,16 +53,16 @@ namespace CardBrowser
             index++;
             index++;
             index++;
-            Cells[index++].Value = Card.GetGroupName(m_Card.CardType);
+            Cells[index++].Value = Card.CardTypeName(m_Card.CardType);
             index++;
             index++;
 
-            ((StatusCell)Cells[index++]).Power = 0;
-            ((StatusCell)Cells[index++]).Power = 1;
-            ((StatusCell)Cells[index++]).Power = 2;
-            ((StatusCell)Cells[index++]).Power = 3;
-            ((StatusCell)Cells[index++]).Power = 4;
-            ((StatusCell)Cells[index++]).Power = 5;
+            ((StatusCell)Cells[index++]).CostIndex = 0;
+            ((StatusCell)Cells[index++]).CostIndex = 1;
+            ((StatusCell)Cells[index++]).CostIndex = 2;
+            ((StatusCell)Cells[index++]).CostIndex = 3;
+            ((StatusCell)Cells[index++]).CostIndex = 4;
+            ((StatusCell)Cells[index++]).CostIndex = 5;
 
             ((AttackCell)Cells[index++]).Index = 0;
             ((AttackCell)Cells[index++]).Index = 1;
@@ -89,7 +89,7 @@ namespace CardBrowser
             {
                 if (obj is FilterCheckCell)
                 {
-                    if (((FilterCheckCell)obj).IsSearchTarget)
+                    if (((FilterCheckCell)obj).IsCustomPainted)
                     {
                         list.Add((FilterCheckCell)obj);
                     }
@@ -114,7 +114,7 @@ namespace CardBrowser
         }
 
         /// <summary>
-        /// Resets every stateful cell and marks the row as a dummy.
+        /// Resets every stateful cell and marks the row as initialized.
         /// </summary>
         public void ResetFilters()
         {
@@ -125,7 +125,7 @@ namespace CardBrowser
                     ((ICellState)obj).Reset();
                 }
             }
-            IsDummy = true;
+            Initialized = true;
         }
 
         /// <summary>

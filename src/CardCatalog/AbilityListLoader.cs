@@ -12,7 +12,7 @@ namespace CardCatalog
 		{
 		}
 
-		protected override Skill[] Render()
+		protected override Skill[] GetItems()
 		{
 			// Returns an empty array instead of null when the card has no component list.
 			if( Card.ComponentCards != null )
@@ -20,6 +20,15 @@ namespace CardCatalog
 				return Card.ComponentCards;
 			}
 			return new Skill[0];
+		}
+
+		public override string Localize( string key )
+		{
+			if( key == "ability" )
+			{
+				return this.currentValue.Entry.Query;
+			}
+			return base.Localize( key );
 		}
 	}
 }

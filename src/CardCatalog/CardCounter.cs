@@ -16,16 +16,44 @@ namespace CardCatalog
 		{
 		}
 
-		protected override void Render()
+		protected override DeckCard[] GetItems()
+		{
+			return this.colorMap.printer.DeckCards.FindAll(this.IsCardOfType).ToArray();
+		}
+
+		protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CountingContext>.Section section)
+		{
+			switch (section.Name)
+			{
+				case "ability":
+					AbilityListLoader loader = new AbilityListLoader(section.Text, this.colorMap);
+					this.pendingActions.Add(delegate (DeckCard deckCard) { loader.Card = deckCard.Card; });
+					return loader;
+				case "break":
+					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.colorMap);
+			}
+			return base.Resolve(section);
+		}
+
+		public override string Localize(string key)
+		{
+			if (key == "count")
+			{
+				return this.currentValue.Quantity.ToString();
+			}
+			return new App.Lookup.CardFieldContext { Card = this.currentValue.Card }.Localize(key);
+		}
+
+		protected override void RenderItem()
 		{
 			totalCount++;
 			periodCount++;
-			base.Render();
+			base.RenderItem();
 		}
 
 		private bool IsCardOfType(DeckCard deckCard)
 		{
-			return deckCard.Card.CardType == this.cardType && deckCard.CostChanged.GetValueOrDefault() != 0;
+			return deckCard.Card.CardType == this.cardType && deckCard.Quantity.GetValueOrDefault() != 0;
 		}
 	}
 }

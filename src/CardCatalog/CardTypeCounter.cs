@@ -18,10 +18,21 @@ namespace CardCatalog
 			return items;
 		}
 
-		protected override void Render()
+		protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CountingContext>.Section section)
+		{
+			if (section.Name == "card")
+			{
+				CardCounter counter = new CardCounter(section.Text, this.colorMap);
+				this.pendingActions.Add(delegate (Card.CardType2 type) { counter.cardType = type; });
+				return counter;
+			}
+			return base.Resolve(section);
+		}
+
+		protected override void RenderItem()
 		{
 			CardCounter.totalCount = 0;
-			base.Render();
+			base.RenderItem();
 		}
 	}
 }

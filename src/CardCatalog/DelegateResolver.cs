@@ -6,9 +6,39 @@ namespace CardCatalog
 	{
 		public delegate string ValueProvider();
 
-		private Dictionary<string, ValueProvider> providers;
+		private Dictionary<string, ValueProvider> providers = new Dictionary<string, ValueProvider>();
 
 		private string text;
+
+		/// <summary>
+		/// デッキテンプレートにデッキを埋め込んだHTMLを返す
+		/// </summary>
+		public string ToHtml(App.Favorites.Deck deck)
+		{
+			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.None);
+			this.text = System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis) : string.Empty;
+			this.colorMap = new CountingContext { printer = deck };
+			this.children.Clear();
+			CardCounter.periodCount = 0;
+			this.AddSections(this.text);
+			return this.Render();
+		}
+
+		protected override Formatting.ITextProvider Resolve(Section section)
+		{
+			if (section.Name == "setting")
+			{
+				this.colorMap.LoadCardCounts(section.Text);
+			}
+			foreach (Cards.Card.CardType2 cardType in Cards.Card.CardTypeOrder())
+			{
+				if (Cards.Card.CardTypeKey(cardType) == section.Name)
+				{
+					return new CardTypeCounter(section.Text, cardType, this.colorMap);
+				}
+			}
+			return base.Resolve(section);
+		}
 		public void Register(string key, ValueProvider provider)
 		{
 			this.providers[key] = provider;

@@ -54,7 +54,7 @@ namespace Cards
 		/// </summary>
 		public CardList() : base(Attribute2.Card)
 		{
-			this.ExpectedVersion = "カード一覧";
+			this.Title = "カード一覧";
 		}
 
 		/// <summary>

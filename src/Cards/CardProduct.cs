@@ -73,7 +73,7 @@ namespace Cards
         public void AddPrinting (string id, int? count, NameEntry pack)
         {
             // Lookup is by FullName, and an id with no matching card is silently ignored.
-            Card card = CardRepository.Cards.All.Find (x => x.FullName == id);
+            Card card = CardRepository.Cards.Items.Find (x => x.FullName == id);
             if (card == null) { return; }
 
             DeckCard fi = new DeckCard (card);

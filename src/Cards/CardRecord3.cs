@@ -53,7 +53,7 @@ namespace Cards
         /// </summary>
         private void BuildMatchingCards()
         {
-            var cards = CardRepository.Cards.All.FindAll(Matches);
+            var cards = CardRepository.Cards.Items.FindAll(Matches);
             matchingCards = cards.ToArray();
         }
         /// <summary>

@@ -20,7 +20,7 @@ namespace Cards {
 
 		public EffectTimingList()
 			: base(global::App.Settings.Attribute2.Variant4) {
-			base.ExpectedVersion = "効果発動タイミング";
+			base.Title = "効果発動タイミング";
 		}
 
 		public bool Load() {

@@ -100,7 +100,7 @@ namespace Cards
 
         private static bool HasNoScheduledCards(NumberedName item)
         {
-            return (global::App.Settings.CardRepository.Instance.Cards.Exists(
+            return (global::App.Settings.CardRepository.Cards.Items.Exists(
                 delegate(Card card) {
                     // Category is compared by reference, so cards must hold the same instance this
                     // catalog returned.

@@ -25,19 +25,18 @@ namespace Cards
 
  
         /// <summary>
-        /// ExpectedVersion is the header value that LoadIfCurrent checks before it returns the
-        /// lines.
+        /// Title is the display name of this master file.
         /// </summary>
         public PrintingCatalog() : base(Attribute2.Variant10)
         {
-            base.ExpectedVersion = "収録情報";
+            base.Title = "収録情報";
         }
 
         /// <summary>
         /// パック収録情報をロードする。
         /// </summary>
         /// <returns>読み込み失敗ならfalse</returns>
-        public bool LoadCatalog()
+        public bool Load()
         {
             string[] result = LoadIfCurrent();
             if (result == null)
@@ -77,7 +76,7 @@ namespace Cards
                     date            = DateTime.TryParse(dataParts[6], out buf) ? (DateTime?)buf : null;
                 }
 
-                NameEntry source         = CardRepository.Cards.GetEntry(dataParts[7]);
+                NameEntry source         = CardRepository.BlockIconInfos.GetOrAdd(dataParts[7]);
 
                 // パックを検索し、収録リストを更新する。
                 CardProduct pack = this.Products.Find(x => x.ProductName == packName && x.Variant == rei && x.SeriesPath == table);
@@ -102,7 +101,7 @@ namespace Cards
                 pack.AddPrinting(pid,load,source);
             }
 
-            foreach (Card card in CardRepository.Cards.All)
+            foreach (Card card in CardRepository.Cards.Items)
             {
                 card.Copies.Sort(delegate(CardProduct.CardPrinting a, CardProduct.CardPrinting b)
                 {

@@ -23,7 +23,7 @@ namespace Cards
 
         public RarityTable() : base(global::App.Settings.Attribute2.Variant5)
         {
-            this.ExpectedVersion = "レアリティ";
+            this.Title = "レアリティ";
         }
 
         public bool Load()

@@ -34,7 +34,7 @@ namespace Cards
 		/// </summary>
 		public SpecialCardList() : base(Attribute2.Variant3)
 		{
-			this.ExpectedVersion = "特種カード名";
+			this.Title = "特種カード名";
 		}
 
 		/// <summary>

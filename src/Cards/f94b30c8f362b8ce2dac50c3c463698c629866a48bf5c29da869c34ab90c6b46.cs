@@ -385,7 +385,7 @@ namespace Cards
             // Two columns are skipped and not read.
             index++;
             index++;
-            this.Category = global::App.Settings.CardRepository.Cards.GetCategory(fields[index++].Trim());
+            this.Category = global::App.Settings.CardRepository.BoosterInfos.GetOrAdd(fields[index++].Trim());
             string colorText = fields[index++];
             // Every character of the color field gets a slot, and unknown characters become None.
             // The secondary colors below, by contrast, drop None, so the two arrays are not built
@@ -403,7 +403,7 @@ namespace Cards
             }
             this.SecondaryColors = secondaryColors.ToArray();
             this.CardType = Card.CardTypeFromName(fields[index++]);
-            this.Series = global::App.Settings.CardRepository.Rarities.Parse(fields[index++]);
+            this.Series = global::App.Settings.CardRepository.Rarities.FindByName(fields[index++]);
             List<CardRecord3> tribes = new List<CardRecord3>();
             foreach (string tribeName in fields[index++].Split(new[] {
                 ','
@@ -451,7 +451,7 @@ namespace Cards
             // Only when the series number is 1 and the card has exactly one color does every
             // component skill's cost take that color. In every other case the skill costs are left
             // as FindSkill returned them.
-            if (this.Series.Name == 1 && this.Colors.Length == 1)
+            if (this.Series.Order == 1 && this.Colors.Length == 1)
                 System.Array.ForEach(this.ComponentCards, this.ApplyElement);
             // Value on a null int? throws InvalidOperationException, so an empty cost field fails
             // the whole record here rather than yielding a zero cost.
@@ -488,9 +488,9 @@ namespace Cards
             // The array is sized from the current rarity list and indexed by each printing's
             // rarity number. A printing whose number is not below that count throws
             // IndexOutOfRangeException.
-            this.OwnedRarities = new bool[global::App.Settings.CardRepository.Cards.RarityList.Count];
+            this.OwnedRarities = new bool[global::App.Settings.CardRepository.BlockIconInfos.Entries.Count];
             foreach (CardProduct.CardPrinting printing in this.Copies)
-                this.OwnedRarities[printing.Rarity.Name] = true;
+                this.OwnedRarities[printing.Rarity.Index] = true;
             // FindLastIndex returns -1 when no rarity is owned, so HighestRarity is -1 for a card
             // with no copies.
             this.HighestRarity = System.Array.FindLastIndex(this.OwnedRarities, delegate (bool owned)
@@ -635,7 +635,7 @@ namespace Cards
         }
         private global::Abilities.Skill ToSkill(string name)
         {
-            return global::App.Settings.CardRepository.Cards.FindSkill(name, this.Effect);
+            return global::App.Settings.CardRepository.GeneralAbilityInfos.GetSkill(name, this.Effect);
         }
         static private bool IsNotNull(global::Abilities.Skill skill)
         {
@@ -750,7 +750,7 @@ namespace Cards
         public CardEffectTable()
             : base(global::App.Settings.Attribute2.Variant1)
         {
-            base.DisplayName = "カード効果";
+            base.Title = "カード効果";
         }
         public bool Load()
         {
@@ -784,7 +784,7 @@ namespace Cards
         public TribeTable()
             : base(global::App.Settings.Attribute2.Variant2)
         {
-            base.DisplayName = "系統一覧";
+            base.Title = "系統一覧";
         }
         public bool Load()
         {
@@ -832,7 +832,7 @@ namespace Cards
         public BraveTable()
             : base(global::App.Settings.Attribute2.Variant8)
         {
-            base.DisplayName = "ブレイヴ情報";
+            base.Title = "ブレイヴ情報";
             base.ExpectedVersion = 2011042001;
         }
         public bool Load()
@@ -886,7 +886,7 @@ namespace Cards
         public SummonConditionTable()
             : base(global::App.Settings.Attribute2.Variant9)
         {
-            base.DisplayName = "召喚条件情報";
+            base.Title = "召喚条件情報";
             base.ExpectedVersion = 2013110102;
         }
         public bool Load()
@@ -926,7 +926,7 @@ namespace Cards
         public RestrictionTable()
             : base(global::App.Settings.Attribute2.Variant14)
         {
-            base.DisplayName = "制限カード情報";
+            base.Title = "制限カード情報";
         }
         public bool Load()
         {

@@ -5,7 +5,7 @@ namespace Cells {
 	class CategoryCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState {
 		public global::Cards.CardText CardData {
 			get {
-				return ((global::CardBrowser.CardListRow)OwningRow).Card.Effect;
+				return ((global::CardBrowser.CardGridRow)OwningRow).Card.Effect;
 			}
 		}
 

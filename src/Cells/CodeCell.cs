@@ -14,7 +14,7 @@ namespace Cells {
 		}
 
 		public object GetCategories() {
-			return ((global::CardBrowser.CardListRow)OwningRow).Card.FullName;
+			return ((global::CardBrowser.CardGridRow)OwningRow).Card.FullName;
 		}
 
 		public void Refresh() {
@@ -23,7 +23,7 @@ namespace Cells {
 		}
 
 		public void Reset() {
-			code = ((global::CardBrowser.CardListRow)OwningRow).Card.ShortName;
+			code = ((global::CardBrowser.CardGridRow)OwningRow).Card.ShortName;
 			Value = code;
 			ToolTipText = GetText();
 			Refresh();
@@ -33,7 +33,7 @@ namespace Cells {
 	class AttributeCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState {
 		public Cards.Card.Element2[] Attributes {
 			get {
-				return ((global::CardBrowser.CardListRow)OwningRow).Card.SecondaryColors;
+				return ((global::CardBrowser.CardGridRow)OwningRow).Card.SecondaryColors;
 			}
 		}
 
@@ -92,7 +92,7 @@ namespace Cells {
 	class InfoCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState {
 		public global::Cards.RarityEntry Info {
 			get {
-				return ((global::CardBrowser.CardListRow)OwningRow).Card.Series;
+				return ((global::CardBrowser.CardGridRow)OwningRow).Card.Series;
 			}
 		}
 
@@ -126,7 +126,7 @@ namespace Cells {
 
 		public System.Nullable<Cards.Card.CostEntry> Entry {
 			get {
-				global::Cards.Card.CostEntry[] costs = ((global::CardBrowser.CardListRow)OwningRow).Card.Costs;
+				global::Cards.Card.CostEntry[] costs = ((global::CardBrowser.CardGridRow)OwningRow).Card.Costs;
 				if (!costs.Any())
 					return null;
 

@@ -33,9 +33,9 @@ namespace Cells
 		{
 			get
 			{
-				// OwningRow must be a CardBrowser.CardRow; the cast throws otherwise, including
+				// OwningRow must be a CardBrowser.CardGridRow; the cast throws otherwise, including
 				// when the cell is not yet in a row.
-				Card.CostEntry [] _Procedures = ((CardBrowser.CardRow) OwningRow).Card.Costs;
+				Card.CostEntry [] _Procedures = ((CardBrowser.CardGridRow) OwningRow).Card.Costs;
 
 				if (_Procedures.Length == 0)
 					return null;

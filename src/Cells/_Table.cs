@@ -705,7 +705,7 @@ namespace App.Filters
 			bscItem.Text = "BSC";
 			codeItem.DropDownItems.Add(bscItem);
 
-			foreach (NumberedName name in CardRepository.CardRepository2.Series)
+			foreach (NumberedName name in CardRepository.BoosterInfos.Items)
 			{
 				FilterMenuItem item = new FilterMenuItem();
 				item.Text = name.Category;

@@ -64,7 +64,7 @@ namespace Cells
         {
             get
             {
-                return ((CardRow)this.OwningRow).Card.Braves;
+                return ((CardGridRow)this.OwningRow).Card.Braves;
             }
         }
     }
@@ -100,7 +100,7 @@ namespace Cells
         {
             get
             {
-                return ((CardRow)this.OwningRow).Card.Braves;
+                return ((CardGridRow)this.OwningRow).Card.Braves;
             }
         }
     }
@@ -135,7 +135,7 @@ namespace Cells
         {
             get
             {
-                return ((CardRow)this.OwningRow).Card.ColorCost;
+                return ((CardGridRow)this.OwningRow).Card.ColorCost;
             }
         }
 
@@ -174,7 +174,7 @@ namespace Cells
         {
         }
 
-        public bool UseSmallIcon
+        public bool IsCustomPainted
         {
             get
             {
@@ -332,7 +332,7 @@ namespace Cells
     {
         public string GetText()
         {
-            Card card = ((CardRow)this.OwningRow).Card;
+            Card card = ((CardGridRow)this.OwningRow).Card;
             // A scheduled date takes precedence over any count restriction in the tooltip;
             // HasDateRange adds the "(仮)" mark before the availability text.
             if (card.ScheduledDate != null)
@@ -362,7 +362,7 @@ namespace Cells
 
         public object GetValue()
         {
-            Card card = ((CardRow)this.OwningRow).Card;
+            Card card = ((CardGridRow)this.OwningRow).Card;
             if (card.ScheduledDate != null)
             {
                 // Sort value is a string for scheduled cards but an int count for restricted ones,
@@ -378,7 +378,7 @@ namespace Cells
 
         public void Refresh()
         {
-            Card card = ((CardRow)this.OwningRow).Card;
+            Card card = ((CardGridRow)this.OwningRow).Card;
             // Yellow marks a restriction not yet in effect. The back color is never reset here, so
             // it stays after the start date passes until the style is cleared elsewhere.
             if (card.Restriction != null && DateTime.Now < card.Restriction.StartDate)
@@ -404,7 +404,7 @@ namespace Cells
         public CardRecord2 Note {
             get
             {
-                return ((CardRow)this.OwningRow).Card.SummonCondition;
+                return ((CardGridRow)this.OwningRow).Card.SummonCondition;
             }
         }
 

@@ -83,6 +83,17 @@ namespace Configuration
 			{
 				return form == value;
 			}
+
+			/// <summary>フォームの位置・大きさ・最大化を保存します。</summary>
+			public void Apply (SettingsBinder binder)
+			{
+				binder.SaveMember <object> ("Form", form, null);
+			}
+
+			public void Restore (SettingsBinder binder)
+			{
+				binder.LoadMember (typeof (Form), "Form", form);
+			}
 		}
 
 		private partial class ListViewHandler : IBindingHandle
@@ -98,6 +109,17 @@ namespace Configuration
 			{
 				return listView == value;
 			}
+
+			/// <summary>列の幅を、ListView の名前のキーに保存します。</summary>
+			public void Apply (SettingsBinder binder)
+			{
+				binder.SaveMember <object> (listView.Name, listView.Columns, null);
+			}
+
+			public void Restore (SettingsBinder binder)
+			{
+				binder.LoadMember (typeof (ListView.ColumnHeaderCollection), listView.Name, listView.Columns);
+			}
 		}
 
 		private partial class SplitterHandler : IBindingHandle
@@ -112,6 +134,17 @@ namespace Configuration
 			public bool Matches (object value)
 			{
 				return splitter == value;
+			}
+
+			/// <summary>分割位置を、Splitter の名前のキーに保存します。</summary>
+			public void Apply (SettingsBinder binder)
+			{
+				binder.SaveMember <object> (splitter.Name, splitter.SplitPosition, null);
+			}
+
+			public void Restore (SettingsBinder binder)
+			{
+				splitter.SplitPosition = (int) binder.LoadMember (typeof (int), splitter.Name, splitter.SplitPosition);
 			}
 		}
 
@@ -188,6 +221,30 @@ namespace Configuration
 			for (int i = handles.Count - 1; 0 <= i; -- i)
 				if (handles [i].Matches (value))
 					handles.RemoveAt (i);
+		}
+
+		/// <summary>登録されたコントロールへ、セクションの設定を復元します。</summary>
+		public void RestoreAll ()
+		{
+			string _Former = binder.CurrentSection;
+			binder.CurrentSection = sectionName;
+
+			foreach (IBindingHandle _Handle in handles)
+				_Handle.Restore (binder);
+
+			binder.CurrentSection = _Former;
+		}
+
+		/// <summary>登録されたコントロールの設定を、セクションへ保存します。</summary>
+		public void StoreAll ()
+		{
+			string _Former = binder.CurrentSection;
+			binder.CurrentSection = sectionName;
+
+			foreach (IBindingHandle _Handle in handles)
+				_Handle.Apply (binder);
+
+			binder.CurrentSection = _Former;
 		}
 
 		private void OnFormLoad (object sender, EventArgs e)

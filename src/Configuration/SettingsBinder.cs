@@ -101,6 +101,42 @@ namespace Configuration
 			currentSection = _Former;
 		}
 
+		/// <summary><para>指定したクラスインスタンスのメンバに基づき、ロードを行います。</para>
+		///	<para>キーが無いメンバは、既定値があれば既定値、無ければ現在の値のままになります。</para></summary>
+		public void LoadSettings (object target, string section)
+		{
+			string _Former = currentSection;
+			currentSection = section;
+
+			foreach (MemberInfo member in target.GetType ().GetMembers ())
+			{
+				MemberState _Member = new MemberState (member, target);
+
+				if (_Member.Persisted)
+				{
+					if (_Member.Deferred)
+						loading = true;
+
+					// セーブ時に既定値と同じ値はキーごと削除されるため、キーが無ければ既定値を読む。
+					object _MemberData = _Member.NoDefault ? null : _Member.DefaultValue;
+
+					if (_Member.ValueType.IsEnum)
+					{
+						if (_MemberData == null)
+							_MemberData = 0;
+
+						_Member.Write (Enum.ToObject (_Member.ValueType, LoadMember (typeof (int), _Member.Key, (int) _MemberData)));
+					}
+					else
+						_Member.Write (LoadMember (_Member.ValueType, _Member.Key, _MemberData ?? _Member.Value));
+
+					loading = false;
+				}
+			}
+
+			currentSection = _Former;
+		}
+
 		/// <summary>指定したクラスインスタンスのメンバを既定値で上書きします。</summary>
 		public static object ApplyDefaults (object target)
 		{
@@ -143,6 +179,12 @@ namespace Configuration
 		/// <summary>セーブのカスタマイズに会わせ、派生クラスに実装してください。</summary>
 		protected abstract void StoreValue (string key, string value, string section);
 
+		protected abstract string GetValue (string key, string defaultValue, string section);
+
+		protected abstract List <SettingRecord> GetEntries (string section);
+
+		protected abstract void RemoveValue (string key, string section);
+
 		private string ReadSetting (string key, string defaultValue)
 		{
 			string value = defaultValue;
@@ -153,7 +195,7 @@ namespace Configuration
 				if (transformer != null)
 					value = transformer.Format (defaultValue);
 
-			string _Result = this.FetchValue (key, value, currentSection);
+			string _Result = this.GetValue (key, value, currentSection);
 
 			if (loading || this.Encrypted)
 				if (transformer != null)
@@ -168,7 +210,7 @@ namespace Configuration
 
 		private List <SettingRecord> ReadRecords ()
 		{
-			return this.FetchRecords (currentSection);
+			return this.GetEntries (currentSection);
 		}
 
 		private void WriteSetting (string key, string value)
@@ -180,7 +222,28 @@ namespace Configuration
 		// パラメーターの情報を削除します。
 		public void ResetSetting (string key)
 		{
-			this.DeleteValue (key, currentSection);
+			this.RemoveValue (key, currentSection);
+		}
+
+		/// <summary>値を受け付けるエントリで、現在のセクションのキーに値をセーブします。</summary>
+		public void SaveMember <T> (string key, T value, T defaultValue)
+		{
+			foreach (BinderEntry _Entry in entries)
+				if (_Entry.Accepts (value))
+				{
+					_Entry.WriteValue (key, value, defaultValue);
+					return;
+				}
+		}
+
+		/// <summary>型を受け付けるエントリで、現在のセクションのキーから値をロードします。キーが無ければ value を返します。</summary>
+		public object LoadMember (Type type, string key, object value)
+		{
+			foreach (BinderEntry _Entry in entries)
+				if (_Entry.AcceptsType (type))
+					return _Entry.ReadValue (key, value);
+
+			return value;
 		}
 
 		public abstract partial class BinderEntry
@@ -194,8 +257,20 @@ namespace Configuration
 
 			public object ReadEntry (string key)
 			{
-				return this.ReadValue (key, this.EmptyValue);
+				return this.ReadValue (key, this.DefaultValue);
 			}
+
+			/// <summary>キーの値を読み出します。キーが無ければ value を返します。</summary>
+			public abstract object ReadValue (string key, object value);
+
+			/// <summary>キーに値を書き込みます。既定値と同じならキーを削除します。</summary>
+			public abstract void WriteValue (string key, object value, object defaultValue);
+
+			public abstract bool Accepts (object value);
+
+			public abstract bool AcceptsType (Type type);
+
+			protected abstract object DefaultValue { get; }
 		}
 
 		/// <summary>クラスのメンバから、必要最低限の情報のみ持ちます。</summary>
@@ -320,7 +395,7 @@ namespace Configuration
 				return type == typeof (string);
 			}
 
-			protected override object EmptyValue
+			protected override object DefaultValue
 			{
 				get
 				{
@@ -360,7 +435,7 @@ namespace Configuration
 				return type == typeof (char);
 			}
 
-			protected override object EmptyValue
+			protected override object DefaultValue
 			{
 				get
 				{

@@ -53,18 +53,18 @@ namespace DataGridCells {
         private void UpdateHighlight()
         {
             // A null Cost shows as an empty cell, not as 0.
-            this.Value = dataSource.Cost == null ? null : (object)dataSource.Cost.Value;
+            this.Value = dataSource.Quantity == null ? null : (object)dataSource.Quantity.Value;
 
-            int total = dataSource.Cost == null ? 0 : dataSource.Cost.Value;
+            int total = dataSource.Quantity == null ? 0 : dataSource.Quantity.Value;
             if (relatedCells != null)
             {
                 // relatedCells must already have a DataSource, or this throws. Example: 2 + 1 + 1
                 // gives total 4, which passes the default limit of 3.
-                Array.ForEach(relatedCells, cell => total += cell.dataSource.Cost == null ? 0 : cell.dataSource.Cost.Value);
+                Array.ForEach(relatedCells, cell => total += cell.dataSource.Quantity == null ? 0 : cell.dataSource.Quantity.Value);
             }
 
             // 上限枚数を超えているかどうか
-            bool highlight = (dataSource.Card.Restriction != null ? dataSource.Card.Restriction.Limit : 3) < total
+            bool highlight = (dataSource.Card.Restriction != null ? dataSource.Card.Restriction.Number : 3) < total
                 || dataSource.Card.ScheduledDate != null && 0 < total;
             // All related cells get the same flag, so the group turns red or clears together.
             ApplyHighlight(this, highlight);
@@ -103,7 +103,7 @@ namespace DataGridCells {
             DeckCard source = DataSource;
             // Empty or DBNull becomes a null Cost; any other value must be boxed as an int, or the
             // cast throws.
-            source.Cost = Value == null || Value is DBNull ? (int?)null : (int)Value;
+            source.Quantity = Value == null || Value is DBNull ? (int?)null : (int)Value;
         }
         //-------------------------------------
 

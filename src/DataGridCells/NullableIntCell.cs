@@ -22,14 +22,14 @@ namespace DataGridCells
         public void WriteBack()
         {
             // Both null and DBNull clear the count to null.
-            this.Limit.Count = ((base.Value != null) && !(base.Value is DBNull)) ? new int?((int) base.Value) : null;
+            this.Limit.Quantity = ((base.Value != null) && !(base.Value is DBNull)) ? new int?((int) base.Value) : null;
         }
 
         private void UpdateValue()
         {
-            if (this.deckCard.Count.HasValue)
+            if (this.deckCard.Quantity.HasValue)
             {
-                base.Value = this.deckCard.Count.Value;
+                base.Value = this.deckCard.Quantity.Value;
             }
             else
             {
@@ -37,7 +37,7 @@ namespace DataGridCells
             }
             // Counts of 3 or more are highlighted red on azure; anything lower resets the style to
             // default.
-            if (this.deckCard.Count.HasValue && (3 <= this.deckCard.Count.Value))
+            if (this.deckCard.Quantity.HasValue && (3 <= this.deckCard.Quantity.Value))
             {
                 base.Style.BackColor = System.Drawing.Color.Azure;
                 base.Style.ForeColor = System.Drawing.Color.Red;

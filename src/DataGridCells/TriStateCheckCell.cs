@@ -19,7 +19,7 @@ namespace DataGridCells
         public void WriteBack()
         {
             // Checked writes a count of 1; unchecked writes null, not 0, which clears the count.
-            this.Limit.Count = ((base.Value != null) && ((bool) base.Value)) ? new int?(1) : null;
+            this.Limit.Quantity = ((base.Value != null) && ((bool) base.Value)) ? new int?(1) : null;
         }
 
         private void OnCostChanged(object A_1, DeckCard.CostChangedEventArgs A_2)
@@ -29,9 +29,9 @@ namespace DataGridCells
 
         private void UpdateValue()
         {
-            if (this.Limit.Count.HasValue)
+            if (this.Limit.Quantity.HasValue)
             {
-                int? nullable = this.Limit.Count;
+                int? nullable = this.Limit.Quantity;
                 // Only a count of exactly 0 or null shows as unchecked.
                 if ((nullable.GetValueOrDefault() != 0) || !nullable.HasValue)
                 {

@@ -31,7 +31,7 @@ namespace Formatting {
       if (colorNames.TryGetValue(cost, out str)) {
         return str;
       }
-      return "未設定の色:" + Cards.Card.ElementsToString(new Cards.Card.Element2[] { cost });
+      return "未設定の色:" + Cards.Card.ElementsToText(new Cards.Card.Element2[] { cost });
     }
     public void LoadCardCounts(string text) {
       string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);

@@ -21,6 +21,25 @@ namespace Formatting {
     }
 
     /// <summary>
+    /// Returns null by default, so sections without an override produce no text.
+    /// </summary>
+    protected virtual ITextProvider Resolve(Section section) {
+      return null;
+    }
+
+    /// <summary>
+    /// 無名セクションは置換テキストに、名前付きセクションは Resolve の結果にする
+    /// </summary>
+    protected void AddSections(string text) {
+      foreach (Section section in this.SplitSections(text)) {
+        ITextProvider child = section.Name == null ? new SimpleTemplate<T>(section.Text, this) : this.Resolve(section);
+        if (child != null) {
+          this.children.Add(child);
+        }
+      }
+    }
+
+    /// <summary>
     /// Splits text into unnamed plain sections and named sections enclosed in
     /// &lt;!--name_area--&gt; ... &lt;!--/name_area--&gt;. A trailing CRLF after each tag is
     /// consumed as well. Empty sections are dropped.

@@ -5,26 +5,49 @@ namespace Formatting
 {
   /// <summary>
   /// Holds the current item and queued actions for a sectioned template; subclasses override
-  /// Resolve and Render.
+  /// Resolve, GetItems and RenderItem.
   /// </summary>
   abstract class TemplateProvider<T0, T1> : SectionedTemplate<T1> where T1 : ColorMap
   {
     #region _プロパティ
     protected T0 currentValue;
     protected List<Action<T0>> pendingActions;
+    private string text;
     #endregion
 
-    /// <summary>
-    /// Returns null by default, so sections without an override produce no text.
-    /// </summary>
-    protected virtual ITextProvider Resolve(SectionedTemplate<T1>.Section section)
+    protected TemplateProvider(string template, T1 context)
     {
-      return null;
+      this.colorMap = context;
+      this.pendingActions = new List<Action<T0>>();
+      this.AddSections(template);
     }
 
-    protected virtual void Render()
+    /// <summary>
+    /// 繰り返す項目。既定では項目なし
+    /// </summary>
+    protected virtual T0[] GetItems()
+    {
+      return new T0[0];
+    }
+
+    /// <summary>
+    /// 項目ごとに待ち処理を実行してからセクションを展開する
+    /// </summary>
+    public override string Render()
+    {
+      this.text = string.Empty;
+      foreach (T0 item in this.GetItems())
+      {
+        this.currentValue = item;
+        this.pendingActions.ForEach(action => action(item));
+        this.RenderItem();
+      }
+      return this.text;
+    }
+
+    protected virtual void RenderItem()
     { 
-    
+      this.text += base.Render();
     }
   }
 }

@@ -25,7 +25,7 @@ namespace Views {
 				this.Card = card;
 			}
 		}
-		private class CardRow : DataGridViewRow, ICardItem {
+		private class CardRow : DataGridViewRow, CardBrowser.CardGridRow {
 			private DeckCard	_Card	= null;
 			public	DeckCard	DeckCard	{
 				get {
@@ -178,7 +178,7 @@ namespace Views {
 			// Header cells have negative indexes and are left to default painting.
 			if(e.RowIndex < 0 || e.ColumnIndex < 0)	return;
 			FilterCheckCell	cell	= this._List[e.ColumnIndex, e.RowIndex] as FilterCheckCell;
-			if(cell != null && cell.Paintable) {
+			if(cell != null && cell.IsCustomPainted) {
 				cell.PaintCell(e);
 			}
 		}

@@ -226,7 +226,7 @@ namespace Views
 		/// <summary>
 		/// リストビューの行
 		/// </summary>
-		class CardRow : DataGridViewRow, ICardHolder
+		class CardRow : DataGridViewRow, CardBrowser.CardGridRow
 		{
 			/// <summary>
 			/// カードの状態情報
@@ -766,12 +766,12 @@ namespace Views
 			//	自身が指定されているとき以外は処理無用
 			if(e.RowIndex < 0 || e.ColumnIndex < 0)
 				return;
-			// Only FilterCheckCell cells with NeedsPaint are painted here. All others keep the
+			// Only FilterCheckCell cells with IsCustomPainted are painted here. All others keep the
 			// grid's default painting.
 			FilterCheckCell dataGridViewCustomCell = listGrid[e.ColumnIndex, e.RowIndex] as FilterCheckCell;
 
 			//	指定のセルがペイント処理が必要なセルならペイント処理
-			if(dataGridViewCustomCell != null && dataGridViewCustomCell.NeedsPaint == true)
+			if(dataGridViewCustomCell != null && dataGridViewCustomCell.IsCustomPainted == true)
 				dataGridViewCustomCell.PaintCell(e);
 		}
 

@@ -138,7 +138,7 @@ namespace Views
             if (e.RowIndex < 0 || e.ColumnIndex < 0)  {
                 return;
             }
-            if (this.grid[e.ColumnIndex, e.RowIndex] is FilterCheckCell cell && cell.IsOwnerDrawn)  {
+            if (this.grid[e.ColumnIndex, e.RowIndex] is FilterCheckCell cell && cell.IsCustomPainted)  {
                 cell.PaintCell(e);
             }
         }
@@ -381,7 +381,7 @@ namespace Views
         /// <summary>
         /// A grid row that keeps its source card so a selection can be turned back into a card.
         /// </summary>
-        private class CardRow : DataGridViewRow, ICardSource
+        private class CardRow : DataGridViewRow, CardBrowser.CardGridRow
         {
             private Card card;
 

@@ -28,6 +28,39 @@ namespace App.Favorites
 
         public event EventHandler Changed;
 
+        /// <summary>
+        /// 保有数ファイル (user/reserve.txt) を読み込み、弾ごとのデッキとその合計を作る
+        /// </summary>
+        private CardInventory()
+        {
+            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off);
+            DeckFile file = new DeckFile(path);
+            file.Decks = new Deck[0];
+            if (System.IO.File.Exists(path))
+            {
+                file.Load();
+            }
+            this.CardSets = new Deck[global::App.Settings.CardRepository.BlockIconInfos.Entries.Count];
+            for (int set = 0; set < this.CardSets.Length; set++)
+            {
+                this.CardSets[set] = set < file.Decks.Length ? file.Decks[set] : new Deck();
+            }
+            this.OwnedCards = new Deck();
+            CountUpdater updater = new CountUpdater();
+            updater.owner = this;
+            for (int index = 0; index < this.OwnedCards.Count; index++)
+            {
+                int total = 0;
+                foreach (Deck set in this.CardSets)
+                {
+                    total += set[index].Quantity.GetValueOrDefault();
+                    set[index].CostChanged += updater.ApplyToOwned;
+                }
+                this.OwnedCards[index].Quantity = total == 0 ? null : new int?(total);
+                this.OwnedCards[index].CostChanged += updater.ApplyToSets;
+            }
+        }
+
         private void OnChanged(EventArgs e)
         {
             if (this.Changed != null)
@@ -70,14 +103,14 @@ namespace App.Favorites
                     bool skip = false;
                     // A card is skipped if the flag at the given color is off or any other flag is
                     // on, so cards with more than one color never qualify.
-                    for (int index = 0; index < matcher.target.Card.ColorFlags.Length; index++)
+                    for (int index = 0; index < matcher.target.Card.OwnedRarities.Length; index++)
                     {
-                        if (index == color && !matcher.target.Card.ColorFlags[index])
+                        if (index == color && !matcher.target.Card.OwnedRarities[index])
                         {
                             skip = true;
                             break;
                         }
-                        if (index != color && matcher.target.Card.ColorFlags[index])
+                        if (index != color && matcher.target.Card.OwnedRarities[index])
                         {
                             skip = true;
                             break;
@@ -107,13 +140,13 @@ namespace App.Favorites
                             // for every card.
                             DeckCard found = source.Find(
                                 predicate);
-                            int? count = found.Count;
+                            int? count = found.Quantity;
                             total += (!count.HasValue ? 0 : count.GetValueOrDefault());
                             // Reading a set's count also clears it to null in that set.
-                            found.Count = null;
+                            found.Quantity = null;
                         }
                     }
-                    matcher.target.Count = (total == 0 ? null : new int?(total));
+                    matcher.target.Quantity = (total == 0 ? null : new int?(total));
                 }
             }
             return deck;
@@ -134,7 +167,7 @@ namespace App.Favorites
             {
                 return;
             }
-            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetFilePath(global::App.Settings.ToggleState.Off));
+            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off));
             file.Decks = this.CardSets;
             // An empty counts array is written, so only the per-set decks carry owned counts.
             file.Counts = new int[0];
@@ -159,7 +192,7 @@ namespace App.Favorites
             {
                 SourceItemMatcher matcher = new SourceItemMatcher();
                 matcher.source = this;
-                // Re-entry guard: changing card.Count below may raise another change event that
+                // Re-entry guard: changing card.Quantity below may raise another change event that
                 // calls back into this updater. Returning here keeps the delta from being applied
                 // twice.
                 if (this.isUpdating)
@@ -170,18 +203,18 @@ namespace App.Favorites
                 matcher.target = (DeckCard) sender;
                 // SetIndex picks the per-set deck, so it must lie within the CardSets range; the
                 // matching card must exist in that deck.
-                DeckCard card = this.owner.CardSets[matcher.target.Card.SetIndex].Find(
+                DeckCard card = this.owner.CardSets[matcher.target.Card.HighestRarity].Find(
                     new Predicate<DeckCard>(matcher.SameRef));
                 // A missing count counts as zero, so a delta of +1 on null gives 1.
-                card.Count = new int?((card.Count.HasValue ? card.Count.Value : 0) + e.Delta);
-                int? count = card.Count;
+                card.Quantity = new int?((card.Quantity.HasValue ? card.Quantity.Value : 0) + e.Delta);
+                int? count = card.Quantity;
                 if ((count.GetValueOrDefault() == 0) && (count != null))
                 {
                     // A count that reaches zero stays 0 unless the change was a removal, in which
                     // case it becomes null.
                     if (e.IsRemoved)
                     {
-                        card.Count = null;
+                        card.Quantity = null;
                     }
                 }
                 this.owner.OnChanged(EventArgs.Empty);
@@ -203,13 +236,13 @@ namespace App.Favorites
                 matcher.target = (DeckCard) sender;
                 DeckCard card = this.owner.OwnedCards.Find(
                     new Predicate<DeckCard>(matcher.SameRef));
-                card.Count = new int?((card.Count.HasValue ? card.Count.Value : 0) + e.Delta);
-                int? count = card.Count;
+                card.Quantity = new int?((card.Quantity.HasValue ? card.Quantity.Value : 0) + e.Delta);
+                int? count = card.Quantity;
                 if ((count.GetValueOrDefault() == 0) && (count != null))
                 {
                     if (e.IsRemoved)
                     {
-                        card.Count = null;
+                        card.Quantity = null;
                     }
                 }
                 this.owner.OnChanged(EventArgs.Empty);

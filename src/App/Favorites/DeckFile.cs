@@ -4,6 +4,7 @@ using System.IO;
 
 using App.Settings;
 using App.Images;
+using Cards;
 
 namespace App.Favorites
 {
@@ -74,6 +75,67 @@ namespace App.Favorites
       lines = list.ToArray();
 
       return dictionary;
+    }
+
+    /// <summary>
+    /// カードコードファイルを読み込む（ヘッダ：author, comment, counts。本体：カードコードと各デッキの枚数）
+    /// </summary>
+    public void Load()
+    {
+      string[] lines = File.ReadAllLines(this.filePath, AppResources.ShiftJis);
+      Dictionary<string, string> header = this.ParseHeader(ref lines);
+      string value;
+      this.Author = this.Unescape(header.TryGetValue("author", out value) ? value : null);
+      this.Comment = this.Unescape(header.TryGetValue("comment", out value) ? value : null);
+      this.Counts = header.TryGetValue("counts", out value) && value.Length != 0
+        ? Array.ConvertAll(value.Split(','), ParseInt) : new int[0];
+      this.Decks = new Deck[header.TryGetValue("decks", out value) ? ParseInt(value) : 0];
+      for (int i = 0; i < this.Decks.Length; i++)
+      {
+        this.Decks[i] = new Deck();
+      }
+      foreach (string line in lines)
+      {
+        string[] columns = line.Split('\t');
+        int index = CardRepository.Cards.Items.FindIndex(c => c.FullName == columns[0]);
+        // 知らないカードは読み飛ばす
+        for (int i = 1; index != -1 && i < columns.Length && i <= this.Decks.Length; i++)
+        {
+          if (columns[i].Length != 0)
+          {
+            this.Decks[i - 1][index].Quantity = ParseInt(columns[i]);
+          }
+        }
+      }
+    }
+
+    /// <summary>
+    /// 書き出す内容を作る
+    /// </summary>
+    private string BuildContents()
+    {
+      string text = "author\t" + this.Escape(this.Author) + "\r\n"
+        + "comment\t" + this.Escape(this.Comment) + "\r\n"
+        + "counts\t" + string.Join(",", Array.ConvertAll(this.Counts ?? new int[0], IntToString)) + "\r\n"
+        + "decks\t" + IntToString(this.Decks.Length) + "\r\n"
+        + "\r\n";
+      List<Card> cards = CardRepository.Cards.Items;
+      for (int index = 0; index < cards.Count; index++)
+      {
+        string line = cards[index].FullName;
+        bool used = false;
+        foreach (Deck deck in this.Decks)
+        {
+          int? quantity = deck[index].Quantity;
+          line += "\t" + (quantity.HasValue ? IntToString(quantity.Value) : string.Empty);
+          used |= quantity.HasValue;
+        }
+        if (used)
+        {
+          text += line + "\r\n";
+        }
+      }
+      return text;
     }
 
     /// <summary>

@@ -79,14 +79,14 @@ namespace App.Favorites
 
         public Deck()
         {
-            foreach (var card in CardRepository.Cards.All)
+            foreach (var card in CardRepository.Cards.Items)
                 this.Add(new DeckCard(card));
 
             DeckCards = new List<DeckCard>();
             // DeckCards uses the same entries reordered by DisplayOrder, which must hold one valid
             // index per card.
             for (int i = 0; i < this.Count; i++)
-                DeckCards.Add(this[CardRepository.Cards.DisplayOrder[i]]);
+                DeckCards.Add(this[CardRepository.Cards.Orders[i]]);
         }
 
         /// <summary>

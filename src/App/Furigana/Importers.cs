@@ -11,13 +11,13 @@ namespace App.Furigana
 	{
 		public FlavorTextImporter() : base( Attribute2.Variant11 )
 		{
-			ExpectedVersion = "フレーバーテキスト";
+			Title = "フレーバーテキスト";
 		}
 
 		/// <summary>
 		/// Returns false and changes nothing when LoadIfCurrent returns null.
 		/// </summary>
-		public bool Import()
+		public bool Load()
 		{
 			string[] lines;
 			if( ( lines = LoadIfCurrent() ) == null )
@@ -30,7 +30,7 @@ namespace App.Furigana
 			{
 				string[] columns = lines[i].Split( '\t' );
 				// Each row does a linear search over all cards; unknown names are skipped.
-				Card card = CardRepository.Cards.AllCards.Find( c => c.FullName == columns[0] );
+				Card card = CardRepository.Cards.Items.Find( c => c.FullName == columns[0] );
 				if( card != null )
 				{
 					card.Notes = Uri.UnescapeDataString( columns[1] );
@@ -52,10 +52,10 @@ namespace App.Furigana
 	{
 		public EnglishNameImporter() : base( Attribute2.Variant12 )
 		{
-			ExpectedVersion = "英語表記";
+			Title = "英語表記";
 		}
 
-		public bool Import()
+		public bool Load()
 		{
 			string[] lines;
 			if( ( lines = LoadIfCurrent() ) == null )
@@ -66,7 +66,7 @@ namespace App.Furigana
 			for( int i = 2; i < lines.Length; i++ )
 			{
 				string[] columns = lines[i].Split( '\t' );
-				Card card = CardRepository.Cards.AllCards.Find( c => c.FullName == columns[0] );
+				Card card = CardRepository.Cards.Items.Find( c => c.FullName == columns[0] );
 				if( card != null )
 				{
 					card.Flavor = Uri.UnescapeDataString( columns[1] );
@@ -83,10 +83,10 @@ namespace App.Furigana
 	{
 		public KanaImporter() : base( Attribute2.Variant13 )
 		{
-			ExpectedVersion = "カード読み仮名";
+			Title = "カード読み仮名";
 		}
 
-		public bool Import()
+		public bool Load()
 		{
 			string[] lines;
 			if( ( lines = LoadIfCurrent() ) == null )
@@ -97,7 +97,7 @@ namespace App.Furigana
 			for( int i = 2; i < lines.Length; i++ )
 			{
 				string[] columns = lines[i].Split( '\t' );
-				Card card = CardRepository.Cards.AllCards.Find( c => c.FullName == columns[0] );
+				Card card = CardRepository.Cards.Items.Find( c => c.FullName == columns[0] );
 				if( card != null )
 				{
 					card.AlternateTitle = Uri.UnescapeDataString( columns[1] );

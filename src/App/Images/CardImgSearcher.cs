@@ -18,6 +18,19 @@ namespace App.Images
 
         public abstract Image Load(global::Cards.Card card, int index);
 
+        ///<summary>カードで選ばれている画像の番号（未選択は0）</summary>
+        public int GetImageIndex(global::Cards.Card card)
+        {
+            int index;
+            return m_dic_byCardCode.TryGetValue(card, out index) ? index : 0;
+        }
+
+        ///<summary>カードで選ばれた画像の番号を記憶する</summary>
+        public void SetImageIndex(global::Cards.Card card, int index)
+        {
+            m_dic_byCardCode[card] = index;
+        }
+
         protected void OnChanged(System.EventArgs e)
         {
             if (this.Changed != null)
@@ -45,9 +58,9 @@ namespace App.Images
         /// <summary>コンストラクタ</summary>
         public ImageLoader()
         {
-            if (!Directory.Exists(global::App.Settings.AppPaths.mc))
+            if (!Directory.Exists(global::App.Settings.AppPaths.ImageCacheDirectory))
             {
-                Directory.CreateDirectory(global::App.Settings.AppPaths.mc);
+                Directory.CreateDirectory(global::App.Settings.AppPaths.ImageCacheDirectory);
             }
             this.m_list_all_already_dld_path = new List<string>();
             this.m_list_allReady = new List<PendingDownload>();
@@ -222,7 +235,7 @@ namespace App.Images
 
         private static string ToFlatPath(string fileName)
         {
-            return Path.Combine(global::App.Settings.AppPaths.mc, fileName);
+            return Path.Combine(global::App.Settings.AppPaths.ImageCacheDirectory, fileName);
         }
 
         ///<summary>カードセットごとのフォルダ内のパスを求める</summary>
@@ -236,7 +249,7 @@ namespace App.Images
             {
                 text = name.Substring(0, name.IndexOf('-'));
             }
-            string path = Path.Combine(global::App.Settings.AppPaths.mc, text);
+            string path = Path.Combine(global::App.Settings.AppPaths.ImageCacheDirectory, text);
             if ( !Directory.Exists(path) )
             {
                 try
@@ -247,7 +260,7 @@ namespace App.Images
                 {
                     // If the set folder cannot be created, files are kept directly in the image
                     // folder.
-                    path = global::App.Settings.AppPaths.mc;
+                    path = global::App.Settings.AppPaths.ImageCacheDirectory;
                 }
             }
             return Path.Combine(path, fileName);
@@ -369,13 +382,13 @@ namespace App.Images
         private System.Collections.Generic.List<ImageRule> m_arr_legal_image;
         private static System.Comparison<ImageRule> s_cmp_legal_image;
 
-        public ImageSource() : base(global::App.Settings.Attribute2.Variant7) { base.ExpectedVersion = "画像URL"; }
+        public ImageSource() : base(global::App.Settings.Attribute2.Variant7) { base.Title = "画像URL"; }
 
 
         /// <summary>
         /// 画像URLの定義を読み込み、コードの長い順に並べる
         /// </summary>
-        public bool LoadRules()
+        public bool Load()
         {
             string[] misrt;
             if ((misrt = LoadIfCurrent()) == null)

@@ -101,7 +101,7 @@ namespace App.Images
             }
             // Loading stops once index_ is past the count. When index_ equals the count, one more
             // request is still made, and a null result ends it.
-            if (inPtr_QNptr != null && CardRepository.Extras.GetImageCount(this.inPtr_QNptr) < this.index_)
+            if (inPtr_QNptr != null && CardRepository.Extras.CountRules(this.inPtr_QNptr) < this.index_)
             {
                 this.Redraw();
             }
@@ -109,7 +109,7 @@ namespace App.Images
             {
                 // A null image pauses loading at this index_. A later Changed event retries the
                 // same index.
-                Image im = inPtr_QNptr == null ? null : provider.GetImage(inPtr_QNptr, index_);
+                Image im = inPtr_QNptr == null ? null : provider.Load(inPtr_QNptr, index_);
                 this.AddImage(im);
             }
         }
@@ -196,7 +196,7 @@ namespace App.Images
                 return;
             }
 
-            Image im = inPtr_QNptr == null ? null : provider.GetImage(inPtr_QNptr, index_);
+            Image im = inPtr_QNptr == null ? null : provider.Load(inPtr_QNptr, index_);
             this.AddImage(im);
         }
         protected override void OnPaint(PaintEventArgs e)

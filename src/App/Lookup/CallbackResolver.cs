@@ -6,9 +6,35 @@ namespace App.Lookup
 	{
 		public delegate string ValueFactory();
 
-		private Dictionary<string, ValueFactory> factories;
+		private Dictionary<string, ValueFactory> factories = new Dictionary<string, ValueFactory>();
 
 		private string text;
+
+		/// <summary>
+		/// カードテンプレートにカードを埋め込んだHTMLを返す
+		/// </summary>
+		public string ToHtml(Cards.Card card)
+		{
+			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.First);
+			this.text = System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis) : string.Empty;
+			this.colorMap = new CardFieldContext { Card = card };
+			this.children.Clear();
+			this.AddSections(this.text);
+			return this.Render();
+		}
+
+		protected override Formatting.ITextProvider Resolve(Section section)
+		{
+			switch (section.Name)
+			{
+				case "color":
+					this.colorMap.LoadColorNames(section.Text);
+					break;
+				case "cost":
+					return new CardFieldProvider(section.Text, this.colorMap);
+			}
+			return base.Resolve(section);
+		}
 		public void Register(string key, ValueFactory factory)
 		{
 			this.factories[key] = factory;

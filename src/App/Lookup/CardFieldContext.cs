@@ -29,15 +29,15 @@ namespace App.Lookup
         case "cost":
           return this.Card.Cost.ToString();
         case "reduce":
-          return this.Card.ColorCost.ToDisplayString();
+          return this.Card.ColorCost.ToString();
         case "rarity":
-          return this.Card.Series.Rarity;
+          return this.Card.Series.Name;
         case "cardcolorcode":
           return this.GetColorName(this.Card.Colors);
         case "cardcolor":
-          return Card.GetColorText(this.Card.Colors);
+          return Card.ElementsToText(this.Card.Colors);
         case "cardtype":
-          return Card.GetTypeText(this.Card.CardType);
+          return Card.CardTypeName(this.Card.CardType);
         // The "englishname" key reads Flavor and "flavor" reads Notes; templates depend on these
         // exact pairings.
         case "englishname":

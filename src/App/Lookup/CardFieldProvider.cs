@@ -14,5 +14,33 @@ namespace App.Lookup
     public CardFieldProvider(string template, CardFieldContext context) : base(template, context)
     {
     }
+
+    protected override Card.CostEntry[] GetItems()
+    {
+      return this.colorMap.Card.Costs;
+    }
+
+    protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CardFieldContext>.Section section)
+    {
+      if (section.Name == "bp")
+      {
+        CardOptionalIntProvider provider = new CardOptionalIntProvider(section.Text, this.colorMap);
+        this.pendingActions.Add(delegate (Card.CostEntry entry) { provider.CostInfo = entry; });
+        return provider;
+      }
+      return base.Resolve(section);
+    }
+
+    public override string Localize(string key)
+    {
+      switch (key)
+      {
+        case "level":
+          return this.currentValue.Slot.ToString();
+        case "core":
+          return this.currentValue.Amount.ToString();
+      }
+      return base.Localize(key);
+    }
   }
 }

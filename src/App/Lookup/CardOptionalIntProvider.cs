@@ -19,7 +19,7 @@ namespace App.Lookup
     {
     }
 
-    protected override int[] Render()
+    protected override int[] GetItems()
     {
       // Without a modifier the result is an empty array rather than a zero, so "none" stays apart
       // from a zero modifier.
@@ -29,6 +29,11 @@ namespace App.Lookup
       }
 
       return new int[] { this.CostInfo.Modifier.Value };
+    }
+
+    public override string Localize(string key)
+    {
+      return key == "bp" ? this.currentValue.ToString() : base.Localize(key);
     }
   }
 }

@@ -83,7 +83,7 @@ namespace App.Printing
             this.progressBar.Maximum = this.pendingCards.Count;
             // Subscribes before the first attempt, so an image arriving mid-pass still triggers
             // another pass.
-            AppServices.Cards.ImageLoaded += new EventHandler(this.OnImageLoaded);
+            AppServices.Cards.Changed += new EventHandler(this.OnImageLoaded);
             this.LoadImages();
         }
 
@@ -119,7 +119,7 @@ namespace App.Printing
                 int num = AppServices.Cards.GetImageIndex(key);
                 while (true)
                 {
-                    Image image = AppServices.Cards.GetImage(key, (num == 0) ? 0 : (num + 1));
+                    Image image = AppServices.Cards.Load(key, (num == 0) ? 0 : (num + 1));
                     if (image != null)
                     {
                         this.LoadedImages[key] = image;
@@ -147,7 +147,7 @@ namespace App.Printing
         {
             // Unsubscribing matters because the service outlives this dialog and would keep
             // calling a closed form.
-            AppServices.Cards.ImageLoaded -= new EventHandler(this.OnImageLoaded);
+            AppServices.Cards.Changed -= new EventHandler(this.OnImageLoaded);
         }
 
         public Dictionary<Card, Image> LoadedImages

@@ -17,7 +17,7 @@ namespace App.Settings {
 		public string FileName;
 
 		/// <summary>
-		/// Long names are on by default.
+		/// The stored default is false: a load without a saved LongName sets it to false.
 		/// </summary>
 		[Persist("LongName", false)]
 		public bool UseLongName=true;

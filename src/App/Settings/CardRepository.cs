@@ -109,7 +109,7 @@ namespace App.Settings
             // Stops at the first table that fails to load; tables after it are left unloaded.
             foreach (ICatalog cardInfo in cardInfos)
             {
-                Debug($"{cardInfo.ExpectedVersion}読出し");
+                Debug($"{cardInfo.Title}読出し");
 
                 if (!cardInfo.Load())
                 {

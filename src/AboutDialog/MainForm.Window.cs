@@ -1,0 +1,61 @@
+using System;
+using System.Windows.Forms;
+using App.Favorites;
+using App.Settings;
+
+namespace AboutDialog {
+	// 構築画面（ウィンドウの生成・読込・終了）
+	internal partial class MainForm {
+
+		// 開いている構築画面の数
+		private static int WindowCount;
+
+		// コンストラクタ
+		public MainForm() {
+			this.InitializeComponent();
+			this.AddedConstructor();
+
+			// 表示タブの接続
+			this._DeckStatus.Bind( this._AbilityStatus, this._GenealogyStatus );
+			this._DrawStatus.SetDataSources( this._AbilityStatus, this._GenealogyStatus );
+			this._DrawStatus.SetSelector( this._ProbabilityGraph );
+			this._MainTab.Host = this._ColumnSelector;
+			this._Version.UpdateCards();
+			this._KanaEnable.Checked = AppSettings.Instance.KanaEnabled;
+
+			this.RefreshTitle();
+			WindowCount++;
+		}
+
+		// 新しい構築画面を開く
+		public MainForm CreateNewWindow() {
+			MainForm Window = new MainForm();
+			Window.Show();
+			return Window;
+		}
+
+		// 構築データファイルを読み込む
+		public void LoadFile( string Path ) {
+			DeckFile LoadFile = new DeckFile( Path );
+			LoadFile.Load();
+			this.FilePath_ = Path;
+			this._Title.Text = LoadFile.Author;
+			this._Memo.Text = LoadFile.Comment;
+			// 列番号（Counts）が保存されていればその番号で列を作る
+			for ( int i = 0; i < LoadFile.Decks.Length; i++ ) {
+				this._CardList.AddColumnAt( LoadFile.Decks[i], false, i < LoadFile.Counts.Length ? LoadFile.Counts[i] : 0 );
+			}
+			this._CardList.IsChanged = false;
+			this.RefreshTitle();
+		}
+
+		// 閉じたとき：最後の構築画面なら終了する
+		private void MainForm_FormClosed( object sender, FormClosedEventArgs e ) {
+			WindowCount--;
+			if ( WindowCount == 0 ) {
+				AppSettings.Instance.Save();
+				Application.ExitThread();
+			}
+		}
+	}
+}
