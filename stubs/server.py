@@ -7,14 +7,15 @@
 #  - the home and link pages that url.txt names (/index.html; the ?page=... query is ignored).
 # It serves the files under stubs/www/ as they are. The version list is computed at each request from
 # the first line ("<label> <version>") of each file in www/master/, plus the program line from
-# www/program.txt. Listens on 127.0.0.1 only.
+# www/program.txt ("<program>.exe <version>", absent by default: then no new program version is announced).
+# Listens on 127.0.0.1 only.
 #
-# Start: python3 stubs/server.py [PORT]      (or STUB_PORT=PORT; default 8089)
+# Start: python3 stubs/server.py [PORT]      (or STUB_PORT=PORT; default 8089; STUB_ROOT=DIR serves another www)
 import http.server
 import os
 import sys
 
-ROOT = os.path.join(os.path.dirname(os.path.abspath(__file__)), 'www')
+ROOT = os.environ.get('STUB_ROOT') or os.path.join(os.path.dirname(os.path.abspath(__file__)), 'www')
 MASTER = os.path.join(ROOT, 'master')
 
 

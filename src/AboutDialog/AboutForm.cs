@@ -29,6 +29,11 @@ namespace AboutDialog
 			MouseHover += new EventHandler (OnMouseHover);
 		}
 
+		private void OnMouseHover (object sender, EventArgs e)
+		{
+			mouseHovered = true;
+		}
+
 		protected override void Dispose (bool disposing)
 		{
 			if (disposing && components != null)

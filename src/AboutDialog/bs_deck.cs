@@ -165,7 +165,7 @@ namespace App.Filters
 
                 // Cards are placed under a kana row by the first character of Description, which
                 // is the reading. A card whose Description is empty would throw on Substring here.
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Records.FindAll(
+                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
                     record => prefix.Contains(record.Description.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
@@ -183,7 +183,7 @@ namespace App.Filters
                 // card.
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Records.FindAll(
+                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
                     record => prefix.Contains(record.Description.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
@@ -311,7 +311,7 @@ namespace Cells
         /// Returns null when the row has no tribes, so no tooltip is shown. Otherwise it shows the
         /// value followed by the readings, e.g. "A・B ( a・b )".
         /// </summary>
-        public string GetDisplayText()
+        public string GetText()
         {
             if (this.Cards == null || Cards.Length == 0)
                 return null;
@@ -344,7 +344,7 @@ namespace Cells
             // tribe list the result is an empty string.
             Value = this.GetCellValue();
 
-            ToolTipText = this.GetDisplayText();
+            ToolTipText = this.GetText();
         }
         public void Refresh()
         {
@@ -961,11 +961,10 @@ namespace App.Settings
         /// </summary>
         public void Save()
         {
-            // 既定値 (表示) のカラムはキーの削除のみでファイルに書かれないため、学年の保存より先に行う
+            this.dataStorage.SaveSettings(this, "UserSetting");
+
             foreach (CardSetting setting in this.Columns.Values)
                 this.dataStorage.SaveSettings(setting, "UserSetting_" + setting.Name);
-
-            this.dataStorage.SaveSettings(this, "UserSetting");
 
             this.OnChanged(System.EventArgs.Empty);
         }
@@ -1185,7 +1184,7 @@ namespace App.Furigana
             this.LoadUserEntries(flag);               // 手動流し込み情報
 
             foreach (global::Cards.CardRecord3 card in
-                global::App.Settings.CardRepository.Colors.Records)
+                global::App.Settings.CardRepository.Colors.Tribes)
             {
                 // Cards whose keyword already equals its reading need no ruby and are skipped.
                 if (card.Keyword == card.Description)
@@ -1628,7 +1627,7 @@ namespace Cards
                 .CompareTo(other.name);
         }
 
-        public bool MatchesName(string b)
+        public bool EqualsName(string b)
         {
             return this.name == b;
         }

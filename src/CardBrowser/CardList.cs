@@ -1778,7 +1778,7 @@ private void OnListCellValueChanged(object sender, DataGridViewCellEventArgs e) 
   // Edits to a count column write back to its deck, mark its filter menu for rebuild and update
   // that column's total.
   if (_List.Columns[e.ColumnIndex] is CopyCountColumn && e.RowIndex != -1) {
-    ((ColumnFilterMenu2)((CopyCountColumn)_List.Columns[e.ColumnIndex]).ContextMenuStrip).NeedsRebuild = true;
+    ((ColumnFilterMenu2)((CopyCountColumn)_List.Columns[e.ColumnIndex]).ContextMenuStrip).RebuildRequired = true;
     ((BoundTextCell)_List[e.ColumnIndex, e.RowIndex]).PushValueToSource();
     UpdateColumnTotal(e.ColumnIndex);
     IsChanged = true;

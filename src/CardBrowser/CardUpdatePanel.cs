@@ -271,7 +271,7 @@ namespace CardBrowser
       // maximum changes.
       AppUpdater updater = new AppUpdater()
       {
-        ProgressHandler = new HttpDownloader.ProgressCallback(this.OnProgress)
+        Progress = new HttpDownloader.ProgressCallback(this.OnProgress)
       };
 
       // Update runs on the UI thread; ShowMessage refreshes the label at once so each message

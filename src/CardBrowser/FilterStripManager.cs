@@ -18,7 +18,7 @@ namespace CardBrowser
         public interface FilterCondition
         {
             void Clear();
-            string GetDescription();
+            string Apply();
         }
 
         public event EventHandler Changed;
@@ -494,7 +494,7 @@ namespace CardBrowser
             {
                 this.condition = cond;
                 this.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
-                this.Text = condition.GetDescription();
+                this.Text = condition.Apply();
                 this.Click += new EventHandler(DescriptionButton_Click);
                 this.Image = FilterIcons.Instance.GetIcon(FilterIcons.IconKind.Plain);
                 this.ToolTipText = "この条件を解除します";

@@ -52,7 +52,7 @@ namespace Cards
 		/// <summary>
 		/// コンストラクタ
 		/// </summary>
-		public CardList() : base(Attribute2.Card)
+		public CardList() : base(Attribute2.Variant0)
 		{
 			this.Title = "カード一覧";
 		}
@@ -150,11 +150,11 @@ namespace Cards
 				return a.Cost.CompareTo(b.Cost);
 			}
 
-			// The colour costs are compared by reference but ordered by Name, so two different
-			// objects with the same name compare as equal.
+			// The colour costs are compared by reference but ordered by their text, so two different
+			// objects with the same text compare as equal.
 			if (a.ColorCost != b.ColorCost)
 			{
-				return a.ColorCost.Name.CompareTo(b.ColorCost.Name);
+				return a.ColorCost.ToString().CompareTo(b.ColorCost.ToString());
 			}
 
 			return a.FullName.CompareTo(b.FullName);

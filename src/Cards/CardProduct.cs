@@ -78,7 +78,7 @@ namespace Cards
 
             DeckCard fi = new DeckCard (card);
             // The count goes on a new DeckCard wrapper, so the original card is left unchanged.
-            fi.CostChanged = count;
+            fi.Quantity = count;
 
             CardPrinting contents = new CardPrinting (fi, pack, this);
             Printings.Add (contents);

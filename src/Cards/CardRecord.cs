@@ -128,7 +128,7 @@ namespace Cards
             // the same instance, so records compare their groups by reference.
             for ( int i = 0 ; i < secondParts.Length ; ++i )
             {
-                CardGroup group = groups.Find( g => g.Name == secondParts[ i ] );
+                CardGroup group = groups.Find( g => g.Key == secondParts[ i ] );
 
                 if ( group == null )
                 {
@@ -139,15 +139,15 @@ namespace Cards
 
                 CardGroups[ i ] = group;
                 ILabeled item =
-                    group.Items.Find( x => x.MatchesName( firstParts[ i ] ) );
+                    group.Items.Find( x => x.EqualsName( firstParts[ i ] ) );
 
                 if ( item == null )
                 {
                     // The group name decides which label type is created, and only for items not
                     // already in that group.
-                    if ( group.Name == "系統" )
+                    if ( group.Key == "系統" )
                         item = new CardLookup( firstParts[ i ] );
-                    else if ( group.Name == "コスト" )
+                    else if ( group.Key == "コスト" )
                         item = new CostLabel( firstParts[ i ] );
                     else
                         item = new NamedItem( firstParts[ i ] );

@@ -59,7 +59,7 @@ namespace Cards
 					{
 						text += "/";
 					}
-					text += this.Keys[i].Key.Label;
+					text += this.Keys[i].Key.Query;
 				}
 				return text;
 			}
@@ -76,7 +76,7 @@ namespace Cards
 					{
 						text += "/";
 					}
-					text += this.Keys[i].Key.Detail;
+					text += this.Keys[i].Key.Tag;
 				}
 				return text;
 			}
@@ -127,7 +127,7 @@ namespace Cards
 			this.Groups = new ClauseGroup[categories.Length];
 			for (int i = 0; i < categories.Length; i++)
 			{
-				ClauseGroup group = knownGroups.Find((ClauseGroup candidate) => candidate.Name == categories[i]);
+				ClauseGroup group = knownGroups.Find((ClauseGroup candidate) => candidate.Text == categories[i]);
 				if (group == null)
 				{
 					group = new ClauseGroup(categories[i]);

@@ -65,7 +65,7 @@ namespace Cards
         {
             //特技、特殊能力、使
             foreach (var brave in card.Braves)
-                foreach (var entry in brave.Entries)
+                foreach (var entry in brave.Items)
                     if (entry is CardLookup && ((CardLookup)entry).Card == this)
                         return true;
 
@@ -92,7 +92,7 @@ namespace Cards
                 return true;
 
             //最後に系統
-            foreach (var text in card.Effect.Lines)
+            foreach (var text in card.Effect.Texts)
                 if (text.Contains(Keyword) && text.Contains("系統"))
                     return true;
 

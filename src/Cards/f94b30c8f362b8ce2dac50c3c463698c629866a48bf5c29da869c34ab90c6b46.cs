@@ -651,7 +651,7 @@ namespace Cards
         }
         private bool IsOwnSummonCondition(CardRecord2 condition)
         {
-            return condition.CardName == this.FullName;
+            return condition.Name == this.FullName;
         }
         private bool IsOwnRestriction(GenealogyNode node)
         {
@@ -730,6 +730,21 @@ namespace Cards
             private void AddToTotal(int amount)
             {
                 this.Total += amount;
+            }
+            /// <summary>
+            /// 色と数を1つ加える（例: 赤2）
+            /// </summary>
+            private void AddCost(Element2 element, int amount)
+            {
+                List<Element2> elements = new List<Element2>(this.Elements ?? new Element2[0]);
+                List<int> amounts = new List<int>(this.Amounts ?? new int[0]);
+                elements.Add(element);
+                amounts.Add(amount);
+                this.Elements = elements.ToArray();
+                this.Amounts = amounts.ToArray();
+                this.text += Card.ElementsToText(element) + amount.ToString();
+                this.plainText = this.text;
+                this.AddToTotal(amount);
             }
         }
     }

@@ -30,7 +30,7 @@ namespace Cells {
 		}
 	}
 
-	class AttributeCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState {
+	class AttributeCell : System.Windows.Forms.DataGridViewTextBoxCell, FilterCheckCell, ICellState {
 		public Cards.Card.Element2[] Attributes {
 			get {
 				return ((global::CardBrowser.CardGridRow)OwningRow).Card.SecondaryColors;
@@ -50,7 +50,7 @@ namespace Cells {
 		}
 
 		public void Reset() {
-			Value = GetText();
+			Value = GetCategories();
 			Refresh();
 		}
 
@@ -62,8 +62,14 @@ namespace Cells {
 			}
 		}
 
+		public bool IsCustomPainted {
+			get {
+				return true;
+			}
+		}
+
 		private static System.Drawing.Font labelFont = new System.Drawing.Font("ＭＳ ゴシック", 7F);
-		public void Paint(System.Windows.Forms.DataGridViewCellPaintingEventArgs e) {
+		public void PaintCell(System.Windows.Forms.DataGridViewCellPaintingEventArgs e) {
 			e.Graphics.FillRectangle(System.Drawing.SystemBrushes.Window, e.CellBounds);
 			// Each colour is drawn as a circle that fits the smaller side of the cell, inset by 4
 			// pixels on each edge.
@@ -74,16 +80,16 @@ namespace Cells {
 			fmt.Alignment = System.Drawing.StringAlignment.Center;
 			fmt.LineAlignment = System.Drawing.StringAlignment.Center;
 			foreach (var ch in Attributes) {
-				e.Graphics.FillEllipse(global::Cards.Card.GetElementBrush(ch), rect);
+				e.Graphics.FillEllipse(global::Cards.Card.BrushFor(ch), rect);
 				e.Graphics.DrawEllipse(System.Drawing.Pens.Black, rect);
-				e.Graphics.DrawString(global::Cards.Card.FormatElements(new global::Cards.Card.Element2[] { ch }), labelFont, System.Drawing.SystemBrushes.WindowText, rect, fmt);
+				e.Graphics.DrawString(global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { ch }), labelFont, System.Drawing.SystemBrushes.WindowText, rect, fmt);
 				// Each next circle starts size - 3 pixels to the right, so the circles sit 5
 				// pixels apart, as each is size - 8 wide.
 				rect.Offset(size - 3, 0);
 			}
 			// The background and circles are drawn by hand, so only the border is left for the
 			// default paint.
-			System.Windows.Forms.DataGridViewPaintParts paintPart = e.PaintParts & ~System.Windows.Forms.DataGridViewPaintParts.Border;
+			System.Windows.Forms.DataGridViewPaintParts paintPart = e.PaintParts & System.Windows.Forms.DataGridViewPaintParts.Border;
 			e.Paint(e.ClipBounds, paintPart);
 			e.Handled = true;
 		}
@@ -154,7 +160,7 @@ namespace Cells {
 		}
 
 		public void Reset() {
-			Value = GetText();
+			Value = GetCategories();
 			Refresh();
 		}
 

@@ -7,5 +7,6 @@ namespace Cells
 	{
 		void Refresh();
 		void Reset();
+		string GetText();
 	}
 }

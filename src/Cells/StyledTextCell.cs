@@ -22,11 +22,11 @@ namespace Cells {
 		}
 		private void UpdateValue() {
 			if(this.sourceCard == null)		this.Value=null;
-			else if(AppSettings.Instance.UseLongName)		this.Value=this.sourceCard.Info.LongName;
+			else if(AppSettings.Instance.UseLongName)		this.Value=this.sourceCard.Info.Query;
 			else {
-				this.Value=this.sourceCard.Info.ShortName;
+				this.Value=this.sourceCard.Info.Tag;
 				// The tooltip is set only in short-name mode, so the full name can still be seen.
-				this.ToolTipText=this.sourceCard.Info.LongName;
+				this.ToolTipText=this.sourceCard.Info.Query;
 			}
 		}
 	}

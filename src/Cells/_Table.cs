@@ -24,7 +24,7 @@ namespace Cells
 		/// <summary>
 		/// 表示文字列か
 		/// </summary>
-		public string GetCardNamesText()
+		public string GetText()
 		{
 			if (this.Cards == null || this.Cards.Length == 0)
 			{
@@ -52,14 +52,14 @@ namespace Cells
 		public void Reset()
 		{
 			// Value is set again on the next line, so when there are no cards it ends up null
-			// through GetCardNamesText.
+			// through GetText.
 			if (this.Cards == null || this.Cards.Length == 0)
 			{
 				// カードが選択されていないなら消す。
 				this.Value = null;
 			}
-			this.Value = this.GetCardNamesText();
-			this.ToolTipText = this.GetCardNamesText();
+			this.Value = this.GetText();
+			this.ToolTipText = this.GetText();
 		}
 		/// <summary>
 		/// ハイライト描写
@@ -391,7 +391,7 @@ namespace Cells
 		/// <summary>
 		/// 表示文字列か
 		/// </summary>
-		public string GetManaText()
+		public string GetText()
 		{
 			return Card.ElementsToText(this.Colors);
 		}
@@ -517,7 +517,7 @@ namespace Cells
 		/// <summary>
 		/// 表示文字列か
 		/// </summary>
-		public string GetDisplayText()
+		public string GetText()
 		{
 			Card card = this.CardData;
 			// The alternate title is added in parentheses only when it is not null; an empty
@@ -538,8 +538,8 @@ namespace Cells
 		{
 			// Value and tooltip both show the full text with the alternate title, while sorting
 			// uses only the title.
-			this.Value = this.GetDisplayText();
-			this.ToolTipText = this.GetDisplayText();
+			this.Value = this.GetText();
+			this.ToolTipText = this.GetText();
 			this.Refresh();
 		}
 		/// <summary>

@@ -155,14 +155,14 @@ namespace Cells
             // first bitmap even after the cost changes.
             this.Value = this.Cost;
 
-            // Each element is repeated as many times as its own numeric value, e.g. an element of
-            // value 2 gives two slots. More than seven slots in total throws IndexOutOfRange;
-            // unused slots keep the default element value.
+            // Each element is repeated as many times as its amount, e.g. 赤2 gives two red slots.
+            // More than seven slots in total throws IndexOutOfRange; unused slots keep the default
+            // element value.
             this.costElements = new Card.Element2[7];
             int index = 0;
             for (int i = 0; i < this.Cost.Elements.Length; i++)
             {
-                for (int j = 0; j < (int)this.Cost.Elements[i]; j++)
+                for (int j = 0; j < this.Cost.Amounts[i]; j++)
                 {
                     this.costElements[index] = this.Cost.Elements[i];
                     index++;
@@ -310,7 +310,7 @@ namespace Cells
                 }
                 else
                 {
-                    SolidBrush solidBrush = Card.ElementBrush(c);
+                    SolidBrush solidBrush = Card.BrushFor(c);
                     graphics.FillRectangle(solidBrush, rectangle);
                     brush = SystemBrushes.WindowText;
                 }
@@ -348,12 +348,12 @@ namespace Cells
             }
             if (card.Restriction != null)
             {
-                string text = card.Restriction.Count.ToString() + "枚制限";
+                string text = card.Restriction.Number.ToString() + "枚制限";
                 // A start date still in the future is appended as month/day so the limit shows
                 // before it takes effect.
-                if (card.Restriction != null && DateTime.Now < card.Restriction.StartDate)
+                if (card.Restriction != null && DateTime.Now < card.Restriction.Date)
                 {
-                    text += string.Format(" {0}から適用", card.Restriction.StartDate.ToString("M/d"));
+                    text += string.Format(" {0}から適用", card.Restriction.Date.ToString("M/d"));
                 }
                 return text;
             }
@@ -371,7 +371,7 @@ namespace Cells
             }
             if (card.Restriction != null)
             {
-                return card.Restriction.Count;
+                return card.Restriction.Number;
             }
             return null;
         }
@@ -381,7 +381,7 @@ namespace Cells
             Card card = ((CardGridRow)this.OwningRow).Card;
             // Yellow marks a restriction not yet in effect. The back color is never reset here, so
             // it stays after the start date passes until the style is cleared elsewhere.
-            if (card.Restriction != null && DateTime.Now < card.Restriction.StartDate)
+            if (card.Restriction != null && DateTime.Now < card.Restriction.Date)
             {
                 this.Style.BackColor = Color.Yellow;
             }
@@ -414,7 +414,7 @@ namespace Cells
             {
                 return null;
             }
-            return this.Note.Text;
+            return this.Note.KeyLabels;
         }
 
         public object GetValue()
@@ -423,7 +423,7 @@ namespace Cells
             {
                 return null;
             }
-            return this.Note.Value;
+            return this.Note.KeyDetails;
         }
 
         public void Reset()

@@ -166,7 +166,7 @@ namespace Configuration
         }
 
         /// <summary>
-        /// A null key removes the whole section; neither form saves to disk until the next store.
+        /// A null key removes the whole section; either form rewrites the file, as a store does.
         /// </summary>
         protected override void RemoveValue(string a, string b)
         {
@@ -178,6 +178,7 @@ namespace Configuration
             {
                 this.GetSection(b).RemoveKey(a);
             }
+            this.Save();
         }
 
         protected override void StoreValue(string a, string b, string c)

@@ -23,7 +23,7 @@ namespace Views
             int i = 0;
             foreach (var c in Card.CardTypeOrder())
             {
-                _List.Rows[i++].HeaderCell.Value = Card.b(c);
+                _List.Rows[i++].HeaderCell.Value = Card.CardTypeName(c);
             }
             {
                 int row_target = i++;

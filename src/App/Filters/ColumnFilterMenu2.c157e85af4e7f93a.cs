@@ -204,7 +204,7 @@ namespace App.Filters {
         private void BuildItems()
         {
             this.Items.Clear();
-            List<FilterMenuItem> items = this.CreateFilterItems();
+            List<FilterMenuItem> items = this.CreateExtraItems();
             if (items == null)
             {
                 // A null list leaves the menu empty, and filterItems stays as it was, possibly
@@ -285,7 +285,7 @@ namespace App.Filters {
             target.AddRange(items.ToArray());
             // Extra items get no click handler and are not in filterItems, so they never take part
             // in filtering.
-            target.AddRange(this.CreateExtraItems());
+            target.AddRange(this.CreateToolItems());
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace App.Filters {
         /// </summary>
         protected void RebuildOnOpen(FilterMenuItem item)
         {
-            // Keeps a back-reference so that Apply can add the item again later through
+            // Keeps a back-reference so that Clear can add the item again later through
             // AddFilterItem.
             item.Owner = this;
 
@@ -318,13 +318,15 @@ namespace App.Filters {
         {
             return null;
         }
+        protected abstract List<FilterMenuItem> CreateExtraItems();
+
         /// <summary>
         /// アイテム作成。
         /// </summary>
         /// <returns>
         /// ToolStripItem();
         /// </returns>
-        protected virtual ToolStripItem[] CreateExtraItems()
+        protected virtual ToolStripItem[] CreateToolItems()
         {
             ToolStripItem[] result;
             result = new ToolStripItem[0];
@@ -339,7 +341,7 @@ namespace App.Filters {
             result = new List<DataGridViewCell>();
             foreach (DataGridViewRow row in column.DataGridView.Rows)
             {
-                if (!(row is CardList.PlaceholderRow))
+                if (!(row is CardBrowser.CardList.PlaceholderRow))
                 {
                     DataGridViewCell cell = row.Cells[column.Index];
                     // Keeps the first cell of each group of equal cells as decided by comparer;
@@ -360,7 +362,7 @@ namespace App.Filters {
             foreach (DataGridViewRow row in column.DataGridView.Rows)
             {
                 // Placeholder rows are left out, so they never add filter values.
-                if (!(row is CardList.PlaceholderRow))
+                if (!(row is CardBrowser.CardList.PlaceholderRow))
                 {
                     DataGridViewCell cell = row.Cells[column.Index];
                     string[] values
@@ -528,16 +530,18 @@ namespace App.Filters {
 
             public abstract bool Matches(DataGridViewCell cell);
 
-            public void Apply()
+            public abstract string Apply();
+
+            public void Clear()
             {
                 if (Owner != null)
                 {
                     Owner.AddFilterItem(this);
-                    // Owner is cleared so that a second Apply does not register the item twice.
+                    // Owner is cleared so that a second Clear does not register the item twice.
                     Owner = null;
                 }
 
-                // PerformClick toggles the check state, so Apply on an item that is already
+                // PerformClick toggles the check state, so Clear on an item that is already
                 // checked unchecks it.
                 PerformClick();
             }

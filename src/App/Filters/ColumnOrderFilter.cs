@@ -23,10 +23,10 @@ namespace App.Filters {
 
 			// Key = Cost*1000 + ColorCost, so cost 3 with colour cost 2 gives 3002; colour cost is
 			// assumed to stay below 1000.
-			int firstKey=(first.Card.Cost*1000)+first.Card.ColorCost.Value;
-			int secondKey=(second.Card.Cost*1000)+second.Card.ColorCost.Value;
+			int firstKey=(first.Card.Cost*1000)+first.Card.ColorCost.Total;
+			int secondKey=(second.Card.Cost*1000)+second.Card.ColorCost.Total;
 			int result=firstKey.CompareTo(secondKey);
-			if(this.SortDirection == SortDirection.Ascending)
+			if(this.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
 				return result;
 			return -result;
 		}

@@ -19,7 +19,7 @@ namespace App.Filters
         public KanaMenuFilter(DataGridViewColumn a)
             : base(a, false)
         {
-            base.UsesCustomItems = true;
+            base.ShowRowItem = true;
         }
 
         /// <summary>

@@ -26,6 +26,8 @@ namespace App.Furigana
 			YahooAuction,
 			CardDataReportPage,
 			ExtraDataReportPage,
+			VersionList,
+			DataFiles,
 		}
 
 		private readonly Dictionary<PageKind, string> pages = new Dictionary<PageKind, string>();

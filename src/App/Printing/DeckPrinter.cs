@@ -131,7 +131,7 @@ namespace App.Printing
 
 		private void DrawCardCell(Graphics graphics, RectangleF bounds, DeckCard deckCard)
 		{
-			var v_01 = string.Format("{0}({1}枚)", deckCard.Card.ShortName, deckCard.Count.Value.ToString());
+			var v_01 = string.Format("{0}({1}枚)", deckCard.Card.ShortName, deckCard.Quantity.Value.ToString());
 			var v_02 = string.Format("{0}", deckCard.Card.Title);
 			var v_03stringformat = new StringFormat { Alignment = StringAlignment.Center, LineAlignment = StringAlignment.Center };
 			var v_03 = graphics.MeasureString(v_01, cardNameFont);
@@ -158,13 +158,13 @@ namespace App.Printing
 			// マジックナンバーによるオフセット
 			v_09.Y += v_03.Height + v_04.Height;
 			/// ここで、5は、ブッチ画像のオフセット定数だろう。
-			v_09.X += 5 * (3 - deckCard.Count.Value);
+			v_09.X += 5 * (3 - deckCard.Quantity.Value);
 
 			// Every printed card must have an image in the dictionary, or this lookup throws.
 			var v_08image = cardImages[deckCard.Card];
 			// At most three pictures are drawn, each offset 10 right and 10 down, even when the
 			// count exceeds three.
-			for (var v_06index = 0; v_06index < deckCard.Count.Value && v_06index < 3; v_06index++)
+			for (var v_06index = 0; v_06index < deckCard.Quantity.Value && v_06index < 3; v_06index++)
 			{
 				/// オフセット基準をディープコピーで保持させておくほう方が、効率がいいかもしれない。
 				var v_07 = v_09;
@@ -175,7 +175,7 @@ namespace App.Printing
 
 		private static bool HasCount(DeckCard deckCard)
 		{
-			return null != deckCard.Count && 0 < deckCard.Count.Value;
+			return null != deckCard.Quantity && 0 < deckCard.Quantity.Value;
 		}
 	}
 }

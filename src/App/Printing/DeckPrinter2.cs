@@ -330,18 +330,18 @@ namespace App.Printing
 					}
 					else if (cardType == Card.CardType2.Magic)
 					{
-						if (deckCard.Card.Effect.Sections[1].Length == 0)
+						if (deckCard.Card.Effect.Texts[1].Length == 0)
 						{
 							abilityText = "F";
 						}
-						else if (deckCard.Card.Effect.Sections[2].Length == 0)
+						else if (deckCard.Card.Effect.Texts[2].Length == 0)
 						{
 							abilityText = "M / F";
 						}
 					}
 					List<string> cells = new List<string>();
 					cells.Add(deckCard.Card.ShortName.PadRight(8));
-					cells.Add(Card.ColorText(deckCard.Card.Colors));
+					cells.Add(Card.ElementsToText(deckCard.Card.Colors));
 					cells.Add(Card.CardTypeName(deckCard.Card.CardType));
 					List<string> tribeCells = cells;
 					string tribeSeparator = "/";
@@ -352,9 +352,9 @@ namespace App.Printing
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 3));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 4));
 					cells.Add(abilityText);
-					cells.Add(string.Format("{0}({1})", deckCard.Card.Cost.ToString().PadLeft(2), deckCard.Card.ColorCost.Elements.ToString()));
+					cells.Add(string.Format("{0}({1})", deckCard.Card.Cost.ToString().PadLeft(2), deckCard.Card.ColorCost.ToString()));
 					cells.Add(deckCard.Card.Title);
-					cells.Add(deckCard.CostChanged.Value.ToString());
+					cells.Add(deckCard.Quantity.Value.ToString());
 					row = cells;
 				}
 				else
@@ -445,7 +445,7 @@ namespace App.Printing
 
 		private static bool HasCount(DeckCard deckCard)
 		{
-			return deckCard.CostChanged.GetValueOrDefault() != 0;
+			return deckCard.Quantity.GetValueOrDefault() != 0;
 		}
 
 		private static string GetSkillLabel(Skill skill)

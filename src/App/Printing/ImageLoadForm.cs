@@ -73,8 +73,8 @@ namespace App.Printing
             this.pendingCards = new List<Card>();
             foreach (DeckCard g in this.Limits)
             {
-                int? nullable = g.Count;
-                if (nullable.HasValue && (0 < g.Count.Value))
+                int? nullable = g.Quantity;
+                if (nullable.HasValue && (0 < g.Quantity.Value))
                 {
                     this.pendingCards.Add(g.Card);
                 }

@@ -178,10 +178,10 @@ namespace App.Settings
         /// <returns>カード種別情報一覧</returns>
         public static List<CardDataFile> GetDataSources()
         {
-            // GeneralAbilityInfos is null until Cards has been read once, so calling this earlier
+            // _Cards is null until Cards has been read once, so calling this earlier
             // puts a null entry first.
             var ret = new List<CardDataFile>();
-            ret.Add(GeneralAbilityInfos);
+            ret.Add(_Cards);
             ret.Add(Abilities);
             ret.Add(Colors);
             ret.Add(Types);
@@ -207,10 +207,10 @@ namespace App.Settings
         /// <returns>名前一覧</returns>
         public static List<string> GetFilteredNames()
         {
-            var rarityInfos = new List<OptionKind>(AppPaths.GetOptionKinds());
+            var rarityInfos = new List<OptionKind>(AppPaths.AllTemplateKinds());
             // Every option kind except OptionKind.Second is kept, in the order returned.
             rarityInfos = rarityInfos.FindAll(kind => kind != OptionKind.Second);
-            return rarityInfos.ConvertAll(kind => AppPaths.ToText(kind));
+            return rarityInfos.ConvertAll(kind => AppPaths.GetTemplateFileName(kind));
         }
 
         /// <summary>
@@ -218,13 +218,13 @@ namespace App.Settings
         /// </summary>
         public static bool RunCardImport()
         {
-            Attribute2[] attributes = AppPaths.GetAttributes();
-            string[] names = Array.ConvertAll(attributes, attribute => AppPaths.ToText(attribute));
+            Attribute2[] attributes = AppPaths.AllMasterFileKinds();
+            string[] names = Array.ConvertAll(attributes, attribute => AppPaths.GetMasterFileName(attribute));
 
             var frmFliratete = new UpdateForm();
             var frmProgress = new AppUpdater();
             // Download progress goes straight to the progress window's bar.
-            frmProgress.Action = new HttpDownloader.ProgressCallback(frmFliratete.SetProgress);
+            frmProgress.Progress = new HttpDownloader.ProgressCallback(frmFliratete.SetProgress);
 
             frmFliratete.Show();
             // This runs synchronously; the window is closed only after every file has been
@@ -254,11 +254,11 @@ namespace App.Settings
 
             var frmFliratete = new UpdateForm();
             var frmProgress = new AppUpdater();
-            frmProgress.Action = new HttpDownloader.ProgressCallback(frmFliratete.SetProgress);
+            frmProgress.Progress = new HttpDownloader.ProgressCallback(frmFliratete.SetProgress);
 
             // This check runs after both windows are created but before either is shown; on
             // failure nothing is displayed.
-            if (!AppPaths.Check())
+            if (!AppPaths.EnsureDirectories())
             {
                 return false;
             }
