@@ -284,7 +284,7 @@ namespace CardBrowser
             if (card.SummonCondition != null)
             {
                 this.AppendStyled("\r\n", this.fontSet.BodyFont, Color.Black, Color.White);
-                string cond = card.SummonCondition.Text;
+                string cond = card.SummonCondition.KeyLabels;
                 this.AppendStyled(string.Format(" 《召喚条件：{0}》 ", cond), this.fontSet.NameFont, Color.Gold, Color.Black);
             }
             this.AppendStyled("\r\n", this.fontSet.BodyFont, Color.Black, Color.White);
@@ -299,11 +299,11 @@ namespace CardBrowser
 			{
 				var condition = brave.Path;
 				this.AppendStyled(" ", this.fontSet.NameFont, Color.Black, Color.White);
-				this.AppendStyled(string.Format(" {0}合体条件 ： {1} ", brave.Code, condition), this.fontSet.NameFont, Color.White, Color.Red);
+				this.AppendStyled(string.Format(" {0}合体条件 ： {1} ", brave.Note, condition), this.fontSet.NameFont, Color.White, Color.Red);
 				if (effect != null)
 				{
 					this.AppendStyled("\r\n", this.fontSet.BodyFont, Color.Black, Color.White);
-					this.AppendEffect(effect, true, brave.Code);
+					this.AppendEffect(effect, true, brave.Note);
 				}
 			}
 			this.AppendText("\r\n");
@@ -312,10 +312,10 @@ namespace CardBrowser
 			Array.ForEach(this.card.SecondaryColors, this.AppendSymbol);
 			this.AppendRuns(this.Parse("\r\n", this.fontSet.ValueFont));
 
-			if (this.card.SameNameCards != null)
+			if (this.card.BaseCard != null)
 			{
 				this.AppendStyled("\r\n", this.fontSet.ValueFont, Color.Black, Color.White);
-				this.AppendRuns(this.Parse(string.Format(" 再録元　 ： {0} ", this.card.SameNameCards.FullName), this.fontSet.ValueFont));
+				this.AppendRuns(this.Parse(string.Format(" 再録元　 ： {0} ", this.card.BaseCard.FullName), this.fontSet.ValueFont));
 			}
 
 			if (clipboardText != null)
@@ -537,7 +537,7 @@ namespace CardBrowser
 										// Each element's count is expanded into that many 〔colour〕
 										// tokens. The parser then turns each token into a reduced
 										// symbol icon.
-										for (var count = 0; count < (int)accelColors.Elements[element]; count++)
+										for (var count = 0; count < accelColors.Amounts[element]; count++)
 										{
 											costText += string.Format("〔{0}〕", Card.ElementsToText(new Card.Element2[] { (Card.Element2)accelColors.Elements[element] }));
 										}
@@ -625,13 +625,13 @@ namespace CardBrowser
 					}
 				}
 			}
-            // With kana on, colour wording is normalized after parsing, so the rules always see
+            // With kana on, readings are annotated after parsing, so the rules always see
             // the raw text.
             if (AppSettings.Instance.KanaEnabled)
             {
                 foreach (var run in result)
                 {
-                    run.Text = CardRepository.CardColors.Normalize(run.Text, false);
+                    run.Annotations = CardRepository.CardColors.Annotate(run.Text, false);
                 }
             }
             return result.ToArray();
@@ -849,6 +849,25 @@ namespace CardBrowser
 			public int Position { get; protected set; }
 
 			public abstract void Parse(TextRun run);
+
+			/// <summary>
+			/// 一致した部分を Pending、その前を Output、後ろを Pieces に分ける。一致しなければ
+			/// Position を最大値にして null を返す。
+			/// </summary>
+			protected TextRun Split(TextRun run, Match match)
+			{
+				this.Position = int.MaxValue;
+				this.Pending = null;
+				if (!match.Success)
+				{
+					return null;
+				}
+				this.Position = match.Index;
+				this.Output = new TextRun[] { new TextRun(run, run.Text.Substring(0, match.Index), true) };
+				this.Pending = new TextRun(run, match.Value, true);
+				this.Pieces = new TextRun[] { new TextRun(run, run.Text.Substring(match.Index + match.Length), false) };
+				return this.Pending;
+			}
 		}
 
 		class TextRun
@@ -919,6 +938,25 @@ namespace CardBrowser
 				}
 				return entries;
 			}
+
+			/// <summary>
+			/// open から close までの語のうち entries にある最初のものを、文字を持たない Pending に
+			/// 切り出して entries 内の番号を返す。［カード名］のように entries にない語は飛ばす。
+			/// </summary>
+			protected int? MatchBracket(TextRun run, List<string> entries, string open, string close)
+			{
+				var match = Regex.Match(run.Text, Regex.Escape(open) + "[^" + Regex.Escape(close) + "]*" + Regex.Escape(close));
+				while (match.Success && !entries.Contains(match.Value))
+				{
+					match = match.NextMatch();
+				}
+				if (this.Split(run, match) == null)
+				{
+					return null;
+				}
+				this.Pending.Text = string.Empty;
+				return entries.IndexOf(match.Value);
+			}
 		}
 
 		class SquareBracketRule : BracketRule
@@ -956,23 +994,77 @@ namespace CardBrowser
 			}
 		}
 
+		/// <summary>どの規則も一致しないときに選ばれ (同順位は先の規則)、残りをそのまま出す</summary>
 		partial class PlainTextRule : ParseRule
 		{
+			public override void Parse(TextRun run)
+			{
+				this.Position = int.MaxValue;
+				this.Output = new TextRun[] { run };
+				this.Pending = null;
+				this.Pieces = new TextRun[0];
+			}
 		}
+		/// <summary>［ソウルコア］をコアの画像にする</summary>
 		partial class SymbolRule : ParseRule
 		{
+			static readonly Regex pattern = new Regex("［ソウルコア］");
+			public override void Parse(TextRun run)
+			{
+				if (this.Split(run, SymbolRule.pattern.Match(run.Text)) != null)
+				{
+					this.Pending.Text = string.Empty;
+					this.Pending.CoreIndex = 0;
+				}
+			}
 		}
+		/// <summary>「の」が続く色名 (赤のスピリット、紫／緑の など) を白抜きにする</summary>
 		partial class ColorRule : ParseRule
 		{
+			static readonly Regex pattern = new Regex("[赤紫緑白黄青極神]([/／・][赤紫緑白黄青極神])*(?=の)");
+			public override void Parse(TextRun run)
+			{
+				if (this.Split(run, ColorRule.pattern.Match(run.Text)) != null)
+				{
+					this.Pending.InvertColors();
+				}
+			}
 		}
+		/// <summary>数字を太字にする</summary>
 		partial class NumberRule : ParseRule
 		{
+			static readonly Regex pattern = new Regex("[0-9０-９]+");
+			public override void Parse(TextRun run)
+			{
+				if (this.Split(run, NumberRule.pattern.Match(run.Text)) != null)
+				{
+					this.Pending.MakeBold();
+				}
+			}
 		}
+		/// <summary>括弧書き（…）を小さい字にする</summary>
 		partial class ParenthesisRule : ParseRule
 		{
+			static readonly Regex pattern = new Regex("[（(][^）)]*[）)]");
+			public override void Parse(TextRun run)
+			{
+				if (this.Split(run, ParenthesisRule.pattern.Match(run.Text)) != null)
+				{
+					this.Pending.ShrinkFont();
+				}
+			}
 		}
+		/// <summary>※ から行末までの注記を青字にする</summary>
 		partial class TrailingTextRule : ParseRule
 		{
+			static readonly Regex pattern = new Regex("※[^\r\n]*");
+			public override void Parse(TextRun run)
+			{
+				if (this.Split(run, TrailingTextRule.pattern.Match(run.Text)) != null)
+				{
+					this.Pending.UseBlueText();
+				}
+			}
 		}
 
 		#endregion

@@ -16,7 +16,7 @@ namespace CardCatalog
 		public string ToHtml(App.Favorites.Deck deck)
 		{
 			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.None);
-			this.text = System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis) : string.Empty;
+			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
 			this.colorMap = new CountingContext { printer = deck };
 			this.children.Clear();
 			CardCounter.periodCount = 0;

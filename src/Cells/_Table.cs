@@ -712,20 +712,20 @@ namespace App.Filters
 				item.SourceSet = name;
 				// Series numbers 1 to 10 go to group 0, 11 to 20 to group 1 and so on. A series
 				// number of zero or less also gives group 0.
-				int group = (name.SeriesNumber - 1) / 10;
+				int group = (name.Number - 1) / 10;
 
 				FilterMenuItem parent;
 				// BSC is tested before BS because every BSC code also starts with BS and would
 				// otherwise land in the BS menu.
-				if (name.Number.StartsWith("BSC"))
+				if (name.Code.StartsWith("BSC"))
 				{
 					parent = bscItem;
 				}
-				else if (name.Number.StartsWith("BS"))
+				else if (name.Code.StartsWith("BS"))
 				{
 					parent = bsItem;
 				}
-				else if (name.Number.StartsWith("SD"))
+				else if (name.Code.StartsWith("SD"))
 				{
 					parent = sdItem;
 				}
@@ -779,7 +779,7 @@ namespace App.Filters
 			{
 				// 分類の階層をたどる
 				FilterMenuItem parent = a;
-				foreach (string groupName in product.CategoryPath)
+				foreach (string groupName in product.SeriesPathParts)
 				{
 					FilterMenuItem found = null;
 					// Only the first child with the same text is used, so products that share a
@@ -874,8 +874,8 @@ namespace App.Filters
 
 			// A leading space makes every card with a number sort before every card without one in
 			// ascending order, because a space is less than the first character of most names.
-			string xName = x.Card.Category.Number.Length == 0 ? x.Card.FullName : " " + x.Card.FullName;
-			string yName = y.Card.Category.Number.Length == 0 ? y.Card.FullName : " " + y.Card.FullName;
+			string xName = x.Card.Category.Code.Length == 0 ? x.Card.FullName : " " + x.Card.FullName;
+			string yName = y.Card.Category.Code.Length == 0 ? y.Card.FullName : " " + y.Card.FullName;
 			int result = xName.CompareTo(yName);
 			if (this.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
 			{
@@ -922,7 +922,7 @@ namespace App.Filters
 				// The flag is tested before the other conditions, so an item that has it set
 				// ignores any series or product set on it.
 				if (this.isPromoOnly)
-					return !(context.Card.Category.Number.Length == 0);    // 番号があるものがプロモ以外
+					return !(context.Card.Category.Code.Length == 0);    // 番号があるものがプロモ以外
 
 				if (this.SourceSet != null)
 					return context.Card.Category == this.SourceSet;
@@ -956,9 +956,9 @@ namespace App.Filters
 				/// </summary>
 				public bool IsSameCard(CardProduct.CardPrinting a)
 				{
-					// The printing is compared with the card by reference through Original, so a
+					// The printing is compared with the card by reference through Card, so a
 					// copy with equal contents does not match.
-					return a.Card.Original == this.Card;
+					return a.Card.Card == this.Card;
 				}
             }
 		}

@@ -143,9 +143,9 @@ namespace Views
                         SetString(str, 15, Label_Font, Color.Blue);
                         str = string.Format("{0} {1}", content.Product.ProductName, content.Product.Variant.Length==0 ? string.Empty : "(" + content.Product.Variant + ")");
                         SetString(str, 15, Secondly_Font, Color.Black);
-                        // When CostChanged is null, ToString gives an empty string, so the text
+                        // When Quantity is null, ToString gives an empty string, so the text
                         // reads as just "枚".
-                        str = string.Format("  [{0}]", content.Product.IsRandom ? "ランダム" : content.Card.CostChanged.ToString() + "枚");
+                        str = string.Format("  [{0}]", content.Product.IsRandom ? "ランダム" : content.Card.Quantity.ToString() + "枚");
                         SetString(str, 15, Label_Font, Color.Red);
                         // The release date is printed only when it is known.
                         if (content.Product.ReleaseDate!=null)
@@ -226,7 +226,7 @@ namespace Views
             string Result = string.Empty;
             // Levels outside 0 to 3 leave the status text empty, but the revision number and date
             // are still printed.
-            switch (target.Level)
+            switch (target.Number)
             {
                 case 0:
                     Result = "禁止カード";

@@ -104,7 +104,7 @@ namespace Views {
 					abilt.Style	= null;
 				}
 				RelatedCardsCell	genealogy	= (RelatedCardsCell)Row.Cells[this._ColumnGenealogy.Index];
-				if(IgnoreGenealogy && Array.Exists(this._GenealogyStatus.SelectedGenealogies, x=>Array.Exists(genealogy.Cards, y=>x == y))) {
+				if(IgnoreGenealogy && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogy.Cards, y=>x == y))) {
 					genealogy.Style.ForeColor	= Color.Red;
 				} else {
 					genealogy.Style	= null;
@@ -125,7 +125,7 @@ namespace Views {
 			} else {
 				// Only deck cards with a count value are listed. A null deck gives an empty list
 				// and just clears the rows.
-				allcardl	= this._Deck.DeckCards.FindAll(x=>x.Count.HasValue);
+				allcardl	= this._Deck.DeckCards.FindAll(x=>x.Quantity.HasValue);
 			}
 			this._List.Rows.Clear();
 			foreach(DeckCard card in allcardl) {
@@ -136,7 +136,7 @@ namespace Views {
 				CardRow	obj		= (CardRow)this._List.Rows[row];
 				obj.DeckCard	= card;
 				((ICellState)obj.Cells[column++]).Reset();
-				obj.Cells[column++].Value	= Card.GetTypeLabel(card.Card.CardType);
+				obj.Cells[column++].Value	= Card.CardTypeName(card.Card.CardType);
 				((ICellState)obj.Cells[column++]).Reset();
 				obj.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 1);
 				obj.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 2);
@@ -146,7 +146,7 @@ namespace Views {
 				obj.Cells[column++].Value	= (card.Card.Effect == null? "○" : "");
 				// Cost is padded to two characters with the colour cost in brackets, e.g. cost 3
 				// with colour cost 1 gives " 3(1)".
-				obj.Cells[column++].Value	= string.Format("{0}({1})", card.Card.Cost.ToString().PadLeft(2), card.Card.ColorCost.Value.ToString());
+				obj.Cells[column++].Value	= string.Format("{0}({1})", card.Card.Cost.ToString().PadLeft(2), card.Card.ColorCost.Total.ToString());
 				((ICellState)obj.Cells[column++]).Reset();
 				((BoundTextCell)obj.Cells[column++]).DataSource	= card;
 			}
@@ -163,7 +163,7 @@ namespace Views {
 				}
 				// Rows with a count above zero keep their normal colour. Rows with zero or no
 				// count are greyed out.
-				if(CountCell.DataSource.Count.HasValue && CountCell.DataSource.Count.Value != 0) {
+				if(CountCell.DataSource.Quantity.HasValue && CountCell.DataSource.Quantity.Value != 0) {
 					continue;
 				}
 				Row.DefaultCellStyle.BackColor	= Color.LightGray;
@@ -202,7 +202,7 @@ namespace Views {
 					CountCell.PushValueToSource();
 					// Count is read back after the push, so the grey background follows the value
 					// the data source accepted, not the raw cell text.
-					switch(CountCell.DataSource.Count != null && CountCell.DataSource.Count.Value != 0) {
+					switch(CountCell.DataSource.Quantity != null && CountCell.DataSource.Quantity.Value != 0) {
 						case	false:
 							this._List.Rows[e.RowIndex].DefaultCellStyle.BackColor	= Color.LightGray;
 							break;

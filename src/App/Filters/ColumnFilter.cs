@@ -26,10 +26,10 @@ namespace App.Filters
 		protected override List< FilterMenuItem > CreateExtraItems()
 		{
 			List< FilterMenuItem > items = new List< FilterMenuItem >();
-			foreach( CardEntry entry in CardRepository.Cards.Entries )
+			foreach( CardEntry entry in CardRepository.PremadeInfos.Entries )
 			{
 				ColumnFilterItem item = new ColumnFilterItem();
-				item.Text = AppSettings.Instance.UseLongName ? entry.Info.Name : string.Concat( entry.Info.Path, " ", entry.Info.Name );
+				item.Text = AppSettings.Instance.UseLongName ? entry.Info.Query : string.Concat( entry.Info.Tag, " ", entry.Info.Query );
 				item.Record = entry;
 				items.Add( item );
 			}
@@ -60,7 +60,7 @@ namespace App.Filters
 				}
 				if( Record != null )
 				{
-					return Record.Info.Name;
+					return Record.Info.Query;
 				}
 				return "空白";
 			}

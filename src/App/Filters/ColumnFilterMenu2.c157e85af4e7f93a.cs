@@ -163,16 +163,16 @@ namespace App.Filters {
                 DataGridView.HitTestInfo hit
                     = column.DataGridView.HitTest(location.X, location.Y);
 
-                // Assumes the click hit a RecordRow; a header or empty area gives RowIndex -1 and
-                // the lookup throws.
-                RecordRow clickedRow = (RecordRow)column.DataGridView.Rows[hit.RowIndex];
+                // A header or empty area gives RowIndex -1, and the placeholder row has no card;
+                // then no row item is offered.
+                Card clickedCard = hit.RowIndex < 0 ? null : ((RecordRow)column.DataGridView.Rows[hit.RowIndex]).Card;
 
 
                 //前選択中のメニュー項目を削除
                 Items.Remove(rowItem);
                 // Removing the previous row item from the menu does not take it out of
                 // filterItems, so each opening adds another entry there.
-                rowItem = CreateFilterItem(clickedRow.Card);
+                rowItem = clickedCard == null ? null : CreateFilterItem(clickedCard);
 
                 if (rowItem != null)
                 {

@@ -76,7 +76,7 @@ namespace App.Filters
             // readings.
             FilterItem w = new FilterItem();
             w.Text = "他";
-            List<CardGroup2> list3 = CardRepository.Types.Groups;
+            List<CardGroup2> list3 = CardRepository.Types.SpecialCards;
             foreach (CardGroup2 r3 in list3.FindAll(HasEmptyReading))
             {
                 FilterItem w11 = new FilterItem();
@@ -90,7 +90,7 @@ namespace App.Filters
             }
             FilterItem w13 = new FilterItem();
             w13.Text = "他";
-            List<CardGroup2> list4 = CardRepository.Types.Groups;
+            List<CardGroup2> list4 = CardRepository.Types.SpecialCards;
             foreach (CardGroup2 r4 in list4.FindAll(HasEmptyReadingAndCards))
             {
                 FilterItem w14 = new FilterItem();
@@ -116,7 +116,7 @@ namespace App.Filters
         {
             InitialMatcher z = new InitialMatcher();
             z.initialChars = a;
-            return CardRepository.Types.Groups.FindAll(new Predicate<CardGroup2>(z.MatchesInitial));
+            return CardRepository.Types.SpecialCards.FindAll(new Predicate<CardGroup2>(z.MatchesInitial));
         }
 
         /// <summary>
@@ -277,7 +277,7 @@ namespace App.Filters
                 // A single-character keyword is passed with a different flag than longer ones, so
                 // one-letter searches resolve differently.
                 ReadingResolver c = new ReadingResolver(a, true, a.Length == 1, false);
-                this.cards = Array.ConvertAll<MatchResult, Card>(c.Results, delegate (MatchResult r) {
+                this.cards = Array.ConvertAll<MatchResult, Card>(c.Matches, delegate (MatchResult r) {
                     return r.Card;
                 });
                 this.keyword = a;

@@ -49,7 +49,7 @@ namespace App.Filters {
 				RangeFilterItem elementItem = new RangeFilterItem();
 				elementItem.AttributeValue = type;
 				RangeFilterItem item = elementItem;
-				item.Text = global::Cards.Card.FormatElements(new global::Cards.Card.Element2[] { type });
+				item.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { type });
 				colorMenu.DropDownItems.Add(item);
 			}
 
@@ -74,8 +74,8 @@ namespace App.Filters {
 			// Colour amount weighs 1000 per unit, so it decides the order and Cost only breaks
 			// ties; for example amount 2 with cost 5 gives 2005 and sorts after amount 1 with cost
 			// 999, which gives 1999.
-			int cost1 = x.Card.ColorCost.Amount * 1000 + x.Card.Cost;
-			int cost2 = y.Card.ColorCost.Amount * 1000 + y.Card.Cost;
+			int cost1 = x.Card.ColorCost.Total * 1000 + x.Card.Cost;
+			int cost2 = y.Card.ColorCost.Total * 1000 + y.Card.Cost;
 			int c = cost1.CompareTo(cost2);
 
 			if (SortDirection == System.ComponentModel.ListSortDirection.Ascending) //昇順
@@ -122,20 +122,20 @@ namespace App.Filters {
 						return true;
 				}
 				if (ExactValue.HasValue) {
-					return ExactValue.Equals(x.Amount);
+					return ExactValue.Equals(x.Total);
 				}
 				else if (MinValue.HasValue) {
 					// A null cell counts as amount 0 for the bound checks, so "at most n" always
 					// keeps it.
-					return MinValue.Value <= (cell.Value == null ? 0 : x.Amount);
+					return MinValue.Value <= (cell.Value == null ? 0 : x.Total);
 				}
 				else if (MaxValue.HasValue) {
-					return (cell.Value == null ? 0 : x.Amount) <= MaxValue.Value;
+					return (cell.Value == null ? 0 : x.Total) <= MaxValue.Value;
 				}
 				else if (AttributeValue.HasValue) {
 					// A colour only matches when the amount is non-zero, so a cost of 0 never
 					// counts as any colour.
-					return x.Amount != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element2 z) { return z == AttributeValue.Value; });
+					return x.Total != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element2 z) { return z == AttributeValue.Value; });
 				}
 				// An item with no condition set matches only cells with no value.
 				return cell.Value == null;

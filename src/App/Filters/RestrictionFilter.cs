@@ -58,8 +58,8 @@ namespace App.Filters
                 // Sort key: the restriction level when present, else 3 for a scheduled
                 // (unreleased) card and 4 for an unrestricted one, so both sort after restricted
                 // levels 0 to 2.
-                int num = (fVar.Card.Restriction != null) ? fVar.Card.Restriction.Level : (fVar.Card.ScheduledDate.HasValue ? 3 : 4);
-                int num2 = (fVar2.Card.Restriction != null) ? fVar2.Card.Restriction.Level : (fVar2.Card.ScheduledDate.HasValue ? 3 : 4);
+                int num = (fVar.Card.Restriction != null) ? fVar.Card.Restriction.Number : (fVar.Card.ScheduledDate.HasValue ? 3 : 4);
+                int num2 = (fVar2.Card.Restriction != null) ? fVar2.Card.Restriction.Number : (fVar2.Card.ScheduledDate.HasValue ? 3 : 4);
                 int num3 = num.CompareTo(num2);
                 // A nonzero SortDirection reverses the order.
                 return ((this.SortDirection != 0) ? -num3 : num3);
@@ -87,7 +87,7 @@ namespace App.Filters
                 Card s = ((RecordRow) a.OwningRow).Card;
                 if (this.limitValue.HasValue)
                 {
-                    return ((s.Restriction != null) && (this.limitValue.Value == s.Restriction.Level));
+                    return ((s.Restriction != null) && (this.limitValue.Value == s.Restriction.Number));
                 }
                 if (this.isUnreleased)
                 {

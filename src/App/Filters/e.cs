@@ -219,9 +219,9 @@ namespace App.Filters
         {
             // The first item excludes the default rarity; the others follow GetGroups, with single
             // entries named by name and label and larger groups by their first entry's Note.
-            List<RarityEntry>[] groups = CardRepository.Rarities.GetGroups();
+            List<RarityEntry>[] groups = CardRepository.Rarities.GroupByOrder();
             List<FilterMenuItem> items = new List<FilterMenuItem>();
-            RarityEntry standard = CardRepository.Rarities.Default;
+            RarityEntry standard = CardRepository.Rarities.DefaultRarity;
             SetFilterItem complementItem = new SetFilterItem();
             complementItem.Text = string.Format("{0} ({1})以外", standard.Name, standard.Label);
             complementItem.isComplement = true;
@@ -305,10 +305,10 @@ namespace App.Filters
             List<FilterMenuItem> items = new List<FilterMenuItem>();
             // Each card group becomes a submenu: an "all" item, a separator, then one item per
             // ability and one per distinct source keyword.
-            foreach (CardGroup group in CardRepository.Sets.Items)
+            foreach (CardGroup group in CardRepository.Sets.Groups)
             {
                 SourceFilterItem groupItem = new SourceFilterItem();
-                groupItem.Text = group.Name;
+                groupItem.Text = group.Key;
                 items.Add(groupItem);
                 SourceFilterItem allItem = new SourceFilterItem();
                 allItem.Text = "すべて";
@@ -373,17 +373,17 @@ namespace App.Filters
             {
                 num = 1;
             }
-            else if (bravesX[0].Entries.Length != bravesY[0].Entries.Length)
+            else if (bravesX[0].Items.Length != bravesY[0].Items.Length)
             {
-                num = bravesX[0].Entries.Length.CompareTo(bravesY[0].Entries.Length);
+                num = bravesX[0].Items.Length.CompareTo(bravesY[0].Items.Length);
             }
-            else if (bravesX[0].Entries[0] == bravesY[0].Entries[0])
+            else if (bravesX[0].Items[0] == bravesY[0].Items[0])
             {
-                num = bravesX[0].Entries[0].CompareTo(bravesY[0].Entries[0]);
+                num = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
             }
             else
             {
-                num = bravesX[0].Entries[0].Order.CompareTo(bravesY[0].Entries[0].Order);
+                num = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
             }
             if (base.SortDirection == ListSortDirection.Ascending)
             {
@@ -404,7 +404,7 @@ namespace App.Filters
             {
                 if (this.setFilter != null)
                 {
-                    return this.setFilter.Name + ":すべて";
+                    return this.setFilter.Key + ":すべて";
                 }
                 if (this.abilityFilter != null)
                 {
@@ -434,7 +434,7 @@ namespace App.Filters
                     {
                         return this.setFilter.Items.Exists(delegate(ILabeled item)
                         {
-                            return Array.Exists(record.Entries, delegate(ILabeled entry)
+                            return Array.Exists(record.Items, delegate(ILabeled entry)
                             {
                                 return item == entry;
                             });
@@ -442,14 +442,14 @@ namespace App.Filters
                     }
                     if (this.abilityFilter != null)
                     {
-                        return Array.Exists(record.Entries, delegate(ILabeled entry)
+                        return Array.Exists(record.Items, delegate(ILabeled entry)
                         {
                             return entry == this.abilityFilter;
                         });
                     }
                     if (this.sourceFilter != null)
                     {
-                        foreach (ILabeled entry in record.Entries)
+                        foreach (ILabeled entry in record.Items)
                         {
                             if (entry is CardLookup && ((CardLookup)entry).Card == this.sourceFilter)
                             {
@@ -479,10 +479,10 @@ namespace App.Filters
             List<FilterMenuItem> items = new List<FilterMenuItem>();
             // One submenu per expansion group: an "all" item, a separator, then one item per
             // SortKey.
-            foreach (ClauseGroup group in CardRepository.Expansions.Items)
+            foreach (ClauseGroup group in CardRepository.Expansions.ClauseGroups)
             {
                 SystemFilterItem groupItem = new SystemFilterItem();
-                groupItem.Text = group.Name;
+                groupItem.Text = group.Text;
                 items.Add(groupItem);
                 SystemFilterItem allItem = new SystemFilterItem();
                 allItem.Text = "すべて";
@@ -492,7 +492,7 @@ namespace App.Filters
                 foreach (SortKey key in group.Items)
                 {
                     SystemFilterItem keyItem = new SystemFilterItem();
-                    keyItem.Text = key.Key.Label;
+                    keyItem.Text = key.Key.Query;
                     keyItem.printing = key;
                     groupItem.DropDownItems.Add(keyItem);
                 }
@@ -531,7 +531,7 @@ namespace App.Filters
             }
             else
             {
-                N = noteX.Keys[0].Order.CompareTo(noteY.Keys[0].Order);
+                N = noteX.Keys[0].CompareTo(noteY.Keys[0]);
             }
             if (base.SortDirection == ListSortDirection.Ascending)
             {
@@ -550,11 +550,11 @@ namespace App.Filters
             {
                 if (this.expansion != null)
                 {
-                    return this.expansion.Name + ":すべて";
+                    return this.expansion.Text + ":すべて";
                 }
                 if (this.printing != null)
                 {
-                    return this.printing.Key.Label;
+                    return this.printing.Key.Query;
                 }
                 return string.Empty;
             }
@@ -617,18 +617,18 @@ namespace App.Filters
                 elementItem.Text = label;
                 RelatedFilterItem relatedElementItem = new RelatedFilterItem();
                 relatedElementItem.Text = label;
-                List<Skill> skills = CardRepository.Cards.Skills;
+                List<Skill> skills = CardRepository.GeneralAbilityInfos.Skills;
                 // The same loop builds two parallel menus: direct skill items, with variants as
                 // children, and "related card" items that carry the skill's card list.
                 foreach (Skill skill in skills.FindAll(delegate(Skill s) { return s.Element == element; }))
                 {
                     RelatedFilterItem skillItem = new RelatedFilterItem();
-                    skillItem.Text = skill.Info.Name + ((skill.Info.Subtitle.Length == 0) ? string.Empty : (" ( " + skill.Info.Subtitle + " )"));
+                    skillItem.Text = skill.Entry.Query + ((skill.Entry.Value.Length == 0) ? string.Empty : (" ( " + skill.Entry.Value + " )"));
                     skillItem.relatedCard = skill;
                     elementItem.DropDownItems.Add(skillItem);
-                    if (skill.HasVariants)
+                    if (skill.HasValues)
                     {
-                        foreach (Skill variant in skill.GetVariants())
+                        foreach (Skill variant in skill.CollectItems())
                         {
                             RelatedFilterItem variantItem = new RelatedFilterItem();
                             variantItem.Text = variant.Label;
@@ -637,9 +637,9 @@ namespace App.Filters
                         }
                     }
                     RelatedFilterItem relatedItem = new RelatedFilterItem();
-                    relatedItem.Text = skill.Info.Name + ((skill.Info.Subtitle.Length == 0) ? string.Empty : (" ( " + skill.Info.Subtitle + " )"));
+                    relatedItem.Text = skill.Entry.Query + ((skill.Entry.Value.Length == 0) ? string.Empty : (" ( " + skill.Entry.Value + " )"));
                     relatedItem.relatedCard = skill;
-                    relatedItem.relatedCards = skill.Cards;
+                    relatedItem.relatedCards = skill.MatchingCards;
                     relatedElementItem.DropDownItems.Add(relatedItem);
                 }
                 if (elementItem.DropDownItems.Count != 0)
@@ -685,11 +685,11 @@ namespace App.Filters
                 // relatedCard.
                 if (this.relatedCards != null)
                 {
-                    return this.relatedCard.Info.Name + ":[関連]";
+                    return this.relatedCard.Entry.Query + ":[関連]";
                 }
                 if (this.relatedCard != null)
                 {
-                    return this.relatedCard.Info.Name;
+                    return this.relatedCard.Entry.Query;
                 }
                 return "能力無";
             }
@@ -713,7 +713,7 @@ namespace App.Filters
                 }
                 if (this.relatedCard != null)
                 {
-                    return this.relatedCard.IsUsedBy(cell.Cards);
+                    return this.relatedCard.MatchesEffects(cell.Cards);
                 }
                 return cell.Cards.Length == 0;
             }

@@ -16,7 +16,7 @@ namespace App.Lookup
 		public string ToHtml(Cards.Card card)
 		{
 			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.First);
-			this.text = System.IO.File.Exists(path) ? System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis) : string.Empty;
+			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
 			this.colorMap = new CardFieldContext { Card = card };
 			this.children.Clear();
 			this.AddSections(this.text);
