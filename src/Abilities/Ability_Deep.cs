@@ -60,7 +60,7 @@ namespace Abilities
             private set { entry = value; }
         }
 
-        private string label;
+        private string label = string.Empty;
         public string Label
         {
             get { return label; }
@@ -134,7 +134,7 @@ namespace Abilities
             // through a brave label alone.
             foreach (var brave in card.Braves)
             {
-                foreach (var labeled in brave.Labels)
+                foreach (var labeled in brave.Items)
                 {
                     if (labeled.Label.Contains(this.Entry.Query) == true)
                     {
@@ -147,6 +147,64 @@ namespace Abilities
         }
 
         #endregion
+
+        // 生成順の番号を振る
+        protected Skill()
+        {
+            this.Count = sharedCount++;
+        }
+
+        // 名前とマークを設定
+        public void SetName(string name, string mark)
+        {
+            this.Entry = new global::App.Favorites.LookupEntry(name, mark);
+        }
+
+        // 属する能力(親が無ければ自身)
+        public Skill Base
+        {
+            get { return (this.Parent != null) ? this.Parent : this; }
+        }
+
+        // 色を設定
+        public virtual void ApplyElement(Cards.Card.Element2 element)
+        {
+            this.Element = element;
+        }
+
+        // 子の能力
+        public virtual Skill[] GetChildren()
+        {
+            if (this.SubAbilities == null)
+                return new Skill[0];
+            return this.SubAbilities.ToArray();
+        }
+
+        // 自身か子孫が含まれるか
+        public virtual bool ContainsSelf(Skill[] skills)
+        {
+            if (Array.Exists(skills, skill => skill == this))
+                return true;
+            return Array.Exists(GetChildren(), child => child.ContainsSelf(skills));
+        }
+
+        // 同じ種類で値が合う能力が含まれるか
+        public virtual bool MatchesEffects(Skill[] effects)
+        {
+            return false;
+        }
+
+        // 値ごとの能力一覧
+        public virtual Skill[] GetVariants()
+        {
+            return new Skill[0];
+        }
+
+        // カードの能力一覧がこの能力を使っているか
+        public bool IsUsedBy(Skill[] skills)
+        {
+            return this.ContainsSelf(skills) || this.MatchesEffects(skills);
+        }
     }
 
     // 包括アビリティ

@@ -75,7 +75,7 @@ namespace Abilities
                 get {
                     var getColorArr = new Card.Element2[ 1 ] {
                             Kind };
-                    return Card.FormatElements( getColorArr );
+                    return Card.ElementsToText( getColorArr );
                 }
             }
             public override int CompareKind( OrderedItem other )

@@ -8,6 +8,8 @@ namespace Abilities
     {
         public int Rank { get; private set; }
         public OrderedItem( int rank ) { this.Rank = rank; }
+        public abstract int CompareKind( OrderedItem other );
+        public abstract string Format { get; }
         /// <summary>
         /// Items of different types are ordered by Rank alone; items of the same type are ordered
         /// by CompareKind.
@@ -38,7 +40,16 @@ namespace Abilities
     {
         private T0[] items;
         protected abstract T0[] ToEffect( CardText cardData );
-        protected abstract Skill ToEffect( T0 value );
+        /// <summary>
+        /// Makes a skill of the same class and category that holds only the given value.
+        /// </summary>
+        protected Skill ToEffect( T0 value )
+        {
+            RuleBase<T0> skill = (RuleBase<T0>)this.Resolve();
+            skill.Parent = this.Parent;
+            skill.Apply( this.Entry.Query , new RuleResult( null ) { Values = new T0[] { value } } );
+            return skill;
+        }
         public T0[] Items { get { return items; } protected set { items = value; } }
 
         public RuleBase()
@@ -65,12 +76,21 @@ namespace Abilities
             return true;
         }
 
+        public override void Apply( string name , RuleSource source )
+        {
+            // Uses the values Check already parsed into the source, or parses the text itself.
+            RuleResult result = source as RuleResult;
+            this.Items = ( result != null ) ? result.Values : this.ToEffect( source.Source );
+            this.SetName( name , this.Parent.Entry.Tag );
+            this.Label = string.Join( "/" , Array.ConvertAll< T0 , string >( this.Items , item => item.Format ) );
+        }
+
         public override bool MatchesEffects( Skill[] effects )
         {
             foreach ( Skill effect in effects )
             {
                 RuleBase<T0> other = effect as RuleBase<T0>;
-                if ( other != null && other.Category == this.Category )
+                if ( other != null && other.Parent == this.Parent )
                 {
                     // Two rules of the same category match when they share at least one item.
                     if ( Array.Exists< T0 >( Items , item => Array.Exists< T0 >( other.Items , value => item.Equals( value ) ) ) == true )
@@ -86,7 +106,7 @@ namespace Abilities
         protected virtual T0[] CollectItems()
         {
             List<T0> getList = new List<T0>();
-            foreach ( RuleBase<T0> rule in this.Category.Members )
+            foreach ( RuleBase<T0> rule in this.Parent.SubAbilities )
             {
                 foreach ( T0 item in rule.Items )
                     if ( !getList.Exists( existing => existing.Equals( item ) ) )
@@ -95,6 +115,10 @@ namespace Abilities
             getList.Sort( ( a , b ) => a.CompareTo( b ) );
 
             return getList.ToArray();
+        }
+        public override Skill[] GetVariants()
+        {
+            return Array.ConvertAll< T0 , Skill >( this.CollectItems() , this.ToEffect );
         }
         private bool IsNotInItems( T0 value )
         {

@@ -35,6 +35,15 @@ namespace Abilities
             SplitMatch current = source as SplitMatch;
             return current.Count == this.count;
         }
+
+        public override void Apply( string name , RuleSource source )
+        {
+            // Uses the count Check already parsed into the source, or reads the text itself.
+            SplitMatch match = source as SplitMatch;
+            this.count = ( match != null ) ? match.Count : ReadCount( source.Source );
+            this.SetName( name , this.Parent.Entry.Tag );
+            this.Label = this.count.ToString();
+        }
         /// <summary>
         /// Uses the first step label whose match holds an integer count; returns 0 when none does,
         /// which equals the "all" value.
@@ -57,7 +66,7 @@ namespace Abilities
             {
                 SplitRule rule = effect as SplitRule;
 
-                if ( rule != null && this.Category == effect.Category )
+                if ( rule != null && this.Parent == effect.Parent )
                 {
                     if ( this.count == rule.count || this.count == 0 )
                         return true;

@@ -30,7 +30,7 @@ namespace AbilityText
         this.OrMore = orMore;
       }
 
-      public override Int32 CompareItems(OrderedItem other)
+      public override Int32 CompareKind(OrderedItem other)
       {
         // Sorts by cost first, then by rank, so 3, 3 or less, 3 or more, 4 come in that order.
         if (this.Cost == ((CostThreshold)other).Cost)
@@ -41,7 +41,7 @@ namespace AbilityText
         return this.Cost.CompareTo(((CostThreshold)other).Cost);
       }
 
-      public override string Text
+      public override string Format
       {
         get
         {

@@ -85,7 +85,7 @@ namespace AbilityText
                     // matching record for each name is used.
                     foreach (string name in Genealogy.Split('/'))
                     {
-                        record = System.Linq.Enumerable.FirstOrDefault(CardRepository.Colors.e_, r => r.Keyword == name);
+                        record = System.Linq.Enumerable.FirstOrDefault(CardRepository.Colors.Tribes, r => r.Keyword == name);
                         if(record != null) items.Add(new CardItem(){ Card=record });
                     }
                     return items.ToArray();
@@ -98,7 +98,7 @@ namespace AbilityText
         }
 
         /// <summary>同じ条件のフィルターを新しく作成する。</summary>
-        protected override Skill CreateNew()
+        protected override Skill Resolve()
         {
             return new CardMatcher();
         }
@@ -120,14 +120,14 @@ namespace AbilityText
             /// <summary>処理順序を比較する。</summary>
             /// <param name="other">比較する条件。</param>
             /// <returns>比較結果。</returns>
-            public override int CompareTo(OrderedItem other)
+            public override int CompareKind(OrderedItem other)
             {
                 // other must be a CostItem, or the cast throws InvalidCastException.
                 return Cost.CompareTo(((CostItem)other).Cost);
             }
 
             /// <summary>条件の文字列表現。</summary>
-            public override string Rank
+            public override string Format
             {
                 get { return string.Format("コスト{0}", Cost.ToString()); }
             }
@@ -143,14 +143,14 @@ namespace AbilityText
             /// <summary>処理順序を比較する。</summary>
             /// <param name="other">比較する条件。</param>
             /// <returns>比較結果。</returns>
-            public override int CompareTo(OrderedItem other)
+            public override int CompareKind(OrderedItem other)
             {
                 // other must be a CardItem. Card is never null for items built in ToEffect.
                 return Card.Keyword.CompareTo(((CardItem)other).Card.Keyword);
             }
 
             /// <summary>条件の文字列表現。</summary>
-            public override string Rank
+            public override string Format
             {
                 get { return string.Format("{0}", Card.Keyword); }
             }

@@ -19,7 +19,7 @@ namespace AbilityText
 
 		protected override Skill Resolve()
 		{
-			return new IceWallText();
+			return new ChainConditionText();
 		}
 
 		/// <summary>

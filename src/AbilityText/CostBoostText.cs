@@ -76,18 +76,18 @@ namespace AbilityText
 				IsOrBelow = isOrBelow;
 			}
 
-			public override int Compare( OrderedItem other )
+			public override int CompareKind( OrderedItem other )
 			{
 				BoostCostEntry entry = (BoostCostEntry)other;
 				// With equal cost, "コスト2" sorts before "コスト2以下" because it is a prefix of it.
 				if( Cost == entry.Cost )
 				{
-					return Rank.CompareTo( entry.Rank );
+					return Format.CompareTo( entry.Format );
 				}
 				return Cost.CompareTo( entry.Cost );
 			}
 
-			public override string Rank
+			public override string Format
 			{
 				get
 				{

@@ -67,13 +67,13 @@ namespace AbilityText
 			{
 			}
 
-			public override int Compare( OrderedItem other )
+			public override int CompareKind( OrderedItem other )
 			{
 				// Uses a culture-sensitive string comparison of the stored text.
-				return Rank.CompareTo( other.Rank );
+				return Format.CompareTo( other.Format );
 			}
 
-			public override string Rank
+			public override string Format
 			{
 				get
 				{

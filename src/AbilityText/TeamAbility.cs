@@ -41,16 +41,16 @@ namespace AbilityText {
 			return entry;
 		}
 		/// <summary>
-		/// Team names are compared as strings and also serve as the Rank text.
+		/// Team names are compared as strings and also serve as the Format text.
 		/// </summary>
 		public class TeamEntry: OrderedItem {
 			public string TeamName;
 			public TeamEntry(): base(1) {
 			}
-			public override int CompareEntry(OrderedItem other) {
-				return this.Rank.CompareTo(other.Rank);
+			public override int CompareKind(OrderedItem other) {
+				return this.Format.CompareTo(other.Format);
 			}
-			public override string Rank {
+			public override string Format {
 				get {
 					return this.TeamName;
 				}

@@ -73,7 +73,7 @@ namespace AbilityText
 					string genealogy = match.Groups["Genealogy"].Value;
 					// The genealogy must equal a record's Keyword exactly; otherwise the line
 					// yields nothing and the scan moves on.
-					CardRecord3 record = CardRepository.Colors.Records.Find( r => r.Keyword == genealogy );
+					CardRecord3 record = CardRepository.Colors.Tribes.Find( r => r.Keyword == genealogy );
 					if( record != null )
 					{
 						CardEntry cardEntry = new CardEntry();
@@ -115,7 +115,7 @@ namespace AbilityText
 			/// The cast assumes the other item is also a cost entry, which holds only when items of
 			/// the same rank are compared.
 			/// </summary>
-			public override int Compare( OrderedItem other )
+			public override int CompareKind( OrderedItem other )
 			{
 				CostEntry entry = (CostEntry)other;
 				if( Cost != entry.Cost )
@@ -125,7 +125,7 @@ namespace AbilityText
 				return Area.CompareTo( entry.Area );
 			}
 
-			public override string Rank
+			public override string Format
 			{
 				get
 				{
@@ -143,7 +143,7 @@ namespace AbilityText
 			{
 			}
 
-			public override int Compare( OrderedItem other )
+			public override int CompareKind( OrderedItem other )
 			{
 				CardEntry entry = (CardEntry)other;
 				// Different record objects are ordered by Keyword; two records with the same
@@ -155,7 +155,7 @@ namespace AbilityText
 				return Area.CompareTo( entry.Area );
 			}
 
-			public override string Rank
+			public override string Format
 			{
 				get
 				{

@@ -56,7 +56,7 @@ namespace AbilityText {
 						for(int index=0; index<names.Length; index++) {
 							UndeadAbility.GenealogyMatcher matcher=new UndeadAbility.GenealogyMatcher(names[index]);
 							// Names with no matching keyword in the repository add no entry.
-							CardRecord3 record=CardRepository.Colors.Records.Find(new Predicate<CardRecord3>(matcher.MatchesName));
+							CardRecord3 record=CardRepository.Colors.Tribes.Find(new Predicate<CardRecord3>(matcher.MatchesName));
 							if(record!=null) {
 								UndeadAbility.CardEntry cardEntry=new UndeadAbility.CardEntry();
 								cardEntry.Card=record;
@@ -88,12 +88,12 @@ namespace AbilityText {
         private class CostEntry : UndeadAbility.UndeadEntry {
             public int Cost;
             public CostEntry() : base(1) { }
-            public override int CompareEntry(OrderedItem other) {
+            public override int CompareKind(OrderedItem other) {
                 // The cast assumes the other entry is also a cost entry; the kind value is
                 // expected to keep mixed kinds apart.
                 return this.Cost.CompareTo(((UndeadAbility.CostEntry)other).Cost);
             }
-            public override string Rank {
+            public override string Format {
                 get {
                     return String.Format("コスト{0}", this.Cost.ToString());
                 }
@@ -102,10 +102,10 @@ namespace AbilityText {
         private class CardEntry : UndeadAbility.UndeadEntry {
             public CardRecord3 Card;
             public CardEntry() : base(2) { }
-            public override int CompareEntry(OrderedItem other) {
+            public override int CompareKind(OrderedItem other) {
                 return this.Card.Keyword.CompareTo(((UndeadAbility.CardEntry)other).Card.Keyword);
             }
-            public override string Rank {
+            public override string Format {
                 get {
                     return String.Format("{0}", this.Card.Keyword.ToString());
                 }

@@ -328,7 +328,7 @@ namespace AboutDialog {
 
 		// 編集列 選択式の変更時
 		private void _ColumnSelector_IndexChanged( object sender, ColumnSelector.IndexChangedEventArgs e ) {
-			Deck Copy = this._CardList.GetDeckByNumber( e.ColumnIndex );
+			Deck Copy = this._CardList.GetDeck( e.ColumnIndex );
 			this._MainTab.ApplySettings( Copy );
 			this._StatusTab1.ApplySettings( Copy );
 			this._StatusTab2.ApplySettings( Copy );
@@ -393,7 +393,7 @@ namespace AboutDialog {
 			if ( !SelectedNumber.HasValue ) {
 				return;
 			}
-			Deck TargetDeck = this._CardList.GetDeckByNumber( SelectedNumber.Value );
+			Deck TargetDeck = this._CardList.GetDeck( SelectedNumber.Value );
 			// CanPrint runs before the printer is built; a null CanPrint means no check.
 			if ( ( CanPrint != null ) && !CanPrint( TargetDeck ) ) {
 				return;

@@ -1239,8 +1239,8 @@ private void OnFilterButtonClick(object sender, EventArgs e) {
     item.Columns.Add(row);
   }
 
-  item.CurrentRowIndex = this._List.CurrentCell.RowIndex;
-  item.CurrentColumnIndex = this._List.CurrentCell.ColumnIndex;
+  item.CurrentRowIndex = this._List.CurrentCellAddress.Y;
+  item.CurrentColumnIndex = this._List.CurrentCellAddress.X;
   item.FirstDisplayedRowIndex = this._List.FirstDisplayedScrollingRowIndex;
 
   FilterButton button = (FilterButton)sender;
@@ -1591,7 +1591,7 @@ private void AddInventoryColumns() {
   _List.Columns.Add(ownedColumn);
   favoriteColumn = new DataGridViewCheckBoxColumn();
   TriStateCheckCell template = new TriStateCheckCell();
-  template.FlatStyle = FlatStyle.Popup;
+  template.FlatStyle = FlatStyle.Flat;
   favoriteColumn.CellTemplate = template;
   favoriteColumn.HeaderText = "お気に入り";
   favoriteColumn.Width = 18;
@@ -1847,7 +1847,7 @@ private void OnListDragEnter(object sender, DragEventArgs e) {
 }
 
 private void OnListCellValueNeeded(object sender, DataGridViewCellValueEventArgs e) {
-  if (e.RowIndex < 0) {
+  if (e.RowIndex < 0 || !_List.VirtualMode) {
     return;
   }
   ICellState state = _List[e.ColumnIndex, e.RowIndex] as ICellState;
@@ -1857,7 +1857,7 @@ private void OnListCellValueNeeded(object sender, DataGridViewCellValueEventArgs
 }
 
 private void OnListCellToolTipTextNeeded(object sender, DataGridViewCellToolTipTextNeededEventArgs e) {
-  if (e.RowIndex < 0) {
+  if (e.RowIndex < 0 || !_List.VirtualMode) {
     return;
   }
   ICellState state = _List[e.ColumnIndex, e.RowIndex] as ICellState;

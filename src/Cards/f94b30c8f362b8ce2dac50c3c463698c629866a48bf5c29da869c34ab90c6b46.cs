@@ -448,9 +448,9 @@ namespace Cards
                 '/'
             }, StringSplitOptions.RemoveEmptyEntries);
             this.ComponentCards = System.Array.FindAll(System.Array.ConvertAll(skillNames, this.ToSkill), Card.IsNotNull);
-            // Only when the series number is 1 and the card has exactly one color does every
-            // component skill's cost take that color. In every other case the skill costs are left
-            // as FindSkill returned them.
+            // Only when the rarity's order is 1 and the card has exactly one color does every
+            // component skill take that color. In every other case the skills are left as GetSkill
+            // returned them.
             if (this.Series.Order == 1 && this.Colors.Length == 1)
                 System.Array.ForEach(this.ComponentCards, this.ApplyElement);
             // Value on a null int? throws InvalidOperationException, so an empty cost field fails
@@ -643,7 +643,7 @@ namespace Cards
         }
         private void ApplyElement(global::Abilities.Skill skill)
         {
-            skill.Cost.SetElement(this.Colors[0]);
+            skill.Base.ApplyElement(this.Colors[0]);
         }
         private bool IsOwnBrave(CardRecord brave)
         {

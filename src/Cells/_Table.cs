@@ -33,7 +33,7 @@ namespace Cells
 
 			// Each name is followed by its detail in parentheses only when the detail is not
 			// empty, and names are joined with "/".
-			return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Kind.Name + (a.Kind.Detail.Length == 0 ? string.Empty : string.Format(" ( {0} )", a.Kind.Detail)); })));
+			return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Entry.Query + (a.Entry.Value.Length == 0 ? string.Empty : string.Format(" ( {0} )", a.Entry.Value)); })));
 		}
 		/// <summary>
 		/// データベース保存値・ソート順
@@ -42,9 +42,9 @@ namespace Cells
 		{
 			// Long names are joined with "/", short names with no separator.
 			if (AppSettings.Instance.UseLongName)
-				return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Kind.Name; })));
+				return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Entry.Query; })));
 			else
-				return string.Join("",System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Kind.ShortName; })));
+				return string.Join("",System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Entry.Tag; })));
 		}
 		/// <summary>
 		/// 表示文字列設定
@@ -154,7 +154,7 @@ namespace Views
 			foreach (System.Windows.Forms.DataGridViewCell a in this._List.SelectedCells)
 			{
 				// Selecting several cells in one row, or rows of the same kind, adds that skill
-				// only once, because Matches compares Kind and not the Skill object.
+				// only once, because Matches compares Entry and not the Skill object.
 				if (!list.Exists(new System.Predicate<Skill>(new SelectionFilter(((AbilityRow)a.OwningRow).Card).Matches)))
 					list.Add(((AbilityRow)a.OwningRow).Card);
 			}
@@ -299,7 +299,7 @@ namespace Views
 			public void BindCard(DeckAnalysis.CardTally a)
 			{
 				this.Card = a.Source;
-				this.Cells[0].Value = a.Source.Kind.Name;
+				this.Cells[0].Value = a.Source.Entry.Query;
 				this.Cells[1].Value = a.Power;
 				// A total of zero is shown as an empty cell instead of "0".
 				this.Cells[2].Value = a.Total == 0 ? (object)null : (object)a.Total;
@@ -327,7 +327,7 @@ namespace Views
 			/// </summary>
 			public bool Matches(Skill a)
 			{
-				return a.Kind == this.Card.Kind;
+				return a.Entry == this.Card.Entry;
 			}
 		}
 	}

@@ -80,9 +80,9 @@ namespace Combinatorics {
       /// written as falling products. Example: N=40, K=4, n=5: (31..35)/(36..40) ≈ 0.573.
       /// </summary>
       public ProbabilityTerm(int deckSize, int targetCount, int drawCount) {
-        // When draws reach the non-target count, a target card is certain, so the miss chance is
-        // 0.
-        if (drawCount < deckSize - targetCount) {
+        // When draws exceed the non-target count, a target card is certain, so the miss chance is
+        // 0. Drawing exactly the non-target count misses with chance 1/C(N,K).
+        if (drawCount <= deckSize - targetCount) {
           this.Probability = ((double)RangeProducts.RangeProduct((((deckSize - targetCount) - drawCount) + 1), (deckSize - targetCount))) / ((double)RangeProducts.RangeProduct(((deckSize - drawCount) + 1), deckSize));
         }
         else {

@@ -144,7 +144,7 @@ namespace Views
         {
             using (Graphics graphics = Graphics.FromImage(e.Image))
             {
-                _SummaryGraph.DrawChart(graphics, e.app);
+                _SummaryGraph.DrawChart(graphics, e.rect);
             }
         }
 
@@ -152,7 +152,7 @@ namespace Views
         {
             using (Graphics graphics = Graphics.FromImage(e.Image))
             {
-                _CostGraph.Paint(graphics, e.app);
+                _CostGraph.Paint(graphics, e.rect);
             }
         }
 
@@ -199,7 +199,7 @@ namespace Views
             }
 
             // Cards of other types are left out, as are cards with no quantity or a quantity of 0.
-            foreach (var deckCard in _Deck.FindAll(candidate => Array.Exists(types, type => type == candidate.Card.CardType) && candidate.a.HasValue && candidate.a != 0))
+            foreach (var deckCard in _Deck.FindAll(candidate => Array.Exists(types, type => type == candidate.Card.CardType) && candidate.Quantity.HasValue && candidate.Quantity != 0))
             {
                 // Costs above MaxCost are skipped. A negative cost would throw
                 // IndexOutOfRangeException at the index below.
@@ -221,12 +221,12 @@ namespace Views
                 if (entry == null)
                 {
                     entry = new CostChart2.CostEntry(cardColors);
-                    entry.Quantity = deckCard.a.Value;
+                    entry.Quantity = deckCard.Quantity.Value;
                     bucket.Add(entry);
                 }
                 else
                 {
-                    entry.Quantity += deckCard.a.Value;
+                    entry.Quantity += deckCard.Quantity.Value;
                 }
             }
 

@@ -96,7 +96,7 @@ namespace Views {
 			bool	IgnoreGenealogy	= ((FlaggedTabPage)this._GenealogyStatus.Parent).IsFlagged;
 			foreach(DataGridViewRow Row in _List.Rows) {
 				CardNameCell	abilt	= (CardNameCell)Row.Cells[this._ColumnAbility.Index];
-				if(IgnoreAbility && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilt.Cards, y=>x.Definition == y.Definition))) {
+				if(IgnoreAbility && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilt.Cards, y=>x.Base == y.Base))) {
 					abilt.Style.ForeColor	= Color.Red;
 				} else {
 					// Clearing the style, rather than resetting ForeColor, also drops any other

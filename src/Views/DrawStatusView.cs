@@ -614,7 +614,7 @@ namespace Views
 		public void SetDataSources(AbilityStatusControl abilities, GenealogyStatusView genealogies)
 		{
 			abilityStatus = abilities;
-			abilityStatus.SelectedCardsChanged += new EventHandler(this.OnAbilityChanged);
+			abilityStatus.Changed += new EventHandler(this.OnAbilityChanged);
 			genealogyStatus = genealogies;
 			genealogyStatus.Changed += new EventHandler(this.OnGenealogyChanged);
 		}
@@ -635,18 +635,18 @@ namespace Views
 			{
 				//	能力
 				var cell = (CardNameCell)bu.Cells[abilityColumn.Index];
-				// Ability matches compare Definition, so distinct Card objects sharing a
-				// Definition also match. Setting Style to null drops the red, and
+				// Ability matches compare Base, so distinct abilities sharing a
+				// Base also match. Setting Style to null drops the red, and
 				// DataGridViewCell.Style builds a fresh style on the next read.
-				if(abilityFlag && Array.Exists(abilityStatus.SelectedCards, a => Array.Exists(cell.Cards, b => b.Definition == a.Definition)))
+				if(abilityFlag && Array.Exists(abilityStatus.SelectedCards, a => Array.Exists(cell.Cards, b => b.Base == a.Base)))
 					cell.Style.ForeColor = Color.Red;
 				else
 					cell.Style = null;
 
 				//	系統
 				var cell2 = (RelatedCardsCell)bu.Cells[genealogyColumn.Index];
-				// Lineages are compared with ==, unlike abilities, which compare Definition.
-				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedGenealogies, a => Array.Exists(cell2.Cards, b => b == a)))
+				// Lineages are compared with ==, unlike abilities, which compare Base.
+				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(cell2.Cards, b => b == a)))
 					cell2.Style.ForeColor = Color.Red;
 				else
 					cell2.Style = null;
@@ -710,14 +710,14 @@ namespace Views
 				// throws while it is null.
 				row.DeckCard = card;
 				((ICellState)row.Cells[column++]).Reset();
-				row.Cells[column++].Value = Card.GetTypeText(card.Card.CardType);
+				row.Cells[column++].Value = Card.CardTypeName(card.Card.CardType);
 				((ICellState)row.Cells[column++]).Reset();
 				((ICellState)row.Cells[column++]).Reset();
 				// Cost is left-padded to two characters before the colour cost so the monospaced
 				// column lines up. Cost 3 with colour amount 1 shows " 3(1)", and Cost 12 shows
 				// "12(1)".
 				row.Cells[column++].Value =
-				string.Format("{0}({1})", card.Card.Cost.ToString().PadLeft(2), card.Card.ColorCost.Amount.ToString());
+				string.Format("{0}({1})", card.Card.Cost.ToString().PadLeft(2), card.Card.ColorCost.Total.ToString());
 				((ICellState)row.Cells[column++]).Reset();
 				((BoundTextCell)row.Cells[column++]).DataSource = card;
 				// Group membership is kept per Card by reference, so checks survive a rebuild for
@@ -745,7 +745,7 @@ namespace Views
 					_cell.RefreshFromSource();
 
 				//	0枚ならグレー
-				if(_cell.DataSource.Count == null || _cell.DataSource.Count == 0)
+				if(_cell.DataSource.Quantity == null || _cell.DataSource.Quantity == 0)
 					_row.DefaultCellStyle.BackColor = Color.LightGray;
 			}
 
@@ -820,7 +820,7 @@ namespace Views
 				_cell.PushValueToSource();
 
 				//	0枚ならグレー、それ以外ならクリア
-				if(_cell.DataSource.Count == null || _cell.DataSource.Count == 0)
+				if(_cell.DataSource.Quantity == null || _cell.DataSource.Quantity == 0)
 					listGrid.Rows[e.RowIndex].DefaultCellStyle.BackColor = Color.LightGray;
 				else
 					listGrid.Rows[e.RowIndex].DefaultCellStyle = null;
@@ -1075,7 +1075,7 @@ namespace Views
 		{
 			// A null count drops the card from the grid, while a count of zero is kept and shown
 			// grey.
-			return card.Count != null;
+			return card.Quantity != null;
 		}
 
 		/// <summary>

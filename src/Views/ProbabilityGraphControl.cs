@@ -227,11 +227,11 @@ namespace Views {
             foreach (DeckCard deckCard in this._deck) {
                 // Cards with a null or zero count add nothing to the deck size or the group
                 // counts.
-                if (deckCard.Count == null) {
+                if (deckCard.Quantity == null) {
                     continue;
                 }
 
-                int cou = deckCard.Count.Value;
+                int cou = deckCard.Quantity.Value;
                 if (cou == 0) {
                     continue;
                 }

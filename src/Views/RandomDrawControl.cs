@@ -68,17 +68,17 @@ namespace Views
                 return;
             }
             // Each card gets one entry per copy, with a random weight. Sorting by weight then
-            // gives a shuffled order. A card with a null CostChanged adds no copies at all.
+            // gives a shuffled order. A card with a null Quantity adds no copies at all.
             List<WeightedCard> cards = new List<WeightedCard>();
             // A new Random on every redraw, so pressing the button gives a different order each
             // time.
             Random random = new Random();
             foreach (DeckCard deckCard in this.deck)
             {
-                if (deckCard.CostChanged == null)  {
+                if (deckCard.Quantity == null)  {
                     continue;
                 }
-                for (int i = 0; i < deckCard.CostChanged.Value; i++)  {
+                for (int i = 0; i < deckCard.Quantity.Value; i++)  {
                     cards.Add(new WeightedCard { Card = deckCard.Card, Weight = random.NextDouble() });
                 }
             }
@@ -91,7 +91,7 @@ namespace Views
                 CardRow row = (CardRow)this.grid.Rows[rowIndex];
                 row.Card = drawn.Card;
                 ((ManaBarCell)row.Cells[0]).Reset();
-                row.Cells[1].Value = Card.GetTypeName(drawn.Card.CardType);
+                row.Cells[1].Value = Card.CardTypeName(drawn.Card.CardType);
                 switch (drawn.Card.CardType)
                 {
                     case Card.CardType2.Spirit:
@@ -101,7 +101,7 @@ namespace Views
                         break;
                     }
                 }
-                row.Cells[2].Value = string.Format("{0} ({1})", drawn.Card.Cost, drawn.Card.ColorCost.Value);
+                row.Cells[2].Value = string.Format("{0} ({1})", drawn.Card.Cost, drawn.Card.ColorCost.Total);
                 // Only the first five draws, the opening hand, are highlighted, and only for
                 // Spirit or Brave cards. Cost 3 or less is cyan, cost 4 is yellow, anything higher
                 // gets no colour.
@@ -371,7 +371,7 @@ namespace Views
                     string summary = string.Empty;
                     foreach (Card.Element2 element in this.Card.Colors)
                     {
-                        summary += Card.ColorsToText(element);
+                        summary += Card.ElementsToText(element);
                     }
                     return summary;
                 }

@@ -142,7 +142,7 @@ namespace Views {
 			List<ColumnGroup> data_list = new List<ColumnGroup>();
 			{
 				var header_data = new List<ColumnDefinition>();
-				foreach(NumberedName expansion in CardRepository.Cards.Products) {
+				foreach(NumberedName expansion in CardRepository.BoosterInfos.Items) {
 					CardPredicate expansion_filter = card => card.Category == expansion;
 					var column_data = new ColumnDefinition() { Name = expansion.Category, Filter = expansion_filter };
 					header_data.Add(column_data);
@@ -167,7 +167,7 @@ namespace Views {
 					}
 
 					data_list.Add(
-						new ColumnGroup() { Name = "レアリティ", Columns = Array.ConvertAll(CardRepository.Rarities.GetGroups(), CreateRarityColumn), Width = 35 }
+						new ColumnGroup() { Name = "レアリティ", Columns = Array.ConvertAll(CardRepository.Rarities.GroupByOrder(), CreateRarityColumn), Width = 35 }
 					);
 					data_list.Add(
 						new ColumnGroup() { Name = "タイプ", Columns = Array.ConvertAll(Card.CardTypeOrder(), CreateTypeColumn), Width = 60 }
@@ -334,7 +334,7 @@ namespace Views {
 		}
 
 		bool HasEnoughCopies(DeckCard owned) {
-			return owned.CostChanged.HasValue ? this._ComplateCount.Value <= owned.CostChanged.Value : false;
+			return owned.Quantity.HasValue ? this._ComplateCount.Value <= owned.Quantity.Value : false;
 		}
 
 		static bool AnyCopy(DeckCard owned) {
@@ -378,7 +378,7 @@ namespace Views {
 
 		static ColumnDefinition CreateTypeColumn(Card.CardType2 type) {
 			return new ColumnDefinition() {
-				Name = Card.GetTypeName(type),
+				Name = Card.CardTypeName(type),
 				Filter = card => card.CardType == type
 			};
 		}
@@ -456,10 +456,10 @@ namespace Views {
 				this.OwnedCount = 0;
 				ColumnDefinition row_definition = ((ReserveRow)this.OwningRow).Definition;
 				ColumnDefinition column_definition = ((ReserveColumn)this.OwningColumn).Definition;
-				foreach(DeckCard owned in CardInventory.ReserveStore.OwnedCards) {
+				foreach(DeckCard owned in CardInventory.Instance.OwnedCards) {
 					Card card = owned.Card;
-					bool is_promotion = card.Category.Number.Length == 0;
-					bool is_limited = card.Restriction != null && card.Restriction.Limit == 0;
+					bool is_promotion = card.Category.Code.Length == 0;
+					bool is_limited = card.Restriction != null && card.Restriction.Number == 0;
 					bool is_unreleased = card.ScheduledDate.HasValue;
 					if(is_promotion && !with_promotion) { continue; }
 					if(is_limited && !with_limit) { continue; }
@@ -467,8 +467,8 @@ namespace Views {
 					if(!row_definition.Filter(card) || !column_definition.Filter(card)) { continue; }
 
 					this.TotalCount++;
-					if(owned.CostChanged.HasValue && user_filter(owned)) {
-						this.MatchCount += owned.CostChanged.Value;
+					if(owned.Quantity.HasValue && user_filter(owned)) {
+						this.MatchCount += owned.Quantity.Value;
 						this.OwnedCount++;
 					}
 				}

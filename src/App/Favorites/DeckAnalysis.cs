@@ -43,7 +43,7 @@ namespace App.Favorites
             foreach (var tally in tallies)
                 foreach (var entry in from i in deck
                                       where i.Quantity.HasValue && i.Quantity.Value != 0
-                                      where Array.Exists(tally.Source.Cards, j => j == i.Card)
+                                      where Array.Exists(tally.Source.MatchingCards, j => j == i.Card)
                                       select i)
                     tally.Total += entry.Quantity.Value;
 

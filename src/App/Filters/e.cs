@@ -628,7 +628,7 @@ namespace App.Filters
                     elementItem.DropDownItems.Add(skillItem);
                     if (skill.HasValues)
                     {
-                        foreach (Skill variant in skill.CollectItems())
+                        foreach (Skill variant in skill.GetVariants())
                         {
                             RelatedFilterItem variantItem = new RelatedFilterItem();
                             variantItem.Text = variant.Label;
@@ -713,7 +713,7 @@ namespace App.Filters
                 }
                 if (this.relatedCard != null)
                 {
-                    return this.relatedCard.MatchesEffects(cell.Cards);
+                    return this.relatedCard.IsUsedBy(cell.Cards);
                 }
                 return cell.Cards.Length == 0;
             }

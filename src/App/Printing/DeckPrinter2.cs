@@ -178,7 +178,7 @@ namespace App.Printing
 				{
 					List<string> row;
 					List<string> cells = new List<string>();
-					cells.Add(tallies[index].Source.Definition.Label);
+					cells.Add(tallies[index].Source.Entry.Query);
 					cells.Add(tallies[index].Power.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
 					row = cells;
@@ -450,7 +450,7 @@ namespace App.Printing
 
 		private static string GetSkillLabel(Skill skill)
 		{
-			return skill.Definition.Label;
+			return skill.Entry.Query;
 		}
 
 		private static string GetTribeKeyword(CardRecord3 tribe)

@@ -48,6 +48,7 @@ namespace App.Settings
         public static void Initialize()
         {
             StateStore = new XmlSettingsStore(Path.Combine(AppPaths.UserDirectory, "settings.xml"));
+            StateStore.AddEntryProvider<TargetFilterFactory>();
             WindowStateStore = StateStore;
             Settings = new UserSettings(StateStore);
             Cards = new ImageLoader();
