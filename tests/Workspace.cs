@@ -1,5 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Net.Sockets;
+using System.Threading;
 using App.Settings;
 
 namespace DeckBuilder.Tests
@@ -22,16 +25,57 @@ namespace DeckBuilder.Tests
             }
             Repository = dir;
             Folder = Path.Combine(Path.GetTempPath(), "deckbuilder-tests-" + Guid.NewGuid().ToString("N"));
-            foreach (string name in new[] { "master", "template" })
-            {
-                Directory.CreateDirectory(Path.Combine(Folder, name));
-                foreach (string file in Directory.GetFiles(Path.Combine(Repository, name)))
-                {
-                    File.Copy(file, Path.Combine(Folder, name, Path.GetFileName(file)));
-                }
-            }
+            CopyTree(Path.Combine(Repository, "master"), Path.Combine(Folder, "master"));
+            CopyTree(Path.Combine(Repository, "template"), Path.Combine(Folder, "template"));
             Directory.SetCurrentDirectory(Folder);
             AppServices.Initialize();
+        }
+
+        private static string served;
+
+        /// <summary>
+        /// Starts stubs/server.py once on 127.0.0.1:8089 (the port url.txt and imageurl.txt name), serving a
+        /// copy of stubs/www that a test may change; returns that copy's folder.
+        /// </summary>
+        public static string StartStubServer()
+        {
+            if (served != null)
+            {
+                return served;
+            }
+            string www = Path.Combine(Folder, "www");
+            CopyTree(Path.Combine(Repository, "stubs", "www"), www);
+            ProcessStartInfo info = new ProcessStartInfo("python3", "\"" + Path.Combine(Repository, "stubs", "server.py") + "\" 8089");
+            info.UseShellExecute = false;
+            info.EnvironmentVariables["STUB_ROOT"] = www;
+            Process server = Process.Start(info);
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (!server.HasExited) server.Kill(); };
+            for (int i = 0; i < 100; i++)
+            {
+                try
+                {
+                    using (new TcpClient("127.0.0.1", 8089)) { break; }
+                }
+                catch (SocketException)
+                {
+                    Thread.Sleep(100);
+                }
+            }
+            served = www;
+            return www;
+        }
+
+        private static void CopyTree(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+            }
+            foreach (string dir in Directory.GetDirectories(from))
+            {
+                CopyTree(dir, Path.Combine(to, Path.GetFileName(dir)));
+            }
         }
 
         /// <summary>The card database loaded from the copied master/ (once per run).</summary>
