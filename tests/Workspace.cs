@@ -4,6 +4,10 @@ using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 using App.Settings;
+using Xunit;
+
+// The program's state is static and its forms share one UI thread: one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace DeckBuilder.Tests
 {
@@ -32,6 +36,7 @@ namespace DeckBuilder.Tests
         }
 
         private static string served;
+        private static Process server;
 
         /// <summary>
         /// Starts stubs/server.py once on 127.0.0.1:8089 (the port url.txt and imageurl.txt name), serving a
@@ -45,11 +50,12 @@ namespace DeckBuilder.Tests
             }
             string www = Path.Combine(Folder, "www");
             CopyTree(Path.Combine(Repository, "stubs", "www"), www);
-            ProcessStartInfo info = new ProcessStartInfo("python3", "\"" + Path.Combine(Repository, "stubs", "server.py") + "\" 8089");
+            // sh keeps the server until this process's end closes its standard input.
+            ProcessStartInfo info = new ProcessStartInfo("sh", "-c 'python3 \"$0\" 8089 & read x; kill $!' \"" + Path.Combine(Repository, "stubs", "server.py") + "\"");
             info.UseShellExecute = false;
+            info.RedirectStandardInput = true;
             info.EnvironmentVariables["STUB_ROOT"] = www;
-            Process server = Process.Start(info);
-            AppDomain.CurrentDomain.ProcessExit += (sender, e) => { if (!server.HasExited) server.Kill(); };
+            server = Process.Start(info);
             for (int i = 0; i < 100; i++)
             {
                 try

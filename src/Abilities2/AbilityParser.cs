@@ -229,7 +229,7 @@ namespace Abilities2
                     // 続きが | なら結合しない
                     if (keyword != null && keyword.Keyword == @"|")
                     {
-                        i = i + 2;
+                        i = i + 1;
                         continue;
                     }
                     // Each pass joins one pair and starts again from the left, so "A B C" becomes
