@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Threading;
 namespace Net {
   /// <summary>
   /// サーバーにHTTP通信する
@@ -114,7 +115,16 @@ namespace Net {
       Failed = false;
       BytesReceived = 0;
       //サーバーから指定のURIのページを取得
-      request.BeginGetResponse(new AsyncCallback(this.OnResponse), request);
+      // Started without the caller's SynchronizationContext: under Mono the request would continue
+      // on the UI thread, which the wait loop below keeps busy, and never finish.
+      SynchronizationContext context = SynchronizationContext.Current;
+      SynchronizationContext.SetSynchronizationContext(null);
+      try {
+        request.BeginGetResponse(new AsyncCallback(this.OnResponse), request);
+      }
+      finally {
+        SynchronizationContext.SetSynchronizationContext(context);
+      }
       DateTime next = DateTime.Now;
       // Busy-waits without sleeping until OnRead sets completed or OnResponse sets Failed, so the
       // caller blocks for the whole download. Progress is reported at most every 100 ms and only
