@@ -353,10 +353,10 @@ namespace App.Images
                 }
                 if (e.Error != null)
                 {
-                    this.OnDownloaded(System.EventArgs.Empty);
                     // A failed transfer may leave a partial file, which is deleted so it is not
                     // read as a cached image.
-                    string fileName = this.Queue.CurrentFileName();
+                    string fileName = ResolveFilePath(this.Queue);
+                    this.OnDownloaded(System.EventArgs.Empty);
                     if (File.Exists(fileName))
                     {
                         File.Delete(fileName);
