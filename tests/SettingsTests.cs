@@ -1,0 +1,84 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using AboutDialog;
+using App.Printing2;
+using App.Settings;
+using CardBrowser;
+using Xunit;
+
+namespace DeckBuilder.Tests
+{
+    // Two starts of the program (StartTests.InFreshProgram), the second with the user/settings.xml the
+    // first one wrote.
+    public class SettingsTests
+    {
+        // J13: 設定's OK hides the unchecked レアリティ column in the open card list, narrows the kana to
+        // grade 4 (召喚 is a grade 3 word, 破壊 grade 4) and saves both to user/settings.xml, as the print
+        // preview saves its bounds when it closes; the next start restores all three.
+        [Fact]
+        public void SettingsAndWindowLayoutAreAppliedSavedAndRestoredAtTheNextStart()
+        {
+            StartTests.InFreshProgram(() =>
+            {
+                AppServices.Initialize();
+                DataGridViewColumn rarity = RarityColumn(new MainForm());
+                Assert.True(rarity.Visible);
+                Assert.NotEmpty(CardRepository.CardColors.Annotate("召喚時", false));
+
+                SettingsForm form = new SettingsForm();
+                CheckedListBox columns = StartTests.Field<CheckedListBox>(form, "_ColumnHeaderSetting");
+                columns.SetItemChecked(columns.Items.Cast<object>().Select(item => item.ToString()).ToList().IndexOf("レアリティ"), false);
+                StartTests.Field<ComboBox>(form, "_KanaGakunenCombobox").SelectedIndex = 4;
+                typeof(SettingsForm).GetMethod("OnOkClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
+
+                Assert.False(rarity.Visible);
+                Assert.Empty(CardRepository.CardColors.Annotate("召喚時", false));
+                Assert.NotEmpty(CardRepository.CardColors.Annotate("破壊", false));
+
+                PrintPreviewForm preview = Preview();
+                preview.Bounds = new Rectangle(40, 30, 500, 400);
+                preview.Close();
+                File.Copy(Path.Combine(AppPaths.UserDirectory, "settings.xml"), SavedSettings, true);
+            }, null, null);
+
+            StartTests.InFreshProgram(() =>
+            {
+                File.Copy(SavedSettings, Path.Combine(AppPaths.UserDirectory, "settings.xml"));
+                AppServices.Initialize();
+
+                Assert.False(RarityColumn(new MainForm()).Visible);
+                Assert.Empty(CardRepository.CardColors.Annotate("召喚時", false));
+                Assert.Equal("小学４年生", StartTests.Field<ComboBox>(new SettingsForm(), "_KanaGakunenCombobox").Text);
+                PrintPreviewForm preview = Preview();
+                Assert.Equal(new Rectangle(40, 30, 500, 400), preview.Bounds);
+                preview.Close();
+            }, null, null);
+        }
+
+        private static string SavedSettings
+        {
+            get { return Path.Combine(Directory.GetCurrentDirectory(), "settings-" + typeof(SettingsTests).Name + ".xml"); }
+        }
+
+        private static DataGridViewColumn RarityColumn(MainForm window)
+        {
+            CardList list = StartTests.Field<CardList>(window, "_CardList");
+            return StartTests.Field<DataGridView>(list, "_List").Columns.Cast<DataGridViewColumn>().Single(column => column.HeaderText == "レアリティ");
+        }
+
+        /// <summary>The deck print preview as MainForm.PrintDeck opens it, shown modelessly.</summary>
+        private static PrintPreviewForm Preview()
+        {
+            PrintPreviewForm preview = new PrintPreviewForm(new PrintDocument());
+            preview.ShowReport(AppServices.WindowStateStore, "DeckStatus");
+            preview.Show();
+            Application.DoEvents();
+            return preview;
+        }
+    }
+}
