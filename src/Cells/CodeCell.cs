@@ -111,7 +111,7 @@ namespace Cells {
 		}
 
 		public void Reset() {
-			Value = GetText();
+			Value = GetCategories();
 			ToolTipText = GetText();
 		}
 

@@ -1,0 +1,394 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using App.Favorites;
+using CardBrowser;
+using DataGridCells;
+using Xunit;
+
+namespace DeckBuilder.Tests
+{
+    public class CardListTests
+    {
+        private static readonly string[] Spirits = { "BS01-001", "BS01-002", "BS01-003", "BS02-001", "BS02-004" };
+
+        private readonly AboutDialog.MainForm form;
+        private readonly CardList list;
+        private readonly DataGridView grid;
+
+        public CardListTests()
+        {
+            Assert.NotNull(Workspace.Cards);
+            form = new AboutDialog.MainForm();
+            list = (CardList)Field(form, "_CardList");
+            grid = (DataGridView)Field(list, "_List");
+        }
+
+        // J2 browse: after すべて every card of master/ is a row, in repository order, with the
+        // cells that RecordRow.Bind and each cell's Reset fill.
+        [Fact]
+        public void EveryShippedCardIsARowWithItsCellsFilled()
+        {
+            Click("_AllSelect");
+            Assert.Equal(Workspace.Cards.Items.Select(card => card.FullName), VisibleCodes());
+
+            Assert.Equal("BS02-004", Text("BS02-004", "_ColumnCode"));
+            Assert.Equal("紫 緑", Text("BS02-004", "_ColumnCardColor"));
+            Assert.Equal("スピリット", Text("BS02-004", "_ColumnCardType"));
+            Assert.Equal("X", Text("BS02-004", "_ColumnRarity"));
+            Assert.Equal("Xレア", Cell("BS02-004", "_ColumnRarity").ToolTipText);
+            Assert.Equal("死霊・機獣", Text("BS02-004", "_ColumnGenealogy"));
+            Assert.Equal("4", Text("BS02-004", "_ColumnCore2"));
+            Assert.Equal("8000", Text("BS02-004", "_ColumnBP2"));
+            Assert.Equal("6", Text("BS02-004", "_ColumnCost"));
+            Assert.Equal("紫2緑2", Text("BS02-004", "_ColumnReduce"));
+            Assert.Equal("双影の賢者 (そうえいのけんじゃ)", Text("BS02-004", "_ColumnName"));
+            Assert.Equal("", Text("BS02-004", "_ColumnLimit"));
+            Assert.Equal("1", Text("BS02-003", "_ColumnLimit"));
+            Assert.Equal("未", Text("BS03-001", "_ColumnLimit"));
+        }
+
+        // J2 sort: a click on the コスト header sorts by cost and then by the reduction total
+        // (ColumnOrderFilter), so 赤2 BS01-001 follows the two cost-3 cards with one reduction; a
+        // second click reverses the order.
+        [Fact]
+        public void ClickingTheCostHeaderSortsByCostThenReduction()
+        {
+            Click("_AllSelect");
+            ClickHeader("_ColumnCost");
+            string[] ascending = VisibleCodes();
+            Assert.Equal(new[] { 2, 2, 2, 3, 3, 3, 4, 4, 5, 6, 7, 8 }, ascending.Select(code => Workspace.Card(code).Cost));
+            Assert.Equal("BS01-001", ascending[5]);
+
+            ClickHeader("_ColumnCost");
+            string[] descending = VisibleCodes();
+            Assert.Equal(new[] { 8, 7, 6, 5, 4, 4, 3, 3, 3, 2, 2, 2 }, descending.Select(code => Workspace.Card(code).Cost));
+            Assert.Equal("BS01-001", descending[6]);
+        }
+
+        // J2 quick filter buttons and the block icon: the list opens on 最新弾 (BS02, the newest set
+        // without unreleased cards); type, colour and 未発売 keep the cards of their rule; a block
+        // icon keeps the cards printed in that block and combines with a button.
+        [Fact]
+        public void FilterButtonsAndTheBlockIconRestrictTheRows()
+        {
+            Assert.Equal(new[] { "BS02-001", "BS02-002", "BS02-003", "BS02-004", "BS02-005", "BS02-006" }, VisibleCodes());
+            Click("_SpiritSelect");
+            Assert.Equal(Spirits, VisibleCodes());
+            Click("_RedSelect");
+            Assert.Equal(new[] { "BS01-001", "BS02-003" }, VisibleCodes());
+            Click("_NoRelease");
+            Assert.Equal(new[] { "BS03-001" }, VisibleCodes());
+
+            Click("_AllSelect");
+            SelectBlock("ブロック1");
+            Assert.Equal(new[] { "BS01-001", "BS01-002", "BS01-003", "BS01-004", "BS01-005" }, VisibleCodes());
+            SelectBlock("無印");
+            Assert.Equal(new[] { "BS01-001", "BS01-005" }, VisibleCodes());
+            Click("_RedSelect");
+            Assert.Equal(new[] { "BS01-001" }, VisibleCodes());
+        }
+
+        // J2 column filter menu and the bottom strip: タイプ → スピリット keeps the spirits and puts a
+        // スピリット button under [タイプ] in the strip; a click on that button clears the condition.
+        [Fact]
+        public void ColumnFilterItemShowsInTheStripAndItsButtonClearsIt()
+        {
+            Click("_AllSelect");
+            ToolStripMenuItem spirit = MenuItem("_ColumnCardType", "スピリット");
+            spirit.PerformClick();
+            Assert.Equal(Spirits, VisibleCodes());
+            ToolStrip strip = Assert.IsAssignableFrom<ToolStrip>(Assert.Single(StripPanel().Controls.Cast<Control>()));
+            Assert.Equal(new[] { "[タイプ]", "スピリット" }, strip.Items.Cast<ToolStripItem>().Skip(2).Select(item => item.Text));
+
+            strip.Items[3].PerformClick();
+            Assert.False(spirit.Checked);
+            Assert.Equal(12, VisibleCodes().Length);
+            Assert.Empty(StripPanel().Controls);
+        }
+
+        // Column filters: checked items of one column are OR-ed, columns are AND-ed, and すべて表示
+        // clears only its own column.
+        [Fact]
+        public void CheckedItemsAreOredWithinAColumnAndAndedAcrossColumns()
+        {
+            Click("_AllSelect");
+            MenuItem("_ColumnCardType", "スピリット").PerformClick();
+            MenuItem("_ColumnCardType", "マジック").PerformClick();
+            Assert.Equal(new[] { "BS01-001", "BS01-002", "BS01-003", "BS02-001", "BS02-003", "BS02-004", "BS02-006" }, VisibleCodes());
+            MenuItem("_ColumnCardColor", "緑").PerformClick();
+            Assert.Equal(new[] { "BS01-002", "BS02-004" }, VisibleCodes());
+            MenuItem("_ColumnCardType", "すべて表示").PerformClick();
+            Assert.Equal(new[] { "BS01-002", "BS01-005", "BS02-004" }, VisibleCodes());
+        }
+
+        // The strip belongs to the filter button it was made under: switching to another button
+        // suspends its conditions, and coming back brings them back.
+        [Fact]
+        public void ColumnConditionsFollowTheirFilterButton()
+        {
+            MenuItem("_ColumnCardType", "スピリット").PerformClick();
+            Assert.Equal(new[] { "BS02-001", "BS02-004" }, VisibleCodes());
+            Click("_AllSelect");
+            Assert.Equal(12, VisibleCodes().Length);
+            Click("_NewPack");
+            Assert.Equal(new[] { "BS02-001", "BS02-004" }, VisibleCodes());
+        }
+
+        // J3 deck columns: 列追加 twice; counts typed into both columns stay in their decks and
+        // header totals; BS02-003 (limit 1) turns red above 1; << and >> move the column selector
+        // between the columns and GetDeck gives the selected column's deck.
+        [Fact]
+        public void CountsTypedIntoTwoColumnsStayAndTheSelectorMovesBetweenThem()
+        {
+            Click("_AllSelect");
+            CopyCountColumn first = AddColumn();
+            CopyCountColumn second = AddColumn();
+            Row("BS01-001").Cells[first.Index].Value = 3;
+            Row("BS02-001").Cells[second.Index].Value = 2;
+            Row("BS02-003").Cells[second.Index].Value = 1;
+            Assert.NotEqual(Color.Red, Row("BS02-003").Cells[second.Index].Style.ForeColor);
+            Row("BS02-003").Cells[second.Index].Value = 2;
+            Assert.Equal(Color.Red, Row("BS02-003").Cells[second.Index].Style.ForeColor);
+            Assert.Equal("1\r\n(3)", first.HeaderText);
+            Assert.Equal("2\r\n(4)", second.HeaderText);
+
+            Assert.Equal("2", SelectorText());
+            Assert.Equal(2, Count(list.GetDeck(SelectedColumn()), "BS02-003"));
+            ClickSelector("_IndexDown");
+            Assert.Equal("1", SelectorText());
+            Assert.Same(first.CountSource, list.GetDeck(SelectedColumn()));
+            Assert.Equal(3, Count(list.GetDeck(SelectedColumn()), "BS01-001"));
+            Assert.Equal(3, list.GetDeck(SelectedColumn()).TotalCount());
+            ClickSelector("_IndexUp");
+            Assert.Equal("2", SelectorText());
+            Assert.Equal(4, list.GetDeck(SelectedColumn()).TotalCount());
+        }
+
+        // J3 editing keys: Delete clears the selected count; Ctrl+V writes one number into every
+        // selected cell, and pastes a table from the top selected cell down over the rows the
+        // filter shows, skipping hidden ones.
+        [Fact]
+        public void DeleteClearsAndCtrlVPastesIntoTheShownRows()
+        {
+            Click("_RedSelect");
+            CopyCountColumn column = AddColumn();
+            DataGridViewCell red = Row("BS01-001").Cells[column.Index];
+            DataGridViewCell magic = Row("BS02-003").Cells[column.Index];
+            Select(red, magic);
+            Clipboard.SetText("3");
+            Key(Keys.Control | Keys.V);
+            Assert.Equal(3, red.Value);
+            Assert.Equal(3, magic.Value);
+
+            Select(magic);
+            Key(Keys.Delete);
+            Assert.Null(magic.Value);
+            Assert.Null(column.CountSource.Find(item => item.Card == Workspace.Card("BS02-003")).Quantity);
+
+            Select(red);
+            Clipboard.SetText("1\r\n2\r\n");
+            Key(Keys.Control | Keys.V);
+            Assert.Equal(1, red.Value);
+            Assert.Equal(2, magic.Value);
+            Assert.Null(Row("BS01-002").Cells[column.Index].Value);
+            Assert.Equal(3, column.CountSource.TotalCount());
+        }
+
+        // J3 column menu: 列の複写 adds a column with the same counts; removing a column (behind
+        // 列の削除's confirmation box) takes it out of the grid and of the column selector.
+        [Fact]
+        public void ACopiedColumnKeepsTheCountsAndARemovedOneLeavesTheSelector()
+        {
+            CopyCountColumn column = AddColumn();
+            Row("BS02-001").Cells[column.Index].Value = 2;
+            MenuItem(column, "列の複写").PerformClick();
+            CopyCountColumn copy = grid.Columns.OfType<CopyCountColumn>().Last();
+            Assert.NotSame(column, copy);
+            Assert.Equal(2, Row("BS02-001").Cells[copy.Index].Value);
+            Assert.Equal(2, Count(copy.CountSource, "BS02-001"));
+
+            typeof(CardList).GetMethod("RemoveColumn", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { column });
+            Assert.Same(copy, Assert.Single(grid.Columns.OfType<CopyCountColumn>()));
+            Assert.Equal("2", SelectorText());
+            Assert.Same(copy.CountSource, list.GetDeck(SelectedColumn()));
+        }
+
+        // J3 owned-count and favourite columns: a count typed into 保有数 is the owned count, a ticked
+        // お気に入り box a favourite that the お気に入り button shows; a deck column's 保有数へ加算 /
+        // 保有数から減算 add its counts to the owned counts and take them off again.
+        [Fact]
+        public void OwnedAndFavouriteColumnsAndAddingADeckToTheOwnedCounts()
+        {
+            DeckCard owned = CardInventory.Instance.OwnedCards.Find(item => item.Card == Workspace.Card("BS01-002"));
+            DeckCard favourite = FavoritesSaver.Instance.Store.Find(item => item.Card == Workspace.Card("BS01-003"));
+            DataGridViewColumn ownedColumn = (DataGridViewColumn)Field(list, "ownedColumn");
+            DataGridViewColumn favoriteColumn = (DataGridViewColumn)Field(list, "favoriteColumn");
+            try
+            {
+                Click("_AllSelect");
+                Row("BS01-002").Cells[ownedColumn.Index].Value = 2;
+                Assert.Equal(2, owned.Quantity);
+                Row("BS01-003").Cells[favoriteColumn.Index].Value = true;
+                Assert.Equal(1, favourite.Quantity);
+                Click("_FavoritesSelect");
+                Assert.Equal(new[] { "BS01-003" }, VisibleCodes());
+
+                Click("_AllSelect");
+                CopyCountColumn column = AddColumn();
+                Row("BS01-002").Cells[column.Index].Value = 3;
+                MenuItem(column, "保有数へ加算").PerformClick();
+                Assert.Equal(5, owned.Quantity);
+                Assert.Equal(5, Row("BS01-002").Cells[ownedColumn.Index].Value);
+                MenuItem(column, "保有数から減算").PerformClick();
+                Assert.Equal(2, owned.Quantity);
+            }
+            finally
+            {
+                owned.Quantity = null;
+                favourite.Quantity = null;
+            }
+        }
+
+        // Mended fault: the rarity cell held the label (コモン) instead of the short name, which is
+        // empty for the default rarity C, so レアリティ → "C (コモン)以外" kept every card.
+        [Fact]
+        public void NonCommonRarityItemLeavesTheCommonsOut()
+        {
+            Click("_AllSelect");
+            MenuItem("_ColumnRarity", "C (コモン)以外").PerformClick();
+            Assert.Equal(new[] { "BS01-002", "BS01-004", "BS02-001", "BS02-002", "BS02-003", "BS02-004", "BS02-005", "BS03-001" }, VisibleCodes());
+        }
+
+        private static object Field(object target, string name)
+        {
+            for (Type type = target.GetType(); type != null; type = type.BaseType)
+            {
+                FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+                if (field != null)
+                {
+                    return field.GetValue(target);
+                }
+            }
+            throw new MissingFieldException(target.GetType().Name, name);
+        }
+
+        private static void Invoke(object target, string name, params object[] args)
+        {
+            target.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(target, args);
+        }
+
+        private void Click(string button)
+        {
+            ((ToolStripButton)Field(list, button)).PerformClick();
+        }
+
+        private void SelectBlock(string name)
+        {
+            ToolStripComboBox combo = (ToolStripComboBox)Field(list, "_BlockIconSelect");
+            combo.SelectedIndex = combo.Items.Cast<object>().ToList().FindIndex(item => item.ToString() == name);
+        }
+
+        private void ClickHeader(string column)
+        {
+            int index = ((DataGridViewColumn)Field(list, column)).Index;
+            MouseEventArgs mouse = new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0);
+            Invoke(grid, "OnColumnHeaderMouseClick", new DataGridViewCellMouseEventArgs(index, -1, 0, 0, mouse));
+        }
+
+        private void Key(Keys keys)
+        {
+            Invoke(grid, "OnKeyDown", new KeyEventArgs(keys));
+        }
+
+        private void Select(params DataGridViewCell[] cells)
+        {
+            grid.ClearSelection();
+            foreach (DataGridViewCell cell in cells)
+            {
+                cell.Selected = true;
+            }
+        }
+
+        private ToolStripMenuItem MenuItem(string column, string text)
+        {
+            return MenuItem((DataGridViewColumn)Field(list, column), text);
+        }
+
+        /// <summary>The item of the column's right-click menu, built as when the menu opens.</summary>
+        private static ToolStripMenuItem MenuItem(DataGridViewColumn column, string text)
+        {
+            ContextMenuStrip menu = column.ContextMenuStrip;
+            Invoke(menu, "OnOpening", new CancelEventArgs());
+            return Find(menu.Items, text);
+        }
+
+        private static ToolStripMenuItem Find(ToolStripItemCollection items, string text)
+        {
+            foreach (ToolStripMenuItem item in items.OfType<ToolStripMenuItem>())
+            {
+                ToolStripMenuItem found = item.Text == text ? item : Find(item.DropDownItems, text);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        private ToolStripPanel StripPanel()
+        {
+            return ((ToolStripContainer)Field(list, "_ToolStripContainer")).BottomToolStripPanel;
+        }
+
+        private CopyCountColumn AddColumn()
+        {
+            Invoke(form, "_AddNewColumn_Click", this, EventArgs.Empty);
+            return grid.Columns.OfType<CopyCountColumn>().Last();
+        }
+
+        /// <summary>Raises the button's Click (PerformClick needs a shown form).</summary>
+        private void ClickSelector(string button)
+        {
+            Invoke(Field(Field(form, "_ColumnSelector"), button), "OnClick", EventArgs.Empty);
+        }
+
+        private string SelectorText()
+        {
+            return ((TextBox)Field(Field(form, "_ColumnSelector"), "_ColumnNumber")).Text;
+        }
+
+        private int SelectedColumn()
+        {
+            return ((ColumnSelector)Field(form, "_ColumnSelector")).GetSelectedColumnNumber().Value;
+        }
+
+        private static int? Count(Deck deck, string code)
+        {
+            return deck.Find(item => item.Card == Workspace.Card(code)).Quantity;
+        }
+
+        private DataGridViewRow Row(string code)
+        {
+            return grid.Rows.OfType<RecordRow>().First(row => row.Card != null && row.Card.FullName == code);
+        }
+
+        private DataGridViewCell Cell(string code, string column)
+        {
+            return Row(code).Cells[((DataGridViewColumn)Field(list, column)).Index];
+        }
+
+        private string Text(string code, string column)
+        {
+            return Convert.ToString(Cell(code, column).Value);
+        }
+
+        private string[] VisibleCodes()
+        {
+            return grid.Rows.OfType<RecordRow>().Where(row => row.Visible && row.Card != null).Select(row => row.Card.FullName).ToArray();
+        }
+    }
+}
