@@ -1,0 +1,146 @@
+using System;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Windows.Forms;
+using App.Favorites;
+using App.Printing;
+using App.Printing2;
+using App.Settings;
+using Cards;
+using Xunit;
+
+namespace DeckBuilder.Tests
+{
+    public class PrintTests
+    {
+        // J11: 一覧表 印刷 A4縦 / A4横 build DeckPrinter2 for the selected deck (MainForm.CreatePortraitPrinter /
+        // CreateLandscapePrinter). Mono reports an empty PrintableArea, so the page starts at the 20-unit margin:
+        // portrait lists the cards under the cost table (8 rows) and the summary (14 rows), at 20+30+136+15+238+15
+        // = 454; landscape lists them at the top, at 20+17+23 = 60. The 名前 column starts 530 to the right.
+        [Fact]
+        public void ListPrintShowsEachCardNameInPortraitAndLandscape()
+        {
+            Deck deck = SmallDeck();
+            foreach (bool landscape in new[] { false, true })
+            {
+                Bitmap[] pages = RenderPages(new DeckPrinter2(deck, "赤速攻", "メモ", landscape).Document);
+                Assert.Single(pages);
+                int top = landscape ? 60 : 454;
+                Assert.True(ShowsText(pages[0], new Rectangle(550, top + 17, 170, 17), "炎竜兵ガルドラ"));
+                Assert.True(ShowsText(pages[0], new Rectangle(550, top + 34, 170, 17), "灼熱の一撃"));
+                Assert.True(ShowsText(pages[0], new Rectangle(550, top + 51, 170, 17), ""));
+            }
+        }
+
+        // J11: 画像 印刷 first waits in ImageLoadForm until every card of the deck has its image from the stand-in
+        // server, then DeckPrinter draws those images (the served images are plain #EBEBEB).
+        [Fact]
+        public void ImageSheetLoadsEachCardImageAndDrawsIt()
+        {
+            Workspace.StartStubServer();
+            Deck deck = SmallDeck();
+            ImageLoadForm load = new ImageLoadForm();
+            load.Limits = deck;
+            load.Show();
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (load.Visible && DateTime.Now < end)
+            {
+                Application.DoEvents();
+            }
+            Assert.True(load.IsComplete);
+            Assert.Equal(new Size(60, 84), load.LoadedImages[Workspace.Card("BS01-001")].Size);
+            Assert.Equal(new Size(60, 84), load.LoadedImages[Workspace.Card("BS02-003")].Size);
+            Assert.Equal(2, load.LoadedImages.Count);
+
+            Bitmap[] pages = RenderPages(new DeckPrinter(deck, "赤速攻", "メモ", load.LoadedImages).Document);
+            Assert.Single(pages);
+            Assert.True(Contains(pages[0], Color.FromArgb(235, 235, 235)));
+        }
+
+        // J11: the preview restores its window state from section report_DeckStatus on Load and stores it on
+        // closing (ControlStateBinder RestoreAll / StoreAll, PrintPreviewForm Restore / Apply).
+        [Fact]
+        public void SecondPreviewGetsTheFirstPreviewsSizeAndZoom()
+        {
+            PrintDocument document = new DeckPrinter2(SmallDeck(), "赤速攻", "メモ", false).Document;
+            PrintPreviewForm first = new PrintPreviewForm(document);
+            first.ShowReport(AppServices.WindowStateStore, "DeckStatus");
+            first.Show();
+            first.Bounds = new Rectangle(30, 40, 500, 400);
+            first.PrintPreviewControl.Zoom = 0.5;
+            first.Close();
+
+            PrintPreviewForm second = new PrintPreviewForm(document);
+            second.ShowReport(AppServices.WindowStateStore, "DeckStatus");
+            second.Show();
+            try
+            {
+                Assert.Equal(new Rectangle(30, 40, 500, 400), second.Bounds);
+                Assert.Equal(0.5, second.PrintPreviewControl.Zoom);
+            }
+            finally
+            {
+                second.Close();
+            }
+        }
+
+        // 炎竜兵ガルドラ ×3, 灼熱の一撃 ×2
+        private static Deck SmallDeck()
+        {
+            Card dragon = Workspace.Card("BS01-001");
+            Card strike = Workspace.Card("BS02-003");
+            Deck deck = new Deck();
+            deck.Find(entry => entry.Card == dragon).Quantity = 3;
+            deck.Find(entry => entry.Card == strike).Quantity = 2;
+            return deck;
+        }
+
+        private static Bitmap[] RenderPages(PrintDocument document)
+        {
+            PreviewPrintController controller = new PreviewPrintController();
+            document.PrintController = controller;
+            document.Print();
+            return Array.ConvertAll(controller.GetPreviewPageInfo(), info => (Bitmap)info.Image);
+        }
+
+        // The cell shows the same pixels as the text drawn alone, in the list's font and format, on the cell's background.
+        private static bool ShowsText(Bitmap page, Rectangle cell, string text)
+        {
+            Rectangle inside = Rectangle.Inflate(cell, -1, -1);
+            using (Bitmap expected = new Bitmap(page))
+            using (Graphics graphics = Graphics.FromImage(expected))
+            using (Font font = new Font("ＭＳ Ｐゴシック", 8f))
+            using (Brush background = new SolidBrush(page.GetPixel(inside.Right - 1, inside.Bottom - 1)))
+            {
+                graphics.FillRectangle(background, inside);
+                graphics.DrawString(text, font, Brushes.Black, cell, new StringFormat(StringFormatFlags.NoWrap) { LineAlignment = StringAlignment.Center });
+                for (int x = inside.Left; x < inside.Right; x++)
+                {
+                    for (int y = inside.Top; y < inside.Bottom; y++)
+                    {
+                        if (page.GetPixel(x, y) != expected.GetPixel(x, y))
+                        {
+                            return false;
+                        }
+                    }
+                }
+            }
+            return true;
+        }
+
+        private static bool Contains(Bitmap page, Color color)
+        {
+            for (int x = 0; x < page.Width; x++)
+            {
+                for (int y = 0; y < page.Height; y++)
+                {
+                    if (page.GetPixel(x, y).ToArgb() == color.ToArgb())
+                    {
+                        return true;
+                    }
+                }
+            }
+            return false;
+        }
+    }
+}
