@@ -18,8 +18,9 @@ namespace App {
 			if ( CardRepository.Cards == null ) {
 				return;
 			}
-			CardInventory.Instance.ToString();
-			FavoritesSaver.Instance.ToString();
+			// 保有数とお気に入りを user/ から読む
+			_ = CardInventory.Instance;
+			_ = FavoritesSaver.Instance;
 
 			new MainForm().Show();
 			// 最後の構築画面が閉じられるまで (MainForm_FormClosed)

@@ -36,14 +36,14 @@ namespace AboutDialog {
 
 		// 構築データファイルを読み込む
 		public void LoadFile( string Path ) {
-			DeckFile LoadFile = new DeckFile( Path );
-			LoadFile.Load();
+			DeckFile LoadedFile = new DeckFile( Path );
+			LoadedFile.Load();
 			this.FilePath_ = Path;
-			this._Title.Text = LoadFile.Author;
-			this._Memo.Text = LoadFile.Comment;
+			this._Title.Text = LoadedFile.Author;
+			this._Memo.Text = LoadedFile.Comment;
 			// 列番号（Counts）が保存されていればその番号で列を作る
-			for ( int i = 0; i < LoadFile.Decks.Length; i++ ) {
-				this._CardList.AddColumnAt( LoadFile.Decks[i], false, i < LoadFile.Counts.Length ? LoadFile.Counts[i] : 0 );
+			for ( int i = 0; i < LoadedFile.Decks.Length; i++ ) {
+				this._CardList.AddColumnAt( LoadedFile.Decks[i], false, i < LoadedFile.Counts.Length ? LoadedFile.Counts[i] : 0 );
 			}
 			this._CardList.IsChanged = false;
 			this.RefreshTitle();
