@@ -1,6 +1,9 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Favorites;
 using App.Printing;
@@ -81,6 +84,45 @@ namespace DeckBuilder.Tests
             finally
             {
                 second.Close();
+            }
+        }
+
+        // J11: the preview's print button asks for a printer (PrintDialog, accepted here as it opens) and prints
+        // the portrait list to it: the CUPS PDF queue that .ci/run makes the default writes it into ~/PDF. Under
+        // Mono the button sits on a ToolBar (PrintPreviewForm.ReplacePrintButton).
+        [Fact]
+        public void PreviewPrintButtonWritesThePortraitListAsPdf()
+        {
+            DirectoryInfo output = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF"));
+            int before = output.Exists ? output.GetFiles("*.pdf").Length : 0;
+            PrintPreviewForm preview = new PrintPreviewForm(new DeckPrinter2(SmallDeck(), "赤速攻", "メモ", false).Document);
+            preview.Show();
+            Timer accept = new Timer { Interval = 200, Enabled = true };
+            accept.Tick += delegate
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(form => form.Modal).ToArray())
+                {
+                    form.AcceptButton.PerformClick();
+                }
+            };
+            try
+            {
+                ToolBar toolBar = preview.Controls.OfType<ToolBar>().Single();
+                ToolBarButton print = toolBar.Buttons.Cast<ToolBarButton>().Single(button => button.ToolTipText == "Print");
+                typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(toolBar, new object[] { new ToolBarButtonClickEventArgs(print) });
+                DateTime end = DateTime.Now.AddSeconds(30);
+                while (!(output.Exists && output.GetFiles("*.pdf").Length > before) && DateTime.Now < end)
+                {
+                    Application.DoEvents();
+                    output.Refresh();
+                }
+                Assert.Equal(before + 1, output.GetFiles("*.pdf").Length);
+            }
+            finally
+            {
+                accept.Dispose();
+                preview.Close();
             }
         }
 

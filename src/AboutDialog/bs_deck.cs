@@ -379,8 +379,8 @@ namespace App.Printing2
 
         /// <summary>
         /// Swaps the built-in print button for one that asks for a printer first. The button is
-        /// found by its text or its Name. If either the toolstrip or the button is missing, the
-        /// preview keeps the stock behaviour.
+        /// found by its text or its Name. If the button is missing, the preview keeps the stock
+        /// behaviour; without a toolstrip, the print button of Mono's ToolBar is hooked instead.
         /// </summary>
         public void ReplacePrintButton()
         {
@@ -397,7 +397,21 @@ namespace App.Printing2
                 }
             }
             if (toolStrip == null)
+            {
+                // Mono's preview has a ToolBar instead, whose print button (ToolTipText "Print") does
+                // nothing; its click opens the printer dialog here.
+                foreach (Control control in this.Controls)
+                {
+                    ToolBar toolBar = control as ToolBar;
+                    if (toolBar != null)
+                        toolBar.ButtonClick += delegate (object sender, ToolBarButtonClickEventArgs e)
+                        {
+                            if (e.Button.ToolTipText == "Print")
+                                this.OnPrintButtonClick(sender, e);
+                        };
+                }
                 return;
+            }
 
             foreach (var item in toolStrip.Items)
             {
@@ -457,6 +471,8 @@ namespace App.Printing2
                 if (dialog.ShowDialog() != DialogResult.OK)
                     return;
 
+                // Mono's preview leaves its own preview controller on the document.
+                this.Document.PrintController = new StandardPrintController();
                 this.Document.Print();
             };
 
