@@ -17,7 +17,7 @@ namespace DeckBuilder.Tests
     public class PrintTests
     {
         // J11: 一覧表 印刷 A4縦 / A4横 build DeckPrinter2 for the selected deck (MainForm.CreatePortraitPrinter /
-        // CreateLandscapePrinter). Mono reports an empty PrintableArea, so the page starts at the 20-unit margin:
+        // CreateLandscapePrinter). Mono leaves PrintableArea empty, the paper stands for it: the page starts at the 20-unit margin;
         // portrait lists the cards under the cost table (8 rows) and the summary (14 rows), at 20+30+136+15+238+15
         // = 454; landscape lists them at the top, at 20+17+23 = 60. The 名前 column starts 530 to the right.
         [Fact]
@@ -36,7 +36,8 @@ namespace DeckBuilder.Tests
         }
 
         // J11: 画像 印刷 first waits in ImageLoadForm until every card of the deck has its image from the stand-in
-        // server, then DeckPrinter draws those images (the served images are plain #EBEBEB).
+        // server, then DeckPrinter draws those images (the served images are plain #EBEBEB), one card a cell of five
+        // across the page (Mono leaves PrintableArea empty; the paper stands for it).
         [Fact]
         public void ImageSheetLoadsEachCardImageAndDrawsIt()
         {
@@ -57,7 +58,8 @@ namespace DeckBuilder.Tests
 
             Bitmap[] pages = RenderPages(new DeckPrinter(deck, "赤速攻", "メモ", load.LoadedImages).Document);
             Assert.Single(pages);
-            Assert.True(Contains(pages[0], Color.FromArgb(235, 235, 235)));
+            Assert.Equal(Color.FromArgb(235, 235, 235).ToArgb(), pages[0].GetPixel(100, 150).ToArgb());
+            Assert.Equal(Color.FromArgb(235, 235, 235).ToArgb(), pages[0].GetPixel(250, 150).ToArgb());
         }
 
         // J11: the preview restores its window state from section report_DeckStatus on Load and stores it on
@@ -168,21 +170,6 @@ namespace DeckBuilder.Tests
                 }
             }
             return true;
-        }
-
-        private static bool Contains(Bitmap page, Color color)
-        {
-            for (int x = 0; x < page.Width; x++)
-            {
-                for (int y = 0; y < page.Height; y++)
-                {
-                    if (page.GetPixel(x, y).ToArgb() == color.ToArgb())
-                    {
-                        return true;
-                    }
-                }
-            }
-            return false;
         }
     }
 }

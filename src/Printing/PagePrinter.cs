@@ -53,6 +53,9 @@ namespace Printing {
         }
         protected RectangleF GetPrintableArea(bool keepOffset) {
             RectangleF printableArea = this.Document.DefaultPageSettings.PrintableArea;
+            // Mono never fills PrintableArea; the whole paper stands for it there.
+            if (printableArea.IsEmpty)
+                printableArea = new RectangleF(0f, 0f, this.Document.DefaultPageSettings.PaperSize.Width, this.Document.DefaultPageSettings.PaperSize.Height);
             RectangleF rectangleF;
             if (this.Document.DefaultPageSettings.Landscape) {
                 rectangleF = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
