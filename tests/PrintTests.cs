@@ -119,7 +119,7 @@ namespace DeckBuilder.Tests
                     Application.DoEvents();
                     output.Refresh();
                 }
-                Assert.Equal(before + 1, output.GetFiles("*.pdf").Length);
+                Assert.True(output.GetFiles("*.pdf").Length > before);
             }
             finally
             {

@@ -33,6 +33,8 @@ namespace DeckBuilder.Tests
             CopyTree(Path.Combine(Repository, "template"), Path.Combine(Folder, "template"));
             Directory.SetCurrentDirectory(Folder);
             AppServices.Initialize();
+            // Up before any test shows a card: the program tries each image address once a run.
+            StartStubServer();
         }
 
         private static string served;
