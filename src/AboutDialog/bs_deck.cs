@@ -1442,9 +1442,7 @@ namespace App.Favorites
         {
             string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.On);
             var file = new DeckFile(path);
-            file.Decks = new Deck[0];
-            if (System.IO.File.Exists(path))
-                file.Load();
+            file.LoadIfExists();
             this.Store = file.Decks.Length != 0 ? file.Decks[0] : new Deck();
             foreach (var item in this.Store)
                 item.CostChanged += this.OnCostChanged;

@@ -35,11 +35,7 @@ namespace App.Favorites
         {
             string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off);
             DeckFile file = new DeckFile(path);
-            file.Decks = new Deck[0];
-            if (System.IO.File.Exists(path))
-            {
-                file.Load();
-            }
+            file.LoadIfExists();
             this.CardSets = new Deck[global::App.Settings.CardRepository.BlockIconInfos.Entries.Count];
             for (int set = 0; set < this.CardSets.Length; set++)
             {

@@ -78,6 +78,18 @@ namespace App.Favorites
     }
 
     /// <summary>
+    /// ファイルがあれば読み込む。無ければデッキ無しのまま
+    /// </summary>
+    public void LoadIfExists()
+    {
+      this.Decks = new Deck[0];
+      if (File.Exists(this.filePath))
+      {
+        this.Load();
+      }
+    }
+
+    /// <summary>
     /// カードコードファイルを読み込む（ヘッダ：author, comment, counts。本体：カードコードと各デッキの枚数）
     /// </summary>
     public void Load()
