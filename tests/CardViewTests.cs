@@ -148,7 +148,6 @@ namespace DeckBuilder.Tests
         public void ImagePanelDownloadsTheImageAndOpensItFullSizeOnHover()
         {
             Card card = Workspace.Card("BS01-002");
-            Workspace.StartStubServer();
             Form form = new Form();
             HoverPanel panel = new HoverPanel();
             panel.Size = new Size(40, 50);

@@ -41,7 +41,6 @@ namespace DeckBuilder.Tests
         [Fact]
         public void ImageSheetLoadsEachCardImageAndDrawsIt()
         {
-            Workspace.StartStubServer();
             Deck deck = SmallDeck();
             ImageLoadForm load = new ImageLoadForm();
             load.Limits = deck;

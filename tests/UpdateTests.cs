@@ -80,7 +80,6 @@ namespace DeckBuilder.Tests
         [Fact]
         public void MissingMasterFileIsDownloadedAndTheCardsLoad()
         {
-            Workspace.StartStubServer();
             StartTests.InFreshProgram(() =>
             {
                 string master = OwnMaster();
@@ -101,7 +100,6 @@ namespace DeckBuilder.Tests
         [Fact]
         public void OutdatedMasterFileIsRefreshedWhenTheCardsLoad()
         {
-            Workspace.StartStubServer();
             StartTests.InFreshProgram(() =>
             {
                 string brave = Path.Combine(OwnMaster(), "brave.txt");
