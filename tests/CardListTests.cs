@@ -318,10 +318,16 @@ namespace DeckBuilder.Tests
             return MenuItem((DataGridViewColumn)Field(list, column), text);
         }
 
-        /// <summary>The item of the column's right-click menu, built as when the menu opens.</summary>
+        /// <summary>
+        /// The item of the menu that a right press on the column's header hands the grid, built as
+        /// when the menu opens.
+        /// </summary>
         private static ToolStripMenuItem MenuItem(DataGridViewColumn column, string text)
         {
-            ContextMenuStrip menu = column.ContextMenuStrip;
+            DataGridView grid = column.DataGridView;
+            Rectangle header = grid.GetCellDisplayRectangle(column.Index, -1, false);
+            Invoke(grid, "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, header.X + 2, header.Y + 2, 0));
+            ContextMenuStrip menu = grid.ContextMenuStrip;
             Invoke(menu, "OnOpening", new CancelEventArgs());
             return Find(menu.Items, text);
         }

@@ -18,19 +18,14 @@ namespace DeckBuilder.Tests
     {
         // J4 (1): CardTextBox.SetCard renders the card on its timer: title, costs, tribes, levels and
         // effect lines; ［ソウルコア］ goes out as an image (Mono pastes no bitmap, so the token just
-        // leaves the text). The RTF is cached under textcache/, and the かな表示 switch re-renders with
-        // readings from yomi.txt and keitou.txt.
+        // leaves the text). Another box (a second window, the next start) shows it the same, through
+        // the textcache/ copy where its RTF reads back (not under Mono). The かな表示 switch
+        // re-renders with readings from yomi.txt and keitou.txt.
         [Fact]
-        public void EffectTextShowsTheCardCachesItAndAddsReadingsWithKana()
+        public void EffectTextShowsTheCardAgainAlikeAndAddsReadingsWithKana()
         {
             Card card = Workspace.Card("BS01-001");
             CardTextBox box = WideTextBox();
-            // Another test may have shown the card already: Mono's RTF writer garbles the cached text.
-            string cached = Path.Combine(AppPaths.TextCacheDirectory, "BS01", "BS01-001.txt");
-            if (File.Exists(cached))
-            {
-                File.Delete(cached);
-            }
             box.SetCard(card);
             Pump(() => box.Text.Length > 0);
 
@@ -42,8 +37,10 @@ namespace DeckBuilder.Tests
             Assert.Contains("Lv2アタック時", lines);
             Assert.Contains("このスピリットをBP+2000する。このスピリットにが置かれているなら、さらにBP+1000する。", lines);
 
-            Assert.True(File.Exists(cached));
-            Assert.Equal(box.Rtf, new CardTextStore().Load(card));
+            CardTextBox again = WideTextBox();
+            again.SetCard(card);
+            Pump(() => again.Text.Contains("[BS01-001]"));
+            Assert.Equal(box.Text, again.Text);
 
             AppSettings.Instance.KanaEnabled = true;
             try
@@ -56,7 +53,6 @@ namespace DeckBuilder.Tests
             }
             Assert.Contains("3(赤2) / 赤 / 竜人(りゅうじん) / C  [BS01-001]", box.Text);
             Assert.Contains("このスピリットは【強襲(きょうしゅう)：1】を持つ。", box.Text);
-            Assert.True(File.Exists(Path.Combine(AppPaths.TextCacheDirectory, "BS01", "BS01-001_k.txt")));
         }
 
         // J4 (1), the rules behind CardTextBox.Parse: bracketed colours become symbol images (［赤］ small,

@@ -456,6 +456,7 @@ private void InitializeComponent() {
   this._List.CellValueNeeded += new System.Windows.Forms.DataGridViewCellValueEventHandler(this.OnListCellValueNeeded);
   this._List.CellToolTipTextNeeded += new System.Windows.Forms.DataGridViewCellToolTipTextNeededEventHandler(this.OnListCellToolTipTextNeeded);
   this._List.KeyDown += new System.Windows.Forms.KeyEventHandler(this.OnListKeyDown);
+  this._List.MouseDown += new System.Windows.Forms.MouseEventHandler(this.OnListMouseDown);
   // 
   // _ToolStripContainer
   // 
@@ -1824,6 +1825,18 @@ private void OnListColumnHeaderMouseClick(object sender, DataGridViewCellMouseEv
     return;
   }
   ((ColumnFilterMenu2)_List.Columns[e.ColumnIndex].ContextMenuStrip).ToggleSort();
+}
+
+/// <summary>
+/// Mono's DataGridView never shows a column's ContextMenuStrip, only its own: a right press hands
+/// the menu of the column under the pointer to the grid (none outside a column), which Windows
+/// shows the same way as the column's.
+/// </summary>
+private void OnListMouseDown(object sender, MouseEventArgs e) {
+  if (e.Button == MouseButtons.Right) {
+    int column = _List.HitTest(e.X, e.Y).ColumnIndex;
+    _List.ContextMenuStrip = column < 0 ? null : _List.Columns[column].ContextMenuStrip;
+  }
 }
 
 private void OnListDragDrop(object sender, DragEventArgs e) {

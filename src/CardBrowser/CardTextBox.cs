@@ -323,8 +323,15 @@ namespace CardBrowser
 					Clipboard.SetText(clipboardText);
 
 			// The RTF is cached only after a complete render. An exception partway through leaves
-			// no cache entry, so the next SetCard for that card renders again.
-			this.textStore.Save(this.card, this.Rtf);
+			// no cache entry, so the next SetCard for that card renders again. It is cached only
+			// if it reads back to the same text: Mono's RichTextBox writes Japanese as escapes it
+			// cannot read, so there every showing renders.
+			using (var readBack = new RichTextBox())
+			{
+				readBack.Rtf = this.Rtf;
+				if (readBack.Text == this.Text)
+					this.textStore.Save(this.card, this.Rtf);
+			}
 		}
 		
 		void AppendEffect(CardText effect, bool braveOnly, string braveCodes)

@@ -307,8 +307,13 @@ namespace CardBrowser
     /// </summary>
     private void OnClickWebLink(object sender, LinkLabelLinkClickedEventArgs e)
     {
-      // Opens whatever text the link holds with the shell's default handler.
-      Process.Start(this.webPageLink.Text);
+      // Opens whatever text the link holds with the shell's default handler. A failed launch is
+      // swallowed, as the card links do (Mono's Process.Start refuses every URL).
+      try
+      {
+        Process.Start(this.webPageLink.Text);
+      }
+      catch { }
     }
 
     private void OnClickSettingButton(object sender, EventArgs e)

@@ -196,7 +196,8 @@ namespace Rendering {
                         try {
                             // Drawing to the screen has to happen on the UI thread. If the control
                             // is disposed or its handle is gone, these exceptions are swallowed
-                            // and that frame is dropped.
+                            // and that frame is dropped; Mono's Invoke hands them back wrapped in
+                            // a TargetInvocationException.
                             this.control.Invoke(new MethodInvoker(delegate {
                                 using (Graphics g = this.control.CreateGraphics()) {
                                     g.CompositingQuality = CompositingQuality.HighQuality;
@@ -205,6 +206,7 @@ namespace Rendering {
                             }));
                         } catch (ObjectDisposedException) {
                         } catch (System.InvalidOperationException) {
+                        } catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException is ObjectDisposedException || ex.InnerException is InvalidOperationException) {
                         }
                     }
 

@@ -37,6 +37,7 @@ namespace App.Images
 			this.Text = "CardImageWindow";
 			this.TopMost = true;
 			this.Shown += new EventHandler( this.CardImageWindow_Shown );
+			this.Paint += new PaintEventHandler( this.CardImageWindow_Paint );
 			this.MouseLeave += new EventHandler( this.CardImageWindow_MouseLeave );
 			this.ResumeLayout( false );
 		}
@@ -69,14 +70,14 @@ namespace App.Images
 
 		private void CardImageWindow_Shown( object sender, EventArgs e )
 		{
-			// The image is drawn once through CreateGraphics when the window is shown; no paint
-			// handler redraws it later.
 			this.Width = image.Width;
 			this.Height = image.Height;
-			using( Graphics g = this.CreateGraphics() )
-			{
-				g.DrawImage( image, 0, 0, image.Width, image.Height );
-			}
+		}
+
+		private void CardImageWindow_Paint( object sender, PaintEventArgs e )
+		{
+			// The image is drawn at every paint, so the window's own first paint does not wipe it.
+			e.Graphics.DrawImage( image, 0, 0, image.Width, image.Height );
 		}
 
 		private void CardImageWindow_MouseLeave( object sender, EventArgs e )
