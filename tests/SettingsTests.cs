@@ -1,12 +1,10 @@
 using System;
 using System.Drawing;
-using System.Drawing.Printing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using AboutDialog;
-using App.Printing2;
 using App.Settings;
 using CardBrowser;
 using Xunit;
@@ -18,15 +16,16 @@ namespace DeckBuilder.Tests
     public class SettingsTests
     {
         // J13: 設定's OK hides the unchecked レアリティ column in the open card list, narrows the kana to
-        // grade 4 (召喚 is a grade 3 word, 破壊 grade 4) and saves both to user/settings.xml, as the print
-        // preview saves its bounds when it closes; the next start restores all three.
+        // grade 4 (召喚 is a grade 3 word, 破壊 grade 4) and saves both to user/settings.xml, as the main
+        // window saves its bounds and splitter when it closes; the next start restores them all.
         [Fact]
         public void SettingsAndWindowLayoutAreAppliedSavedAndRestoredAtTheNextStart()
         {
             StartTests.InFreshProgram(() =>
             {
                 AppServices.Initialize();
-                DataGridViewColumn rarity = RarityColumn(new MainForm());
+                MainForm window = new MainForm();
+                DataGridViewColumn rarity = RarityColumn(window);
                 Assert.True(rarity.Visible);
                 Assert.NotEmpty(CardRepository.CardColors.Annotate("召喚時", false));
 
@@ -40,9 +39,10 @@ namespace DeckBuilder.Tests
                 Assert.Empty(CardRepository.CardColors.Annotate("召喚時", false));
                 Assert.NotEmpty(CardRepository.CardColors.Annotate("破壊", false));
 
-                PrintPreviewForm preview = Preview();
-                preview.Bounds = new Rectangle(40, 30, 500, 400);
-                preview.Close();
+                window.Show();
+                window.Bounds = new Rectangle(40, 30, 900, 600);
+                StartTests.Field<Splitter>(window, "_Splitter1").SplitPosition = 150;
+                window.Close();
                 File.Copy(Path.Combine(AppPaths.UserDirectory, "settings.xml"), SavedSettings, true);
             }, null, null);
 
@@ -51,12 +51,13 @@ namespace DeckBuilder.Tests
                 File.Copy(SavedSettings, Path.Combine(AppPaths.UserDirectory, "settings.xml"));
                 AppServices.Initialize();
 
-                Assert.False(RarityColumn(new MainForm()).Visible);
+                MainForm window = new MainForm();
+                window.Show();
+                Assert.False(RarityColumn(window).Visible);
                 Assert.Empty(CardRepository.CardColors.Annotate("召喚時", false));
                 Assert.Equal("小学４年生", StartTests.Field<ComboBox>(new SettingsForm(), "_KanaGakunenCombobox").Text);
-                PrintPreviewForm preview = Preview();
-                Assert.Equal(new Rectangle(40, 30, 500, 400), preview.Bounds);
-                preview.Close();
+                Assert.Equal(new Rectangle(40, 30, 900, 600), window.Bounds);
+                Assert.Equal(150, StartTests.Field<Splitter>(window, "_Splitter1").SplitPosition);
             }, null, null);
         }
 
@@ -69,16 +70,6 @@ namespace DeckBuilder.Tests
         {
             CardList list = StartTests.Field<CardList>(window, "_CardList");
             return StartTests.Field<DataGridView>(list, "_List").Columns.Cast<DataGridViewColumn>().Single(column => column.HeaderText == "レアリティ");
-        }
-
-        /// <summary>The deck print preview as MainForm.PrintDeck opens it, shown modelessly.</summary>
-        private static PrintPreviewForm Preview()
-        {
-            PrintPreviewForm preview = new PrintPreviewForm(new PrintDocument());
-            preview.ShowReport(AppServices.WindowStateStore, "DeckStatus");
-            preview.Show();
-            Application.DoEvents();
-            return preview;
         }
     }
 }

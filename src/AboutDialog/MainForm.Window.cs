@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using App.Favorites;
 using App.Settings;
+using Configuration;
 
 namespace AboutDialog {
 	// 構築画面（ウィンドウの生成・読込・終了）
@@ -22,6 +23,13 @@ namespace AboutDialog {
 			this._MainTab.Host = this._ColumnSelector;
 			this._Version.UpdateCards();
 			this._KanaEnable.Checked = AppSettings.Instance.KanaEnabled;
+
+			// 窓の位置・大きさと分割位置を覚える
+			this.Context = new ControlStateBinder( AppServices.WindowStateStore, "MainForm" );
+			this.Context.TrackForm( this );
+			this.Context.TrackSplitter( this._Splitter1 );
+			this.Context.TrackSplitter( this._Splitter2 );
+			this.Context.TrackSplitter( this._ImagePanelSplitter );
 
 			this.RefreshTitle();
 			WindowCount++;
