@@ -217,9 +217,9 @@ namespace DeckBuilder.Tests
             Assert.Same(copy.CountSource, list.GetDeck(SelectedColumn()));
         }
 
-        // J3 owned-count and favourite columns: a count typed into 保有数 is the owned count, a ticked
-        // お気に入り box a favourite that the お気に入り button shows; a deck column's 保有数へ加算 /
-        // 保有数から減算 add its counts to the owned counts and take them off again.
+        // J3 owned-count and favourite columns: a ticked お気に入り box is a favourite that the お気に入り
+        // button shows; a deck column's 保有数へ加算 / 保有数から減算 add its counts to the owned counts,
+        // shown in 保有数, and take them off again (none left: no count).
         [Fact]
         public void OwnedAndFavouriteColumnsAndAddingADeckToTheOwnedCounts()
         {
@@ -230,8 +230,6 @@ namespace DeckBuilder.Tests
             try
             {
                 Click("_AllSelect");
-                Row("BS01-002").Cells[ownedColumn.Index].Value = 2;
-                Assert.Equal(2, owned.Quantity);
                 Row("BS01-003").Cells[favoriteColumn.Index].Value = true;
                 Assert.Equal(1, favourite.Quantity);
                 Click("_FavoritesSelect");
@@ -241,10 +239,10 @@ namespace DeckBuilder.Tests
                 CopyCountColumn column = AddColumn();
                 Row("BS01-002").Cells[column.Index].Value = 3;
                 MenuItem(column, "保有数へ加算").PerformClick();
-                Assert.Equal(5, owned.Quantity);
-                Assert.Equal(5, Row("BS01-002").Cells[ownedColumn.Index].Value);
+                Assert.Equal(3, owned.Quantity);
+                Assert.Equal(3, Row("BS01-002").Cells[ownedColumn.Index].Value);
                 MenuItem(column, "保有数から減算").PerformClick();
-                Assert.Equal(2, owned.Quantity);
+                Assert.Null(owned.Quantity);
             }
             finally
             {

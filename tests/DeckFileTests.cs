@@ -17,6 +17,9 @@ namespace DeckBuilder.Tests
     // read from its own user folder, and no earlier change makes 保存 ask about them in a dialog.
     public class DeckFileTests
     {
+        // user/reserve.txt in the deck file format, one deck per block of pack.txt (無印, ブロック1,
+        // ブロック2): BS01-001 1 + 2, BS02-004 1, so 4 owned cards in all.
+        private const string Reserve = "author\t\r\ncomment\t\r\ncounts\t\r\ndecks\t3\r\n\r\nBS01-001\t1\t2\t\r\nBS02-004\t\t\t1\r\n";
         private const string Favorites = "author\t\r\ncomment\t\r\ncounts\t\r\ndecks\t1\r\n\r\nBS02-004\t1\r\n";
 
         // J5: 保存 writes the title, memo and every column (number and counts) to the window's file and
@@ -106,7 +109,7 @@ namespace DeckBuilder.Tests
                 Assert.Equal("3", tab.Rows[0].Cells[0].Value);
                 Assert.Equal("4", tab.Rows[tab.RowCount - 1].Cells[tab.ColumnCount - 1].Value);
                 Assert.Equal("保有数 4枚", StartTests.Field<Label>(window, "_ReserveCountLabel").Text);
-            }, StartTests.Reserve, Favorites);
+            }, Reserve, Favorites);
         }
 
         // CountUpdater: an owned count typed in the card list goes to the set deck of the card
@@ -127,7 +130,7 @@ namespace DeckBuilder.Tests
                 Assert.Equal(3, Entry(CardInventory.Instance.OwnedCards, "BS02-004").Quantity);
                 Assert.Equal(3, Row(window, "BS02-004").Cells[owned].Value);
                 Assert.Equal("保有数 8枚", StartTests.Field<Label>(window, "_ReserveCountLabel").Text);
-            }, StartTests.Reserve, null);
+            }, Reserve, null);
         }
 
         private static object Call(object owner, string name, params object[] arguments)

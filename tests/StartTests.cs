@@ -13,14 +13,10 @@ namespace DeckBuilder.Tests
 {
     public class StartTests
     {
-        // user/reserve.txt in the deck file format, one deck per block of pack.txt (無印, ブロック1,
-        // ブロック2): BS01-001 1 + 2, BS02-004 1, so 4 owned cards in all.
-        internal const string Reserve = "author\t\r\ncomment\t\r\ncounts\t\r\ndecks\t3\r\n\r\nBS01-001\t1\t2\t\r\nBS02-004\t\t\t1\r\n";
-
-        // J1: Program.Main opens the main window with the shipped cards in its card list and the owned
-        // total read from user/reserve.txt; closing that last window ends the message loop and Main.
+        // J1: Program.Main opens the main window with the shipped cards in its card list; closing that
+        // last window ends the message loop and Main.
         [Fact]
-        public void StartListsShippedCardsWithOwnedTotalAndEndsWhenLastWindowCloses()
+        public void StartListsShippedCardsAndEndsWhenLastWindowCloses()
         {
             InFreshProgram(() =>
             {
@@ -35,19 +31,16 @@ namespace DeckBuilder.Tests
                     window = Application.OpenForms.OfType<MainForm>().FirstOrDefault();
                 }
                 string[] listed = null;
-                string owned = null;
                 window.Invoke(new Action(() =>
                 {
                     listed = Rows(window).Select(row => row.Card.FullName).ToArray();
-                    owned = Field<Label>(window, "_ReserveCountLabel").Text;
                     window.Close();
                 }));
                 Assert.True(program.Join(30000), "Program.Main still runs after its last window closed");
                 Assert.Equal(12, listed.Length);
                 Assert.Equal("BS01-001", listed[0]);
                 Assert.Contains("BS03-001", listed);
-                Assert.Equal("保有数 4枚", owned);
-            }, Reserve, null);
+            }, null, null);
         }
 
         /// <summary>
