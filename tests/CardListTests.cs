@@ -103,6 +103,7 @@ namespace DeckBuilder.Tests
             Assert.Equal(Spirits, VisibleCodes());
             ToolStrip strip = Assert.IsAssignableFrom<ToolStrip>(Assert.Single(StripPanel().Controls.Cast<Control>()));
             Assert.Equal(new[] { "[タイプ]", "スピリット" }, strip.Items.Cast<ToolStripItem>().Skip(2).Select(item => item.Text));
+            Assert.Equal(strip.PreferredSize.Width, strip.Width);
 
             strip.Items[3].PerformClick();
             Assert.False(spirit.Checked);

@@ -151,6 +151,10 @@ namespace CardBrowser
             }
             FilterItemButton button = new FilterItemButton(cond);
             lastFilter.AddButton(m_Panel, button);
+            // Mono's ToolStripPanel does not grow a strip as its items are added (Windows sizes it
+            // to them), so the button would sit in the overflow: the strip takes its size itself.
+            m_Panel.PerformLayout();
+            m_Panel.Size = m_Panel.PreferredSize;
         }
 
         /// <summary>
