@@ -326,11 +326,12 @@ namespace CardBrowser
 			// no cache entry, so the next SetCard for that card renders again. It is cached only
 			// if it reads back to the same text: Mono's RichTextBox writes Japanese as escapes it
 			// cannot read, so there every showing renders.
+			var rtf = this.Rtf;
 			using (var readBack = new RichTextBox())
 			{
-				readBack.Rtf = this.Rtf;
+				readBack.Rtf = rtf;
 				if (readBack.Text == this.Text)
-					this.textStore.Save(this.card, this.Rtf);
+					this.textStore.Save(this.card, rtf);
 			}
 		}
 		
