@@ -377,10 +377,6 @@ namespace App.Filters
             {
                 num = bravesX[0].Items.Length.CompareTo(bravesY[0].Items.Length);
             }
-            else if (bravesX[0].Items[0] == bravesY[0].Items[0])
-            {
-                num = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
-            }
             else
             {
                 num = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
@@ -524,10 +520,6 @@ namespace App.Filters
             else if (noteX.Keys.Length != noteY.Keys.Length)
             {
                 N = noteX.Keys.Length.CompareTo(noteY.Keys.Length);
-            }
-            else if (noteX.Keys[0] == noteY.Keys[0])
-            {
-                N = noteX.Keys[0].CompareTo(noteY.Keys[0]);
             }
             else
             {
