@@ -19,14 +19,14 @@ namespace Abilities
     }
 
     /// <summary>
-    /// Assault applies blue and then falls into the else branch, so the passed colour overwrites
-    /// it. Only Immortal keeps its fixed purple.
+    /// Assault keeps its fixed blue and Immortal its fixed purple; any other template uses the
+    /// passed colour.
     /// </summary>
     public override void ApplyColor(f.CardData.CardColor color)
     {
       if (typeof (T) == typeof (Cards.AssaultAbility))
         base.SetColor(f.CardData.CardColor.Blue);
-      if (typeof (T) == typeof (Cards.ImmortalAbilityParser))
+      else if (typeof (T) == typeof (Cards.ImmortalAbilityParser))
         base.SetColor(f.CardData.CardColor.Purple);
       else
         base.SetColor(color);
