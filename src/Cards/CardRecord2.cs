@@ -99,7 +99,7 @@ namespace Cards
 			{
 				text = "コスト";
 			}
-			else if ("赤紫緑白黄青極神".Contains(array[2][0].ToString()))
+			else if (array[2].Length != 0 && "赤紫緑白黄青極神".Contains(array[2][0].ToString()))
 			{
 				text = "色";
 			}
