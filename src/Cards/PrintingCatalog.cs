@@ -48,8 +48,8 @@ namespace Cards
 
             var Index = new Dictionary<string, int>();
 
-            // Rows 0 and 1 are headers. Rows with fewer than 7 fields are skipped, but field 7 is
-            // read further down.
+            // Rows 0 and 1 are headers. Rows with fewer than 7 fields are skipped; a row without
+            // field 7 has an empty block icon.
             for (int m = 2; m < result.Length; m++)
             {
                 string[] dataParts = result[m].Split('\t');
@@ -76,7 +76,7 @@ namespace Cards
                     date            = DateTime.TryParse(dataParts[6], out buf) ? (DateTime?)buf : null;
                 }
 
-                NameEntry source         = CardRepository.BlockIconInfos.GetOrAdd(dataParts[7]);
+                NameEntry source         = CardRepository.BlockIconInfos.GetOrAdd(7 < dataParts.Length ? dataParts[7] : "");
 
                 // パックを検索し、収録リストを更新する。
                 CardProduct pack = this.Products.Find(x => x.ProductName == packName && x.Variant == rei && x.SeriesPath == table);
