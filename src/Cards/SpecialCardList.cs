@@ -53,11 +53,14 @@ namespace Cards
 
 			this.SpecialCards = new List<CardGroup2>();
 			// The first two lines of the file are skipped as headers, and each later line becomes
-			// one group.
+			// one group; a line that leaves Pairs null is dropped.
 			for (var i = 2; i < values.Length; i++)
 			{
 				var item = new CardGroup2(values[i]);
-				this.SpecialCards.Add(item);
+				if (item.Pairs != null)
+				{
+					this.SpecialCards.Add(item);
+				}
 			}
 
 			return true;
