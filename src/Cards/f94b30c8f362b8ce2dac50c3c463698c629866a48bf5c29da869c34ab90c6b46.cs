@@ -371,10 +371,10 @@ namespace Cards
             this.Notes = string.Empty;
             this.Copies = new List<CardProduct.CardPrinting>();
             string[] fields = line.Split(new[] { '\t' });
-            // Records with fewer than 25 fields return early with every readonly field unset:
+            // Records with fewer than 27 fields return early with every readonly field unset:
             // Colors, Costs and Tribes stay null and CardType stays Unknown. Callers have to allow
             // for such a half-built card.
-            if (fields.Length < 25)
+            if (fields.Length < 27)
                 return;
             int index = 0;
             this.FullName = fields[index++];
