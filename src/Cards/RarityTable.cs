@@ -38,9 +38,9 @@ namespace Cards
             for (int i = 2; i < items.Length; i++)
             {
                 RarityEntry entry = new RarityEntry(items[i]);
-                // Lines that failed to parse leave Name null, and null is not equal to
-                // string.Empty, so they are still added.
-                if (entry.Name != string.Empty)
+                // Lines that failed to parse leave Name null, and they are dropped like those with
+                // an empty name.
+                if (!string.IsNullOrEmpty(entry.Name))
                 {
                     this.Rarities.Add(entry);
                 }
