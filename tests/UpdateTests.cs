@@ -136,7 +136,7 @@ namespace DeckBuilder.Tests
         /// In a fresh program: copies the workspace's master/ into the user folder, makes it the master
         /// folder and starts the services; returns the copy's folder.
         /// </summary>
-        private static string OwnMaster()
+        internal static string OwnMaster()
         {
             string master = Path.Combine(AppPaths.UserDirectory, "master");
             Directory.CreateDirectory(master);
