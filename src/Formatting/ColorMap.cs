@@ -35,9 +35,8 @@ namespace Formatting {
     }
     public void LoadCardCounts(string text) {
       string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-      // Also replaces colorNames with an empty map, so names loaded earlier are lost and
-      // GetColorName then returns the unset text.
-      this.colorNames = new Dictionary<Cards.Card.Element2, string>();
+      // Creates an empty colorNames only when none is loaded yet, so names loaded earlier are kept.
+      this.colorNames = this.colorNames ?? new Dictionary<Cards.Card.Element2, string>();
       foreach (string line in lines) {
         fields = line.Split(new char[] { ',' });
         if (2 <= fields.Length) {
