@@ -45,7 +45,7 @@ namespace CommandLineParsing
 						// The split is at the first separator, so later ones stay in the value:
 						// "/a=b=c" with "/" and "=" gives key "a" and value "b=c".
 						string key = option.Substring( 0, index );
-						string value = option.Substring( index + 1 );
+						string value = option.Substring( index + separator.Length );
 						Options[ this.ignoreCase ? key.ToLower() : key ] = value;
 					}
 				}
