@@ -207,6 +207,36 @@ namespace DeckBuilder.Tests
             Assert.Equal(1 - 1 / 120.0, HypergeometricProbability.ComputeProbability(counts[0], 7, counts[1], 0, 0), 10);
         }
 
+        // J10: グラフ記憶 and グラフ消去 on the UI thread while the BackBuffer thread draws the saved curves.
+        [Fact]
+        public void SavingAndClearingCurvesWhileTheGraphDrawsKeepsDrawing()
+        {
+            GraphRenderer graph = new GraphRenderer();
+            graph.SetCurrentSeries(10, 3, 0, 0);
+            Exception error = null;
+            bool done = false;
+            Thread drawer = new Thread(() =>
+            {
+                using (System.Drawing.Bitmap image = new System.Drawing.Bitmap(610, 194))
+                using (System.Drawing.Graphics gr = System.Drawing.Graphics.FromImage(image))
+                {
+                    try { while (!Volatile.Read(ref done)) graph.Draw(gr, new System.Drawing.Rectangle(0, 0, 610, 194)); }
+                    catch (Exception e) { error = e; }
+                }
+            });
+            drawer.Start();
+            for (DateTime end = DateTime.Now.AddSeconds(1); DateTime.Now < end && error == null; )
+            {
+                graph.SetCurrentSeries(10, 3, 0, 0);
+                graph.SaveCurrentSeries();
+                graph.ClearSavedSeries();
+                graph.SaveCurrentSeries();
+            }
+            Volatile.Write(ref done, true);
+            drawer.Join();
+            Assert.Null(error);
+        }
+
         // J9/J10: the tabs follow the column chosen with the selector (<<) or clicked in the card list; the other
         // deck has 2 two-colour Spirits (混色), 2 blue Spirits and 1 blue Magic.
         [Fact]

@@ -57,8 +57,8 @@ namespace Charting {
         }
 
         /// <summary>
-        /// Draw runs on the BackBuffer thread, but only Draw takes this lock. Mode and the series
-        /// fields are still written from the UI thread.
+        /// Draw runs on the BackBuffer thread; Draw and the changes to the saved series take this
+        /// lock. Mode and the current series are still written from the UI thread.
         /// </summary>
         private object _lock = new object();
 
@@ -108,8 +108,10 @@ namespace Charting {
         public void SaveCurrentSeries() {
             // The check is by reference, so pressing save twice without a refresh does not add the
             // same curve twice.
-            if (this._alhistory.Exists(first => first == this._adraw) == false) {
-                this._alhistory.Add(this._adraw);
+            lock (this._lock) {
+                if (this._alhistory.Exists(first => first == this._adraw) == false) {
+                    this._alhistory.Add(this._adraw);
+                }
             }
         }
 
@@ -117,7 +119,9 @@ namespace Charting {
         /// 過去データを全削除します。
         /// </summary>
         public void ClearSavedSeries() {
-            this._alhistory.Clear();
+            lock (this._lock) {
+                this._alhistory.Clear();
+            }
         }
 
         #region Event
