@@ -207,6 +207,18 @@ namespace DeckBuilder.Tests
             Assert.Equal(1 - 1 / 120.0, HypergeometricProbability.ComputeProbability(counts[0], 7, counts[1], 0, 0), 10);
         }
 
+        // J10: a click on a group column's header content comes with row -1 (.NET raises CellContentClick for
+        // header cells too; Mono does not); it ticks nothing.
+        [Fact]
+        public void HeaderContentClickInTheGroupGridIsIgnored()
+        {
+            MainForm form = Open(TenCards());
+            DrawStatusView groups = ShowPage<DrawStatusView>(form, "_MainTab", "確率計算");
+            typeof(DrawStatusView).GetMethod("OnCellContentClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(groups, new object[] { null, new DataGridViewCellEventArgs(Field<DataGridViewColumn>(groups, "groupAColumn").Index, -1) });
+            Assert.Empty(Field<List<Card>>(groups, "groupA"));
+        }
+
         // J10: グラフ記憶 and グラフ消去 on the UI thread while the BackBuffer thread draws the saved curves.
         [Fact]
         public void SavingAndClearingCurvesWhileTheGraphDrawsKeepsDrawing()

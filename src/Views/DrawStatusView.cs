@@ -840,6 +840,9 @@ namespace Views
 			// A checkbox click arrives here before the value is committed, and CellValueChanged
 			// arrives again after it. UpdateGroup tolerates the repeat because adding checks for
 			// an existing entry and removing loops until none is left.
+			//	ヘッダーのときは処理無用
+			if(e.RowIndex < 0)
+				return;
 			DataGridViewCell cell = listGrid[e.ColumnIndex, e.RowIndex];
 
 			//	値更新処理
