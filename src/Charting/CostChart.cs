@@ -184,6 +184,8 @@ namespace Charting
                 Brushes.Black,
                 new RectangleF(b.Left - 20, b.Top, 0f, b.Height),
                 format2);
+            format.Dispose();
+            format2.Dispose();
         }
     }
 }

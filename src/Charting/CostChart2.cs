@@ -315,6 +315,7 @@ namespace Charting
 
 				grap.DrawString( cost_num, text_font, Brushes.Black, offset_x2, rect.Bottom, stf );
 			}
+			stf.Dispose();
 		}
 
 		/// <summary>
@@ -339,6 +340,8 @@ namespace Charting
 			msg = "ネクサス";
 
 			grap.DrawString( msg, text_font, Brushes.Black, new RectangleF( rect.Left, rect.Bottom, rect.Width, 20 ), stfheader2 );
+			stfheader.Dispose();
+			stfheader2.Dispose();
 		}
 
 		/// <summary>

@@ -141,6 +141,7 @@ namespace App.Printing
 			graphics.DrawString(v_01, cardNameFont, Brushes.Black, v_05rect, v_03stringformat);
 			v_05rect = new RectangleF(bounds.X, bounds.Y + v_03.Height, bounds.Width, v_04.Height);
 			graphics.DrawString(v_02, cardTitleFont, Brushes.Black, v_05rect, v_03stringformat);
+			v_03stringformat.Dispose();
 
 			// rectのすべてを使わなくてよい。
 			// せっかく文字列を印字してくれたところでカードを表示することが望まれる。

@@ -162,6 +162,7 @@ namespace App.Printing
 				Padding = new Margins(5, 5, 5, 5)
 			};
 			bodyStyle.Draw(g);
+			format.Dispose();
 		}
 
 		private Rectangle DrawAbilityTable(Graphics g, Rectangle bounds)
@@ -426,6 +427,7 @@ namespace App.Printing
 			g.DrawRectangle(pen, frame);
 			frame.Height = (rows.Count + 1) * rowHeight;
 			g.DrawRectangle(pen, frame);
+			pen.Dispose();
 			return new Rectangle(origin.X, origin.Y, totalWidth, totalHeight);
 		}
 

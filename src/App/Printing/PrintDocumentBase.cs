@@ -62,6 +62,7 @@ namespace App.Printing
 			// The underline runs from the label's bottom-left to the title's bottom-right, along y
 			// = bounds.Y + 20.
 			graphics.DrawLine(v_04, v_02titlerect.X, v_02titlerect.Bottom, v_03namerect.Right, v_03namerect.Bottom);
+			v_04.Dispose();
 		}
 
 		/// <summary>
