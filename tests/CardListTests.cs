@@ -262,6 +262,20 @@ namespace DeckBuilder.Tests
             Assert.Equal(new[] { "BS01-002", "BS01-004", "BS02-001", "BS02-002", "BS02-003", "BS02-004", "BS02-005", "BS03-001" }, VisibleCodes());
         }
 
+        // Mended fault: the name column's per-row item, once checked, left the menu opened on
+        // another row but kept filtering; it now stays there to be unchecked.
+        [Fact]
+        public void ACheckedRowItemStaysInTheMenuOpenedOnAnotherRow()
+        {
+            Click("_AllSelect");
+            ToolStripMenuItem related = RowMenuItem("BS01-003", "効果に [紫影の亡者] を含むカード");
+            related.PerformClick();
+            Assert.Equal(new[] { "BS02-004" }, VisibleCodes());
+            Assert.Same(related, RowMenuItem("BS02-004", "効果に [紫影の亡者] を含むカード"));
+            related.PerformClick();
+            Assert.Equal(12, VisibleCodes().Length);
+        }
+
         private static object Field(object target, string name)
         {
             for (Type type = target.GetType(); type != null; type = type.BaseType)
@@ -329,6 +343,16 @@ namespace DeckBuilder.Tests
             ContextMenuStrip menu = grid.ContextMenuStrip;
             Invoke(menu, "OnOpening", new CancelEventArgs());
             return Find(menu.Items, text);
+        }
+
+        /// <summary>The column's menu as it opens with the mouse over the card's 名前 cell.</summary>
+        private ToolStripMenuItem RowMenuItem(string code, string text)
+        {
+            DataGridViewCell cell = Cell(code, "_ColumnName");
+            Rectangle bounds = grid.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
+            Cursor.Position = grid.PointToScreen(new Point(bounds.X + 2, bounds.Y + 2));
+            Invoke(cell.OwningColumn.ContextMenuStrip, "OnOpening", new CancelEventArgs());
+            return Find(cell.OwningColumn.ContextMenuStrip.Items, text);
         }
 
         private static ToolStripMenuItem Find(ToolStripItemCollection items, string text)

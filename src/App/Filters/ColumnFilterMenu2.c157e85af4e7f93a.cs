@@ -168,10 +168,12 @@ namespace App.Filters {
                 Card clickedCard = hit.RowIndex < 0 ? null : ((RecordRow)column.DataGridView.Rows[hit.RowIndex]).Card;
 
 
-                //前選択中のメニュー項目を削除
-                Items.Remove(rowItem);
-                // Removing the previous row item from the menu does not take it out of
-                // filterItems, so each opening adds another entry there.
+                //前選択中のメニュー項目を削除（チェック中なら解除できるよう残す）
+                if (rowItem == null || !rowItem.Checked)
+                {
+                    Items.Remove(rowItem);
+                    filterItems.Remove(rowItem);
+                }
                 rowItem = clickedCard == null ? null : CreateFilterItem(clickedCard);
 
                 if (rowItem != null)
