@@ -218,6 +218,22 @@ namespace DeckBuilder.Tests
             Assert.Same(copy.CountSource, list.GetDeck(SelectedColumn()));
         }
 
+        // Mended faults: removing the selected first column left the status tabs on the removed
+        // deck, and a number the selector does not hold removed its first column.
+        [Fact]
+        public void RemovingTheSelectedFirstColumnShowsTheNextDeck()
+        {
+            CopyCountColumn first = AddColumn();
+            CopyCountColumn second = AddColumn();
+            ClickSelector("_IndexDown");
+            typeof(CardList).GetMethod("RemoveColumn", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { first });
+            Assert.Equal("2", SelectorText());
+            Assert.Same(second.CountSource, Field(Field(form, "_MainTab"), "inf书"));
+
+            ((ColumnSelector)Field(form, "_ColumnSelector")).RemoveColumn(-1);
+            Assert.Equal("2", SelectorText());
+        }
+
         // J3 owned-count and favourite columns: a ticked お気に入り box is a favourite that the お気に入り
         // button shows; a deck column's 保有数へ加算 / 保有数から減算 add its counts to the owned counts,
         // shown in 保有数, and take them off again (none left: no count).

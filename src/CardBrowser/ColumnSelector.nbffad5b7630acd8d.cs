@@ -181,16 +181,19 @@ namespace CardBrowser {
         {
             int found;
             int i;
-            found = 0;
+            found = -1;
             for (i = 0; i < columns.Count; ++i)
             {
                 if (columns[i].Number == number)
                 {
-                    // found stays 0 when no entry matches; the check on columns[found] below stops
-                    // a wrong removal. With an empty list, that check throws.
                     found = i;
                     break;
                 }
+            }
+            if (found == -1)
+            {
+                // 該当する列がなければ何もしない
+                return;
             }
 
             // Remove した ID より大きい ID を持つ全ての要素について、
@@ -214,6 +217,7 @@ namespace CardBrowser {
                 }
                 else if (found == 0)
                 {
+                    SelectedIndex = null;    // 先頭が別の列になるので onIndexChanged の処理を必ず行う
                     SelectIndex(0);
                 }
                 else
