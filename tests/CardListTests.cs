@@ -69,6 +69,20 @@ namespace DeckBuilder.Tests
             Assert.Equal("BS01-001", descending[6]);
         }
 
+        // Mended fault: the 合体条件 and 召喚条件 sorts put two cards without an entry each before
+        // the other, so those cards came out in no set order; now they keep theirs.
+        [Fact]
+        public void CardsWithoutASourceOrSummonConditionKeepTheirOrderWhenSorted()
+        {
+            Click("_AllSelect");
+            string[] codes = VisibleCodes();
+            ClickHeader("_ColumnBraveCondition");
+            Assert.Equal(codes.Where(code => Workspace.Card(code).Braves.Length == 0).Concat(new[] { "BS01-005", "BS02-002" }), VisibleCodes());
+            codes = VisibleCodes();
+            ClickHeader("_ColumnUltimateCondition");
+            Assert.Equal(codes.Where(code => Workspace.Card(code).SummonCondition == null).Concat(new[] { "BS03-001", "BS02-005" }), VisibleCodes());
+        }
+
         // J2 quick filter buttons and the block icon: the list opens on 最新弾 (BS02, the newest set
         // without unreleased cards); type, colour and 未発売 keep the cards of their rule; a block
         // icon keeps the cards printed in that block and combines with a button.

@@ -363,11 +363,10 @@ namespace App.Filters
             CardRecord[] bravesX = rowX.Card.Braves;
             CardRecord[] bravesY = rowY.Card.Braves;
             int num;
-            // Cards with no records sort first. If both have none, the result is -1 both ways, so
-            // the ordering is not consistent.
+            // Cards with no records sort first; two such cards compare equal.
             if (bravesX.Length == 0)
             {
-                num = -1;
+                num = bravesY.Length == 0 ? 0 : -1;
             }
             else if (bravesY.Length == 0)
             {
@@ -508,10 +507,10 @@ namespace App.Filters
             CardRecord2 noteY = rowY.Card.SummonCondition;
             int N;
             // Same ordering scheme as the source column, but on SummonCondition keys: cards
-            // without a note sort first.
+            // without a note sort first, and two such cards compare equal.
             if (noteX == null)
             {
-                N = -1;
+                N = noteY == null ? 0 : -1;
             }
             else if (noteY == null)
             {
