@@ -51,6 +51,17 @@ namespace DeckBuilder.Tests
             Assert.Equal("未", Text("BS03-001", "_ColumnLimit"));
         }
 
+        // Mended fault: the text of an empty BP, 合体BP or 合体条件 cell (a magic card's) threw
+        // instead of being empty.
+        [Fact]
+        public void EmptyBpAndBraveCellsGiveEmptyText()
+        {
+            foreach (string column in new[] { "_ColumnBP1", "_ColumnBraveBP", "_ColumnBraveCondition" })
+            {
+                Assert.Equal("", ((Cells.ICellState)Cell("BS02-003", column)).GetText());
+            }
+        }
+
         // J2 sort: a click on the コスト header sorts by cost and then by the reduction total
         // (ColumnOrderFilter), so 赤2 BS01-001 follows the two cost-3 cards with one reduction; a
         // second click reverses the order.

@@ -150,7 +150,7 @@ namespace Cells {
 		}
 
 		public string GetText() {
-			return Value.ToString();
+			return Convert.ToString(Value);
 		}
 
 		public object GetCategories() {

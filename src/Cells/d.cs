@@ -16,9 +16,8 @@ namespace Cells
     {
         public string GetText()
         {
-            // Throws when Value is null, so GetText is only safe after Reset has found at least
-            // one record.
-            return this.Value.ToString();
+            // With no records Value is null, and the text is empty.
+            return Convert.ToString(this.Value);
         }
 
         public void Reset()
@@ -77,7 +76,7 @@ namespace Cells
     {
         public string GetText()
         {
-            return this.Value.ToString();
+            return Convert.ToString(this.Value);
         }
 
         public void Reset()
