@@ -150,14 +150,14 @@ namespace Filters
       }
 
       /// <summary>
-      /// The secondary filter is applied but its result is discarded. What is returned is the cards
-      /// not matched by the primary filter.
+      /// Returns the cards matched by the primary or the secondary filter, in input order and
+      /// each once, compared by reference.
       /// </summary>
       public override List<CardFilters.Card> ChainCards(List<CardFilters.Card> cards)
       {
         List<CardFilters.Card> primaryMatches = this.Primary.Apply(cards);
-        this.Secondary.Apply(cards);
-        return cards.FindAll(card => !primaryMatches.Exists(match => match == card));
+        List<CardFilters.Card> secondaryMatches = this.Secondary.Apply(cards);
+        return cards.FindAll(card => primaryMatches.Exists(match => match == card) || secondaryMatches.Exists(match => match == card));
       }
     }
   }
