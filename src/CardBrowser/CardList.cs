@@ -18,6 +18,9 @@ protected override void Dispose(bool disposing) {
   if (disposing && (this.components != null)) {
     this.components.Dispose();
   }
+  if (disposing) {
+    AppServices.Settings.Changed -= OnSettingsChanged;
+  }
 
   base.Dispose(disposing);
 }
