@@ -51,6 +51,17 @@ namespace DeckBuilder.Tests
             Assert.Equal("未", Text("BS03-001", "_ColumnLimit"));
         }
 
+        // Mended fault: the text of an empty BP, 合体BP or 合体条件 cell (a magic card's) threw
+        // instead of being empty.
+        [Fact]
+        public void EmptyBpAndBraveCellsGiveEmptyText()
+        {
+            foreach (string column in new[] { "_ColumnBP1", "_ColumnBraveBP", "_ColumnBraveCondition" })
+            {
+                Assert.Equal("", ((Cells.ICellState)Cell("BS02-003", column)).GetText());
+            }
+        }
+
         // J2 sort: a click on the コスト header sorts by cost and then by the reduction total
         // (ColumnOrderFilter), so 赤2 BS01-001 follows the two cost-3 cards with one reduction; a
         // second click reverses the order.
@@ -67,6 +78,20 @@ namespace DeckBuilder.Tests
             string[] descending = VisibleCodes();
             Assert.Equal(new[] { 8, 7, 6, 5, 4, 4, 3, 3, 3, 2, 2, 2 }, descending.Select(code => Workspace.Card(code).Cost));
             Assert.Equal("BS01-001", descending[6]);
+        }
+
+        // Mended fault: the 合体条件 and 召喚条件 sorts put two cards without an entry each before
+        // the other, so those cards came out in no set order; now they keep theirs.
+        [Fact]
+        public void CardsWithoutASourceOrSummonConditionKeepTheirOrderWhenSorted()
+        {
+            Click("_AllSelect");
+            string[] codes = VisibleCodes();
+            ClickHeader("_ColumnBraveCondition");
+            Assert.Equal(codes.Where(code => Workspace.Card(code).Braves.Length == 0).Concat(new[] { "BS01-005", "BS02-002" }), VisibleCodes());
+            codes = VisibleCodes();
+            ClickHeader("_ColumnUltimateCondition");
+            Assert.Equal(codes.Where(code => Workspace.Card(code).SummonCondition == null).Concat(new[] { "BS03-001", "BS02-005" }), VisibleCodes());
         }
 
         // J2 quick filter buttons and the block icon: the list opens on 最新弾 (BS02, the newest set
@@ -218,6 +243,22 @@ namespace DeckBuilder.Tests
             Assert.Same(copy.CountSource, list.GetDeck(SelectedColumn()));
         }
 
+        // Mended faults: removing the selected first column left the status tabs on the removed
+        // deck, and a number the selector does not hold removed its first column.
+        [Fact]
+        public void RemovingTheSelectedFirstColumnShowsTheNextDeck()
+        {
+            CopyCountColumn first = AddColumn();
+            CopyCountColumn second = AddColumn();
+            ClickSelector("_IndexDown");
+            typeof(CardList).GetMethod("RemoveColumn", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { first });
+            Assert.Equal("2", SelectorText());
+            Assert.Same(second.CountSource, Field(Field(form, "_MainTab"), "inf书"));
+
+            ((ColumnSelector)Field(form, "_ColumnSelector")).RemoveColumn(-1);
+            Assert.Equal("2", SelectorText());
+        }
+
         // J3 owned-count and favourite columns: a ticked お気に入り box is a favourite that the お気に入り
         // button shows; a deck column's 保有数へ加算 / 保有数から減算 add its counts to the owned counts,
         // shown in 保有数, and take them off again (none left: no count).
@@ -260,6 +301,20 @@ namespace DeckBuilder.Tests
             Click("_AllSelect");
             MenuItem("_ColumnRarity", "C (コモン)以外").PerformClick();
             Assert.Equal(new[] { "BS01-002", "BS01-004", "BS02-001", "BS02-002", "BS02-003", "BS02-004", "BS02-005", "BS03-001" }, VisibleCodes());
+        }
+
+        // Mended fault: the name column's per-row item, once checked, left the menu opened on
+        // another row but kept filtering; it now stays there to be unchecked.
+        [Fact]
+        public void ACheckedRowItemStaysInTheMenuOpenedOnAnotherRow()
+        {
+            Click("_AllSelect");
+            ToolStripMenuItem related = RowMenuItem("BS01-003", "効果に [紫影の亡者] を含むカード");
+            related.PerformClick();
+            Assert.Equal(new[] { "BS02-004" }, VisibleCodes());
+            Assert.Same(related, RowMenuItem("BS02-004", "効果に [紫影の亡者] を含むカード"));
+            related.PerformClick();
+            Assert.Equal(12, VisibleCodes().Length);
         }
 
         private static object Field(object target, string name)
@@ -329,6 +384,16 @@ namespace DeckBuilder.Tests
             ContextMenuStrip menu = grid.ContextMenuStrip;
             Invoke(menu, "OnOpening", new CancelEventArgs());
             return Find(menu.Items, text);
+        }
+
+        /// <summary>The column's menu as it opens with the mouse over the card's 名前 cell.</summary>
+        private ToolStripMenuItem RowMenuItem(string code, string text)
+        {
+            DataGridViewCell cell = Cell(code, "_ColumnName");
+            Rectangle bounds = grid.GetCellDisplayRectangle(cell.ColumnIndex, cell.RowIndex, false);
+            Cursor.Position = grid.PointToScreen(new Point(bounds.X + 2, bounds.Y + 2));
+            Invoke(cell.OwningColumn.ContextMenuStrip, "OnOpening", new CancelEventArgs());
+            return Find(cell.OwningColumn.ContextMenuStrip.Items, text);
         }
 
         private static ToolStripMenuItem Find(ToolStripItemCollection items, string text)
