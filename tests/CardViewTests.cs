@@ -69,6 +69,18 @@ namespace DeckBuilder.Tests
                 runs.Cast<object>().Select(Describe).Where(text => text.Length > 0).ToArray());
         }
 
+        // J4 (1): a Uハンド heading whose colours its pattern does not read (赤・紫) leaves an empty heading;
+        // the step's text after it still shows.
+        [Fact]
+        public void UHandHeadingWithUnreadColoursStillShowsTheStepText()
+        {
+            Workspace.Card("BS01-001");
+            CardTextBox box = WideTextBox();
+            typeof(CardTextBox).GetMethod("AppendEffect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box,
+                new object[] { new CardText("BS01-001\t【Uハンド：赤・紫】自分の手札にあるとき\t相手のスピリット1体を疲労させる。"), false, null });
+            Assert.Contains("相手のスピリット1体を疲労させる。", box.Text);
+        }
+
         private static string Describe(object run)
         {
             Func<string, object> get = name => run.GetType().GetProperty(name).GetValue(run);

@@ -386,7 +386,7 @@ namespace CardBrowser
 							// redRampUp(3) is (127,0,0) and redRampDown(3) is (128,0,0).
 							Converter<int, Color> redRampUp = step => Color.FromArgb(step * 255 / stepCount, 0, 0);
 							Converter<int, Color> redRampDown = step => Color.FromArgb(255 - step * 255 / stepCount, 0, 0);
-							Converter<int, Color> yellowRamp = step => Color.FromArgb(220 - step * 220 / stepCount, 220 - step * 220 / stepCount, 0);
+							Converter<int, Color> yellowRamp = step => Color.FromArgb(220 - step * 220 / Math.Max(1, stepCount), 220 - step * 220 / Math.Max(1, stepCount), 0);
 
 							var label = effect.StepLabels[index];
 
