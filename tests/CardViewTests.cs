@@ -133,6 +133,21 @@ namespace DeckBuilder.Tests
                 ""), panel.Controls.Find("_HtmlCode", true)[0].Text);
         }
 
+        // J4 (3, 4): with no card shown (a null card clears them) the カードHtml and 情報 copy buttons copy nothing.
+        [Fact]
+        public void CopyButtonsWithNoCardShownLeaveTheClipboard()
+        {
+            Workspace.Card("BS01-001");
+            HtmlSourcePanel html = new HtmlSourcePanel();
+            html.SetSource(null);
+            CardExtraStatus status = new CardExtraStatus();
+            status.ShowCard(null);
+            Clipboard.SetText("keep");
+            html.GetType().GetMethod("__IndicateFromOutsideToStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
+            status.GetType().GetMethod("button4_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(status, new object[] { null, EventArgs.Empty });
+            Assert.Equal("keep", Clipboard.GetText());
+        }
+
         // J4 (4): the 情報 tab lists the card's printings (random or a count) and its restriction.
         [Fact]
         public void InformationTabShowsPrintingsAndRestriction()

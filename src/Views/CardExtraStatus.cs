@@ -274,7 +274,9 @@ namespace Views
 
         private void button4_Click(object sender, EventArgs e)
         {
-            // Only the plain text is copied; fonts and colors are left behind.
+            // Only the plain text is copied; fonts and colors are left behind. An empty box copies
+            // nothing, since Clipboard.SetText throws on an empty string.
+            if (Contents.Text.Length == 0) return;
             Clipboard.SetText(Contents.Text);
         }
 

@@ -67,6 +67,7 @@ namespace Views
         private void __IndicateFromOutsideToStop(object sender, EventArgs e)
         {
             // クリップボードへ
+             if (_HtmlCode.Text.Length == 0) return;
              Clipboard.SetText(_HtmlCode.Text);
         }
 
