@@ -171,7 +171,7 @@ namespace DeckBuilder.Tests
 
         // J3 editing keys: Delete clears the selected count; Ctrl+V writes one number into every
         // selected cell, and pastes a table from the top selected cell down over the rows the
-        // filter shows, skipping hidden ones.
+        // filter shows, skipping hidden ones; with no cell selected it writes nothing.
         [Fact]
         public void DeleteClearsAndCtrlVPastesIntoTheShownRows()
         {
@@ -196,6 +196,10 @@ namespace DeckBuilder.Tests
             Assert.Equal(1, red.Value);
             Assert.Equal(2, magic.Value);
             Assert.Null(Row("BS01-002").Cells[column.Index].Value);
+            Assert.Equal(3, column.CountSource.TotalCount());
+
+            Select();
+            Key(Keys.Control | Keys.V);
             Assert.Equal(3, column.CountSource.TotalCount());
         }
 

@@ -188,6 +188,24 @@ namespace DeckBuilder.Tests
             Assert.DoesNotContain("<%", html);
         }
 
+        // J9 with no deck: lines pasted into the empty 構築デッキ情報 grid go nowhere, and the empty デッキHTML's copy
+        // button copies nothing.
+        [Fact]
+        public void WithNoDeckPastingIntoTheGridAndCopyingTheHtmlDoNothing()
+        {
+            _ = Workspace.Cards;
+            MainForm form = Open();
+            DeckStatus deck = ShowPage<DeckStatus>(form, "_MainTab", "構築デッキ情報");
+            Clipboard.SetText("1\r\n2");
+            typeof(DeckStatus).GetMethod("DoPast", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(deck, null);
+            Assert.Equal(0, Field<DataGridView>(deck, "_List").Rows.Count);
+
+            HtmlCodePanel html = ShowPage<HtmlCodePanel>(form, "_StatusTab1", "デッキHTML");
+            Assert.Equal("", Field<TextBox>(html, "_HtmlCode").Text);
+            typeof(HtmlCodePanel).GetMethod("__IndicateFromOutsideToStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
+            Assert.Equal("1\r\n2", Clipboard.GetText());
+        }
+
         // J10 確率計算: a group ticked in the card grid feeds the graph, whose curve is the hypergeometric chance of
         // at least one of 3 cards in 10: 1 - C(7,n)/C(10,n). At 7 draws a miss means drawing exactly the 7 other
         // cards, 1/C(10,3) = 1/120.

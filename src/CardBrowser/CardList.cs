@@ -1947,7 +1947,10 @@ private void PasteFromClipboard() {
         }
         columnIndex++;
       }
-      rowIndex++;
+      // Past the last row (or with nothing selected) the index stays put, so it cannot overflow.
+      if (rowIndex < _List.RowCount) {
+        rowIndex++;
+      }
     }
   }
 }

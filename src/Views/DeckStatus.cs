@@ -303,7 +303,9 @@ namespace Views {
 							}
 							cellIndex++;
 						}
-						rowIndex++;
+						// Past the last row (or with nothing selected) the index stays put, so it
+						// cannot overflow and the next line is skipped too.
+						if(rowIndex < this._List.RowCount)	rowIndex++;
 					}
 					break;
 			}

@@ -61,7 +61,8 @@ namespace Views
         private void __IndicateFromOutsideToStop(object sender, EventArgs e)
         {
             // This copies exactly what is shown. Clipboard.SetText throws on an empty string,
-            // which is what a null deck leaves here.
+            // which is what a null deck leaves here, so an empty text copies nothing.
+            if (_HtmlCode.Text.Length == 0) return;
             Clipboard.SetText(_HtmlCode.Text);
 
         }
