@@ -339,10 +339,8 @@ namespace Cells
             {
                 Value = null;
             }
-
-            // This assignment always runs, even after Value was set to null above. With an empty
-            // tribe list the result is an empty string.
-            Value = this.GetCellValue();
+            else
+                Value = this.GetCellValue();
 
             ToolTipText = this.GetText();
         }
