@@ -81,6 +81,27 @@ namespace DeckBuilder.Tests
             Assert.Contains("相手のスピリット1体を疲労させる。", box.Text);
         }
 
+        // J4 (1) readings: a yomi.txt line whose surface is its reading no longer stops the load; the other
+        // readings still annotate.
+        [Fact]
+        public void ReadingEqualToItsSurfaceLoadsWithTheOtherReadings()
+        {
+            Workspace.Card("BS01-001");
+            string yomi = AppPaths.GetMasterFilePath(Attribute2.Variant6);
+            byte[] shipped = File.ReadAllBytes(yomi);
+            File.AppendAllText(yomi, "ソウルコア\tソウルコア\t3\r\n", AppResources.ShiftJis);
+            try
+            {
+                App.Furigana.FuriganaAnnotator annotator = new App.Furigana.FuriganaAnnotator();
+                Assert.True(annotator.Load());
+                Assert.Contains("しょうかん", annotator.Annotate("召喚する", true).Select(range => range.Ruby));
+            }
+            finally
+            {
+                File.WriteAllBytes(yomi, shipped);
+            }
+        }
+
         private static string Describe(object run)
         {
             Func<string, object> get = name => run.GetType().GetProperty(name).GetValue(run);

@@ -1260,9 +1260,10 @@ namespace App.Furigana
 
                 // Strips the characters the surface and the reading share at the front; Offset
                 // counts them. Example: surface "読み", reading "よみ" share no first character, so
-                // Offset stays 0. This loop has no length guard, so a surface equal to its reading
-                // would run past the end of both strings.
-                while (backup1[0]
+                // Offset stays 0. Both loops stop when either string runs out, as with a surface
+                // equal to its reading.
+                while (backup1.Length != 0 && this.Remainder.Length != 0
+                    && backup1[0]
                     == this.Remainder[0])
                 {
                     this.Offset++;
@@ -1276,7 +1277,8 @@ namespace App.Furigana
 
                 // Strips the characters shared at the back, so only the kanji part and its kana
                 // remain. Example: "読み"/"よみ" both end in "み", leaving "読" and Remainder "よ".
-                while (backup1
+                while (backup1.Length != 0 && this.Remainder.Length != 0
+                    && backup1
                     [backup1.Length - 1]
                     == this.Remainder
                     [this.Remainder.Length - 1])
