@@ -403,6 +403,8 @@ namespace AboutDialog {
 			Preview.ShowReport( AppServices.WindowStateStore, "DeckStatus" );
 			Preview.ShowIcon = false;
 			Preview.ShowDialog();
+			Preview.Dispose();
+			Printer.Document.Dispose();
 		}
 
 		// インポートForm
@@ -417,6 +419,8 @@ namespace AboutDialog {
 				Form.ImportText( Text );
 			}
 			DialogResult Ret = Form.ShowDialog( this );
+			// A closed modal dialog is not disposed by itself; Cards and Accepted stay readable.
+			Form.Dispose();
 			if ( Ret != DialogResult.OK ) {
 				return;
 			}
