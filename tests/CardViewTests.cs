@@ -69,6 +69,39 @@ namespace DeckBuilder.Tests
                 runs.Cast<object>().Select(Describe).Where(text => text.Length > 0).ToArray());
         }
 
+        // J4 (1): a Uハンド heading whose colours its pattern does not read (赤・紫) leaves an empty heading;
+        // the step's text after it still shows.
+        [Fact]
+        public void UHandHeadingWithUnreadColoursStillShowsTheStepText()
+        {
+            Workspace.Card("BS01-001");
+            CardTextBox box = WideTextBox();
+            typeof(CardTextBox).GetMethod("AppendEffect", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(box,
+                new object[] { new CardText("BS01-001\t【Uハンド：赤・紫】自分の手札にあるとき\t相手のスピリット1体を疲労させる。"), false, null });
+            Assert.Contains("相手のスピリット1体を疲労させる。", box.Text);
+        }
+
+        // J4 (1) readings: a yomi.txt line whose surface is its reading no longer stops the load; the other
+        // readings still annotate.
+        [Fact]
+        public void ReadingEqualToItsSurfaceLoadsWithTheOtherReadings()
+        {
+            Workspace.Card("BS01-001");
+            string yomi = AppPaths.GetMasterFilePath(Attribute2.Variant6);
+            byte[] shipped = File.ReadAllBytes(yomi);
+            File.AppendAllText(yomi, "ソウルコア\tソウルコア\t3\r\n", AppResources.ShiftJis);
+            try
+            {
+                App.Furigana.FuriganaAnnotator annotator = new App.Furigana.FuriganaAnnotator();
+                Assert.True(annotator.Load());
+                Assert.Contains("しょうかん", annotator.Annotate("召喚する", true).Select(range => range.Ruby));
+            }
+            finally
+            {
+                File.WriteAllBytes(yomi, shipped);
+            }
+        }
+
         private static string Describe(object run)
         {
             Func<string, object> get = name => run.GetType().GetProperty(name).GetValue(run);
@@ -119,6 +152,21 @@ namespace DeckBuilder.Tests
                 "<img src=\"http://127.0.0.1:8089/img/BS02-005.png\" alt=\"白銀竜王セイガ\">",
                 "</div>",
                 ""), panel.Controls.Find("_HtmlCode", true)[0].Text);
+        }
+
+        // J4 (3, 4): with no card shown (a null card clears them) the カードHtml and 情報 copy buttons copy nothing.
+        [Fact]
+        public void CopyButtonsWithNoCardShownLeaveTheClipboard()
+        {
+            Workspace.Card("BS01-001");
+            HtmlSourcePanel html = new HtmlSourcePanel();
+            html.SetSource(null);
+            CardExtraStatus status = new CardExtraStatus();
+            status.ShowCard(null);
+            Clipboard.SetText("keep");
+            html.GetType().GetMethod("__IndicateFromOutsideToStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
+            status.GetType().GetMethod("button4_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(status, new object[] { null, EventArgs.Empty });
+            Assert.Equal("keep", Clipboard.GetText());
         }
 
         // J4 (4): the 情報 tab lists the card's printings (random or a count) and its restriction.
