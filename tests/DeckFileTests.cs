@@ -133,6 +133,21 @@ namespace DeckBuilder.Tests
             }, Reserve, null);
         }
 
+        // CreateColorDeck sums a set-only card's counts (BS02-004 is only in ブロック2) and leaves the
+        // set decks and the owned count as they were.
+        [Fact]
+        public void SetDeckSumKeepsTheOwnedCounts()
+        {
+            StartTests.InFreshProgram(() =>
+            {
+                AppServices.Initialize();
+                Deck deck = (Deck)Call(CardInventory.Instance, "CreateColorDeck", 2);
+                Assert.Equal(1, Entry(deck, "BS02-004").Quantity);
+                Assert.Equal(1, Entry(CardInventory.Instance.CardSets[2], "BS02-004").Quantity);
+                Assert.Equal(1, Entry(CardInventory.Instance.OwnedCards, "BS02-004").Quantity);
+            }, Reserve, null);
+        }
+
         private static object Call(object owner, string name, params object[] arguments)
         {
             return owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, arguments);

@@ -138,8 +138,6 @@ namespace App.Favorites
                                 predicate);
                             int? count = found.Quantity;
                             total += (!count.HasValue ? 0 : count.GetValueOrDefault());
-                            // Reading a set's count also clears it to null in that set.
-                            found.Quantity = null;
                         }
                     }
                     matcher.target.Quantity = (total == 0 ? null : new int?(total));
