@@ -169,6 +169,22 @@ namespace DeckBuilder.Tests
             }
         }
 
+        // ImageLoader: no card gives no image; an imageurl.txt rule whose URL is not absolute
+        // starts no download, and the timer tick that reads it goes on without throwing.
+        [Fact]
+        public void ImageLoaderTakesNoCardAndARelativeImageUrl()
+        {
+            Card card = Workspace.Card("BS01-003");
+            ImageLoader loader = new ImageLoader();
+            Assert.Null(loader.Load(null, 0));
+
+            ImageSource.ImageRule rule = new ImageSource.ImageRule("BS01-003\timg/{code}.png\t{code}.png");
+            typeof(ImageLoader).GetField("m_craw_hagama_data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader,
+                new ImageSource.ImageQueue(new System.Collections.Generic.List<ImageSource.ImageRule> { rule }, card, "BS01-003"));
+            typeof(ImageLoader).GetMethod("OnTimerTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loader, new object[] { null, EventArgs.Empty });
+            Assert.Empty(StartTests.Field<System.Collections.IList>(loader, "m_list_allReady"));
+        }
+
         private class HoverPanel : ImagePanel
         {
             public void Hover()

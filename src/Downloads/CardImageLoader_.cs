@@ -88,10 +88,9 @@ namespace Downloads
       gk.ImageRequest request = this.nextRequest;
       this.nextRequest = null;
       string str = request.GetUrl(0);
-      // An invalid or null URL throws here, before the try block, and escapes the tick handler.
-      Uri uri = new Uri(str);
       try
       {
+        Uri uri = new Uri(str);
         CardImageLoader.PendingDownload download = new CardImageLoader.PendingDownload(uri, request);
         this.pendingDownloads.Add(download);
         download.Completed += new EventHandler(this.OnDownloadCompleted);

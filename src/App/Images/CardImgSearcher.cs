@@ -77,17 +77,17 @@ namespace App.Images
         /// <param name="index">何番目の画像か</param>
         public override Image Load(global::Cards.Card card, int index)
         {
+            if (card == null)
+            {
+                return null;
+            }
+
             ImageSource.ImageQueue dataObj = global::App.Settings.CardRepository.Extras.CreateQueue(card);
 
             // 登録情報があった場合
             if ( this.m_list_allReady.Exists(r => r.Queue.Card == card) )
             {
                 //取得途中の場合はnull返却
-                return null;
-            }
-
-            if (card == null)
-            {
                 return null;
             }
 
@@ -174,10 +174,10 @@ namespace App.Images
 
             //ダウンロードする画像のURL
             string dlTargetFileName = dataObj.HasMatches(0);
-            var uri = new Uri(dlTargetFileName);
 
             try
             {
+                var uri = new Uri(dlTargetFileName);
                 PendingDownload d = new PendingDownload(uri, dataObj);
                 this.m_list_allReady.Add(d);
                 // The event names are crossed: Downloaded is raised when no image was obtained and
