@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Windows.Forms;
 using App.Settings;
 using CardBrowser;
@@ -130,6 +132,44 @@ namespace DeckBuilder.Tests
                 Assert.Equal("更新失敗", StartTests.Field<Label>(panel, "updateMessageLabel").Text);
                 Assert.False(File.Exists(Path.Combine(AppPaths.UserDirectory, "settings.xml")));
             }, null, null);
+        }
+
+        // HttpDownloader: an answer without a length is read to its end and reports no progress (the
+        // progress window takes no negative total); a gzip answer that does not decompress ends as failed.
+        [Fact]
+        public void DownloadsWithoutLengthOrWithBadGzipEnd()
+        {
+            HttpDownloader plain = new HttpDownloader(Serve("Content-Type: text/plain\r\n\r\nversion 1"));
+            plain.Progress = new AboutDialog.UpdateForm().SetProgress;
+            plain.Start();
+            Assert.Equal("version 1", plain.Content);
+
+            HttpDownloader gzip = new HttpDownloader(Serve("Content-Encoding: gzip\r\n\r\nhello"));
+            System.Threading.Thread thread = new System.Threading.Thread(gzip.Start) { IsBackground = true };
+            thread.Start();
+            Assert.True(thread.Join(10000), "HttpDownloader still waits");
+            Assert.True(gzip.Failed);
+        }
+
+        // Answers one request on a free port of 127.0.0.1 with the given headers and body, then closes.
+        private static string Serve(string answer)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            listener.BeginAcceptTcpClient(result =>
+            {
+                using (TcpClient client = listener.EndAcceptTcpClient(result))
+                {
+                    StreamReader request = new StreamReader(client.GetStream());
+                    while (request.ReadLine().Length != 0) { }
+                    byte[] bytes = System.Text.Encoding.ASCII.GetBytes("HTTP/1.0 200 OK\r\n" + answer);
+                    client.GetStream().Write(bytes, 0, bytes.Length);
+                    // The end of the answer comes later, so it is read on another thread.
+                    System.Threading.Thread.Sleep(300);
+                }
+                listener.Stop();
+            }, null);
+            return "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
         }
 
         /// <summary>

@@ -132,13 +132,13 @@ namespace Net {
       while (!completed && !Failed) {
         if (next < DateTime.Now) {
           next = next.AddMilliseconds(100d);
-          if (progress != null && this.totalLength != 0) {
+          if (progress != null && 0 < this.totalLength) {
             progress(this.bytesReceived, this.totalLength);
           }
         }
       }
       // One last report so the receiver sees the final byte count after the loop ends.
-      if (progress != null && this.totalLength != 0) {
+      if (progress != null && 0 < this.totalLength) {
         progress(this.bytesReceived, this.totalLength);
       }
 
@@ -155,7 +155,7 @@ namespace Net {
         HttpWebResponse response = (HttpWebResponse)request.EndGetResponse(result);
         this.contentEncoding = response.ContentEncoding;
         // ContentLength is -1 when the server sends no length, so TotalLength can be negative;
-        // progress is then still reported because only zero is skipped.
+        // progress is then not reported, as with zero.
         TotalLength = (int)response.ContentLength;
         Stream stream = response.GetResponseStream();
         this.writeBuffer = new MemoryStream();
@@ -169,49 +169,53 @@ namespace Net {
     }
     /// <summary>
     /// Runs once per chunk of up to 1024 bytes. Each call starts the next read until a zero-byte
-    /// read marks end of stream. An exception here is not caught, so completed and Failed both stay
-    /// false.
+    /// read marks end of stream. Any failure reading or decoding sets Failed, which ends the wait
+    /// loop in Fetch.
     /// </summary>
     private void OnRead(IAsyncResult result) {
-      //非同期状態オブジェクトを取得する
-      Stream stream = (Stream)result.AsyncState;
-      //読み取られたサイズを取得する
-      int readCount = stream.EndRead(result);
-      //まだ読み取れるデータがあるかどうか調べる
-      if (readCount > 0) {
-        this.writeBuffer.Write(readBuffer, 0, readCount);
-        // Counts compressed bytes as received, which matches ContentLength rather than the decoded
-        // text size.
-        this.bytesReceived += readCount;
-        //もう一度読み取りを開始する
-        stream.BeginRead(this.readBuffer, 0, this.readBuffer.Length, new AsyncCallback(this.OnRead), stream);
-        return;
+      try {
+        //非同期状態オブジェクトを取得する
+        Stream stream = (Stream)result.AsyncState;
+        //読み取られたサイズを取得する
+        int readCount = stream.EndRead(result);
+        //まだ読み取れるデータがあるかどうか調べる
+        if (readCount > 0) {
+          this.writeBuffer.Write(readBuffer, 0, readCount);
+          // Counts compressed bytes as received, which matches ContentLength rather than the decoded
+          // text size.
+          this.bytesReceived += readCount;
+          //もう一度読み取りを開始する
+          stream.BeginRead(this.readBuffer, 0, this.readBuffer.Length, new AsyncCallback(this.OnRead), stream);
+          return;
+        }
+        //すべて受け取ったら文字列に変換する
+        Encoding encoding = Encoding.GetEncoding("shift-jis");
+        Stream source;
+        // Any Content-Encoding other than gzip or deflate, including null, is read as plain bytes.
+        switch (contentEncoding) {
+          case "gzip":
+            source = new System.IO.Compression.GZipStream(writeBuffer, System.IO.Compression.CompressionMode.Decompress);
+            break;
+          case "deflate":
+            source = new System.IO.Compression.DeflateStream(writeBuffer, System.IO.Compression.CompressionMode.Decompress);
+            break;
+          default:
+            source = writeBuffer;
+            break;
+        }
+        // Rewinds the buffer that was just filled; the decompressing wrappers read from it starting
+        // at this position.
+        writeBuffer.Position = 0;
+        // The body is always decoded as Shift-JIS, whatever charset the server declares.
+        System.IO.StreamReader reader = new System.IO.StreamReader(source, encoding);
+        Content = reader.ReadToEnd();
+        stream.Close();
+        writeBuffer.Close();
+        //終了フラグをonにする
+        completed = true;
+      } catch {
+        this.Failed = true;
       }
-      //すべて受け取ったら文字列に変換する
-      Encoding encoding = Encoding.GetEncoding("shift-jis");
-      Stream source;
-      // Any Content-Encoding other than gzip or deflate, including null, is read as plain bytes.
-      switch (contentEncoding) {
-        case "gzip":
-          source = new System.IO.Compression.GZipStream(writeBuffer, System.IO.Compression.CompressionMode.Decompress);
-          break;
-        case "deflate":
-          source = new System.IO.Compression.DeflateStream(writeBuffer, System.IO.Compression.CompressionMode.Decompress);
-          break;
-        default:
-          source = writeBuffer;
-          break;
-      }
-      // Rewinds the buffer that was just filled; the decompressing wrappers read from it starting
-      // at this position.
-      writeBuffer.Position = 0;
-      // The body is always decoded as Shift-JIS, whatever charset the server declares.
-      System.IO.StreamReader reader = new System.IO.StreamReader(source, encoding);
-      Content = reader.ReadToEnd();
-      stream.Close();
-      writeBuffer.Close();
-      //終了フラグをonにする
-      completed = true;
     }
     /// <summary>
     /// ファイル送受信時のコールバック
