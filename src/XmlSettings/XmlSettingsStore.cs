@@ -256,8 +256,8 @@ namespace XmlSettings
         /// </param>
         protected override void cfm(string key, string sectionName)
         {
-            // A null key removes the entire section; neither branch saves, so the removal reaches
-            // the file only on the next write.
+            // A null key removes the entire section; either form rewrites the file, as an
+            // assignment does.
             if (key == null)
             {
                 this.table.Remove(sectionName);
@@ -266,6 +266,7 @@ namespace XmlSettings
             {
                 this.getSectionTable(sectionName).dwp(key);
             }
+            this.save();
         }
 
         #endregion
