@@ -39,9 +39,9 @@ namespace AboutDialog {
           _ProgressBar.Maximum = total;
         }
         // Value is clamped to total, since ProgressBar throws when Value exceeds Maximum; the text
-        // still shows the raw count.
+        // then shows the total alone.
         _ProgressBar.Value = readlength <= total ? readlength : total;
-        _LoadingMessage.Text = string.Format("{0} / {1}", readlength, total);
+        _LoadingMessage.Text = readlength <= total ? string.Format("{0} / {1}", readlength, total) : total.ToString();
       }
       _ProgressBar.Refresh();
       this.Refresh();
