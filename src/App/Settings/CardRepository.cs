@@ -84,12 +84,12 @@ namespace App.Settings
                         _Cards = null;
                     }
 
-                    // This second group is loaded after the card list, and a failure here returns
-                    // null while _Cards is already set, so later calls return the list without
-                    // reloading this group.
+                    // This second group is loaded after the card list; a failure here clears _Cards
+                    // too, so the next call runs the whole sequence again.
                     if (!CommonReadCardInfo(Links, SmallFont, NormalFont, BoldFont))
                     {
                         // 読み込み失敗
+                        _Cards = null;
                         return null;
                     }
                 }
