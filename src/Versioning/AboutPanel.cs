@@ -28,7 +28,9 @@ namespace Versioning
 			appNameLabel.Text = Application.ProductName;
 			FileVersionInfo fileVersion = FileVersionInfo.GetVersionInfo (System.Reflection.Assembly.GetExecutingAssembly ().Location);
 			buildLabel.Text = "Build  " + fileVersion.FileMajorPart.ToString () + "." + fileVersion.FileMinorPart.ToString () + "." + fileVersion.FileBuildPart.ToString ();
+#if !DEBUG
 			buildTypeLabel.Text = "Release";
+#endif
 		}
 
 		public string Url
