@@ -98,7 +98,10 @@ namespace Configuration
                 catch (XmlException)
                 {
                 }
-                reader.Close();
+                finally
+                {
+                    reader.Close();
+                }
             }
         }
 

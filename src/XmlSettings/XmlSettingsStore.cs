@@ -125,7 +125,10 @@ namespace XmlSettings
             {
                 /* NOP */
             }
-            r.Close();
+            finally
+            {
+                r.Close();
+            }
         }
 
         /// <summary>
