@@ -99,6 +99,7 @@ namespace Downloads
       }
       catch (Exception ex)
       {
+        this.pendingDownloads.RemoveAll(download => download.Request == request);
         Console.WriteLine(ex.StackTrace);
         Console.WriteLine(ex.Message);
       }

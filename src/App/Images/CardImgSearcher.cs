@@ -188,6 +188,7 @@ namespace App.Images
             }
             catch (Exception ex)
             {
+                this.m_list_allReady.RemoveAll(r => r.Queue == dataObj);
                 Console.WriteLine(ex.StackTrace);
                 Console.WriteLine(ex.Message);
             }
@@ -346,7 +347,7 @@ namespace App.Images
                 // A response that is not an image, such as an error page, is treated as no image
                 // even if the transfer finished.
                 string contentType = this.m_client.ResponseHeaders == null ? null : this.m_client.ResponseHeaders["Content-type"];
-                if (contentType == null || !contentType.Contains("image"))
+                if (e.Error == null && (contentType == null || !contentType.Contains("image")))
                 {
                     this.OnDownloaded(System.EventArgs.Empty);
                     return;
