@@ -255,7 +255,7 @@ namespace DeckBuilder.Tests
             CopyCountColumn first = AddColumn();
             CopyCountColumn second = AddColumn();
             ClickSelector("_IndexDown");
-            typeof(CardList).GetMethod("RemoveColumn", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(list, new object[] { first });
+            Invoke(list, "RemoveColumn", first);
             Assert.Equal("2", SelectorText());
             Assert.Same(second.CountSource, Field(Field(form, "_MainTab"), "inf书"));
 
