@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using x = App.Settings;
+using App.Settings;
  
 namespace Net {
   partial class AppUpdater {
@@ -69,7 +69,7 @@ namespace Net {
     private IEnumerable<string> EnumerateUpdates(bool force, string[] files) {
       yield return "更新開始";
       yield return "ファイルバージョン確認";
-      HttpDownloader versionFile = new HttpDownloader(x.CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.VersionList));
+      HttpDownloader versionFile = new HttpDownloader(CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.VersionList));
       versionFile.Start();
       string input = versionFile.Content ?? string.Empty;
       // The version list is read from an HTML comment in the downloaded text; if it is missing,
@@ -81,11 +81,11 @@ namespace Net {
         yield break;
       }
       FileEntry[] entries = FileEntry.ParseEntries(match.Groups["value"].Value);
-      string[] masterFiles = Array.ConvertAll(x.AppPaths.AllMasterFileKinds(), x.AppPaths.GetMasterFileName);
+      string[] masterFiles = Array.ConvertAll(AppPaths.AllMasterFileKinds(), AppPaths.GetMasterFileName);
       this.UpdatedCount = 0;
       foreach (FileEntry entry in entries) {
-        string localFile = Array.IndexOf(masterFiles, entry.Name) < 0 ? null : Path.Combine(x.AppPaths.MasterDirectory, entry.Name);
-        bool isProgram = entry.Name == x.AppResources.AppTitle + ".exe";
+        string localFile = Array.IndexOf(masterFiles, entry.Name) < 0 ? null : Path.Combine(AppPaths.MasterDirectory, entry.Name);
+        bool isProgram = entry.Name == AppResources.AppTitle + ".exe";
         if (!force) {
           // Check mode with no file list: a file is updated when the recorded version differs or
           // its data file is missing locally. The executable only sets the new-version flag and
@@ -93,7 +93,7 @@ namespace Net {
           if (files == null) {
             bool needsUpdate = false;
             string displayName = null;
-            Cards.CardDataFile record = x.CardRepository.GetDataSources().Find(file => x.AppPaths.GetMasterFileName(file.Kind) == entry.Name);
+            Cards.CardDataFile record = CardRepository.GetDataSources().Find(file => AppPaths.GetMasterFileName(file.Kind) == entry.Name);
             if (record != null && entry.Version != record.Version) {
               needsUpdate = true;
               displayName = record.Title;
@@ -136,7 +136,7 @@ namespace Net {
         if (isProgram) {
           continue;
         }
-        string dataFiles = x.CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
+        string dataFiles = CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
         List<HttpDownloader> downloads = new List<HttpDownloader>();
         if (entry.MinValue.HasValue && entry.MaxValue.HasValue) {
           // Split files are fetched as numbered parts and joined. For "cards.txt" with parts 1
@@ -163,7 +163,7 @@ namespace Net {
           }
           // Entries that are not master files are downloaded but not saved.
           if (!failed && localFile != null) {
-            File.WriteAllText(localFile, text, x.AppResources.ShiftJis);
+            File.WriteAllText(localFile, text, AppResources.ShiftJis);
             this.UpdatedCount = this.UpdatedCount + 1;
           }
         }
@@ -173,9 +173,9 @@ namespace Net {
       yield return "ファイルを更新しました";
       // The text cache is cleared and the settings saved only when at least one file was written.
       if (this.UpdatedCount != 0) {
-        x.AppSettings.Instance.UpdateSerialNumber();
-        x.AppSettings.Instance.ClearTextCache = true;
-        x.AppSettings.Instance.Save();
+        AppSettings.Instance.UpdateSerialNumber();
+        AppSettings.Instance.ClearTextCache = true;
+        AppSettings.Instance.Save();
       }
       this.NeedsRetry = true;
     }
