@@ -12,28 +12,28 @@ namespace App.Images
     /// </summary>
     class ImagePanel : Panel
     {
-        private List<System.Drawing.Image> Image_Take_In = new List<Image>(); // あるカードに関連する表示用資源（画像）群
-        private bool isMapped;                                                 // 縮小して表示しているか
-        private RectangleF mapStatus;                                         // 画像の描画領域
+        private List<System.Drawing.Image> images = new List<Image>(); // あるカードに関連する表示用資源（画像）群
+        private bool isShrunk;                                                 // 縮小して表示しているか
+        private RectangleF imageBounds;                                         // 画像の描画領域
         /// <summary>
         /// This is the next image index to request from the provider.
         /// </summary>
-        private int index_;                                                    // Image_Take_In をどこまで開いたか
+        private int loadIndex;                                                    // images をどこまで開いたか
 
-        private global::Cards.Card inPtr_QNptr;             // 表示対象のカード
-        private int index_Image;             // 表示する画像のインデックス
+        private global::Cards.Card currentCard;             // 表示対象のカード
+        private int imageIndex;             // 表示する画像のインデックス
         private ObservableSource provider;
-        private LinkLabel link略;
+        private LinkLabel nextImageLink;
 
         public ImagePanel()
             :base()
         {
-            link略 = new LinkLabel();
-            link略.Text = "別画像";
-            link略.Click += new EventHandler(this.OnLinkClicked);
-            this.Controls.Add(link略);
-            link略.Location = new Point(5, 2);
-            link略.Height = 16;
+            nextImageLink = new LinkLabel();
+            nextImageLink.Text = "別画像";
+            nextImageLink.Click += new EventHandler(this.OnLinkClicked);
+            this.Controls.Add(nextImageLink);
+            nextImageLink.Location = new Point(5, 2);
+            nextImageLink.Height = 16;
         }
 
 
@@ -54,7 +54,7 @@ namespace App.Images
         {
             
             // This only counts up. Redraw wraps it back to 0 once it passes the last loaded image.
-            index_Image++;
+            imageIndex++;
 
 
         }
@@ -62,19 +62,19 @@ namespace App.Images
         /// <summary>
         /// 表示するカードが変更された時
         /// </summary>
-        public void SetSource(global::Cards.Card inQ)
+        public void SetSource(global::Cards.Card card)
         {
-            inPtr_QNptr = inQ;
-            index_= 0;
-            if (inPtr_QNptr == null) index_Image = 0;
+            currentCard = card;
+            loadIndex= 0;
+            if (currentCard == null) imageIndex = 0;
             else
             {
                 // The stored image choice is restored here. If it is out of range, Redraw resets
                 // it to 0.
-                index_Image = AppServices.Cards.GetImageIndex(inPtr_QNptr);
+                imageIndex = AppServices.Cards.GetImageIndex(currentCard);
             }
             // データが収集されている配列をクリア
-            Image_Take_In.Clear();
+            images.Clear();
 
 
              this.LoadNextImage();
@@ -99,18 +99,18 @@ namespace App.Images
                 provider = source;
                 provider.Changed += new EventHandler(this.OnSourceChanged);
             }
-            // Loading stops once index_ is past the count. When index_ equals the count, one more
+            // Loading stops once loadIndex is past the count. When loadIndex equals the count, one more
             // request is still made, and a null result ends it.
-            if (inPtr_QNptr != null && CardRepository.Extras.CountRules(this.inPtr_QNptr) < this.index_)
+            if (currentCard != null && CardRepository.Extras.CountRules(this.currentCard) < this.loadIndex)
             {
                 this.Redraw();
             }
             else
             {
-                // A null image pauses loading at this index_. A later Changed event retries the
+                // A null image pauses loading at this loadIndex. A later Changed event retries the
                 // same index.
-                Image im = inPtr_QNptr == null ? null : provider.Load(inPtr_QNptr, index_);
-                this.AddImage(im);
+                Image image = currentCard == null ? null : provider.Load(currentCard, loadIndex);
+                this.AddImage(image);
             }
         }
         private void AddImage(Image image)
@@ -121,11 +121,11 @@ namespace App.Images
             if (image != null)
             {
                 // Indexが1の場合はリストをクリアする。
-                if (1 == index_) Image_Take_In.Clear();
+                if (1 == loadIndex) images.Clear();
                 // リストに追加する。
-                Image_Take_In.Add(image);
+                images.Add(image);
                 // Indexをインクリメント。
-                index_++;
+                loadIndex++;
                 // The recursion goes one level deeper per loaded image.
                 this.LoadNextImage();
             }
@@ -143,46 +143,46 @@ namespace App.Images
             using (Graphics g = this.CreateGraphics())
             {
                 g.Clear(this.BackColor);
-                Image tryDataSource_Image;
+                Image image;
 
-                if (Image_Take_In.Count == 0)
+                if (images.Count == 0)
                 {
-                    tryDataSource_Image =
+                    image =
                         null; // 表示できる画像が無いとき
                 }
                 else
                 {
                     // This wraps an out-of-range choice back to the first image.
-                    index_Image = Image_Take_In.Count <= index_Image ? 0 : index_Image;
-                    tryDataSource_Image = Image_Take_In[index_Image];
+                    imageIndex = images.Count <= imageIndex ? 0 : imageIndex;
+                    image = images[imageIndex];
 
                 }
 
                 // The link is shown only when there is another image to switch to.
-                link略.Visible = Image_Take_In.Count >= 2;
+                nextImageLink.Visible = images.Count >= 2;
 
-                if (tryDataSource_Image != null)
+                if (image != null)
                 {
-                    float fZoomRaito = 1F;
-                    int nMargineLeft = 5;
-                    int nMargineTop = 20;
+                    float zoomRatio = 1F;
+                    int marginLeft = 5;
+                    int marginTop = 20;
 
                     // The image is never enlarged beyond ratio 1. For a 205x245 panel and a
                     // 400x300 image: width gives 200/400 = 0.5, height gives 220/300 ≈ 0.73, so
                     // the image is drawn at 200x150.
-                    fZoomRaito = Math.Min(fZoomRaito,(float)(this.Width - nMargineLeft) / tryDataSource_Image.Width);
-                    fZoomRaito = Math.Min(fZoomRaito, (float)(this.Height - nMargineTop - nMargineLeft) / tryDataSource_Image.Height);
+                    zoomRatio = Math.Min(zoomRatio,(float)(this.Width - marginLeft) / image.Width);
+                    zoomRatio = Math.Min(zoomRatio, (float)(this.Height - marginTop - marginLeft) / image.Height);
 
-                    this.mapStatus = new RectangleF(nMargineLeft, nMargineTop, tryDataSource_Image.Width * fZoomRaito, tryDataSource_Image.Height * fZoomRaito);
+                    this.imageBounds = new RectangleF(marginLeft, marginTop, image.Width * zoomRatio, image.Height * zoomRatio);
 
                     g.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.High;
-                    g.DrawImage(tryDataSource_Image, this.mapStatus);
+                    g.DrawImage(image, this.imageBounds);
                     // The full-size popup is offered only when the image is shrunk below 90%.
-                    isMapped = fZoomRaito < 0.9F;
+                    isShrunk = zoomRatio < 0.9F;
                 }
                 else
                 {
-                    this.isMapped = false;
+                    this.isShrunk = false;
                 }
             }
         }
@@ -196,8 +196,8 @@ namespace App.Images
                 return;
             }
 
-            Image im = inPtr_QNptr == null ? null : provider.Load(inPtr_QNptr, index_);
-            this.AddImage(im);
+            Image image = currentCard == null ? null : provider.Load(currentCard, loadIndex);
+            this.AddImage(image);
         }
         protected override void OnPaint(PaintEventArgs e)
         {
@@ -214,10 +214,10 @@ namespace App.Images
 
             Point position = this.PointToClient(System.Windows.Forms.Control.MousePosition);
             // The hit test uses the rectangle from the last draw.
-            if (this.isMapped && mapStatus.Contains(position))
+            if (this.isShrunk && imageBounds.Contains(position))
             {
                 CardImageWindow form = new CardImageWindow();
-                form.ShowImage(Image_Take_In[index_Image]);
+                form.ShowImage(images[imageIndex]);
                 form.Show();
             }
             base.OnMouseHover(e);
@@ -231,7 +231,7 @@ namespace App.Images
 
             // The chosen index is stored back so the same image is selected the next time this
             // card is shown.
-            AppServices.Cards.SetImageIndex(inPtr_QNptr, index_Image);
+            AppServices.Cards.SetImageIndex(currentCard, imageIndex);
 
             
         }
