@@ -227,10 +227,10 @@ namespace DeckBuilder.Tests
             Assert.Null(loader.Load(null, 0));
 
             ImageSource.ImageRule rule = new ImageSource.ImageRule("BS01-003\timg/{code}.png\t{code}.png");
-            typeof(ImageLoader).GetField("m_craw_hagama_data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader,
+            typeof(ImageLoader).GetField("m_waitingQueue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader,
                 new ImageSource.ImageQueue(new System.Collections.Generic.List<ImageSource.ImageRule> { rule }, card, "BS01-003"));
             typeof(ImageLoader).GetMethod("OnTimerTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loader, new object[] { null, EventArgs.Empty });
-            Assert.Empty(StartTests.Field<System.Collections.IList>(loader, "m_list_allReady"));
+            Assert.Empty(StartTests.Field<System.Collections.IList>(loader, "m_downloads"));
         }
 
         private class HoverPanel : ImagePanel

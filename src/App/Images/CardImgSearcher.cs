@@ -14,7 +14,7 @@ namespace App.Images
         ///<summary>読み込みが終了したときに呼ばれる</summary>
         public event EventHandler Changed;
 
-        private Dictionary<global::Cards.Card, int> m_dic_byCardCode = new Dictionary<global::Cards.Card, int>();
+        private Dictionary<global::Cards.Card, int> m_imageIndexes = new Dictionary<global::Cards.Card, int>();
 
         public abstract Image Load(global::Cards.Card card, int index);
 
@@ -22,13 +22,13 @@ namespace App.Images
         public int GetImageIndex(global::Cards.Card card)
         {
             int index;
-            return m_dic_byCardCode.TryGetValue(card, out index) ? index : 0;
+            return m_imageIndexes.TryGetValue(card, out index) ? index : 0;
         }
 
         ///<summary>カードで選ばれた画像の番号を記憶する</summary>
         public void SetImageIndex(global::Cards.Card card, int index)
         {
-            m_dic_byCardCode[card] = index;
+            m_imageIndexes[card] = index;
         }
 
         protected void OnChanged(System.EventArgs e)
@@ -47,11 +47,11 @@ namespace App.Images
     class ImageLoader : ObservableSource
     {
         ///<summary>取得を試みた画像のURL</summary>
-        private List<string> m_list_all_already_dld_path;
+        private List<string> m_triedUrls;
         ///<summary>ダウンロード中の画像</summary>
-        private List<PendingDownload> m_list_allReady;
+        private List<PendingDownload> m_downloads;
         ///<summary>次にダウンロードする候補</summary>
-        private ImageSource.ImageQueue m_craw_hagama_data;
+        private ImageSource.ImageQueue m_waitingQueue;
         ///<summary>ダウンロード開始までの待ち時間</summary>
         private Timer m_timer_downloadWait;
 
@@ -62,8 +62,8 @@ namespace App.Images
             {
                 Directory.CreateDirectory(global::App.Settings.AppPaths.ImageCacheDirectory);
             }
-            this.m_list_all_already_dld_path = new List<string>();
-            this.m_list_allReady = new List<PendingDownload>();
+            this.m_triedUrls = new List<string>();
+            this.m_downloads = new List<PendingDownload>();
             this.m_timer_downloadWait = new Timer { Interval = 500 };
             this.m_timer_downloadWait.Tick += this.OnTimerTick;
         }
@@ -82,10 +82,10 @@ namespace App.Images
                 return null;
             }
 
-            ImageSource.ImageQueue dataObj = global::App.Settings.CardRepository.Extras.CreateQueue(card);
+            ImageSource.ImageQueue queue = global::App.Settings.CardRepository.Extras.CreateQueue(card);
 
             // 登録情報があった場合
-            if ( this.m_list_allReady.Exists(r => r.Queue.Card == card) )
+            if ( this.m_downloads.Exists(r => r.Queue.Card == card) )
             {
                 //取得途中の場合はnull返却
                 return null;
@@ -94,16 +94,16 @@ namespace App.Images
             while (true)
             {
                 //指定したカードの，指定した番号の画像ファイル名を求める
-                string fileName = dataObj.HasMatches(index);
+                string url = queue.HasMatches(index);
 
                 // A URL already tried is treated as unavailable so the loop moves on to the next
                 // rule instead of downloading it again.
-                if (this.m_list_all_already_dld_path.Exists(r => r == fileName))
+                if (this.m_triedUrls.Exists(r => r == url))
                 {
-                    fileName = null;
+                    url = null;
                 }
 
-                if (dataObj.IsExhausted)  //格納取得した画像の数が０枚のとき
+                if (queue.IsExhausted)  //格納取得した画像の数が０枚のとき
                 {
                     // When no usable rule exists, only the first image slot falls back to the last
                     // shown card image; other slots get null.
@@ -112,7 +112,7 @@ namespace App.Images
 
                 // Resolving the path also moves or removes a copy stored directly in the image
                 // folder, so the cached file is found in the card set folder.
-                string filePath = ResolveFilePath(dataObj);
+                string filePath = ResolveFilePath(queue);
 
                 try
                 {
@@ -125,13 +125,13 @@ namespace App.Images
 
                     // When the file is missing and this rule has no new URL, the loop advances to
                     // the next rule; with a fresh URL it leaves to schedule a download.
-                    if (fileName == null)
+                    if (url == null)
                     {
-                        if (!dataObj.HasRules)
+                        if (!queue.HasRules)
                         {
                             return index == 0 ? CardBrowser.CardUpdatePanel.LastCardImage : null;
                         }
-                        dataObj.Advance();
+                        queue.Advance();
                         continue;
                     }
                 }
@@ -144,11 +144,11 @@ namespace App.Images
 
             // Only one card is pending at a time: a newer request replaces the queued one and
             // restarts the 500 ms wait, so rapid browsing downloads just the last card shown.
-            lock (this.m_list_allReady)
+            lock (this.m_downloads)
             {
-                if (this.m_list_allReady.Exists(r => r.Queue.Card == dataObj.Card) == false)
+                if (this.m_downloads.Exists(r => r.Queue.Card == queue.Card) == false)
                 {
-                    this.m_craw_hagama_data = dataObj;
+                    this.m_waitingQueue = queue;
                     // Disabling then enabling restarts the Timer's interval.
                     this.m_timer_downloadWait.Enabled = false;
                     this.m_timer_downloadWait.Enabled = true;
@@ -166,29 +166,29 @@ namespace App.Images
             // The timer is one-shot; it is re-enabled only by a new request or a retry.
             this.m_timer_downloadWait.Enabled = false;
 
-            if ( this.m_craw_hagama_data == null ) return;
+            if ( this.m_waitingQueue == null ) return;
 
-            ImageSource.ImageQueue dataObj = this.m_craw_hagama_data;
+            ImageSource.ImageQueue queue = this.m_waitingQueue;
             // Clearing the slot before starting lets a retry or new request queue the next card.
-            this.m_craw_hagama_data = null;
+            this.m_waitingQueue = null;
 
             //ダウンロードする画像のURL
-            string dlTargetFileName = dataObj.HasMatches(0);
+            string url = queue.HasMatches(0);
 
             try
             {
-                var uri = new Uri(dlTargetFileName);
-                PendingDownload d = new PendingDownload(uri, dataObj);
-                this.m_list_allReady.Add(d);
+                var uri = new Uri(url);
+                PendingDownload download = new PendingDownload(uri, queue);
+                this.m_downloads.Add(download);
                 // The event names are crossed: Downloaded is raised when no image was obtained and
                 // goes to the retry handler, Failed is raised on success.
-                d.Downloaded += new EventHandler(OnDownloadRetry);
-                d.Failed += new EventHandler(OnDownloadFinished);
-                d.Start();
+                download.Downloaded += new EventHandler(OnDownloadRetry);
+                download.Failed += new EventHandler(OnDownloadFinished);
+                download.Start();
             }
             catch (Exception ex)
             {
-                this.m_list_allReady.RemoveAll(r => r.Queue == dataObj);
+                this.m_downloads.RemoveAll(r => r.Queue == queue);
                 Console.WriteLine(ex.StackTrace);
                 Console.WriteLine(ex.Message);
             }
@@ -214,9 +214,9 @@ namespace App.Images
         ///<summary>画像の保存先パスを求める（フォルダ直下にあるファイルはカードセットのフォルダへ移す）</summary>
         private static string ResolveFilePath(ImageSource.ImageQueue queue)
         {
-            string bfFileNm = queue.CurrentFileName();
-            string flatPath = ToFlatPath(bfFileNm);
-            string setPath = ToCardSetPath(queue, bfFileNm);
+            string fileName = queue.CurrentFileName();
+            string flatPath = ToFlatPath(fileName);
+            string setPath = ToCardSetPath(queue, fileName);
             // If the set folder copy exists the flat copy is removed; otherwise the flat copy is
             // moved there, so at most one copy remains.
             if ( flatPath != setPath )
@@ -240,9 +240,9 @@ namespace App.Images
         }
 
         ///<summary>カードセットごとのフォルダ内のパスを求める</summary>
-        private static string ToCardSetPath(ImageSource.ImageQueue dataObj, string fileName)
+        private static string ToCardSetPath(ImageSource.ImageQueue queue, string fileName)
         {
-            string name = dataObj.Card.FullName;
+            string name = queue.Card.FullName;
             string text = string.Empty;
             // The set folder is the part of the full name before the first hyphen; a name without
             // a hyphen uses the image folder itself.
@@ -270,20 +270,20 @@ namespace App.Images
         ///<summary>画像が得られなかったとき、次の候補のダウンロードを予約する</summary>
         private void OnDownloadRetry(object sender, System.EventArgs e)
         {
-            lock (this.m_list_allReady)
+            lock (this.m_downloads)
             {
-                PendingDownload dataObj = (PendingDownload)sender;
+                PendingDownload download = (PendingDownload)sender;
                 // The failed URL is remembered so Load does not select it again.
-                this.m_list_all_already_dld_path.Add(dataObj.Queue.HasMatches(0));
-                this.m_list_allReady.Remove(dataObj);
+                this.m_triedUrls.Add(download.Queue.HasMatches(0));
+                this.m_downloads.Remove(download);
 
                 //次の候補
-                dataObj.Queue.Advance();
+                download.Queue.Advance();
                 // The next rule is queued only if it yields a URL and no other card is waiting;
                 // otherwise listeners are told to reload.
-                if (dataObj.Queue.HasMatches(0) != null && this.m_craw_hagama_data == null)
+                if (download.Queue.HasMatches(0) != null && this.m_waitingQueue == null)
                 {
-                    this.m_craw_hagama_data = dataObj.Queue;
+                    this.m_waitingQueue = download.Queue;
                     this.m_timer_downloadWait.Enabled = true;
                     return;
                 }
@@ -294,10 +294,10 @@ namespace App.Images
         ///<summary>画像を取得できたとき</summary>
         private void OnDownloadFinished(object sender, System.EventArgs e)
         {
-            lock (this.m_list_allReady)
+            lock (this.m_downloads)
             {
-                var dataObj = (PendingDownload)sender;
-                this.m_list_allReady.Remove(dataObj);
+                var download = (PendingDownload)sender;
+                this.m_downloads.Remove(download);
                 this.OnChanged(System.EventArgs.Empty);
             }
         }
@@ -307,7 +307,7 @@ namespace App.Images
         private class PendingDownload
         {
             private WebClient m_client;
-            private Uri wewdog_uri;
+            private Uri m_uri;
 
             ///<summary>画像が得られなかったとき（画像以外の応答・失敗・キャンセル）に呼ばれる</summary>
             public event EventHandler Downloaded;
@@ -320,14 +320,14 @@ namespace App.Images
             public PendingDownload(Uri uri, ImageSource.ImageQueue queue)
             {
                 this.Queue = queue;
-                this.wewdog_uri = uri;
+                this.m_uri = uri;
             }
 
             public void Start()
             {
                 this.m_client = new System.Net.WebClient();
                 this.m_client.DownloadFileCompleted += new System.ComponentModel.AsyncCompletedEventHandler(this.OnDownloadFileCompleted);
-                this.m_client.DownloadFileAsync(this.wewdog_uri, ResolveFilePath(this.Queue));
+                this.m_client.DownloadFileAsync(this.m_uri, ResolveFilePath(this.Queue));
             }
 
             private void OnDownloaded(System.EventArgs e)
@@ -380,8 +380,8 @@ namespace App.Images
     /// <summary>画像URLの定義データ</summary>
     class ImageSource : global::Cards.CardDataFile, global::Cards.ICatalog
     {
-        private System.Collections.Generic.List<ImageRule> m_arr_legal_image;
-        private static System.Comparison<ImageRule> s_cmp_legal_image;
+        private System.Collections.Generic.List<ImageRule> m_rules;
+        private static System.Comparison<ImageRule> s_compareRules;
 
         public ImageSource() : base(global::App.Settings.Attribute2.Variant7) { base.Title = "画像URL"; }
 
@@ -391,27 +391,27 @@ namespace App.Images
         /// </summary>
         public bool Load()
         {
-            string[] misrt;
-            if ((misrt = LoadIfCurrent()) == null)
+            string[] lines;
+            if ((lines = LoadIfCurrent()) == null)
             {
                 return false;
             }
             else
             {
-                this.m_arr_legal_image = new System.Collections.Generic.List<ImageRule>();
+                this.m_rules = new System.Collections.Generic.List<ImageRule>();
                 // The first two lines of the file are skipped; rule lines start at index 2.
-                for (int di = 2; di < misrt.Length; di++)
+                for (int i = 2; i < lines.Length; i++)
                 {
-                    ImageRule jp = new ImageRule(misrt[di]);
+                    ImageRule rule = new ImageRule(lines[i]);
                     // Lines with fewer than three tab fields leave Code null and are ignored.
-                    if (jp.Code != null) { this.m_arr_legal_image.Add(jp); }
+                    if (rule.Code != null) { this.m_rules.Add(rule); }
                 }
-                System.Collections.Generic.List<ImageRule> cmp_legal_image = this.m_arr_legal_image;
-                if (s_cmp_legal_image == null)
-                    s_cmp_legal_image = new System.Comparison<ImageRule>(CompareRules);
+                System.Collections.Generic.List<ImageRule> cmp_legal_image = this.m_rules;
+                if (s_compareRules == null)
+                    s_compareRules = new System.Comparison<ImageRule>(CompareRules);
                 // Longer codes sort first so the most specific rules are tried before broader
                 // wildcard ones; ties go by code, then by shorter URL template.
-                cmp_legal_image.Sort(s_cmp_legal_image);
+                cmp_legal_image.Sort(s_compareRules);
                 return true;
             }
         }
@@ -422,13 +422,13 @@ namespace App.Images
         /// <param name="card">カード</param>
         public ImageQueue CreateQueue(global::Cards.Card card)
         {
-            var arr_canditate_list = new System.Collections.Generic.List<ImageRule>();
+            var candidates = new System.Collections.Generic.List<ImageRule>();
 
-            string cc = NormalizeCode(card);
+            string code = NormalizeCode(card);
             // collect images that has same card code.
-            arr_canditate_list = this.m_arr_legal_image.FindAll(r => r.Matches(cc));
+            candidates = this.m_rules.FindAll(r => r.Matches(code));
 
-            return new ImageQueue(arr_canditate_list, card, cc);
+            return new ImageQueue(candidates, card, code);
         }
 
 
@@ -440,18 +440,18 @@ namespace App.Images
         public int CountRules(global::Cards.Card card)
         {
             string code = NormalizeCode(card);
-            return this.m_arr_legal_image.FindAll(r => r.IsExactCode && r.Matches(code)).Count;
+            return this.m_rules.FindAll(r => r.IsExactCode && r.Matches(code)).Count;
         }
 
         private string NormalizeCode(global::Cards.Card card)
         {
-            string atStr = card.FullName;
+            string code = card.FullName;
             // A five-character name not starting with "X-" has any "X-" replaced by "X" before
             // matching.
-            if (atStr.Length == 5 && !atStr.StartsWith("X-")) {
-                atStr = atStr.Replace("X-", "X");
+            if (code.Length == 5 && !code.StartsWith("X-")) {
+                code = code.Replace("X-", "X");
             }
-            return atStr;
+            return code;
         }
 
         private static int CompareRules(ImageRule x, ImageRule y)
@@ -468,7 +468,7 @@ namespace App.Images
         public class ImageQueue
         {
             private System.Collections.Generic.List<ImageRule> m_list;
-            private string m_txt;
+            private string m_code;
             public global::Cards.Card Card { get; private set; }
             public bool IsExhausted
             {
@@ -480,7 +480,7 @@ namespace App.Images
             {
                 this.m_list = rules;
                 this.Card = card;
-                this.m_txt = code;
+                this.m_code = code;
             }
 
             public bool HasRules { get { return this.m_list.Count != 0; } }
@@ -498,24 +498,24 @@ namespace App.Images
                 // second as the only rule left.
                 if (index == 0)
                 {
-                    return m_list[0].BuildUrl(m_txt);
+                    return m_list[0].BuildUrl(m_code);
                 }
                 else
                 {
-                    ImageRule oj = null;
+                    ImageRule rule = null;
                     int num = index;
                     do
                     {
-                        oj = this.m_list[0];
-                        if (oj.IsExactCode)
+                        rule = this.m_list[0];
+                        if (rule.IsExactCode)
                         {
                             if (num == 1)
                             {
                                 // The queue is reduced to the chosen rule so later calls to
                                 // HasMatches(0) and CurrentFileName refer to it.
                                 this.m_list.Clear();
-                                this.m_list.Add(oj);
-                                return oj.BuildUrl(this.m_txt);
+                                this.m_list.Add(rule);
+                                return rule.BuildUrl(this.m_code);
                             }
                             this.m_list.RemoveAt(0);
                             num--;
@@ -532,7 +532,7 @@ namespace App.Images
             public string CurrentFileName()
             {
                 if (this.m_list.Count == 0) { return null; }
-                return m_list[0].BuildFallbackUrl(this.m_txt);
+                return m_list[0].BuildFileName(this.m_code);
             }
 
             public void Advance()
@@ -548,14 +548,14 @@ namespace App.Images
         /// </summary>
         public class ImageRule
         {
-            private string m_fallbackTemplate;
-            private System.Text.RegularExpressions.Regex m_reg_filename;
+            private string m_fileNameTemplate;
+            private System.Text.RegularExpressions.Regex m_pattern;
 
             ///<summary>コードの正規表現</summary>
             private System.Text.RegularExpressions.Regex Pattern
             {
-                get { return this.m_reg_filename; }
-                set { this.m_reg_filename = value; }
+                get { return this.m_pattern; }
+                set { this.m_pattern = value; }
             }
 
             ///<summary>一致条件文字列 or 制限コード</summary>
@@ -573,13 +573,13 @@ namespace App.Images
             /// </summary>
             public ImageRule(string line)
             {
-                string[] pq = line.Split(new char[] { '\t' });
-                if (pq.Length < 3)
+                string[] fields = line.Split(new char[] { '\t' });
+                if (fields.Length < 3)
                 {
                     this.Code = null;
                     return;
                 }
-                this.Code = pq[0].Trim();
+                this.Code = fields[0].Trim();
                 if (this.Code.Contains("*"))
                 {
                     // A "*" becomes ".*" and the pattern is anchored only at the start, so "AB*"
@@ -590,12 +590,12 @@ namespace App.Images
                 {
                     this.IsExactCode = true;
                 }
-                this.UrlTemplate = pq[1].Trim();
+                this.UrlTemplate = fields[1].Trim();
                 if (this.UrlTemplate.Length == 0) { this.UrlTemplate = null; }
-                this.m_fallbackTemplate = pq[2].Trim();
+                this.m_fileNameTemplate = fields[2].Trim();
                 // A rule with neither a URL nor a file name is a restriction and is never counted
                 // as an exact code.
-                if (this.UrlTemplate == null && this.m_fallbackTemplate.Length == 0)
+                if (this.UrlTemplate == null && this.m_fileNameTemplate.Length == 0)
                 {
                     this.IsRestriction = true;
                     this.IsExactCode = false;
@@ -618,9 +618,9 @@ namespace App.Images
                 return this.UrlTemplate.Replace("{code}", code);
             }
             ///<summary>コードを埋め込んだファイル名を求める</summary>
-            public string BuildFallbackUrl(string code)
+            public string BuildFileName(string code)
             {
-                return this.m_fallbackTemplate.Replace("{code}", code);
+                return this.m_fileNameTemplate.Replace("{code}", code);
             }
         }  // class  ImageRule
     }
