@@ -180,10 +180,10 @@ namespace App.Images
                 var uri = new Uri(url);
                 PendingDownload download = new PendingDownload(uri, queue);
                 this.m_downloads.Add(download);
-                // The event names are crossed: Downloaded is raised when no image was obtained and
-                // goes to the retry handler, Failed is raised on success.
-                download.Downloaded += new EventHandler(OnDownloadRetry);
-                download.Failed += new EventHandler(OnDownloadFinished);
+                // Failed is raised when no image was obtained and goes to the retry handler;
+                // Downloaded is raised on success.
+                download.Failed += new EventHandler(OnDownloadRetry);
+                download.Downloaded += new EventHandler(OnDownloadFinished);
                 download.Start();
             }
             catch (Exception ex)
@@ -310,10 +310,10 @@ namespace App.Images
             private Uri m_uri;
 
             ///<summary>画像が得られなかったとき（画像以外の応答・失敗・キャンセル）に呼ばれる</summary>
-            public event EventHandler Downloaded;
+            public event EventHandler Failed;
 
             ///<summary>画像の取得に成功したときに呼ばれる</summary>
-            public event EventHandler Failed;
+            public event EventHandler Downloaded;
 
             public ImageSource.ImageQueue Queue { get; private set; }
 
@@ -330,16 +330,16 @@ namespace App.Images
                 this.m_client.DownloadFileAsync(this.m_uri, ResolveFilePath(this.Queue));
             }
 
-            private void OnDownloaded(System.EventArgs e)
-            {
-                if (this.Downloaded != null)
-                { this.Downloaded(this, e); }
-            }
-
             private void OnFailed(System.EventArgs e)
             {
                 if (this.Failed != null)
                 { this.Failed(this, e); }
+            }
+
+            private void OnDownloaded(System.EventArgs e)
+            {
+                if (this.Downloaded != null)
+                { this.Downloaded(this, e); }
             }
 
             private void OnDownloadFileCompleted(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
@@ -349,7 +349,7 @@ namespace App.Images
                 string contentType = this.m_client.ResponseHeaders == null ? null : this.m_client.ResponseHeaders["Content-type"];
                 if (e.Error == null && (contentType == null || !contentType.Contains("image")))
                 {
-                    this.OnDownloaded(System.EventArgs.Empty);
+                    this.OnFailed(System.EventArgs.Empty);
                     return;
                 }
                 if (e.Error != null)
@@ -357,7 +357,7 @@ namespace App.Images
                     // A failed transfer may leave a partial file, which is deleted so it is not
                     // read as a cached image.
                     string fileName = ResolveFilePath(this.Queue);
-                    this.OnDownloaded(System.EventArgs.Empty);
+                    this.OnFailed(System.EventArgs.Empty);
                     if (File.Exists(fileName))
                     {
                         File.Delete(fileName);
@@ -365,11 +365,11 @@ namespace App.Images
                 }
                 else if (e.Cancelled)
                 {
-                    this.OnDownloaded(System.EventArgs.Empty);
+                    this.OnFailed(System.EventArgs.Empty);
                 }
                 else
                 {
-                    this.OnFailed(System.EventArgs.Empty);
+                    this.OnDownloaded(System.EventArgs.Empty);
                 }
             }
         }
