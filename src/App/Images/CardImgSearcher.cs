@@ -406,12 +406,11 @@ namespace App.Images
                     // Lines with fewer than three tab fields leave Code null and are ignored.
                     if (rule.Code != null) { this.m_rules.Add(rule); }
                 }
-                System.Collections.Generic.List<ImageRule> cmp_legal_image = this.m_rules;
                 if (s_compareRules == null)
                     s_compareRules = new System.Comparison<ImageRule>(CompareRules);
                 // Longer codes sort first so the most specific rules are tried before broader
                 // wildcard ones; ties go by code, then by shorter URL template.
-                cmp_legal_image.Sort(s_compareRules);
+                this.m_rules.Sort(s_compareRules);
                 return true;
             }
         }
@@ -422,11 +421,9 @@ namespace App.Images
         /// <param name="card">カード</param>
         public ImageQueue CreateQueue(global::Cards.Card card)
         {
-            var candidates = new System.Collections.Generic.List<ImageRule>();
-
             string code = NormalizeCode(card);
             // collect images that has same card code.
-            candidates = this.m_rules.FindAll(r => r.Matches(code));
+            var candidates = this.m_rules.FindAll(r => r.Matches(code));
 
             return new ImageQueue(candidates, card, code);
         }
