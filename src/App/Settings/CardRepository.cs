@@ -30,7 +30,7 @@ namespace App.Settings
         /// </summary>
         public static bool ListNumberMatched;
 
-        public static readonly CardEffectTable Abilities = new CardEffectTable();
+        public static readonly CardEffectTable Effects = new CardEffectTable();
         public static readonly TribeTable Colors = new TribeTable();
         public static readonly SpecialCardList Types = new SpecialCardList();
         public static readonly RarityTable Rarities = new RarityTable();
@@ -40,10 +40,10 @@ namespace App.Settings
         public static readonly BraveTable Sets = new BraveTable();
         public static readonly SummonConditionTable Expansions = new SummonConditionTable();
         public static readonly PrintingCatalog Links = new PrintingCatalog();
-        public static readonly FlavorTextImporter SmallFont = new FlavorTextImporter();
-        public static readonly EnglishNameImporter NormalFont = new EnglishNameImporter();
-        public static readonly KanaImporter BoldFont = new KanaImporter();
-        public static readonly RestrictionTable Blocks = new RestrictionTable();
+        public static readonly FlavorTextImporter FlavorTexts = new FlavorTextImporter();
+        public static readonly EnglishNameImporter EnglishNames = new EnglishNameImporter();
+        public static readonly KanaImporter CardReadings = new KanaImporter();
+        public static readonly RestrictionTable Restrictions = new RestrictionTable();
         public static readonly UrlCatalog Names = new UrlCatalog();
 
         /// <summary>
@@ -67,9 +67,9 @@ namespace App.Settings
                     BlockIconInfos = new NameRegistry();
 
                     // These tables are loaded before the card list because LoadCards is given
-                    // Abilities, Colors, Sets, Expansions and Blocks to build each card.
+                    // Effects, Colors, Sets, Expansions and Restrictions to build each card.
                     if (!CommonReadCardInfo(Names, Types, Rarities, Products, Colors, CardColors, Extras,
-                            Abilities, Sets, Expansions, Blocks))
+                            Effects, Sets, Expansions, Restrictions))
                     {
                         return null;
                     }
@@ -78,7 +78,7 @@ namespace App.Settings
                     _Cards = new CardList();
                     // A failed card list load leaves _Cards null, yet the second group below is
                     // still loaded and null is returned either way.
-                    if (!_Cards.LoadCards(Abilities, Colors, Sets, Expansions, Blocks))
+                    if (!_Cards.LoadCards(Effects, Colors, Sets, Expansions, Restrictions))
                     {
                         // 読み込み失敗
                         _Cards = null;
@@ -86,7 +86,7 @@ namespace App.Settings
 
                     // This second group is loaded after the card list; a failure here clears _Cards
                     // too, so the next call runs the whole sequence again.
-                    if (!CommonReadCardInfo(Links, SmallFont, NormalFont, BoldFont))
+                    if (!CommonReadCardInfo(Links, FlavorTexts, EnglishNames, CardReadings))
                     {
                         // 読み込み失敗
                         _Cards = null;
@@ -182,7 +182,7 @@ namespace App.Settings
             // puts a null entry first.
             var ret = new List<CardDataFile>();
             ret.Add(_Cards);
-            ret.Add(Abilities);
+            ret.Add(Effects);
             ret.Add(Colors);
             ret.Add(Types);
             ret.Add(Products);
@@ -190,11 +190,11 @@ namespace App.Settings
             ret.Add(Extras);
             ret.Add(Sets);
             ret.Add(Links);
-            ret.Add(SmallFont);
-            ret.Add(NormalFont);
-            ret.Add(BoldFont);
+            ret.Add(FlavorTexts);
+            ret.Add(EnglishNames);
+            ret.Add(CardReadings);
             ret.Add(Rarities);
-            ret.Add(Blocks);
+            ret.Add(Restrictions);
             ret.Add(Expansions);
             ret.Add(Names);
 
@@ -207,10 +207,10 @@ namespace App.Settings
         /// <returns>名前一覧</returns>
         public static List<string> GetFilteredNames()
         {
-            var rarityInfos = new List<OptionKind>(AppPaths.AllTemplateKinds());
+            var templateKinds = new List<OptionKind>(AppPaths.AllTemplateKinds());
             // Every option kind except OptionKind.Second is kept, in the order returned.
-            rarityInfos = rarityInfos.FindAll(kind => kind != OptionKind.Second);
-            return rarityInfos.ConvertAll(kind => AppPaths.GetTemplateFileName(kind));
+            templateKinds = templateKinds.FindAll(kind => kind != OptionKind.Second);
+            return templateKinds.ConvertAll(kind => AppPaths.GetTemplateFileName(kind));
         }
 
         /// <summary>
@@ -221,19 +221,19 @@ namespace App.Settings
             Attribute2[] attributes = AppPaths.AllMasterFileKinds();
             string[] names = Array.ConvertAll(attributes, attribute => AppPaths.GetMasterFileName(attribute));
 
-            var frmFliratete = new UpdateForm();
-            var frmProgress = new AppUpdater();
+            var updateForm = new UpdateForm();
+            var updater = new AppUpdater();
             // Download progress goes straight to the progress window's bar.
-            frmProgress.Progress = new HttpDownloader.ProgressCallback(frmFliratete.SetProgress);
+            updater.Progress = new HttpDownloader.ProgressCallback(updateForm.SetProgress);
 
-            frmFliratete.Show();
+            updateForm.Show();
             // This runs synchronously; the window is closed only after every file has been
             // processed.
-            frmProgress.UpdateFiles(new Action<string>(frmFliratete.SetMessage), names);
-            frmFliratete.Close();
+            updater.UpdateFiles(new Action<string>(updateForm.SetMessage), names);
+            updateForm.Close();
 
             // Returns NeedsRetry as it stands, so true here follows that flag, not plain success.
-            return frmProgress.NeedsRetry;
+            return updater.NeedsRetry;
         }
 
         /// <summary>
@@ -252,9 +252,9 @@ namespace App.Settings
                 }
             }
 
-            var frmFliratete = new UpdateForm();
-            var frmProgress = new AppUpdater();
-            frmProgress.Progress = new HttpDownloader.ProgressCallback(frmFliratete.SetProgress);
+            var updateForm = new UpdateForm();
+            var updater = new AppUpdater();
+            updater.Progress = new HttpDownloader.ProgressCallback(updateForm.SetProgress);
 
             // This check runs after both windows are created but before either is shown; on
             // failure nothing is displayed.
@@ -263,14 +263,14 @@ namespace App.Settings
                 return false;
             }
 
-            frmFliratete.Show();
+            updateForm.Show();
 
             // 進捗実行
-            frmProgress.Update(new Action<string>(frmFliratete.SetMessage), true);
-            frmFliratete.Close();
+            updater.Update(new Action<string>(updateForm.SetMessage), true);
+            updateForm.Close();
 
             // A false NeedsRetry ends the update with false.
-            if (!frmProgress.NeedsRetry)
+            if (!updater.NeedsRetry)
             {
                 return false;
             }
