@@ -76,8 +76,8 @@ namespace App.Settings {
     public static bool EnsureDirectories() {
       // Existence is recorded before creating the folders, since afterward they always exist and
       // the move check would never fire.
-      bool flag = !Directory.Exists(AppPaths.UserDirectory);
-      bool flag2 = !Directory.Exists(AppPaths.TemplateDirectory);
+      bool userFolderIsNew = !Directory.Exists(AppPaths.UserDirectory);
+      bool templateFolderIsNew = !Directory.Exists(AppPaths.TemplateDirectory);
       try {
         Directory.CreateDirectory(AppPaths.MasterDirectory);
         Directory.CreateDirectory(AppPaths.TemplateDirectory);
@@ -89,24 +89,24 @@ namespace App.Settings {
       }
       // Template and user files are moved out of the master folder only when their folder was
       // newly created. A later run never moves them again.
-      if (flag2) {
+      if (templateFolderIsNew) {
         AppPaths.MoveFiles<OptionKind>(AppPaths.TemplateDirectory, (OptionKind kind) => AppPaths.GetTemplateFileName(kind), AppPaths.AllTemplateKinds());
       }
-      if (flag) {
+      if (userFolderIsNew) {
         // The image and text cache folders are not created here.
         AppPaths.MoveFiles<ToggleState>(AppPaths.UserDirectory, (ToggleState kind) => AppPaths.GetUserFileName(kind), ToggleState.Off, ToggleState.On);
       }
       return true;
     }
     
-    private static void MoveFiles<T>(string path, Converter<T, string> converter, params T[] kinds) {
-      foreach (T fileType in kinds) {
-        string text = Path.Combine(AppPaths.MasterDirectory, converter(fileType));
-        string text2 = Path.Combine(path, converter(fileType));
+    private static void MoveFiles<T>(string folder, Converter<T, string> converter, params T[] kinds) {
+      foreach (T kind in kinds) {
+        string source = Path.Combine(AppPaths.MasterDirectory, converter(kind));
+        string destination = Path.Combine(folder, converter(kind));
         // An existing file at the destination is never overwritten; the master copy then stays in
         // place.
-        if (File.Exists(text) && !File.Exists(text2)) {
-          File.Move(text, text2);
+        if (File.Exists(source) && !File.Exists(destination)) {
+          File.Move(source, destination);
         }
       }
     }
@@ -114,36 +114,36 @@ namespace App.Settings {
     /// 取得するファイルごとのパス
     /// </summary>
     public static string GetMasterFilePath(Attribute2 kind) {
-      string text;
+      string path;
       // Paths are cached on first use, so folder changes made after that are not reflected. The
       // cache is a plain Dictionary with no locking.
-      if (!AppPaths.masterPaths.TryGetValue(kind, out text)) {
-        text = Path.Combine(AppPaths.MasterDirectory, AppPaths.GetMasterFileName(kind));
-        AppPaths.masterPaths[kind] = text;
+      if (!AppPaths.masterPaths.TryGetValue(kind, out path)) {
+        path = Path.Combine(AppPaths.MasterDirectory, AppPaths.GetMasterFileName(kind));
+        AppPaths.masterPaths[kind] = path;
       }
-      return text;
+      return path;
     }
     /// <summary>
     /// ファイルごとのパス
     /// </summary>
     public static string GetTemplateFilePath(OptionKind kind) {
-      string text;
-      if (!AppPaths.templatePaths.TryGetValue(kind, out text)) {
-        text = Path.Combine(AppPaths.TemplateDirectory, AppPaths.GetTemplateFileName(kind));
-        AppPaths.templatePaths[kind] = text;
+      string path;
+      if (!AppPaths.templatePaths.TryGetValue(kind, out path)) {
+        path = Path.Combine(AppPaths.TemplateDirectory, AppPaths.GetTemplateFileName(kind));
+        AppPaths.templatePaths[kind] = path;
       }
-      return text;
+      return path;
     }
     /// <summary>
     /// ファイルごとのパス
     /// </summary>
     public static string GetUserFilePath(ToggleState kind) {
-      string text;
-      if (!AppPaths.userPaths.TryGetValue(kind, out text)) {
-        text = Path.Combine(AppPaths.UserDirectory, AppPaths.GetUserFileName(kind));
-        AppPaths.userPaths[kind] = text;
+      string path;
+      if (!AppPaths.userPaths.TryGetValue(kind, out path)) {
+        path = Path.Combine(AppPaths.UserDirectory, AppPaths.GetUserFileName(kind));
+        AppPaths.userPaths[kind] = path;
       }
-      return text;
+      return path;
     }
     /// <summary>
     /// 全ファイルタイプ
