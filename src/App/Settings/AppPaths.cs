@@ -164,8 +164,7 @@ namespace App.Settings {
     /// 取得するファイルごとのファイル名
     /// </summary>
     public static string GetMasterFileName(Attribute2 kind) {
-      Attribute2 c = kind;
-      switch (c) {
+      switch (kind) {
         case Attribute2.Variant0:
           return "cardlist.txt";
         case Attribute2.Variant1:
@@ -206,8 +205,7 @@ namespace App.Settings {
     /// ファイルごとのファイル名
     /// </summary>
     public static string GetTemplateFileName(OptionKind kind) {
-      OptionKind a2 = kind;
-      switch (a2) {
+      switch (kind) {
         case OptionKind.None:
           return "decktemplate.txt";
         case OptionKind.First:
@@ -221,8 +219,7 @@ namespace App.Settings {
     /// ファイルごとのファイル名
     /// </summary>
     private static string GetUserFileName(ToggleState kind) {
-      ToggleState b = kind;
-      switch (b) {
+      switch (kind) {
         case ToggleState.Off:
           return "reserve.txt";
         case ToggleState.On:
