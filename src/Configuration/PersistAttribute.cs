@@ -3,7 +3,7 @@ using System;
 namespace Configuration
 {
 	/// <summary>
-	/// Name is required; with only a name UsesDefault is true, which SettingsBinder reads as having
+	/// Name is required; with only a name NoDefault is true, which SettingsBinder reads as having
 	/// no default.
 	/// </summary>
 	[AttributeUsage (AttributeTargets.Property | AttributeTargets.Field)]
@@ -17,7 +17,7 @@ namespace Configuration
 		{
 			this.Name = name;
 			DefaultValue = null;
-			UsesDefault = true;
+			NoDefault = true;
 		}
 
 		/// <summary>インスタンスを初期化します。</summary>
@@ -25,20 +25,20 @@ namespace Configuration
 		{
 			this.Name = name;
 			DefaultValue = defaultValue;
-			// Giving a default sets UsesDefault to false, so the default is compared against on
+			// Giving a default sets NoDefault to false, so the default is compared against on
 			// save.
-			UsesDefault = false;
+			NoDefault = false;
 		}
 
 		/// <summary>インスタンスを初期化します。</summary>
-		public PersistAttribute (string name, object defaultValue, bool usesDefault)
+		public PersistAttribute (string name, object defaultValue, bool noDefault)
 		{
 			this.Name = name;
 			DefaultValue = defaultValue;
-			UsesDefault = usesDefault;
+			NoDefault = noDefault;
 		}
 
-		public readonly bool UsesDefault;
+		public readonly bool NoDefault;
 	}
 
 	[AttributeUsage (AttributeTargets.Property | AttributeTargets.Field)]

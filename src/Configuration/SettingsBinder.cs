@@ -301,7 +301,7 @@ namespace Configuration
 					Key += _Attribute.Name;
 
 					DefaultValue = _Attribute.DefaultValue;
-					NoDefault = _Attribute.UsesDefault;
+					NoDefault = _Attribute.NoDefault;
 				}
 
 				// Members without a key stop here with Persisted false.
