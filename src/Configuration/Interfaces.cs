@@ -9,11 +9,11 @@ namespace Configuration
 		string Parse( string value );
 	}
 
-	internal interface IEffectProvider
+	internal interface IEntryProvider
 	{
 		/// <summary>
 		/// Returns the binder entries this provider contributes to the given binder.
 		/// </summary>
-		SettingsBinder.BinderEntry[] GetEffects( SettingsBinder binder );
+		SettingsBinder.BinderEntry[] CreateEntries( SettingsBinder binder );
 	}
 }

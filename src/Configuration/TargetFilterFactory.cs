@@ -9,19 +9,19 @@ namespace Configuration
     /// Supplies binder entries for whole forms and ListView column header collections, both without
     /// defaults.
     /// </summary>
-    internal class TargetFilterFactory : IEffectProvider
+    internal class ControlEntryProvider : IEntryProvider
     {
-        public SettingsBinder.BinderEntry[] GetEffects(SettingsBinder a)
+        public SettingsBinder.BinderEntry[] CreateEntries(SettingsBinder a)
         {
             SettingsBinder.BinderEntry[] entries = new SettingsBinder.BinderEntry[2];
-            entries[0] = new FormFilter(a);
-            entries[1] = new ColumnHeaderFilter(a);
+            entries[0] = new FormEntry(a);
+            entries[1] = new ColumnHeadersEntry(a);
             return entries;
         }
 
-        private class FormFilter : SettingsBinder.BinderEntry
+        private class FormEntry : SettingsBinder.BinderEntry
         {
-            public FormFilter(SettingsBinder a) : base(a)
+            public FormEntry(SettingsBinder a) : base(a)
             {
             }
 
@@ -74,9 +74,9 @@ namespace Configuration
             }
         }
 
-        private class ColumnHeaderFilter : SettingsBinder.BinderEntry
+        private class ColumnHeadersEntry : SettingsBinder.BinderEntry
         {
-            public ColumnHeaderFilter(SettingsBinder a) : base(a)
+            public ColumnHeadersEntry(SettingsBinder a) : base(a)
             {
             }
 

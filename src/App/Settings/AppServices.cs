@@ -48,7 +48,7 @@ namespace App.Settings
         public static void Initialize()
         {
             StateStore = new XmlSettingsStore(Path.Combine(AppPaths.UserDirectory, "settings.xml"));
-            StateStore.AddEntryProvider<TargetFilterFactory>();
+            StateStore.AddEntryProvider<ControlEntryProvider>();
             WindowStateStore = StateStore;
             Settings = new UserSettings(StateStore);
             Cards = new ImageLoader();
