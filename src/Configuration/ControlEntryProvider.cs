@@ -11,58 +11,58 @@ namespace Configuration
     /// </summary>
     internal class ControlEntryProvider : IEntryProvider
     {
-        public SettingsBinder.BinderEntry[] CreateEntries(SettingsBinder a)
+        public SettingsBinder.BinderEntry[] CreateEntries(SettingsBinder binder)
         {
             SettingsBinder.BinderEntry[] entries = new SettingsBinder.BinderEntry[2];
-            entries[0] = new FormEntry(a);
-            entries[1] = new ColumnHeadersEntry(a);
+            entries[0] = new FormEntry(binder);
+            entries[1] = new ColumnHeadersEntry(binder);
             return entries;
         }
 
         private class FormEntry : SettingsBinder.BinderEntry
         {
-            public FormEntry(SettingsBinder a) : base(a)
+            public FormEntry(SettingsBinder owner) : base(owner)
             {
             }
 
             /// <summary>
             /// 位置・大きさ・最大化を "x,y,幅,高さ,最大化" の一行で保存します。
             /// </summary>
-            public override object ReadValue(string a, object b)
+            public override object ReadValue(string key, object value)
             {
-                string str = (string) this.owner.LoadMember(typeof(string), a, null);
-                if (str == null)
+                string text = (string) this.owner.LoadMember(typeof(string), key, null);
+                if (text == null)
                 {
-                    return b;
+                    return value;
                 }
-                string[] strArray = str.Split(',');
-                Form form = (Form) b;
+                string[] fields = text.Split(',');
+                Form form = (Form) value;
                 form.StartPosition = FormStartPosition.Manual;
-                form.Bounds = new Rectangle(int.Parse(strArray[0]), int.Parse(strArray[1]), int.Parse(strArray[2]), int.Parse(strArray[3]));
-                if (bool.Parse(strArray[4]))
+                form.Bounds = new Rectangle(int.Parse(fields[0]), int.Parse(fields[1]), int.Parse(fields[2]), int.Parse(fields[3]));
+                if (bool.Parse(fields[4]))
                 {
                     form.WindowState = FormWindowState.Maximized;
                 }
                 return form;
             }
 
-            public override void WriteValue(string a, object b, object c)
+            public override void WriteValue(string key, object value, object defaultValue)
             {
-                Form form = (Form) b;
+                Form form = (Form) value;
                 Rectangle bounds = (form.WindowState == FormWindowState.Normal) ? form.Bounds : form.RestoreBounds;
-                this.owner.SaveMember<object>(a, string.Format("{0},{1},{2},{3},{4}", bounds.X, bounds.Y, bounds.Width, bounds.Height, form.WindowState == FormWindowState.Maximized), null);
+                this.owner.SaveMember<object>(key, string.Format("{0},{1},{2},{3},{4}", bounds.X, bounds.Y, bounds.Width, bounds.Height, form.WindowState == FormWindowState.Maximized), null);
             }
 
-            public override bool Accepts(object a)
+            public override bool Accepts(object value)
             {
-                return (a is Form);
+                return (value is Form);
             }
 
-            public override bool AcceptsType(Type a)
+            public override bool AcceptsType(Type type)
             {
                 // Exact type match only, so Form subclasses fail here even though Accepts
                 // accepts instances of them.
-                return (a == typeof(Form));
+                return (type == typeof(Form));
             }
 
             protected override object DefaultValue
@@ -76,47 +76,47 @@ namespace Configuration
 
         private class ColumnHeadersEntry : SettingsBinder.BinderEntry
         {
-            public ColumnHeadersEntry(SettingsBinder a) : base(a)
+            public ColumnHeadersEntry(SettingsBinder owner) : base(owner)
             {
             }
 
             /// <summary>
             /// 列の幅をカンマ区切りの一行で保存します。
             /// </summary>
-            public override object ReadValue(string a, object b)
+            public override object ReadValue(string key, object value)
             {
-                string str = (string) this.owner.LoadMember(typeof(string), a, null);
-                if (str == null)
+                string text = (string) this.owner.LoadMember(typeof(string), key, null);
+                if (text == null)
                 {
-                    return b;
+                    return value;
                 }
-                string[] strArray = str.Split(',');
-                ListView.ColumnHeaderCollection headers = (ListView.ColumnHeaderCollection) b;
-                for (int i = 0; (i < strArray.Length) && (i < headers.Count); i++)
+                string[] fields = text.Split(',');
+                ListView.ColumnHeaderCollection headers = (ListView.ColumnHeaderCollection) value;
+                for (int i = 0; (i < fields.Length) && (i < headers.Count); i++)
                 {
-                    headers[i].Width = int.Parse(strArray[i]);
+                    headers[i].Width = int.Parse(fields[i]);
                 }
                 return headers;
             }
 
-            public override void WriteValue(string a, object b, object c)
+            public override void WriteValue(string key, object value, object defaultValue)
             {
                 List<string> list = new List<string>();
-                foreach (ColumnHeader header in (ListView.ColumnHeaderCollection) b)
+                foreach (ColumnHeader header in (ListView.ColumnHeaderCollection) value)
                 {
                     list.Add(header.Width.ToString());
                 }
-                this.owner.SaveMember<object>(a, string.Join(",", list.ToArray()), null);
+                this.owner.SaveMember<object>(key, string.Join(",", list.ToArray()), null);
             }
 
-            public override bool Accepts(object a)
+            public override bool Accepts(object value)
             {
-                return (a is ListView.ColumnHeaderCollection);
+                return (value is ListView.ColumnHeaderCollection);
             }
 
-            public override bool AcceptsType(Type a)
+            public override bool AcceptsType(Type type)
             {
-                return (a == typeof(ListView.ColumnHeaderCollection));
+                return (type == typeof(ListView.ColumnHeaderCollection));
             }
 
             protected override object DefaultValue

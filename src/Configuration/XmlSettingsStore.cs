@@ -16,9 +16,9 @@ namespace Configuration
         private string path;
         private Hashtable sections;
 
-        public XmlSettingsStore(string a)
+        public XmlSettingsStore(string path)
         {
-            this.path = a;
+            this.path = path;
             this.sections = new Hashtable();
             this.Load();
         }
@@ -39,7 +39,7 @@ namespace Configuration
                 reader.XmlResolver = null;
                 SettingsSection section = null;
                 string name = null;
-                string str2 = "";
+                string text = "";
                 try
                 {
                     while (!reader.EOF)
@@ -48,24 +48,24 @@ namespace Configuration
                         {
                             case XmlNodeType.Element:
                             {
-                                string str3 = reader.GetAttribute("Name");
-                                if (str3 != null)
+                                string nameAttribute = reader.GetAttribute("Name");
+                                if (nameAttribute != null)
                                 {
-                                    string key = reader.Name;
-                                    if (key == "Section")
+                                    string element = reader.Name;
+                                    if (element == "Section")
                                     {
-                                        section = new SettingsSection(str3);
-                                        this.sections[str3] = section;
+                                        section = new SettingsSection(nameAttribute);
+                                        this.sections[nameAttribute] = section;
                                     }
-                                    else if (key == "Key")
+                                    else if (element == "Key")
                                     {
-                                        name = str3;
+                                        name = nameAttribute;
                                     }
                                 }
                                 break;
                             }
                             case XmlNodeType.Text:
-                                str2 = reader.Value;
+                                text = reader.Value;
                                 break;
 
                             case XmlNodeType.EndElement:
@@ -73,21 +73,21 @@ namespace Configuration
                                 // normally passes here without clearing the current section.
                                 if (name != null)
                                 {
-                                    string str4 = reader.Name;
-                                    if (str4 == "Section")
+                                    string endElement = reader.Name;
+                                    if (endElement == "Section")
                                     {
                                         section = null;
                                     }
-                                    else if (str4 == "Key")
+                                    else if (endElement == "Key")
                                     {
                                         // A Key outside any Section leaves section null and this
                                         // throws NullReferenceException, which the XmlException
                                         // handler does not catch.
-                                        section[name] = str2;
+                                        section[name] = text;
                                         name = null;
                                         // The text resets per key so a key with no text stores ""
                                         // instead of the previous value.
-                                        str2 = "";
+                                        text = "";
                                     }
                                 }
                                 break;
@@ -111,8 +111,8 @@ namespace Configuration
         /// </summary>
         private void Save()
         {
-            FileStream w = new FileStream(this.path, FileMode.Create);
-            XmlTextWriter writer = new XmlTextWriter(w, Encoding.UTF8) {
+            FileStream output = new FileStream(this.path, FileMode.Create);
+            XmlTextWriter writer = new XmlTextWriter(output, Encoding.UTF8) {
                 Formatting = Formatting.Indented
             };
             writer.WriteStartDocument();
@@ -123,11 +123,11 @@ namespace Configuration
                 {
                     writer.WriteStartElement("Section");
                     writer.WriteAttributeString("Name", section.sectionName);
-                    foreach (SettingRecord b2 in section.GetEntries())
+                    foreach (SettingRecord record in section.GetEntries())
                     {
                         writer.WriteStartElement("Key");
-                        writer.WriteAttributeString("Name", b2.Key);
-                        writer.WriteString(b2.Value);
+                        writer.WriteAttributeString("Name", record.Key);
+                        writer.WriteString(record.Value);
                         writer.WriteEndElement();
                     }
                     writer.WriteEndElement();
@@ -141,52 +141,52 @@ namespace Configuration
         /// Creates and registers an empty section when none exists, so reads never return null
         /// sections.
         /// </summary>
-        private SettingsSection GetSection(string a)
+        private SettingsSection GetSection(string name)
         {
-            object obj2 = this.sections[a];
-            if (obj2 == null)
+            object found = this.sections[name];
+            if (found == null)
             {
-                SettingsSection section = new SettingsSection(a);
-                this.sections[a] = section;
+                SettingsSection section = new SettingsSection(name);
+                this.sections[name] = section;
                 return section;
             }
-            return (SettingsSection) obj2;
+            return (SettingsSection) found;
         }
 
-        protected override List<SettingRecord> GetEntries(string a)
+        protected override List<SettingRecord> GetEntries(string section)
         {
-            return this.GetSection(a).GetEntries();
+            return this.GetSection(section).GetEntries();
         }
 
-        protected override string GetValue(string a, string b, string c)
+        protected override string GetValue(string key, string defaultValue, string section)
         {
-            string str = this.GetSection(c)[a];
-            if (str == null)
+            string value = this.GetSection(section)[key];
+            if (value == null)
             {
-                return b;
+                return defaultValue;
             }
-            return str;
+            return value;
         }
 
         /// <summary>
         /// A null key removes the whole section; either form rewrites the file, as a store does.
         /// </summary>
-        protected override void RemoveValue(string a, string b)
+        protected override void RemoveValue(string key, string section)
         {
-            if (a == null)
+            if (key == null)
             {
-                this.sections.Remove(b);
+                this.sections.Remove(section);
             }
             else
             {
-                this.GetSection(b).RemoveKey(a);
+                this.GetSection(section).RemoveKey(key);
             }
             this.Save();
         }
 
-        protected override void StoreValue(string a, string b, string c)
+        protected override void StoreValue(string key, string value, string section)
         {
-            this.GetSection(c)[a] = b;
+            this.GetSection(section)[key] = value;
             this.Save();
         }
 
@@ -194,14 +194,14 @@ namespace Configuration
         {
             public readonly string sectionName;
 
-            public SettingsSection(string a)
+            public SettingsSection(string name)
             {
-                this.sectionName = a;
+                this.sectionName = name;
             }
 
-            public void RemoveKey(string a)
+            public void RemoveKey(string key)
             {
-                base.Dictionary.Remove(a);
+                base.Dictionary.Remove(key);
             }
 
             /// <summary>
@@ -210,9 +210,9 @@ namespace Configuration
             public List<SettingRecord> GetEntries()
             {
                 List<SettingRecord> list = new List<SettingRecord>();
-                foreach (string str in base.Dictionary.Keys)
+                foreach (string key in base.Dictionary.Keys)
                 {
-                    list.Add(new SettingRecord(this.sectionName, str, (string) base.Dictionary[str]));
+                    list.Add(new SettingRecord(this.sectionName, key, (string) base.Dictionary[key]));
                 }
                 list.Sort(delegate (SettingRecord x, SettingRecord y) {
                     return x.Key.CompareTo(y.Key);
@@ -220,21 +220,21 @@ namespace Configuration
                 return list;
             }
 
-            public string this[string a]
+            public string this[string key]
             {
                 get
                 {
                     // A missing key gives null, which GetValue turns into the caller's default.
-                    object obj2 = base.Dictionary[a];
-                    if (obj2 == null)
+                    object value = base.Dictionary[key];
+                    if (value == null)
                     {
                         return null;
                     }
-                    return (string) obj2;
+                    return (string) value;
                 }
                 set
                 {
-                    base.Dictionary[a] = value;
+                    base.Dictionary[key] = value;
                 }
             }
         }
