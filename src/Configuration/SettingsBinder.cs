@@ -12,7 +12,7 @@ namespace Configuration
 
 		private List <BinderEntry> entries;
 		private IStringFormatter transformer;
-		private bool loading;
+		private bool forceTransform;
 		private bool encrypted;
 
 		public string CurrentSection
@@ -72,7 +72,7 @@ namespace Configuration
 					// For deferred members the transformer is applied to stored values even when
 					// Encrypted is off.
 					if (_Member.Deferred)
-						loading = true;
+						forceTransform = true;
 
 					// With NoDefault the default is ignored, so the value is always written rather
 					// than removed when equal to the default.
@@ -94,7 +94,7 @@ namespace Configuration
 
 					// Cleared after each member so the deferred mode never carries over to the
 					// next one.
-					loading = false;
+					forceTransform = false;
 				}
 			}
 
@@ -115,7 +115,7 @@ namespace Configuration
 				if (_Member.Persisted)
 				{
 					if (_Member.Deferred)
-						loading = true;
+						forceTransform = true;
 
 					// セーブ時に既定値と同じ値はキーごと削除されるため、キーが無ければ既定値を読む。
 					object _MemberData = _Member.NoDefault ? null : _Member.DefaultValue;
@@ -130,7 +130,7 @@ namespace Configuration
 					else
 						_Member.Write (LoadMember (_Member.ValueType, _Member.Key, _MemberData ?? _Member.Value));
 
-					loading = false;
+					forceTransform = false;
 				}
 			}
 
@@ -191,13 +191,13 @@ namespace Configuration
 
 			// The default is formatted the same way as stored values, so a missing key returns
 			// something that parses back to the default.
-			if (loading || this.Encrypted)
+			if (forceTransform || this.Encrypted)
 				if (transformer != null)
 					value = transformer.Format (defaultValue);
 
 			string _Result = this.GetValue (key, value, currentSection);
 
-			if (loading || this.Encrypted)
+			if (forceTransform || this.Encrypted)
 				if (transformer != null)
 				{
 					string _Decryption = transformer.Parse (_Result);
@@ -216,7 +216,7 @@ namespace Configuration
 		private void WriteSetting (string key, string value)
 		{
 			// Written values get the same transform that ReadSetting reverses.
-			this.StoreValue (key, (loading || this.Encrypted) && transformer != null ? transformer.Format (value) : value, currentSection);
+			this.StoreValue (key, (forceTransform || this.Encrypted) && transformer != null ? transformer.Format (value) : value, currentSection);
 		}
 
 		// パラメーターの情報を削除します。
