@@ -8,7 +8,7 @@ using App.Settings;
 namespace Net {
   partial class AppUpdater {
     private bool needsRetry;
-    private int itemCount;
+    private int updatedCount;
     private bool isRunning;
     private bool hasNewVersion;
     private string newVersion;
@@ -19,8 +19,8 @@ namespace Net {
       private set { this.needsRetry = value; }
     }
     public int UpdatedCount {
-      get { return this.itemCount; }
-      private set { this.itemCount = value; }
+      get { return this.updatedCount; }
+      private set { this.updatedCount = value; }
     }
     public bool IsRunning {
       get { return this.isRunning; }
@@ -138,10 +138,10 @@ namespace Net {
         }
         string dataFiles = CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
         List<HttpDownloader> downloads = new List<HttpDownloader>();
-        if (entry.MinValue.HasValue && entry.MaxValue.HasValue) {
+        if (entry.FirstPart.HasValue && entry.LastPart.HasValue) {
           // Split files are fetched as numbered parts and joined. For "cards.txt" with parts 1
           // to 3 that is cards1.txt, cards2.txt and cards3.txt, bounds included.
-          for (int part = entry.MinValue.Value; part <= entry.MaxValue.Value; ++part) {
+          for (int part = entry.FirstPart.Value; part <= entry.LastPart.Value; ++part) {
             string partName = string.Format("{0}{1}{2}", Path.GetFileNameWithoutExtension(entry.Name), part.ToString(), Path.GetExtension(entry.Name));
             downloads.Add(new HttpDownloader(dataFiles + partName) { Progress = this.Progress });
           }
@@ -183,8 +183,8 @@ namespace Net {
     private class FileEntry {
       private string name;
       private string version;
-      private int? minValue;
-      private int? maxValue;
+      private int? firstPart;
+      private int? lastPart;
       public string Name {
         get { return name; }
         private set { name = value; }
@@ -193,35 +193,35 @@ namespace Net {
         get { return version; }
         private set { version = value; }
       }
-      public int? MinValue {
-        get { return minValue; }
-        private set { minValue = value; }
+      public int? FirstPart {
+        get { return firstPart; }
+        private set { firstPart = value; }
       }
-      public int? MaxValue {
-        get { return maxValue; }
-        private set { maxValue = value; }
+      public int? LastPart {
+        get { return lastPart; }
+        private set { lastPart = value; }
       }
       /// <summary>
-      /// Each line is "name,version[,min,max]". Lines with fewer than 2 fields are skipped, and
-      /// min/max are set only when 4 or more fields exist. Non-numeric min/max throw.
+      /// Each line is "name,version[,first,last]". Lines with fewer than 2 fields are skipped, and
+      /// first/last are set only when 4 or more fields exist. Non-numeric first/last throw.
       /// </summary>
       public static FileEntry[] ParseEntries(string text) {
-        string[] strArray = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         List<FileEntry> list = new List<FileEntry>();
-        foreach (string line in strArray) {
-          string[] strArray2 = line.Split(new char[] { ',' });
-          if (2 <= strArray2.Length) {
-            int? nullable = null;
-            int? nullable2 = null;
-            if (4 <= strArray2.Length) {
-              nullable = new int?(int.Parse(strArray2[2]));
-              nullable2 = new int?(int.Parse(strArray2[3]));
+        foreach (string line in lines) {
+          string[] fields = line.Split(new char[] { ',' });
+          if (2 <= fields.Length) {
+            int? firstPart = null;
+            int? lastPart = null;
+            if (4 <= fields.Length) {
+              firstPart = new int?(int.Parse(fields[2]));
+              lastPart = new int?(int.Parse(fields[3]));
             }
             list.Add(new FileEntry {
-              Name = strArray2[0],
-              Version = strArray2[1],
-              MinValue = nullable,
-              MaxValue = nullable2
+              Name = fields[0],
+              Version = fields[1],
+              FirstPart = firstPart,
+              LastPart = lastPart
             });
           }
         }
