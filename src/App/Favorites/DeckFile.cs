@@ -38,43 +38,43 @@ namespace App.Favorites
     /// <returns>ヘッダのキーと値。</returns>
     private Dictionary<string, string> ParseHeader(ref string[] lines)
     {
-      List<string> list = new List<string>();
-      Dictionary<string, string> dictionary = new Dictionary<string, string>();
-      bool flag = false;
+      List<string> bodyLines = new List<string>();
+      Dictionary<string, string> header = new Dictionary<string, string>();
+      bool inBody = false;
 
-      foreach (string text in lines)
+      foreach (string line in lines)
       {
-        if (!flag)
+        if (!inBody)
         {
-          if (text.Length != 0)
+          if (line.Length != 0)
           {
             // Only the first tab separates key from value, so values may hold tabs; lines without
             // a tab are ignored.
-            Int32 num = text.IndexOf('\t');
-            if (num != -1)
+            Int32 tab = line.IndexOf('\t');
+            if (tab != -1)
             {
-              string text2 = text.Substring(0, num);
-              string text3 = text.Substring(num + 1);
+              string key = line.Substring(0, tab);
+              string value = line.Substring(tab + 1);
 
               // Keys are lower-cased and a repeated key overwrites the earlier one.
-              dictionary[text2.ToLower()] = text3;
+              header[key.ToLower()] = value;
             }
           }
           else
           {
-            flag = true;
+            inBody = true;
           }
         }
         else
         {
-          list.Add(text);
+          bodyLines.Add(line);
         }
       }
       // The caller's array is replaced with the body lines only; if there is no empty line the
       // body is empty.
-      lines = list.ToArray();
+      lines = bodyLines.ToArray();
 
-      return dictionary;
+      return header;
     }
 
     /// <summary>
@@ -199,26 +199,26 @@ namespace App.Favorites
         return string.Empty;
       }
       string text = string.Empty;
-      Int32 num = 0;
+      Int32 index = 0;
 
-      while (num < value.Length)
+      while (index < value.Length)
       {
-        if (value[num] != '\\') 
+        if (value[index] != '\\') 
         {
-          text += value[num];
+          text += value[index];
         }
         else
         {
           // A lone trailing backslash is dropped.
-          if (num + 1 < value.Length)
+          if (index + 1 < value.Length)
           {
-            char c = value[num + 1];
+            char c = value[index + 1];
             switch (c)
             {
               // Any other escaped character is kept literally, so "\\\\" turns back into one
               // backslash.
               default:
-                text += value[num + 1];
+                text += value[index + 1];
                 break;
               case 'n':
                 text += "\n";
@@ -228,10 +228,10 @@ namespace App.Favorites
                 break;
             }
             // Skips the escaped character, so the loop's own increment moves past both characters.
-            num++;
+            index++;
           }
         }
-        num++;
+        index++;
       }
       return text;
     }
