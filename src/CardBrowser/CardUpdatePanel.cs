@@ -53,7 +53,7 @@ namespace CardBrowser
     /// <summary>進捗バー。</summary>
     private System.Windows.Forms.ProgressBar progressBar;
 
-    public static Image LastCardImage;
+    public static Image DefaultCardImage;
 
     protected override void Dispose(bool disposing)
     {
@@ -230,7 +230,7 @@ namespace CardBrowser
       this.versionLabel.Text = string.Format("Version {0}.{1}.{2}", version.Major, version.Minor, version.Build);
       // Publishes the designer image through a static field so other code can reach the card
       // picture after this panel is built.
-      CardUpdatePanel.LastCardImage = this.cardImage.Image;
+      CardUpdatePanel.DefaultCardImage = this.cardImage.Image;
       this.updateMessageLabel.Text = string.Empty;
       // The link text doubles as the target that OnClickWebLink opens, so it must hold a full page
       // address.

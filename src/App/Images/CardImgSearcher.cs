@@ -105,9 +105,9 @@ namespace App.Images
 
                 if (queue.IsExhausted)  //格納取得した画像の数が０枚のとき
                 {
-                    // When no usable rule exists, only the first image slot falls back to the last
-                    // shown card image; other slots get null.
-                    return (index == 0) ? CardBrowser.CardUpdatePanel.LastCardImage : null;
+                    // When no usable rule exists, only the first image slot falls back to the default
+                    // card image; other slots get null.
+                    return (index == 0) ? CardBrowser.CardUpdatePanel.DefaultCardImage : null;
                 }
 
                 // Resolving the path also moves or removes a copy stored directly in the image
@@ -129,7 +129,7 @@ namespace App.Images
                     {
                         if (!queue.HasRules)
                         {
-                            return index == 0 ? CardBrowser.CardUpdatePanel.LastCardImage : null;
+                            return index == 0 ? CardBrowser.CardUpdatePanel.DefaultCardImage : null;
                         }
                         queue.Advance();
                         continue;
@@ -137,7 +137,7 @@ namespace App.Images
                 }
                 catch
                 {
-                    return index == 0 ? CardBrowser.CardUpdatePanel.LastCardImage : null;
+                    return index == 0 ? CardBrowser.CardUpdatePanel.DefaultCardImage : null;
                 }
                 break;
             }
