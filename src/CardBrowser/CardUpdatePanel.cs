@@ -258,8 +258,7 @@ namespace CardBrowser
     {
       // Pads the name with full-width spaces (U+3000) to ten characters so Japanese names line up;
       // names longer than ten are left as they are.
-      string s = string.Format("{0}\tversion {1}\t[{2}]", name.PadRight(10, '\u3000'), version, path);
-      this.fileVersionList.Items.Add(s);
+      this.fileVersionList.Items.Add(string.Format("{0}\tversion {1}\t[{2}]", name.PadRight(10, '\u3000'), version, path));
     }
 
     /// <summary>
