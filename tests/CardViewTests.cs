@@ -87,7 +87,7 @@ namespace DeckBuilder.Tests
         public void ReadingEqualToItsSurfaceLoadsWithTheOtherReadings()
         {
             Workspace.Card("BS01-001");
-            string yomi = AppPaths.GetMasterFilePath(Attribute2.Variant6);
+            string yomi = AppPaths.GetMasterFilePath(MasterFileKind.Variant6);
             byte[] shipped = File.ReadAllBytes(yomi);
             File.AppendAllText(yomi, "ソウルコア\tソウルコア\t3\r\n", AppResources.ShiftJis);
             try

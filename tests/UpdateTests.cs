@@ -88,7 +88,7 @@ namespace DeckBuilder.Tests
                 File.Delete(Path.Combine(master, "kouka.txt"));
                 Assert.True(CardRepository.Names.Load());
 
-                Assert.True(CardRepository.UpdateCardData(AppPaths.GetMasterFilePath(Attribute2.Variant1), false));
+                Assert.True(CardRepository.UpdateCardData(AppPaths.GetMasterFilePath(MasterFileKind.Variant1), false));
                 Assert.Equal(12, CardRepository.Cards.Items.Count);
                 Cards.Card card = CardRepository.Cards.Items.Find(item => item.FullName == "BS01-001");
                 Assert.Contains("強襲", card.ComponentCards.Select(skill => skill.Base.Entry.Query));

@@ -1075,7 +1075,7 @@ namespace App.Furigana
         #region コンストラクタ //
 
         public FuriganaAnnotator()
-            : base(global::App.Settings.Attribute2.Variant6)
+            : base(global::App.Settings.MasterFileKind.Variant6)
         {
             this.Title = "読み仮名";
         }
@@ -1395,10 +1395,10 @@ namespace App.Favorites
             DeckFile file;
 
             {
-                // Always writes to the path for ToggleState.On, as a single-deck file with no
+                // Always writes to the path for UserFileKind.On, as a single-deck file with no
                 // indexes.
                 var created = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(
-                    global::App.Settings.ToggleState.On));
+                    global::App.Settings.UserFileKind.On));
 
                 file = created;
             }
@@ -1440,7 +1440,7 @@ namespace App.Favorites
         /// </summary>
         private FavoritesSaver()
         {
-            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.On);
+            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.UserFileKind.On);
             var file = new DeckFile(path);
             file.LoadIfExists();
             this.Store = file.Decks.Length != 0 ? file.Decks[0] : new Deck();

@@ -15,7 +15,7 @@ namespace CardCatalog
 		/// </summary>
 		public string ToHtml(App.Favorites.Deck deck)
 		{
-			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.None);
+			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.TemplateKind.None);
 			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
 			this.colorMap = new CountingContext { printer = deck };
 			this.children.Clear();

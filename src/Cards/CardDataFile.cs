@@ -7,7 +7,7 @@ namespace Cards {
   /// マスターデータを利用
   /// </summary>
   abstract internal class CardDataFile {
-    public readonly x.Attribute2 Kind;
+    public readonly x.MasterFileKind Kind;
     private string version;
     private string title;
     private string filePath;
@@ -32,7 +32,7 @@ namespace Cards {
     /// マスターデータを使用。バージョンが足りない場合は更新して再度読み込む
     /// </summary>
     /// <param name="kind">マスターファイルの種類</param>
-    public CardDataFile(x.Attribute2 kind) {
+    public CardDataFile(x.MasterFileKind kind) {
       Kind = kind;
     }
     /// <summary>

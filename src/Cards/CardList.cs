@@ -52,7 +52,7 @@ namespace Cards
 		/// <summary>
 		/// コンストラクタ
 		/// </summary>
-		public CardList() : base(Attribute2.Variant0)
+		public CardList() : base(MasterFileKind.Variant0)
 		{
 			this.Title = "カード一覧";
 		}

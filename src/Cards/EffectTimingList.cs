@@ -19,7 +19,7 @@ namespace Cards {
 		}
 
 		public EffectTimingList()
-			: base(global::App.Settings.Attribute2.Variant4) {
+			: base(global::App.Settings.MasterFileKind.Variant4) {
 			base.Title = "効果発動タイミング";
 		}
 

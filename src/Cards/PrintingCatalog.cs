@@ -27,7 +27,7 @@ namespace Cards
         /// <summary>
         /// Title is the display name of this master file.
         /// </summary>
-        public PrintingCatalog() : base(Attribute2.Variant10)
+        public PrintingCatalog() : base(MasterFileKind.Variant10)
         {
             base.Title = "収録情報";
         }

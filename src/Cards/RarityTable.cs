@@ -21,7 +21,7 @@ namespace Cards
             }
         }
 
-        public RarityTable() : base(global::App.Settings.Attribute2.Variant5)
+        public RarityTable() : base(global::App.Settings.MasterFileKind.Variant5)
         {
             this.Title = "レアリティ";
         }

@@ -32,7 +32,7 @@ namespace Cards
 		/// <summary>
 		/// コンストラクタ
 		/// </summary>
-		public SpecialCardList() : base(Attribute2.Variant3)
+		public SpecialCardList() : base(MasterFileKind.Variant3)
 		{
 			this.Title = "特種カード名";
 		}

@@ -763,7 +763,7 @@ namespace Cards
             }
         }
         public CardEffectTable()
-            : base(global::App.Settings.Attribute2.Variant1)
+            : base(global::App.Settings.MasterFileKind.Variant1)
         {
             base.Title = "カード効果";
         }
@@ -797,7 +797,7 @@ namespace Cards
             }
         }
         public TribeTable()
-            : base(global::App.Settings.Attribute2.Variant2)
+            : base(global::App.Settings.MasterFileKind.Variant2)
         {
             base.Title = "系統一覧";
         }
@@ -845,7 +845,7 @@ namespace Cards
             }
         }
         public BraveTable()
-            : base(global::App.Settings.Attribute2.Variant8)
+            : base(global::App.Settings.MasterFileKind.Variant8)
         {
             base.Title = "ブレイヴ情報";
             base.ExpectedVersion = 2011042001;
@@ -899,7 +899,7 @@ namespace Cards
             }
         }
         public SummonConditionTable()
-            : base(global::App.Settings.Attribute2.Variant9)
+            : base(global::App.Settings.MasterFileKind.Variant9)
         {
             base.Title = "召喚条件情報";
             base.ExpectedVersion = 2013110102;
@@ -939,7 +939,7 @@ namespace Cards
             }
         }
         public RestrictionTable()
-            : base(global::App.Settings.Attribute2.Variant14)
+            : base(global::App.Settings.MasterFileKind.Variant14)
         {
             base.Title = "制限カード情報";
         }

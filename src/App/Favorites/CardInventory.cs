@@ -33,7 +33,7 @@ namespace App.Favorites
         /// </summary>
         private CardInventory()
         {
-            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off);
+            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.UserFileKind.Off);
             DeckFile file = new DeckFile(path);
             file.LoadIfExists();
             this.CardSets = new Deck[global::App.Settings.CardRepository.BlockIconInfos.Entries.Count];
@@ -161,7 +161,7 @@ namespace App.Favorites
             {
                 return;
             }
-            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off));
+            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.UserFileKind.Off));
             file.Decks = this.CardSets;
             // An empty counts array is written, so only the per-set decks carry owned counts.
             file.Counts = new int[0];

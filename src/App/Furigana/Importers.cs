@@ -9,7 +9,7 @@ namespace App.Furigana
 	/// </summary>
 	internal class FlavorTextImporter : CardDataFile, ICatalog
 	{
-		public FlavorTextImporter() : base( Attribute2.Variant11 )
+		public FlavorTextImporter() : base( MasterFileKind.Variant11 )
 		{
 			Title = "フレーバーテキスト";
 		}
@@ -50,7 +50,7 @@ namespace App.Furigana
 	/// </summary>
 	internal class EnglishNameImporter : CardDataFile, ICatalog
 	{
-		public EnglishNameImporter() : base( Attribute2.Variant12 )
+		public EnglishNameImporter() : base( MasterFileKind.Variant12 )
 		{
 			Title = "英語表記";
 		}
@@ -81,7 +81,7 @@ namespace App.Furigana
 	/// </summary>
 	internal class KanaImporter : CardDataFile, ICatalog
 	{
-		public KanaImporter() : base( Attribute2.Variant13 )
+		public KanaImporter() : base( MasterFileKind.Variant13 )
 		{
 			Title = "カード読み仮名";
 		}

@@ -37,7 +37,7 @@ namespace App.Furigana
 		/// </summary>
 		public static string BaseUrl { get; private set; }
 
-		public UrlCatalog() : base( Attribute2.Variant15 )
+		public UrlCatalog() : base( MasterFileKind.Variant15 )
 		{
 			Title = "サイトURL";
 		}

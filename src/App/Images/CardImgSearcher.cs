@@ -383,7 +383,7 @@ namespace App.Images
         private System.Collections.Generic.List<ImageRule> m_rules;
         private static System.Comparison<ImageRule> s_compareRules;
 
-        public ImageSource() : base(global::App.Settings.Attribute2.Variant7) { base.Title = "画像URL"; }
+        public ImageSource() : base(global::App.Settings.MasterFileKind.Variant7) { base.Title = "画像URL"; }
 
 
         /// <summary>

@@ -15,7 +15,7 @@ namespace App.Lookup
 		/// </summary>
 		public string ToHtml(Cards.Card card)
 		{
-			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.First);
+			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.TemplateKind.First);
 			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
 			this.colorMap = new CardFieldContext { Card = card };
 			this.children.Clear();

@@ -30,9 +30,9 @@ namespace App.Settings {
     private static string userFolderName;
     private static string imageCacheFolderName;
     private static string textCacheFolderName;
-    private static Dictionary<Attribute2, string> masterPaths;
-    private static Dictionary<OptionKind, string> templatePaths;
-    private static Dictionary<ToggleState, string> userPaths;
+    private static Dictionary<MasterFileKind, string> masterPaths;
+    private static Dictionary<TemplateKind, string> templatePaths;
+    private static Dictionary<UserFileKind, string> userPaths;
     /// <summary>
     /// 本体があるフォルダのパス
     /// </summary>
@@ -50,9 +50,9 @@ namespace App.Settings {
       // relative to where the process was started.
       StartupDirectory = System.IO.Directory.GetCurrentDirectory();
 
-      AppPaths.masterPaths = new Dictionary<Attribute2, string>();
-      AppPaths.templatePaths = new Dictionary<OptionKind, string>();
-      AppPaths.userPaths = new Dictionary<ToggleState, string>();
+      AppPaths.masterPaths = new Dictionary<MasterFileKind, string>();
+      AppPaths.templatePaths = new Dictionary<TemplateKind, string>();
+      AppPaths.userPaths = new Dictionary<UserFileKind, string>();
       AppPaths.MasterDirectory = System.IO.Path.Combine(StartupDirectory, masterFolderName);
       AppPaths.TemplateDirectory = System.IO.Path.Combine(StartupDirectory, templateFolderName);
       AppPaths.UserDirectory = System.IO.Path.Combine(StartupDirectory, userFolderName);
@@ -90,11 +90,11 @@ namespace App.Settings {
       // Template and user files are moved out of the master folder only when their folder was
       // newly created. A later run never moves them again.
       if (templateFolderIsNew) {
-        AppPaths.MoveFiles<OptionKind>(AppPaths.TemplateDirectory, (OptionKind kind) => AppPaths.GetTemplateFileName(kind), AppPaths.AllTemplateKinds());
+        AppPaths.MoveFiles<TemplateKind>(AppPaths.TemplateDirectory, (TemplateKind kind) => AppPaths.GetTemplateFileName(kind), AppPaths.AllTemplateKinds());
       }
       if (userFolderIsNew) {
         // The image and text cache folders are not created here.
-        AppPaths.MoveFiles<ToggleState>(AppPaths.UserDirectory, (ToggleState kind) => AppPaths.GetUserFileName(kind), ToggleState.Off, ToggleState.On);
+        AppPaths.MoveFiles<UserFileKind>(AppPaths.UserDirectory, (UserFileKind kind) => AppPaths.GetUserFileName(kind), UserFileKind.Off, UserFileKind.On);
       }
       return true;
     }
@@ -113,7 +113,7 @@ namespace App.Settings {
     /// <summary>
     /// 取得するファイルごとのパス
     /// </summary>
-    public static string GetMasterFilePath(Attribute2 kind) {
+    public static string GetMasterFilePath(MasterFileKind kind) {
       string path;
       // Paths are cached on first use, so folder changes made after that are not reflected. The
       // cache is a plain Dictionary with no locking.
@@ -126,7 +126,7 @@ namespace App.Settings {
     /// <summary>
     /// ファイルごとのパス
     /// </summary>
-    public static string GetTemplateFilePath(OptionKind kind) {
+    public static string GetTemplateFilePath(TemplateKind kind) {
       string path;
       if (!AppPaths.templatePaths.TryGetValue(kind, out path)) {
         path = Path.Combine(AppPaths.TemplateDirectory, AppPaths.GetTemplateFileName(kind));
@@ -137,7 +137,7 @@ namespace App.Settings {
     /// <summary>
     /// ファイルごとのパス
     /// </summary>
-    public static string GetUserFilePath(ToggleState kind) {
+    public static string GetUserFilePath(UserFileKind kind) {
       string path;
       if (!AppPaths.userPaths.TryGetValue(kind, out path)) {
         path = Path.Combine(AppPaths.UserDirectory, AppPaths.GetUserFileName(kind));
@@ -148,54 +148,54 @@ namespace App.Settings {
     /// <summary>
     /// 全ファイルタイプ
     /// </summary>
-    public static Attribute2[] AllMasterFileKinds() {
-      Array values = Enum.GetValues(typeof(Attribute2));
+    public static MasterFileKind[] AllMasterFileKinds() {
+      Array values = Enum.GetValues(typeof(MasterFileKind));
       // The cast works because Enum.GetValues returns an array of the enum's own type.
-      return (Attribute2[])values;
+      return (MasterFileKind[])values;
     }
     /// <summary>
     /// 全ファイルタイプ
     /// </summary>
-    public static OptionKind[] AllTemplateKinds() {
-      Array values = Enum.GetValues(typeof(OptionKind));
-      return (OptionKind[])values;
+    public static TemplateKind[] AllTemplateKinds() {
+      Array values = Enum.GetValues(typeof(TemplateKind));
+      return (TemplateKind[])values;
     }
     /// <summary>
     /// 取得するファイルごとのファイル名
     /// </summary>
-    public static string GetMasterFileName(Attribute2 kind) {
+    public static string GetMasterFileName(MasterFileKind kind) {
       switch (kind) {
-        case Attribute2.Variant0:
+        case MasterFileKind.Variant0:
           return "cardlist.txt";
-        case Attribute2.Variant1:
+        case MasterFileKind.Variant1:
           return "kouka.txt";
-        case Attribute2.Variant2:
+        case MasterFileKind.Variant2:
           return "keitou.txt";
-        case Attribute2.Variant3:
+        case MasterFileKind.Variant3:
           return "cardname.txt";
-        case Attribute2.Variant4:
+        case MasterFileKind.Variant4:
           return "koukastep.txt";
-        case Attribute2.Variant5:
+        case MasterFileKind.Variant5:
           return "rarity.txt";
-        case Attribute2.Variant6:
+        case MasterFileKind.Variant6:
           return "yomi.txt";
-        case Attribute2.Variant7:
+        case MasterFileKind.Variant7:
           return "imageurl.txt";
-        case Attribute2.Variant8:
+        case MasterFileKind.Variant8:
           return "brave.txt";
-        case Attribute2.Variant9:
+        case MasterFileKind.Variant9:
           return "ultimate.txt";
-        case Attribute2.Variant10:
+        case MasterFileKind.Variant10:
           return "pack.txt";
-        case Attribute2.Variant11:
+        case MasterFileKind.Variant11:
           return "flavor.txt";
-        case Attribute2.Variant12:
+        case MasterFileKind.Variant12:
           return "englishname.txt";
-        case Attribute2.Variant13:
+        case MasterFileKind.Variant13:
           return "cardyomi.txt";
-        case Attribute2.Variant14:
+        case MasterFileKind.Variant14:
           return "limit.txt";
-        case Attribute2.Variant15:
+        case MasterFileKind.Variant15:
           return "url.txt";
       }
       // Enum values without a file name throw instead of returning a path.
@@ -204,13 +204,13 @@ namespace App.Settings {
     /// <summary>
     /// ファイルごとのファイル名
     /// </summary>
-    public static string GetTemplateFileName(OptionKind kind) {
+    public static string GetTemplateFileName(TemplateKind kind) {
       switch (kind) {
-        case OptionKind.None:
+        case TemplateKind.None:
           return "decktemplate.txt";
-        case OptionKind.First:
+        case TemplateKind.First:
           return "cardtemplate.txt";
-        case OptionKind.Second:
+        case TemplateKind.Second:
           return "mailtemplate.txt";
       }
       throw new ArgumentOutOfRangeException("kind");
@@ -218,11 +218,11 @@ namespace App.Settings {
     /// <summary>
     /// ファイルごとのファイル名
     /// </summary>
-    private static string GetUserFileName(ToggleState kind) {
+    private static string GetUserFileName(UserFileKind kind) {
       switch (kind) {
-        case ToggleState.Off:
+        case UserFileKind.Off:
           return "reserve.txt";
-        case ToggleState.On:
+        case UserFileKind.On:
           return "favorites.txt";
       }
       throw new ArgumentOutOfRangeException("kind");

@@ -207,9 +207,9 @@ namespace App.Settings
         /// <returns>名前一覧</returns>
         public static List<string> GetFilteredNames()
         {
-            var templateKinds = new List<OptionKind>(AppPaths.AllTemplateKinds());
-            // Every option kind except OptionKind.Second is kept, in the order returned.
-            templateKinds = templateKinds.FindAll(kind => kind != OptionKind.Second);
+            var templateKinds = new List<TemplateKind>(AppPaths.AllTemplateKinds());
+            // Every template kind except TemplateKind.Second is kept, in the order returned.
+            templateKinds = templateKinds.FindAll(kind => kind != TemplateKind.Second);
             return templateKinds.ConvertAll(kind => AppPaths.GetTemplateFileName(kind));
         }
 
@@ -218,7 +218,7 @@ namespace App.Settings
         /// </summary>
         public static bool RunCardImport()
         {
-            Attribute2[] attributes = AppPaths.AllMasterFileKinds();
+            MasterFileKind[] attributes = AppPaths.AllMasterFileKinds();
             string[] names = Array.ConvertAll(attributes, attribute => AppPaths.GetMasterFileName(attribute));
 
             var updateForm = new UpdateForm();

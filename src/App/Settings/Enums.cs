@@ -1,13 +1,13 @@
 namespace App.Settings
 {
-	internal enum OptionKind
+	internal enum TemplateKind
 	{
 		None = 0,
 		First = 1,
 		Second = 2,
 	}
 
-	internal enum ToggleState
+	internal enum UserFileKind
 	{
 		Off = 0,
 		On = 1,
@@ -16,7 +16,7 @@ namespace App.Settings
 	/// <summary>
 	/// The importers use Variant11, 12 and 13 for the flavor, English-name and reading tables.
 	/// </summary>
-	internal enum Attribute2
+	internal enum MasterFileKind
 	{
 		Variant0 = 0,
 		Variant1 = 1,
