@@ -47,7 +47,7 @@ namespace DeckBuilder.Tests
                 Card card = CardRepository.Cards.Items.Find(item => item.FullName == "BS01-004");
                 Assert.Contains(card.Copies, copy => copy.Product.ProductName == "プロモカード");
                 Assert.Equal("他", card.SummonCondition.Groups[0].Text);
-                Assert.All(CardRepository.Types.SpecialCards, group => Assert.NotNull(group.Cards));
+                Assert.All(CardRepository.SpecialCardNames.SpecialCards, group => Assert.NotNull(group.Cards));
                 Assert.DoesNotContain(CardRepository.Rarities.Rarities, rarity => rarity.Name == null);
             }, null, null);
         }

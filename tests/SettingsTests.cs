@@ -27,7 +27,7 @@ namespace DeckBuilder.Tests
                 MainForm window = new MainForm();
                 DataGridViewColumn rarity = RarityColumn(window);
                 Assert.True(rarity.Visible);
-                Assert.NotEmpty(CardRepository.CardColors.Annotate("召喚時", false));
+                Assert.NotEmpty(CardRepository.Readings.Annotate("召喚時", false));
 
                 SettingsForm form = new SettingsForm();
                 CheckedListBox columns = StartTests.Field<CheckedListBox>(form, "_ColumnHeaderSetting");
@@ -36,8 +36,8 @@ namespace DeckBuilder.Tests
                 typeof(SettingsForm).GetMethod("OnOkClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { null, EventArgs.Empty });
 
                 Assert.False(rarity.Visible);
-                Assert.Empty(CardRepository.CardColors.Annotate("召喚時", false));
-                Assert.NotEmpty(CardRepository.CardColors.Annotate("破壊", false));
+                Assert.Empty(CardRepository.Readings.Annotate("召喚時", false));
+                Assert.NotEmpty(CardRepository.Readings.Annotate("破壊", false));
 
                 window.Show();
                 window.Bounds = new Rectangle(40, 30, 900, 600);
@@ -54,7 +54,7 @@ namespace DeckBuilder.Tests
                 MainForm window = new MainForm();
                 window.Show();
                 Assert.False(RarityColumn(window).Visible);
-                Assert.Empty(CardRepository.CardColors.Annotate("召喚時", false));
+                Assert.Empty(CardRepository.Readings.Annotate("召喚時", false));
                 Assert.Equal("小学４年生", StartTests.Field<ComboBox>(new SettingsForm(), "_KanaGakunenCombobox").Text);
                 Assert.Equal(new Rectangle(40, 30, 900, 600), window.Bounds);
                 Assert.Equal(150, StartTests.Field<Splitter>(window, "_Splitter1").SplitPosition);

@@ -86,7 +86,7 @@ namespace DeckBuilder.Tests
             {
                 string master = OwnMaster();
                 File.Delete(Path.Combine(master, "kouka.txt"));
-                Assert.True(CardRepository.Names.Load());
+                Assert.True(CardRepository.Urls.Load());
 
                 Assert.True(CardRepository.UpdateCardData(AppPaths.GetMasterFilePath(MasterFileKind.Variant1), false));
                 Assert.Equal(12, CardRepository.Cards.Items.Count);
@@ -108,7 +108,7 @@ namespace DeckBuilder.Tests
                 File.WriteAllText(brave, File.ReadAllText(brave, AppResources.ShiftJis).Replace("ブレイヴ情報 2024050101", "ブレイヴ情報 2011010101"), AppResources.ShiftJis);
 
                 Assert.Equal(12, CardRepository.Cards.Items.Count);
-                Assert.Equal("2024050101", CardRepository.Sets.Version);
+                Assert.Equal("2024050101", CardRepository.Braves.Version);
                 Assert.Equal("ブレイヴ情報 2024050101", File.ReadAllLines(brave, AppResources.ShiftJis)[0]);
             }, null, null);
         }

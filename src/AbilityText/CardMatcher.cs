@@ -85,7 +85,7 @@ namespace AbilityText
                     // matching record for each name is used.
                     foreach (string name in Genealogy.Split('/'))
                     {
-                        record = System.Linq.Enumerable.FirstOrDefault(CardRepository.Colors.Tribes, r => r.Keyword == name);
+                        record = System.Linq.Enumerable.FirstOrDefault(CardRepository.Tribes.Tribes, r => r.Keyword == name);
                         if(record != null) items.Add(new CardItem(){ Card=record });
                     }
                     return items.ToArray();

@@ -73,7 +73,7 @@ namespace AbilityText
 					string genealogy = match.Groups["Genealogy"].Value;
 					// The genealogy must equal a record's Keyword exactly; otherwise the line
 					// yields nothing and the scan moves on.
-					CardRecord3 record = CardRepository.Colors.Tribes.Find( r => r.Keyword == genealogy );
+					CardRecord3 record = CardRepository.Tribes.Tribes.Find( r => r.Keyword == genealogy );
 					if( record != null )
 					{
 						CardEntry cardEntry = new CardEntry();

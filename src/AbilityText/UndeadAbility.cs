@@ -56,7 +56,7 @@ namespace AbilityText {
 						for(int index=0; index<names.Length; index++) {
 							UndeadAbility.GenealogyMatcher matcher=new UndeadAbility.GenealogyMatcher(names[index]);
 							// Names with no matching keyword in the repository add no entry.
-							CardRecord3 record=CardRepository.Colors.Tribes.Find(new Predicate<CardRecord3>(matcher.MatchesName));
+							CardRecord3 record=CardRepository.Tribes.Tribes.Find(new Predicate<CardRecord3>(matcher.MatchesName));
 							if(record!=null) {
 								UndeadAbility.CardEntry cardEntry=new UndeadAbility.CardEntry();
 								cardEntry.Card=record;

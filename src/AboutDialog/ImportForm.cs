@@ -181,7 +181,7 @@ namespace AboutDialog
 
 			// The setting holds comma-separated URL prefixes. Text that starts with any of them is
 			// downloaded, and anything else is parsed as plain text.
-			string[] decklist = App.Settings.CardRepository.Names.GetPage( App.Furigana.UrlCatalog.PageKind.ImportUrls ).Split( ',' );
+			string[] decklist = App.Settings.CardRepository.Urls.GetPage( App.Furigana.UrlCatalog.PageKind.ImportUrls ).Split( ',' );
 
 			DeckEntryBase Analysis;
 

@@ -165,7 +165,7 @@ namespace App.Filters
 
                 // Cards are placed under a kana row by the first character of Description, which
                 // is the reading. A card whose Description is empty would throw on Substring here.
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
+                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
                     record => prefix.Contains(record.Description.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
@@ -183,7 +183,7 @@ namespace App.Filters
                 // card.
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
+                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
                     record => prefix.Contains(record.Description.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
@@ -676,7 +676,7 @@ namespace AboutDialog
 
             // Reapplies the grade filter at once, so the new level takes effect without reloading
             // the reading data.
-            global::App.Settings.CardRepository.CardColors.SetMinLevel(
+            global::App.Settings.CardRepository.Readings.SetMinLevel(
                 global::App.Settings.AppServices.Settings.KanaGakunen);
 
             global::App.Settings.AppServices.Settings.Save();
@@ -1198,7 +1198,7 @@ namespace App.Furigana
             this.LoadUserEntries(flag);               // 手動流し込み情報
 
             foreach (global::Cards.CardRecord3 card in
-                global::App.Settings.CardRepository.Colors.Tribes)
+                global::App.Settings.CardRepository.Tribes.Tribes)
             {
                 // Cards whose keyword already equals its reading need no ruby and are skipped.
                 if (card.Keyword == card.Description)

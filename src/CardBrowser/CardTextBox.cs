@@ -639,7 +639,7 @@ namespace CardBrowser
             {
                 foreach (var run in result)
                 {
-                    run.Annotations = CardRepository.CardColors.Annotate(run.Text, false);
+                    run.Annotations = CardRepository.Readings.Annotate(run.Text, false);
                 }
             }
             return result.ToArray();

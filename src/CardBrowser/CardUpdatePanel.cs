@@ -234,7 +234,7 @@ namespace CardBrowser
       this.updateMessageLabel.Text = string.Empty;
       // The link text doubles as the target that OnClickWebLink opens, so it must hold a full page
       // address.
-      this.webPageLink.Text = CardRepository.Names.GetPage(UrlCatalog.PageKind.HomePage);
+      this.webPageLink.Text = CardRepository.Urls.GetPage(UrlCatalog.PageKind.HomePage);
     }
 
     /// <summary>

@@ -90,7 +90,7 @@ namespace CardBrowser
 
         private string GetOfficialCardUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.OfficialCardPage);
+            string testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.OfficialCardPage);
             string Url = string.Format(testStr, card.FullName);
 
             return Url;
@@ -98,7 +98,7 @@ namespace CardBrowser
 
         private string GetFaqUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.OfficialFaqPage);
+            string testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.OfficialFaqPage);
 
             string rubi = card.FullName;
             // "RVX" becomes "RV X" unless the name already contains "RVXX", which keeps that
@@ -112,7 +112,7 @@ namespace CardBrowser
 
         private string GetWikiUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.WikiPage);
+            string testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.WikiPage);
 
             byte[] code1 = TextHelper.Utf8.GetBytes(card.Title);
             var release = new StringBuilder(80);
@@ -128,8 +128,8 @@ namespace CardBrowser
         {
             string testStr=string.Empty;
             if (a)
-            { testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.RakutenTop); }
-            else{ testStr= CardRepository.Names.GetPage(UrlCatalog.PageKind.RakutenItems); }
+            { testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.RakutenTop); }
+            else{ testStr= CardRepository.Urls.GetPage(UrlCatalog.PageKind.RakutenItems); }
             // These shop and auction sites take EUC-JP bytes, so the title is encoded with that
             // charset rather than UTF-8.
             byte[] code1 = System.Text.Encoding.GetEncoding("euc-jp").GetBytes(card.Title);
@@ -143,7 +143,7 @@ namespace CardBrowser
 
         private string GetAuctionUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.YahooAuction);
+            string testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.YahooAuction);
 
             byte[] code1 = System.Text.Encoding.GetEncoding("euc-jp").GetBytes(card.Title);
             var release = new StringBuilder(80);
@@ -155,7 +155,7 @@ namespace CardBrowser
 
         private string GetReportUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.CardDataReportPage);
+            string testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.CardDataReportPage);
             string highest = string.Empty;
             foreach (CardDataFile file in CardRepository.GetDataSources())
             {
@@ -170,7 +170,7 @@ namespace CardBrowser
 
         private string GetExtraReportUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.ExtraDataReportPage);
+            string testStr = CardRepository.Urls.GetPage(UrlCatalog.PageKind.ExtraDataReportPage);
             string highest = string.Empty;
             foreach (CardDataFile file in CardRepository.GetDataSources())
             {

@@ -6,11 +6,11 @@ namespace Cards {
         public CardLookup(string value) {
             // An exact keyword match is tried first; the substring match below runs only when
             // there is none, so a short keyword cannot take the place of an exact one.
-            this.Card = CardRepository.Colors.Tribes.Find(record => record.Keyword == value);
+            this.Card = CardRepository.Tribes.Tribes.Find(record => record.Keyword == value);
             if (this.Card == null) {
                 // The first record whose keyword appears anywhere in the value wins. Card stays
                 // null when nothing matches.
-                this.Card = CardRepository.Colors.Tribes.Find(record => value.Contains(record.Keyword));
+                this.Card = CardRepository.Tribes.Tribes.Find(record => value.Contains(record.Keyword));
             }
 
             this.Label = value;

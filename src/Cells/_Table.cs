@@ -775,7 +775,7 @@ namespace App.Filters
 		/// </summary>
 		private void BuildProductMenu(FilterMenuItem a)
 		{
-			foreach (CardProduct product in CardRepository.Links.Products)
+			foreach (CardProduct product in CardRepository.Printings.Products)
 			{
 				// 分類の階層をたどる
 				FilterMenuItem parent = a;

@@ -69,7 +69,7 @@ namespace Net {
     private IEnumerable<string> EnumerateUpdates(bool force, string[] files) {
       yield return "更新開始";
       yield return "ファイルバージョン確認";
-      HttpDownloader versionFile = new HttpDownloader(CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.VersionList));
+      HttpDownloader versionFile = new HttpDownloader(CardRepository.Urls.GetPage(App.Furigana.UrlCatalog.PageKind.VersionList));
       versionFile.Start();
       string input = versionFile.Content ?? string.Empty;
       // The version list is read from an HTML comment in the downloaded text; if it is missing,
@@ -136,7 +136,7 @@ namespace Net {
         if (isProgram) {
           continue;
         }
-        string dataFiles = CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
+        string dataFiles = CardRepository.Urls.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
         List<HttpDownloader> downloads = new List<HttpDownloader>();
         if (entry.FirstPart.HasValue && entry.LastPart.HasValue) {
           // Split files are fetched as numbered parts and joined. For "cards.txt" with parts 1

@@ -126,7 +126,7 @@ namespace Views
                 SetTitle("収録：");
                 // Printings are grouped by series in SetOrder order, and the series name heading
                 // is written once, before the first printing of each group.
-                foreach (var packIndex in CardRepository.Links.SetOrder)
+                foreach (var packIndex in CardRepository.Printings.SetOrder)
                 {
                     bool First = true;
                     string str;

@@ -21,7 +21,7 @@ namespace App.Favorites
                 // cached as an empty string, so it is not worked out again.
                 if ( value == null )
                 {
-                    var ranges = global::App.Settings.CardRepository.CardColors.Annotate(this.Query, true);
+                    var ranges = global::App.Settings.CardRepository.Readings.Annotate(this.Query, true);
 
                     value = ( ranges.Length == 1 ) ? ranges[0].Ruby : string.Empty;
                 }

@@ -48,7 +48,7 @@ namespace App.Filters {
 			items.Add(new FilterItem() { Text = "メイン", IsMain = true });
 			items.Add(new FilterItem() { Text = "フラッシュ", IsFlash = true });
 
-			foreach (Cards.EffectEntry entry in global::App.Settings.CardRepository.Products.Items) {
+			foreach (Cards.EffectEntry entry in global::App.Settings.CardRepository.EffectTimings.Items) {
 				FilterItem stepItem = new FilterItem();
 				stepItem.Text = entry.Info.Query.Length != 0 ? entry.Info.Query : entry.Info.Tag;
 				stepItem.Card = entry;

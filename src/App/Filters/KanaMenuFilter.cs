@@ -76,7 +76,7 @@ namespace App.Filters
             // readings.
             FilterItem w = new FilterItem();
             w.Text = "他";
-            List<CardGroup2> list3 = CardRepository.Types.SpecialCards;
+            List<CardGroup2> list3 = CardRepository.SpecialCardNames.SpecialCards;
             foreach (CardGroup2 r3 in list3.FindAll(HasEmptyReading))
             {
                 FilterItem w11 = new FilterItem();
@@ -90,7 +90,7 @@ namespace App.Filters
             }
             FilterItem w13 = new FilterItem();
             w13.Text = "他";
-            List<CardGroup2> list4 = CardRepository.Types.SpecialCards;
+            List<CardGroup2> list4 = CardRepository.SpecialCardNames.SpecialCards;
             foreach (CardGroup2 r4 in list4.FindAll(HasEmptyReadingAndCards))
             {
                 FilterItem w14 = new FilterItem();
@@ -116,7 +116,7 @@ namespace App.Filters
         {
             InitialMatcher z = new InitialMatcher();
             z.initialChars = a;
-            return CardRepository.Types.SpecialCards.FindAll(new Predicate<CardGroup2>(z.MatchesInitial));
+            return CardRepository.SpecialCardNames.SpecialCards.FindAll(new Predicate<CardGroup2>(z.MatchesInitial));
         }
 
         /// <summary>

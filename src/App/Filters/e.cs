@@ -305,7 +305,7 @@ namespace App.Filters
             List<FilterMenuItem> items = new List<FilterMenuItem>();
             // Each card group becomes a submenu: an "all" item, a separator, then one item per
             // ability and one per distinct source keyword.
-            foreach (CardGroup group in CardRepository.Sets.Groups)
+            foreach (CardGroup group in CardRepository.Braves.Groups)
             {
                 SourceFilterItem groupItem = new SourceFilterItem();
                 groupItem.Text = group.Key;
@@ -474,7 +474,7 @@ namespace App.Filters
             List<FilterMenuItem> items = new List<FilterMenuItem>();
             // One submenu per expansion group: an "all" item, a separator, then one item per
             // SortKey.
-            foreach (ClauseGroup group in CardRepository.Expansions.ClauseGroups)
+            foreach (ClauseGroup group in CardRepository.SummonConditions.ClauseGroups)
             {
                 SystemFilterItem groupItem = new SystemFilterItem();
                 groupItem.Text = group.Text;

@@ -82,7 +82,7 @@ namespace App.Images
                 return null;
             }
 
-            ImageSource.ImageQueue queue = global::App.Settings.CardRepository.Extras.CreateQueue(card);
+            ImageSource.ImageQueue queue = global::App.Settings.CardRepository.ImageSources.CreateQueue(card);
 
             // 登録情報があった場合
             if ( this.m_downloads.Exists(r => r.Queue.Card == card) )

@@ -101,7 +101,7 @@ namespace App.Images
             }
             // Loading stops once loadIndex is past the count. When loadIndex equals the count, one more
             // request is still made, and a null result ends it.
-            if (currentCard != null && CardRepository.Extras.CountRules(this.currentCard) < this.loadIndex)
+            if (currentCard != null && CardRepository.ImageSources.CountRules(this.currentCard) < this.loadIndex)
             {
                 this.Redraw();
             }

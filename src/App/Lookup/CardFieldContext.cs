@@ -45,7 +45,7 @@ namespace App.Lookup
         case "flavor":
           return this.Card.Notes;
         case "imageurl":
-          ImageSource.ImageQueue queue = CardRepository.Extras.CreateQueue(this.Card);
+          ImageSource.ImageQueue queue = CardRepository.ImageSources.CreateQueue(this.Card);
           // Gives empty text when the image queue has no entries left.
           return queue.IsExhausted ? string.Empty : queue.HasMatches(0);
       }

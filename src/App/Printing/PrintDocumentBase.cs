@@ -90,7 +90,7 @@ namespace App.Printing
 				HasBorder = false,
 				Bounds = bounds,
 				Format = rightFormat,
-				Text = global::App.Settings.CardRepository.Names.GetPage(global::App.Furigana.UrlCatalog.PageKind.HomePage),
+				Text = global::App.Settings.CardRepository.Urls.GetPage(global::App.Furigana.UrlCatalog.PageKind.HomePage),
 			};
 			v_02vapos.Draw(graphics);
 		}

@@ -31,20 +31,20 @@ namespace App.Settings
         public static bool ListNumberMatched;
 
         public static readonly CardEffectTable Effects = new CardEffectTable();
-        public static readonly TribeTable Colors = new TribeTable();
-        public static readonly SpecialCardList Types = new SpecialCardList();
+        public static readonly TribeTable Tribes = new TribeTable();
+        public static readonly SpecialCardList SpecialCardNames = new SpecialCardList();
         public static readonly RarityTable Rarities = new RarityTable();
-        public static readonly EffectTimingList Products = new EffectTimingList();
-        public static readonly FuriganaAnnotator CardColors = new FuriganaAnnotator();
-        public static readonly ImageSource Extras = new ImageSource();
-        public static readonly BraveTable Sets = new BraveTable();
-        public static readonly SummonConditionTable Expansions = new SummonConditionTable();
-        public static readonly PrintingCatalog Links = new PrintingCatalog();
+        public static readonly EffectTimingList EffectTimings = new EffectTimingList();
+        public static readonly FuriganaAnnotator Readings = new FuriganaAnnotator();
+        public static readonly ImageSource ImageSources = new ImageSource();
+        public static readonly BraveTable Braves = new BraveTable();
+        public static readonly SummonConditionTable SummonConditions = new SummonConditionTable();
+        public static readonly PrintingCatalog Printings = new PrintingCatalog();
         public static readonly FlavorTextImporter FlavorTexts = new FlavorTextImporter();
         public static readonly EnglishNameImporter EnglishNames = new EnglishNameImporter();
         public static readonly KanaImporter CardReadings = new KanaImporter();
         public static readonly RestrictionTable Restrictions = new RestrictionTable();
-        public static readonly UrlCatalog Names = new UrlCatalog();
+        public static readonly UrlCatalog Urls = new UrlCatalog();
 
         /// <summary>
         /// カード情報
@@ -67,9 +67,9 @@ namespace App.Settings
                     BlockIconInfos = new NameRegistry();
 
                     // These tables are loaded before the card list because LoadCards is given
-                    // Effects, Colors, Sets, Expansions and Restrictions to build each card.
-                    if (!CommonReadCardInfo(Names, Types, Rarities, Products, Colors, CardColors, Extras,
-                            Effects, Sets, Expansions, Restrictions))
+                    // Effects, Tribes, Braves, SummonConditions and Restrictions to build each card.
+                    if (!CommonReadCardInfo(Urls, SpecialCardNames, Rarities, EffectTimings, Tribes, Readings, ImageSources,
+                            Effects, Braves, SummonConditions, Restrictions))
                     {
                         return null;
                     }
@@ -78,7 +78,7 @@ namespace App.Settings
                     _Cards = new CardList();
                     // A failed card list load leaves _Cards null, yet the second group below is
                     // still loaded and null is returned either way.
-                    if (!_Cards.LoadCards(Effects, Colors, Sets, Expansions, Restrictions))
+                    if (!_Cards.LoadCards(Effects, Tribes, Braves, SummonConditions, Restrictions))
                     {
                         // 読み込み失敗
                         _Cards = null;
@@ -86,7 +86,7 @@ namespace App.Settings
 
                     // This second group is loaded after the card list; a failure here clears _Cards
                     // too, so the next call runs the whole sequence again.
-                    if (!CommonReadCardInfo(Links, FlavorTexts, EnglishNames, CardReadings))
+                    if (!CommonReadCardInfo(Printings, FlavorTexts, EnglishNames, CardReadings))
                     {
                         // 読み込み失敗
                         _Cards = null;
@@ -183,20 +183,20 @@ namespace App.Settings
             var ret = new List<CardDataFile>();
             ret.Add(_Cards);
             ret.Add(Effects);
-            ret.Add(Colors);
-            ret.Add(Types);
-            ret.Add(Products);
-            ret.Add(CardColors);
-            ret.Add(Extras);
-            ret.Add(Sets);
-            ret.Add(Links);
+            ret.Add(Tribes);
+            ret.Add(SpecialCardNames);
+            ret.Add(EffectTimings);
+            ret.Add(Readings);
+            ret.Add(ImageSources);
+            ret.Add(Braves);
+            ret.Add(Printings);
             ret.Add(FlavorTexts);
             ret.Add(EnglishNames);
             ret.Add(CardReadings);
             ret.Add(Rarities);
             ret.Add(Restrictions);
-            ret.Add(Expansions);
-            ret.Add(Names);
+            ret.Add(SummonConditions);
+            ret.Add(Urls);
 
             return ret;
         }
