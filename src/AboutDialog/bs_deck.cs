@@ -1424,7 +1424,7 @@ namespace App.Favorites
         /// <summary>
         /// Any cost change marks the favorites as needing a save and raises Changed.
         /// </summary>
-        private void OnCostChanged(object sender, DeckCard.CostChangedEventArgs e)
+        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.OnChanged(EventArgs.Empty);
 
@@ -1445,7 +1445,7 @@ namespace App.Favorites
             file.LoadIfExists();
             this.Store = file.Decks.Length != 0 ? file.Decks[0] : new Deck();
             foreach (var item in this.Store)
-                item.CostChanged += this.OnCostChanged;
+                item.QuantityChanged += this.OnCostChanged;
         }
 
         #endregion

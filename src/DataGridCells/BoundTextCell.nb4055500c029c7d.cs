@@ -18,7 +18,7 @@ namespace DataGridCells {
         public BoundTextCell[] relatedCells;
 
         /// <summary>
-        /// Setting this subscribes to CostChanged again on every assignment and never detaches from
+        /// Setting this subscribes to QuantityChanged again on every assignment and never detaches from
         /// an earlier source, so assign each cell once.
         /// </summary>
         public DeckCard DataSource
@@ -35,7 +35,7 @@ namespace DataGridCells {
                 // Runs before the subscription, so dataSource must be non-null here; a null value
                 // throws.
                 UpdateHighlight();
-                dataSource.CostChanged += new DeckCard.CostChangedHandler(this.OnCostChanged);
+                dataSource.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
             }
         }
 
@@ -107,7 +107,7 @@ namespace DataGridCells {
         }
         //-------------------------------------
 
-        private void OnCostChanged(object sender, DeckCard.CostChangedEventArgs e)
+        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             UpdateHighlight();
         }

@@ -48,7 +48,7 @@ namespace DataGridCells
             }
         }
 
-        private void OnCostChanged(object a, DeckCard.CostChangedEventArgs b)
+        private void OnCostChanged(object a, DeckCard.QuantityChangedEventArgs b)
         {
             this.UpdateValue();
         }
@@ -65,11 +65,11 @@ namespace DataGridCells
             {
                 if (this.deckCard != null)
                 {
-                    this.deckCard.CostChanged -= new DeckCard.CostChangedHandler(this.OnCostChanged);
+                    this.deckCard.QuantityChanged -= new DeckCard.QuantityChangedHandler(this.OnCostChanged);
                 }
                 this.deckCard = value;
                 this.UpdateValue();
-                this.deckCard.CostChanged += new DeckCard.CostChangedHandler(this.OnCostChanged);
+                this.deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
             }
         }
     }

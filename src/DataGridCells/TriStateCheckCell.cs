@@ -22,7 +22,7 @@ namespace DataGridCells
             this.Limit.Quantity = ((base.Value != null) && ((bool) base.Value)) ? new int?(1) : null;
         }
 
-        private void OnCostChanged(object A_1, DeckCard.CostChangedEventArgs A_2)
+        private void OnCostChanged(object A_1, DeckCard.QuantityChangedEventArgs A_2)
         {
             this.UpdateValue();
         }
@@ -53,7 +53,7 @@ namespace DataGridCells
             {
                 this.deckCard = value;
                 this.UpdateValue();
-                this.deckCard.CostChanged += new DeckCard.CostChangedHandler(this.OnCostChanged);
+                this.deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
             }
         }
     }

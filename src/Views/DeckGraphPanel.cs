@@ -119,23 +119,23 @@ namespace Views
                 {
                     // A new delegate for the same method and target compares equal, so this
                     // removes the handler added below.
-                    deckCard.CostChanged -= new DeckCard.CostChangedHandler(this.OnCostChanged);
+                    deckCard.QuantityChanged -= new DeckCard.QuantityChangedHandler(this.OnCostChanged);
                 }
             }
 
             _Deck = deck;
 
-            // The graphs are drawn now so the new deck shows without waiting for a CostChanged
+            // The graphs are drawn now so the new deck shows without waiting for a QuantityChanged
             // event.
             this.RefreshGraphs();
 
             foreach (var deckCard in _Deck)
             {
-                deckCard.CostChanged += new DeckCard.CostChangedHandler(this.OnCostChanged);
+                deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
             }
         }
 
-        private void OnCostChanged(object sender, DeckCard.CostChangedEventArgs e)
+        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.RefreshGraphs();
         }

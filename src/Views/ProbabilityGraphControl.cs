@@ -266,7 +266,7 @@ namespace Views {
             // deck would still trigger refreshes.
             if (this._deck != null) {
                 foreach (DeckCard deckCard in this._deck) {
-                    deckCard.CostChanged -= this.deckCard_CostChanged;
+                    deckCard.QuantityChanged -= this.deckCard_CostChanged;
                 }
             }
 
@@ -276,11 +276,11 @@ namespace Views {
             this.RefreshGraph();
 
             foreach (DeckCard deckCard in this._deck) {
-                deckCard.CostChanged += this.deckCard_CostChanged;
+                deckCard.QuantityChanged += this.deckCard_CostChanged;
             }
         }
 
-        private void deckCard_CostChanged(object sender, DeckCard.CostChangedEventArgs e) {
+        private void deckCard_CostChanged(object sender, DeckCard.QuantityChangedEventArgs e) {
             this.RefreshGraph();
         }
 

@@ -50,10 +50,10 @@ namespace App.Favorites
                 foreach (Deck set in this.CardSets)
                 {
                     total += set[index].Quantity.GetValueOrDefault();
-                    set[index].CostChanged += updater.ApplyToOwned;
+                    set[index].QuantityChanged += updater.ApplyToOwned;
                 }
                 this.OwnedCards[index].Quantity = total == 0 ? null : new int?(total);
-                this.OwnedCards[index].CostChanged += updater.ApplyToSets;
+                this.OwnedCards[index].QuantityChanged += updater.ApplyToSets;
             }
         }
 
@@ -182,7 +182,7 @@ namespace App.Favorites
             public bool isUpdating;
             public CardInventory owner;
 
-            public void ApplyToSets(object sender, DeckCard.CostChangedEventArgs e)
+            public void ApplyToSets(object sender, DeckCard.QuantityChangedEventArgs e)
             {
                 SourceItemMatcher matcher = new SourceItemMatcher();
                 matcher.source = this;
@@ -218,7 +218,7 @@ namespace App.Favorites
                 this.isUpdating = false;
             }
 
-            public void ApplyToOwned(object sender, DeckCard.CostChangedEventArgs e)
+            public void ApplyToOwned(object sender, DeckCard.QuantityChangedEventArgs e)
             {
                 TargetItemMatcher matcher = new TargetItemMatcher();
                 matcher.source = this;

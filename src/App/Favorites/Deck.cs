@@ -11,15 +11,15 @@ namespace App.Favorites
         /// <summary>
         /// <see cref="Quantity"/>が変更された時に発生するイベント
         /// </summary>
-        public event CostChangedHandler CostChanged;
+        public event QuantityChangedHandler QuantityChanged;
         /// <summary>
         /// デッキ枚数を指定した場合に発生するイベントです。
         /// </summary>
         /// <param name="e"></param>
-        private void OnCostChanged(CostChangedEventArgs e)
+        private void OnQuantityChanged(QuantityChangedEventArgs e)
         {
-            if (this.CostChanged != null)
-                this.CostChanged(this, e);
+            if (this.QuantityChanged != null)
+                this.QuantityChanged(this, e);
         }
 
         /// <summary>
@@ -40,7 +40,7 @@ namespace App.Favorites
                     // IsRemoved true.
                     int delta = (value.HasValue ? value.Value : 0) - (quantity.HasValue ? quantity.Value : 0);
                     quantity = value;
-                    this.OnCostChanged(new CostChangedEventArgs(delta, !value.HasValue));
+                    this.OnQuantityChanged(new QuantityChangedEventArgs(delta, !value.HasValue));
                 }
             }
         }
@@ -50,17 +50,17 @@ namespace App.Favorites
         {
             Card = card;
         }
-        public class CostChangedEventArgs
+        public class QuantityChangedEventArgs
         {
             public readonly int Delta;
             public readonly bool IsRemoved;
-            public CostChangedEventArgs(int delta, bool isRemoved)
+            public QuantityChangedEventArgs(int delta, bool isRemoved)
             {
                 this.Delta = delta;
                 this.IsRemoved = isRemoved;
             }
         }
-        public delegate void CostChangedHandler(object sender, DeckCard.CostChangedEventArgs e);
+        public delegate void QuantityChangedHandler(object sender, DeckCard.QuantityChangedEventArgs e);
         private int? quantity;
     }
 
