@@ -12,7 +12,7 @@ namespace CardCatalog
 			{
 				if (Card.CardTypeKey(cardType) + "_count" == key)
 				{
-					return this.printer.CountByColor(cardType).ToString();
+					return this.printer.CountByType(cardType).ToString();
 				}
 			}
 			return "<不明なパラメータ:" + key + ">";

@@ -250,8 +250,8 @@ namespace App.Favorites
 
                 // The field pool counts Spirit, Nexus, Brave and Ultimate cards, so Nexus cards
                 // add to the pool but are never averaged.
-                fieldCount = deck.CountByColor(Card.CardType2.Spirit) + deck.CountByColor(Card.CardType2.Nexus)
-                    + deck.CountByColor(Card.CardType2.Brave) + deck.CountByColor(Card.CardType2.Ultimate);
+                fieldCount = deck.CountByType(Card.CardType2.Spirit) + deck.CountByType(Card.CardType2.Nexus)
+                    + deck.CountByType(Card.CardType2.Brave) + deck.CountByType(Card.CardType2.Ultimate);
                 foreach (var target in targets)
                 {
                     if (spread != 0)
@@ -325,7 +325,7 @@ namespace App.Favorites
             for (int row = 0; row < elements.Length; row++)
                 for (int column = 0; column < types.Length; column++)
                 {
-                    int count = deck == null ? 0 : deck.CountByColorAndSkill(types[column], elements[row]);
+                    int count = deck == null ? 0 : deck.CountByTypeAndColor(types[column], elements[row]);
                     table[row, column] = count == 0 ? null : (object)count;
                 }
 
