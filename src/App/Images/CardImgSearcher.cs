@@ -94,7 +94,7 @@ namespace App.Images
             while (true)
             {
                 //指定したカードの，指定した番号の画像ファイル名を求める
-                string url = queue.HasMatches(index);
+                string url = queue.GetUrl(index);
 
                 // A URL already tried is treated as unavailable so the loop moves on to the next
                 // rule instead of downloading it again.
@@ -173,7 +173,7 @@ namespace App.Images
             this.m_waitingQueue = null;
 
             //ダウンロードする画像のURL
-            string url = queue.HasMatches(0);
+            string url = queue.GetUrl(0);
 
             try
             {
@@ -274,14 +274,14 @@ namespace App.Images
             {
                 PendingDownload download = (PendingDownload)sender;
                 // The failed URL is remembered so Load does not select it again.
-                this.m_triedUrls.Add(download.Queue.HasMatches(0));
+                this.m_triedUrls.Add(download.Queue.GetUrl(0));
                 this.m_downloads.Remove(download);
 
                 //次の候補
                 download.Queue.Advance();
                 // The next rule is queued only if it yields a URL and no other card is waiting;
                 // otherwise listeners are told to reload.
-                if (download.Queue.HasMatches(0) != null && this.m_waitingQueue == null)
+                if (download.Queue.GetUrl(0) != null && this.m_waitingQueue == null)
                 {
                     this.m_waitingQueue = download.Queue;
                     this.m_timer_downloadWait.Enabled = true;
@@ -487,7 +487,7 @@ namespace App.Images
             /// <summary>
             /// マッチする画像のURLを取得
             /// </summary>
-            public string HasMatches(int index)
+            public string GetUrl(int index)
             {
                 if (this.m_list.Count == 0) { return null; }
                 // Index 0 does not consume rules; a higher index drops wildcard rules and counts
@@ -509,7 +509,7 @@ namespace App.Images
                             if (num == 1)
                             {
                                 // The queue is reduced to the chosen rule so later calls to
-                                // HasMatches(0) and CurrentFileName refer to it.
+                                // GetUrl(0) and CurrentFileName refer to it.
                                 this.m_list.Clear();
                                 this.m_list.Add(rule);
                                 return rule.BuildUrl(this.m_code);

@@ -47,7 +47,7 @@ namespace App.Lookup
         case "imageurl":
           ImageSource.ImageQueue queue = CardRepository.ImageSources.CreateQueue(this.Card);
           // Gives empty text when the image queue has no entries left.
-          return queue.IsExhausted ? string.Empty : queue.HasMatches(0);
+          return queue.IsExhausted ? string.Empty : queue.GetUrl(0);
       }
     }
 
