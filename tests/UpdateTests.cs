@@ -23,7 +23,7 @@ namespace DeckBuilder.Tests
         {
             Assert.NotNull(Workspace.Cards);
             CardUpdatePanel panel = new CardUpdatePanel();
-            panel.UpdateCards();
+            panel.ShowFileVersions();
 
             string[] lines = StartTests.Field<ListBox>(panel, "fileVersionList").Items.Cast<string>().ToArray();
             Assert.Equal(16, lines.Length);

@@ -21,7 +21,7 @@ namespace AboutDialog {
 			this._DrawStatus.SetDataSources( this._AbilityStatus, this._GenealogyStatus );
 			this._DrawStatus.SetSelector( this._ProbabilityGraph );
 			this._MainTab.Host = this._ColumnSelector;
-			this._Version.UpdateCards();
+			this._Version.ShowFileVersions();
 			this._KanaEnable.Checked = AppSettings.Instance.KanaEnabled;
 
 			// 窓の位置・大きさと分割位置を覚える

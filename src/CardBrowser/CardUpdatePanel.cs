@@ -240,7 +240,7 @@ namespace CardBrowser
     /// <summary>
     /// 使用しているファイルのバージョンを一覧表示します。
     /// </summary>
-    public void UpdateCards()
+    public void ShowFileVersions()
     {
       foreach (CardDataFile file in CardRepository.GetDataSources())
       {
