@@ -57,7 +57,7 @@ namespace Cells {
 		public void Refresh() {
 			// Two or more secondary colours get a bold font and red text.
 			if (2 <= Attributes.Length) {
-				Style.Font = new System.Drawing.Font(global::App.Settings.AppResources.ExtraData, System.Drawing.FontStyle.Bold);
+				Style.Font = new System.Drawing.Font(global::App.Settings.AppResources.NormalFont, System.Drawing.FontStyle.Bold);
 				Style.ForeColor = System.Drawing.Color.Red;
 			}
 		}

@@ -80,7 +80,7 @@ namespace Cells
 
 			if (Entry != null && 2 <= (_Successes = Entry.Value.Amount) && Entry.Value.Slot == 1)
 			{
-				Style.Font = new Font (App.Settings.AppResources.ExtraData, FontStyle.Bold);
+				Style.Font = new Font (App.Settings.AppResources.NormalFont, FontStyle.Bold);
 				Style.ForeColor = Color.Red;
 			}
 		}

@@ -15,7 +15,7 @@ namespace App.Settings
         /// <summary>
         /// These fonts are shared static instances and are never disposed here.
         /// </summary>
-        public static Font ExtraData = new Font("ＭＳ ゴシック", 9f);
+        public static Font NormalFont = new Font("ＭＳ ゴシック", 9f);
         public static Font BoldFont = new Font("ＭＳ ゴシック", 9f, System.Drawing.FontStyle.Bold);
 
         /// <summary>
