@@ -286,7 +286,7 @@ namespace App.Favorites
         {
             // The share of symbols assumed in play: spread 2 with 20 field cards gives 0.1, capped
             // at 1 when spread exceeds the pool.
-            float ratio = Math.Min((float)spread / (float)fieldCount, 1f);
+            float ratio = Math.Min((float)spread / fieldCount, 1f);
             float reduction = 0f;
 
             foreach (var element in Card.AllElements())
@@ -300,7 +300,7 @@ namespace App.Favorites
                     int available = symbols[(int)element] - Array.FindAll(target.Card.SecondaryColors, e => e == element).Length;
                     // Each colour reduces by at most that colour's reduction amount: limit 3 with
                     // 12 available symbols at ratio 0.1 gives 1.2.
-                    reduction += Math.Min((float)limit, available * ratio);
+                    reduction += Math.Min(limit, available * ratio);
                 }
             }
             return reduction;
