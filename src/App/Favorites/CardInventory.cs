@@ -253,7 +253,7 @@ namespace App.Favorites
                 /// </summary>
                 public bool SameRef(DeckCard item)
                 {
-                    return (object)item.Card == (object)this.target.Card;
+                    return item.Card == this.target.Card;
                 }
             }
             private sealed class TargetItemMatcher
@@ -263,7 +263,7 @@ namespace App.Favorites
 
                 public bool SameRef(DeckCard item)
                 {
-                    return (object)item.Card == (object)this.target.Card;
+                    return item.Card == this.target.Card;
                 }
             }
         }
@@ -274,7 +274,7 @@ namespace App.Favorites
 
             public bool SameRef(DeckCard item)
             {
-                return (object)item.Card == (object)this.target.Card;
+                return item.Card == this.target.Card;
             }
         }
         private sealed class ItemRefPredicate
@@ -283,7 +283,7 @@ namespace App.Favorites
 
             public bool SameRef(DeckCard item)
             {
-                return (object)item.Card == (object)this.target.Card;
+                return item.Card == this.target.Card;
             }
         }
     }
