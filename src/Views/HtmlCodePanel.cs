@@ -16,21 +16,21 @@ namespace Views
         /// </summary>
         private TextBox _HtmlCode;
         private Button _ToClipBord;
-        private global::CardCatalog.DelegateResolver ab_Html;
+        private global::CardCatalog.DelegateResolver formatter;
 
         /// <summary>
         /// 表示対象の本が変わったとき、HTMLコードを更新する。
         /// </summary>
-        public void Handle(global::App.Favorites.Deck inBook)
+        public void Handle(global::App.Favorites.Deck deck)
         {
             // A null deck clears the text instead of reaching the formatter.
-            if (inBook == null)
+            if (deck == null)
             {
                 this._HtmlCode.Text = string.Empty;
                 return;
 
             }
-            _HtmlCode.Text = ab_Html.ToHtml(inBook);
+            _HtmlCode.Text = formatter.ToHtml(deck);
         }
 
 
@@ -43,10 +43,10 @@ namespace Views
         /// </summary>
         public global::CardCatalog.DelegateResolver Formatter
         {
-            get { return ab_Html; }
+            get { return formatter; }
             // The private setter means the formatter is created once and kept for the panel's
             // lifetime.
-            private set { ab_Html = value; }
+            private set { formatter = value; }
         }
 
         public HtmlCodePanel()

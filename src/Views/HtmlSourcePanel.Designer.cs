@@ -14,7 +14,7 @@ namespace Views
         /// Required method for Designer support - do not modify
         /// the contents of this method with the code editor.
         /// </summary>
-        private void DesignerBricks()
+        private void InitializeComponent()
         {
             this._ToClipBord = new System.Windows.Forms.Button();
             this._HtmlCode = new System.Windows.Forms.TextBox();

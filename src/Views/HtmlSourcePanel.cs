@@ -24,7 +24,7 @@ namespace Views
         /// This panel does not implement IEventHandler, so the tab control's walk never updates it.
         /// The owner must call SetSource.
         /// </summary>
-        private global::App.Lookup.CallbackResolver ay_Html;
+        private global::App.Lookup.CallbackResolver source;
 
 
         /// <summary>
@@ -32,9 +32,9 @@ namespace Views
         /// </summary>
         public global::App.Lookup.CallbackResolver Source
         {
-            get { return ay_Html; }
+            get { return source; }
             // The private setter means the resolver is created once in the constructor and kept.
-            private set { ay_Html = value; }
+            private set { source = value; }
         }
         /// <summary>
         /// はじめに
@@ -42,16 +42,16 @@ namespace Views
         public HtmlSourcePanel()
         {
             // コンテナメンバ初期化
-            this.DesignerBricks();
+            this.InitializeComponent();
             Source = new global::App.Lookup.CallbackResolver();
         }
         /// <summary>
         /// カードのHTMLコードを表示する
         /// </summary>
-        public void SetSource(global::Cards.Card inHasher )
+        public void SetSource(global::Cards.Card card )
         {
             // A null card clears the text instead of reaching the resolver.
-            if (inHasher == null)
+            if (card == null)
             {
                 this._HtmlCode.Text = string.Empty;
                 return;
@@ -59,7 +59,7 @@ namespace Views
             }
 
             // The text is replaced on every call, so the box shows only the latest card.
-            this._HtmlCode.Text = Source.ToHtml(inHasher);
+            this._HtmlCode.Text = Source.ToHtml(card);
         }
         /// <summary>
         /// HTMLコードをクリップボードへコピーする
