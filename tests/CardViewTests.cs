@@ -164,8 +164,8 @@ namespace DeckBuilder.Tests
             CardExtraStatus status = new CardExtraStatus();
             status.ShowCard(null);
             Clipboard.SetText("keep");
-            html.GetType().GetMethod("__IndicateFromOutsideToStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
-            status.GetType().GetMethod("button4_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(status, new object[] { null, EventArgs.Empty });
+            html.GetType().GetMethod("_ToClipBord_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
+            status.GetType().GetMethod("_ToClipBord_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(status, new object[] { null, EventArgs.Empty });
             Assert.Equal("keep", Clipboard.GetText());
         }
 

@@ -202,7 +202,7 @@ namespace DeckBuilder.Tests
 
             HtmlCodePanel html = ShowPage<HtmlCodePanel>(form, "_StatusTab1", "デッキHTML");
             Assert.Equal("", Field<TextBox>(html, "_HtmlCode").Text);
-            typeof(HtmlCodePanel).GetMethod("__IndicateFromOutsideToStop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
+            typeof(HtmlCodePanel).GetMethod("_ToClipBord_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(html, new object[] { null, EventArgs.Empty });
             Assert.Equal("1\r\n2", Clipboard.GetText());
         }
 

@@ -37,7 +37,7 @@ namespace Views
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.RichTextBox Contents;
-        private System.Windows.Forms.Button button4;
+        private System.Windows.Forms.Button _ToClipBord;
         private ExternalLinkLabel _CardLink6;
         private ToolTip _ToolTip;
 
@@ -272,7 +272,7 @@ namespace Views
             Contents.SelectedText = msg;
         }
 
-        private void button4_Click(object sender, EventArgs e)
+        private void _ToClipBord_Click(object sender, EventArgs e)
         {
             // Only the plain text is copied; fonts and colors are left behind. An empty box copies
             // nothing, since Clipboard.SetText throws on an empty string.
@@ -303,7 +303,7 @@ namespace Views
 		{
             this.components = new System.ComponentModel.Container();
             this._CardLink6 = new CardBrowser.ExternalLinkLabel();
-            this.button4 = new System.Windows.Forms.Button();
+            this._ToClipBord = new System.Windows.Forms.Button();
             this.Contents = new System.Windows.Forms.RichTextBox();
             this._ToolTip = new System.Windows.Forms.ToolTip(this.components);
             System.Windows.Forms.Panel panel2 = new System.Windows.Forms.Panel();
@@ -314,7 +314,7 @@ namespace Views
             // panel2
             // 
             panel2.Controls.Add(this._CardLink6);
-            panel2.Controls.Add(this.button4);
+            panel2.Controls.Add(this._ToClipBord);
             panel2.Controls.Add(label6);
             panel2.Dock = System.Windows.Forms.DockStyle.Top;
             panel2.Location = new System.Drawing.Point(0, 0);
@@ -346,17 +346,17 @@ namespace Views
             this._CardLink6.Text = "報告";
             this._ToolTip.SetToolTip(this._CardLink6, "このカードの付属情報の間違いを開発者に連絡します。");
             // 
-            // button4
+            // _ToClipBord
             // 
-            this.button4.Dock = System.Windows.Forms.DockStyle.Right;
-            this.button4.Location = new System.Drawing.Point(414, 0);
-            this.button4.Name = "_ToClipbord";
-            this.button4.Size = new System.Drawing.Size(97, 21);
-            this.button4.TabIndex = 8;
-            this.button4.Text = "クリップボードへ";
-            this._ToolTip.SetToolTip(this.button4, "このテキストをクリップボードへコピーします。");
-            this.button4.UseVisualStyleBackColor = true;
-            this.button4.Click += new System.EventHandler(this.button4_Click);
+            this._ToClipBord.Dock = System.Windows.Forms.DockStyle.Right;
+            this._ToClipBord.Location = new System.Drawing.Point(414, 0);
+            this._ToClipBord.Name = "_ToClipbord";
+            this._ToClipBord.Size = new System.Drawing.Size(97, 21);
+            this._ToClipBord.TabIndex = 8;
+            this._ToClipBord.Text = "クリップボードへ";
+            this._ToolTip.SetToolTip(this._ToClipBord, "このテキストをクリップボードへコピーします。");
+            this._ToClipBord.UseVisualStyleBackColor = true;
+            this._ToClipBord.Click += new System.EventHandler(this._ToClipBord_Click);
             // 
             // Contents
             // 

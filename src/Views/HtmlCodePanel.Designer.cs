@@ -40,7 +40,7 @@ namespace Views
             this._ToClipBord.TabIndex = 8;
             this._ToClipBord.Text = "クリップボードへ";
             this._ToClipBord.UseVisualStyleBackColor = true;
-            this._ToClipBord.Click += new System.EventHandler(this.__IndicateFromOutsideToStop);
+            this._ToClipBord.Click += new System.EventHandler(this._ToClipBord_Click);
             // 
             // label5
             // 

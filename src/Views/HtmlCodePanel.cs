@@ -58,7 +58,7 @@ namespace Views
         /// <summary>
         /// HTMLコードをクリップボードへコピーする
         /// </summary>
-        private void __IndicateFromOutsideToStop(object sender, EventArgs e)
+        private void _ToClipBord_Click(object sender, EventArgs e)
         {
             // This copies exactly what is shown. Clipboard.SetText throws on an empty string,
             // which is what a null deck leaves here, so an empty text copies nothing.

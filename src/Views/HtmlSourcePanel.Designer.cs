@@ -50,7 +50,7 @@ namespace Views
             this._ToClipBord.UseVisualStyleBackColor = true;
             // The button is wired to the copy handler here, so renaming the handler means changing
             // both files.
-            this._ToClipBord.Click += new System.EventHandler(this.__IndicateFromOutsideToStop);
+            this._ToClipBord.Click += new System.EventHandler(this._ToClipBord_Click);
             // 
             // label5
             // 

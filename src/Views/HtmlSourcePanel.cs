@@ -64,7 +64,7 @@ namespace Views
         /// <summary>
         /// HTMLコードをクリップボードへコピーする
         /// </summary>
-        private void __IndicateFromOutsideToStop(object sender, EventArgs e)
+        private void _ToClipBord_Click(object sender, EventArgs e)
         {
             // クリップボードへ
              if (_HtmlCode.Text.Length == 0) return;
