@@ -27,13 +27,13 @@ namespace Views
         public static Font MeiryoNoteFont = new Font("メイリオ", 9f, (FontStyle.Italic));
 
         /// <summary>主たるフォント</summary>
-        private Font Primary_Font;
+        private Font headingFont;
         /// <summary>文章に利用するフォント</summary>
-        private Font Secondly_Font;
+        private Font bodyFont;
         /// <summary>強調に利用するフォント</summary>
-        private Font Label_Font;
+        private Font emphasisFont;
         /// <summary>日付に利用するフォント</summary>
-        private Font Date_Font;
+        private Font dateFont;
 
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.RichTextBox Contents;
@@ -50,10 +50,10 @@ namespace Views
             // Gothic set is used.
             if (MeiryoHeadingFont.FontFamily.Name == "メイリオ")
             {
-                Primary_Font    = MeiryoHeadingFont;
-                Secondly_Font   = MeiryoBodyFont;
-                Label_Font      = MeiryoEmphasisFont;
-                Date_Font       = MeiryoNoteFont;
+                headingFont  = MeiryoHeadingFont;
+                bodyFont     = MeiryoBodyFont;
+                emphasisFont = MeiryoEmphasisFont;
+                dateFont     = MeiryoNoteFont;
 
                 // UIFonts keeps the RichTextBox from swapping Meiryo for its own font choice on
                 // Japanese text; it is only set on the Meiryo path.
@@ -61,10 +61,10 @@ namespace Views
             }
             else
             {
-                Primary_Font    = GothicHeadingFont;
-                Secondly_Font   = GothicBodyFont;
-                Label_Font      = GothicEmphasisFont;
-                Date_Font       = GothicNoteFont;
+                headingFont  = GothicHeadingFont;
+                bodyFont     = GothicBodyFont;
+                emphasisFont = GothicEmphasisFont;
+                dateFont     = GothicNoteFont;
             }
         }
 
@@ -128,32 +128,32 @@ namespace Views
                 // is written once, before the first printing of each group.
                 foreach (var packIndex in CardRepository.Links.SetOrder)
                 {
-                    bool First = true;
+                    bool first = true;
                     string str;
-                    foreach (var content in card.Copies.FindAll(x => x.Product.IsDistribution == false && x.Product.SetNumber == packIndex))
+                    foreach (var copy in card.Copies.FindAll(x => x.Product.IsDistribution == false && x.Product.SetNumber == packIndex))
                     {
-                        if (First)
+                        if (first)
                         {
-                            str = string.Format("{0}\r\n", content.Product.SeriesPathParts[0]);
-                            SetString(str, 7, Primary_Font, Color.DarkGray);
-                            First = false;
+                            str = string.Format("{0}\r\n", copy.Product.SeriesPathParts[0]);
+                            SetString(str, 7, headingFont, Color.DarkGray);
+                            first = false;
                         }
 
-                        str = string.Format("{0}", content.Rarity.Name);
-                        SetString(str, 15, Label_Font, Color.Blue);
-                        str = string.Format("{0} {1}", content.Product.ProductName, content.Product.Variant.Length==0 ? string.Empty : "(" + content.Product.Variant + ")");
-                        SetString(str, 15, Secondly_Font, Color.Black);
+                        str = string.Format("{0}", copy.Rarity.Name);
+                        SetString(str, 15, emphasisFont, Color.Blue);
+                        str = string.Format("{0} {1}", copy.Product.ProductName, copy.Product.Variant.Length==0 ? string.Empty : "(" + copy.Product.Variant + ")");
+                        SetString(str, 15, bodyFont, Color.Black);
                         // When Quantity is null, ToString gives an empty string, so the text
                         // reads as just "枚".
-                        str = string.Format("  [{0}]", content.Product.IsRandom ? "ランダム" : content.Card.Quantity.ToString() + "枚");
-                        SetString(str, 15, Label_Font, Color.Red);
+                        str = string.Format("  [{0}]", copy.Product.IsRandom ? "ランダム" : copy.Card.Quantity.ToString() + "枚");
+                        SetString(str, 15, emphasisFont, Color.Red);
                         // The release date is printed only when it is known.
-                        if (content.Product.ReleaseDate!=null)
+                        if (copy.Product.ReleaseDate!=null)
                         {
-                            str = string.Format ("  ({0})", content.Product.ReleaseDate.Value.ToString ("yyyy/MM/dd"));
-                            SetString(str, 15, Date_Font, Color.Green);
+                            str = string.Format ("  ({0})", copy.Product.ReleaseDate.Value.ToString ("yyyy/MM/dd"));
+                            SetString(str, 15, dateFont, Color.Green);
                         }
-                        SetString("\r\n", 15, Secondly_Font, Color.Red);
+                        SetString("\r\n", 15, bodyFont, Color.Red);
                     }
                 }
             }
@@ -162,14 +162,14 @@ namespace Views
             if (card.Copies.Exists(x => x.Product.IsDistribution))
             {
                 SetTitle("キャンペーン配布情報：");
-                foreach (var packIndex in card.Copies.FindAll(x => x.Product.IsDistribution))
+                foreach (var copy in card.Copies.FindAll(x => x.Product.IsDistribution))
                 {
-                    SetString("ブロックアイコン : ", 15, Secondly_Font, Color.Black);
+                    SetString("ブロックアイコン : ", 15, bodyFont, Color.Black);
                     // A rarity with index 0 is shown as "なし" in place of its name.
-                    string temp1 = string.Format("{0}", packIndex.Rarity.Index == 0 ? "なし" : packIndex.Rarity.Name);
-                    SetString(temp1, 15, Label_Font, Color.Blue);
+                    string rarity = string.Format("{0}", copy.Rarity.Index == 0 ? "なし" : copy.Rarity.Name);
+                    SetString(rarity, 15, emphasisFont, Color.Blue);
 
-                    SetString("\r\n", 15, Secondly_Font, Color.Red);
+                    SetString("\r\n", 15, bodyFont, Color.Red);
                 }
             }
 #endregion
@@ -180,9 +180,9 @@ namespace Views
                 SetString(card.Restriction);
                 // The restriction node itself is printed by the single-string overload, and each
                 // child is then printed as one revision line.
-                foreach (GenealogyNode reg in card.Restriction.Children)
+                foreach (GenealogyNode revision in card.Restriction.Children)
                 {
-                    SetString(reg);
+                    SetString(revision);
                 }
             }
 
@@ -196,7 +196,7 @@ namespace Views
         /// <param name="value">設定するテキスト</param>
         private void SetTitle(string value)
         {
-            SetString(value + "\r\n", 0, Primary_Font, Color.Blue);
+            SetString(value + "\r\n", 0, headingFont, Color.Blue);
         }
 
         /// <summary>
@@ -205,7 +205,7 @@ namespace Views
         /// <param name="value">設定するテキスト</param>
         private void SetMemo(string value)
         {
-            SetString(value + "\r\n", 15, Primary_Font, Color.LightGray);
+            SetString(value + "\r\n", 15, headingFont, Color.LightGray);
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace Views
         /// <param name="value">設定するテキスト</param>
         private void SetString(string value)
         {
-            SetString(value + "\r\n", 15, Secondly_Font, Color.Black);
+            SetString(value + "\r\n", 15, bodyFont, Color.Black);
         }
 
         /// <summary>
@@ -223,38 +223,38 @@ namespace Views
         /// <param name="target">制限改訂情報</param>
         private void SetString(GenealogyNode target)
         {
-            string Result = string.Empty;
+            string status = string.Empty;
             // Levels outside 0 to 3 leave the status text empty, but the revision number and date
             // are still printed.
             switch (target.Number)
             {
                 case 0:
-                    Result = "禁止カード";
+                    status = "禁止カード";
                     break;
 
                 case 1:
-                    Result = "制限カード<1>";
+                    status = "制限カード<1>";
                     break;
 
                 case 2:
-                    Result = "制限カード<2>";
+                    status = "制限カード<2>";
                     break;
 
                 case 3:
-                    Result = "制限解除";
+                    status = "制限解除";
                     break;
             }
 
             // 第N回改定
-            string temp = string.Format("第{0}回改訂", target.Depth);
-            SetString(temp, 15, Label_Font, Color.Black);
+            string text = string.Format("第{0}回改訂", target.Depth);
+            SetString(text, 15, emphasisFont, Color.Black);
             // 解除
-            temp = string.Format("  {0}", Result);
-            SetString(temp, 15, Secondly_Font, Color.Red);
+            text = string.Format("  {0}", status);
+            SetString(text, 15, bodyFont, Color.Red);
             // 年月日
-            temp = string.Format("  ({0})", target.Date.ToString("yyyy/MM/dd"));
-            SetString(temp, 15, Date_Font, Color.Green);
-            SetString("\r\n", 15, Secondly_Font, Color.Red);
+            text = string.Format("  ({0})", target.Date.ToString("yyyy/MM/dd"));
+            SetString(text, 15, dateFont, Color.Green);
+            SetString("\r\n", 15, bodyFont, Color.Red);
         }
 
 
