@@ -257,7 +257,7 @@ namespace DeckBuilder.Tests
             ClickSelector("_IndexDown");
             Invoke(list, "RemoveColumn", first);
             Assert.Equal("2", SelectorText());
-            Assert.Same(second.CountSource, Field(Field(form, "_MainTab"), "inf书"));
+            Assert.Same(second.CountSource, Field(Field(form, "_MainTab"), "deck"));
 
             ((ColumnSelector)Field(form, "_ColumnSelector")).RemoveColumn(-1);
             Assert.Equal("2", SelectorText());

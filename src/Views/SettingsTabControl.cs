@@ -9,7 +9,7 @@ namespace Views
     /// </summary>
     class SettingsTabControl : System.Windows.Forms.TabControl
     {
-        global::App.Favorites.Deck inf书;
+        global::App.Favorites.Deck deck;
 
         /// <summary>
         /// 現在選択しているページのホームウィンドウ
@@ -30,7 +30,7 @@ namespace Views
         /// </summary>
         public void ApplySettings(global::App.Favorites.Deck inBook)
         {
-            this.inf书 = inBook;
+            this.deck = inBook;
             this.InvokeControllEachPage();
         }
 
@@ -75,7 +75,7 @@ namespace Views
                     IEventHandler bc = curol as IEventHandler;
                     // A null deck is never passed on, so handlers keep their old content until a
                     // deck has been applied.
-                    if (bc != null && inf书 != null) bc.Handle(inf书);
+                    if (bc != null && deck != null) bc.Handle(deck);
                     que.Enqueue(curol);
                 }
             }
