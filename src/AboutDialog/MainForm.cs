@@ -267,15 +267,15 @@ namespace AboutDialog {
 		// 列の選択
 		private void _CardList_ColumnClicked( object sender, CardList.IndexArgs e ) {
 			Deck Copy = this._CardList.GetDeck( e.Index );
-			this._StatusTab1.ApplySettings( Copy );
-			this._StatusTab2.ApplySettings( Copy );
+			this._StatusTab1.SetDeck( Copy );
+			this._StatusTab2.SetDeck( Copy );
 		}
 
 		// 列番号の変更
 		private void _CardList_ColumnIndexChanged( object sender, CardList.ColumnIndexArgs e ) {
 			Deck Copy = this._CardList.GetDeck( e.Index );
-			this._StatusTab1.ApplySettings( Copy );
-			this._StatusTab2.ApplySettings( Copy );
+			this._StatusTab1.SetDeck( Copy );
+			this._StatusTab2.SetDeck( Copy );
 		}
 
 		// カード選択
@@ -329,9 +329,9 @@ namespace AboutDialog {
 		// 編集列 選択式の変更時
 		private void _ColumnSelector_IndexChanged( object sender, ColumnSelector.IndexChangedEventArgs e ) {
 			Deck Copy = this._CardList.GetDeck( e.ColumnIndex );
-			this._MainTab.ApplySettings( Copy );
-			this._StatusTab1.ApplySettings( Copy );
-			this._StatusTab2.ApplySettings( Copy );
+			this._MainTab.SetDeck( Copy );
+			this._StatusTab1.SetDeck( Copy );
+			this._StatusTab2.SetDeck( Copy );
 		}
 
 		// かな表示チェックボックス

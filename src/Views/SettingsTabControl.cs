@@ -14,69 +14,69 @@ namespace Views
         /// <summary>
         /// 現在選択しているページのホームウィンドウ
         /// </summary>
-        global::CardBrowser.ColumnSelector home_;
+        global::CardBrowser.ColumnSelector host;
         /// <summary>
         /// 現在選択しているページのホームウィンドウ
         /// </summary>
         public global::CardBrowser.ColumnSelector Host
         {
-            get { return home_; }
-            set { home_ = value; }
+            get { return host; }
+            set { host = value; }
         }
 
 
         /// <summary>
         /// 全ページに共有表示用の本を渡す。
         /// </summary>
-        public void ApplySettings(global::App.Favorites.Deck inBook)
+        public void SetDeck(global::App.Favorites.Deck deck)
         {
-            this.deck = inBook;
-            this.InvokeControllEachPage();
+            this.deck = deck;
+            this.ApplyToSelectedPage();
         }
 
 
         /// <summary>
         /// 開いているページに現在表示している本を渡す。
         /// </summary>
-        private void InvokeControllEachPage()
+        private void ApplyToSelectedPage()
         {
 
-            System.Windows.Forms.TabPage sel = this.SelectedTab;     // 選択されたページ
-            FlaggedTabPage p;
+            System.Windows.Forms.TabPage selected = this.SelectedTab;     // 選択されたページ
+            FlaggedTabPage flaggedPage;
 
             // 全ページでループを回す
             foreach (System.Windows.Forms.TabPage page in this.TabPages)
             {
-                p = page as FlaggedTabPage; 
-                if (p == null) continue;
+                flaggedPage = page as FlaggedTabPage; 
+                if (flaggedPage == null) continue;
                 // Only the selected FlaggedTabPage ends up flagged. With no selection, every page
                 // is cleared before returning.
-                p.IsFlagged = page == sel;
+                flaggedPage.IsFlagged = page == selected;
             }
 
 
             // 選択中のページが無い場合は終了する。
-            if (sel == null) return;
+            if (selected == null) return;
 
             #region ・選択中ページの本表示コントロールに本を渡す
 
             // This is a breadth-first walk, so IEventHandler controls nested at any depth are
             // reached, not just direct children of the page.
-            Queue<System.Windows.Forms.Control> que = new Queue<System.Windows.Forms.Control>();
-            que.Enqueue(sel);
+            Queue<System.Windows.Forms.Control> queue = new Queue<System.Windows.Forms.Control>();
+            queue.Enqueue(selected);
 
             // 選択中のページに限定して、IEventHandlerインターフェースを持ったコントローラに本を渡す。
-            System.Windows.Forms.Control c;
-            while (que.Count != 0)
+            System.Windows.Forms.Control parent;
+            while (queue.Count != 0)
             {
-                c = que.Dequeue();
-                foreach (System.Windows.Forms.Control curol in c.Controls)
+                parent = queue.Dequeue();
+                foreach (System.Windows.Forms.Control child in parent.Controls)
                 {
-                    IEventHandler bc = curol as IEventHandler;
+                    IEventHandler handler = child as IEventHandler;
                     // A null deck is never passed on, so handlers keep their old content until a
                     // deck has been applied.
-                    if (bc != null && deck != null) bc.Handle(deck);
-                    que.Enqueue(curol);
+                    if (handler != null && deck != null) handler.Handle(deck);
+                    queue.Enqueue(child);
                 }
             }
 
@@ -86,24 +86,24 @@ namespace Views
             if (this.Host != null)
             {
                 // The first walk always leaves the queue empty, so it can be reused here.
-                que.Enqueue(sel);
+                queue.Enqueue(selected);
 
                 // 選択中のページに限定して、ContainerPanelにホームウィンドウを配置する。
-                System.Windows.Forms.Control ch;
-                while (que.Count != 0)
+                System.Windows.Forms.Control container;
+                while (queue.Count != 0)
                 {
-                    ch = que.Dequeue();
-                    foreach (System.Windows.Forms.Control curol_ in ch.Controls)
+                    container = queue.Dequeue();
+                    foreach (System.Windows.Forms.Control child in container.Controls)
                     {
-                        global::CardBrowser.ContainerPanel hb = curol_ as global::CardBrowser.ContainerPanel;
-                        if (hb != null)
+                        global::CardBrowser.ContainerPanel panel = child as global::CardBrowser.ContainerPanel;
+                        if (panel != null)
                         {
                            // If the page holds several ContainerPanels, Host ends up in the last
                            // one visited.
-                           Host.Parent = hb;
+                           Host.Parent = panel;
 
                         }
-                        que.Enqueue(curol_);
+                        queue.Enqueue(child);
                     }
                 }
 
@@ -123,7 +123,7 @@ namespace Views
             // This skips the handler walk while the control is hosted in the designer.
             if (this.DesignMode) return;
 
-            InvokeControllEachPage();
+            ApplyToSelectedPage();
         }
     }
 }
