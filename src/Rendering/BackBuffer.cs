@@ -26,12 +26,12 @@ namespace Rendering {
         /// Version goes up under this lock every time the frame changes. The render thread waits on
         /// this object and redraws when its copy no longer matches.
         /// </summary>
-        FrameSlot tokendata;
-        Bitmap WaitingImage;
+        FrameSlot latestFrame;
+        Bitmap lastImage;
         private Control control;
-        private Thread paintthread;
+        private Thread renderThread;
         public bool Paused;
-        private bool Dispose;
+        private bool stopRequested;
 
         private class FrameSlot {
             public Bitmap Image;
@@ -49,14 +49,14 @@ namespace Rendering {
         /// <summary>
         /// 大量にインスタンス作ったら死ぬんで、管理して削除するわ
         /// </summary>
-        static List<BackBuffer> allhelper = new List<BackBuffer>();
+        static List<BackBuffer> allBuffers = new List<BackBuffer>();
 
         public BackBuffer(Control control) {
             this.control = control;
-            this.tokendata = new FrameSlot();
+            this.latestFrame = new FrameSlot();
 
-            this.control.Paint += new PaintEventHandler(this.OnpaintCallback);
-            this.control.Resize += new EventHandler(this.OnResizeCallback);
+            this.control.Paint += new PaintEventHandler(this.OnControlPaint);
+            this.control.Resize += new EventHandler(this.OnControlResize);
         }
 
         /// <summary>
@@ -64,21 +64,21 @@ namespace Rendering {
         /// </summary>
         public void Start() {
             // Only one render thread is ever created per instance.
-            if (this.paintthread != null) {
+            if (this.renderThread != null) {
                 return;
             }
 
-            this.paintthread = new Thread(this.Run);
-            this.paintthread.IsBackground = true;
-            this.paintthread.Start();
+            this.renderThread = new Thread(this.Run);
+            this.renderThread.IsBackground = true;
+            this.renderThread.Start();
 
             // いらないやつ削除
-            allhelper.Add(this);
+            allBuffers.Add(this);
             // The loop runs over a copy so that entries can be removed during it.
-            foreach (var helper in allhelper.ToArray()) {
-                if (helper.control.IsDisposed == true) {
-                    helper.delete();
-                    allhelper.Remove(helper);
+            foreach (var buffer in allBuffers.ToArray()) {
+                if (buffer.control.IsDisposed == true) {
+                    buffer.Stop();
+                    allBuffers.Remove(buffer);
                 }
             }
         }
@@ -86,55 +86,55 @@ namespace Rendering {
         /// <summary>
         /// 終了処理
         /// </summary>
-        private void delete() {
+        private void Stop() {
             // An instance that never started has no thread to signal.
-            if (this.paintthread == null) {
+            if (this.renderThread == null) {
                 return;
             }
 
-            lock (this.tokendata) {
-                this.tokendata.Image = null;
-                this.tokendata.Version += 1;
+            lock (this.latestFrame) {
+                this.latestFrame.Image = null;
+                this.latestFrame.Version += 1;
 
-                this.WaitingImage = null;
+                this.lastImage = null;
                 // The flag is set while the lock is held and is read after the lock is released in
                 // Run, so the thread ends at its next wake-up.
-                this.Dispose = true;
+                this.stopRequested = true;
 
-                Monitor.PulseAll(this.tokendata);
+                Monitor.PulseAll(this.latestFrame);
             }
         }
 
-        private void OnpaintCallback(object sender, PaintEventArgs e) {
-            lock (this.tokendata) {
+        private void OnControlPaint(object sender, PaintEventArgs e) {
+            lock (this.latestFrame) {
                 // A paint request shows the last finished bitmap again without rendering a new
-                // one. When WaitingImage is null, a fresh render happens instead.
-                this.tokendata.Image = this.WaitingImage;
-                this.tokendata.Version += 1;
+                // one. When lastImage is null, a fresh render happens instead.
+                this.latestFrame.Image = this.lastImage;
+                this.latestFrame.Version += 1;
 
-                Monitor.PulseAll(this.tokendata);
+                Monitor.PulseAll(this.latestFrame);
             }
         }
 
-        private void OnResizeCallback(object sender, EventArgs e) {
-            lock (this.tokendata) {
+        private void OnControlResize(object sender, EventArgs e) {
+            lock (this.latestFrame) {
                 // A resize discards the cached bitmap, because its size no longer matches the
                 // control.
-                this.tokendata.Image = null;
-                this.tokendata.Version += 1;
-                this.WaitingImage = null;
+                this.latestFrame.Image = null;
+                this.latestFrame.Version += 1;
+                this.lastImage = null;
 
-                Monitor.PulseAll(this.tokendata);
+                Monitor.PulseAll(this.latestFrame);
             }
         }
 
         public void Invalidate() {
-            lock (this.tokendata) {
-                this.tokendata.Image = null;
-                this.tokendata.Version += 1;
-                this.WaitingImage = null; //変更されたので直ちに更新しなければならない
+            lock (this.latestFrame) {
+                this.latestFrame.Image = null;
+                this.latestFrame.Version += 1;
+                this.lastImage = null; //変更されたので直ちに更新しなければならない
 
-                Monitor.PulseAll(this.tokendata);
+                Monitor.PulseAll(this.latestFrame);
             }
         }
 
@@ -145,21 +145,21 @@ namespace Rendering {
 
             while (true) {
                 //  次がいつ来るか分からないので待機
-                lock (this.tokendata) {
+                lock (this.latestFrame) {
                     // If nothing has changed since the last pass, the thread waits; the continue
                     // then checks the version again after each pulse.
-                    if (this.tokendata.Version == snapshot.Version) {
-                        Monitor.Wait(this.tokendata);
+                    if (this.latestFrame.Version == snapshot.Version) {
+                        Monitor.Wait(this.latestFrame);
                         continue;
                     }
 
                     //  新しくなった
-                    snapshot.Image = this.tokendata.Image;
-                    snapshot.Version = this.tokendata.Version;
+                    snapshot.Image = this.latestFrame.Image;
+                    snapshot.Version = this.latestFrame.Version;
                 }
 
-                if (this.Dispose) {
-                    this.Dispose = false;
+                if (this.stopRequested) {
+                    this.stopRequested = false;
                     return;
                 }
 
@@ -210,10 +210,10 @@ namespace Rendering {
                         }
                     }
 
-                    lock (this.tokendata) {
+                    lock (this.latestFrame) {
                         // The rendered bitmap is kept so the next Paint can show it again without
                         // rendering.
-                        this.WaitingImage = snapshot.Image;
+                        this.lastImage = snapshot.Image;
                     }
                 }
             }
