@@ -27,19 +27,19 @@ namespace CardBrowser
         /// chosen only when it reaches 0, which happens on the 1st to 5th click; after that it goes
         /// negative and the items page is always used.
         /// </summary>
-        int rnd;
+        int shopTopCountdown;
 
-        private LinkTarget _Link;
-        public LinkTarget CardLinkTarget { set { _Link = value; } get { return _Link; } }
+        private LinkTarget target;
+        public LinkTarget CardLinkTarget { set { target = value; } get { return target; } }
 
-        private Card temp;
+        private Card card;
         [System.ComponentModel.Browsable(false)]
-        public Card Card { set { temp = value; } get { return temp; } }
+        public Card Card { set { card = value; } get { return card; } }
 
         public ExternalLinkLabel()
         {
-            System.Random R = new Random();
-            rnd = R.Next(5) + 1;
+            System.Random random = new Random();
+            shopTopCountdown = random.Next(5) + 1;
         }
 
         protected override void OnClick(EventArgs e)
@@ -48,30 +48,30 @@ namespace CardBrowser
             // raised either.
             if (this.Card==null){ return; }
 
-            string linkTarget;
-            switch (this._Link)
+            string url;
+            switch (this.target)
             {
                 case LinkTarget.CardName:
-                    linkTarget = GetOfficialCardUrl(this.Card);
+                    url = GetOfficialCardUrl(this.Card);
                     break;
                 case LinkTarget.Reading:
-                    linkTarget = GetWikiUrl(this.Card);
+                    url = GetWikiUrl(this.Card);
                     break;
                 case LinkTarget.Rules:
-                    linkTarget = GetFaqUrl(this.Card);
+                    url = GetFaqUrl(this.Card);
                     break;
                 case LinkTarget.RandomCard:
-                    linkTarget = GetShopUrl(this.Card,(rnd==0));
-                    rnd--;
+                    url = GetShopUrl(this.Card,(shopTopCountdown==0));
+                    shopTopCountdown--;
                     break;
                 case LinkTarget.Discussion:
-                    linkTarget = GetAuctionUrl(this.Card);
+                    url = GetAuctionUrl(this.Card);
                     break;
                 case LinkTarget.LatestSet:
-                    linkTarget = GetReportUrl(this.Card);
+                    url = GetReportUrl(this.Card);
                     break;
                 case LinkTarget.Encoded:
-                    linkTarget = GetExtraReportUrl(this.Card);
+                    url = GetExtraReportUrl(this.Card);
                     break;
                 default:
                     return;
@@ -81,7 +81,7 @@ namespace CardBrowser
             // afterwards.
             try
             {
-                Process.Start(linkTarget);
+                Process.Start(url);
             }
             catch { }
 
@@ -90,72 +90,72 @@ namespace CardBrowser
 
         private string GetOfficialCardUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.OfficialCardPage);
-            string Url = string.Format(testStr, card.FullName);
+            string format = CardRepository.Names.GetPage(UrlCatalog.PageKind.OfficialCardPage);
+            string url = string.Format(format, card.FullName);
 
-            return Url;
+            return url;
         }
 
         private string GetFaqUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.OfficialFaqPage);
+            string format = CardRepository.Names.GetPage(UrlCatalog.PageKind.OfficialFaqPage);
 
-            string rubi = card.FullName;
+            string name = card.FullName;
             // "RVX" becomes "RV X" unless the name already contains "RVXX", which keeps that
             // longer code untouched.
-            if (!rubi.Contains("RVXX")) { rubi = rubi.Replace("RVX", "RV X"); }
+            if (!name.Contains("RVXX")) { name = name.Replace("RVX", "RV X"); }
 
-            string Url = string.Format(testStr, rubi);
+            string url = string.Format(format, name);
 
-            return Url;
+            return url;
         }
 
         private string GetWikiUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.WikiPage);
+            string format = CardRepository.Names.GetPage(UrlCatalog.PageKind.WikiPage);
 
-            byte[] code1 = TextHelper.Utf8.GetBytes(card.Title);
-            var release = new StringBuilder(80);
+            byte[] bytes = TextHelper.Utf8.GetBytes(card.Title);
+            var encoded = new StringBuilder(80);
             // Every byte is percent-encoded, letters and digits included. For example, UTF-8 "あ"
             // becomes "%E3%81%82".
-            for (int i = 0; code1.Length > i; i++) { release.Append('%').Append(code1[i].ToString("X2")); }
-            string Url = string.Format(testStr, release.ToString());
+            for (int i = 0; bytes.Length > i; i++) { encoded.Append('%').Append(bytes[i].ToString("X2")); }
+            string url = string.Format(format, encoded.ToString());
 
-            return Url;
+            return url;
         }
 
-        private string GetShopUrl(Card card,bool a)
+        private string GetShopUrl(Card card,bool topPage)
         {
-            string testStr=string.Empty;
-            if (a)
-            { testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.RakutenTop); }
-            else{ testStr= CardRepository.Names.GetPage(UrlCatalog.PageKind.RakutenItems); }
+            string format=string.Empty;
+            if (topPage)
+            { format = CardRepository.Names.GetPage(UrlCatalog.PageKind.RakutenTop); }
+            else{ format= CardRepository.Names.GetPage(UrlCatalog.PageKind.RakutenItems); }
             // These shop and auction sites take EUC-JP bytes, so the title is encoded with that
             // charset rather than UTF-8.
-            byte[] code1 = System.Text.Encoding.GetEncoding("euc-jp").GetBytes(card.Title);
-            var release = new StringBuilder(80);
-            for (int i = 0; code1.Length > i; i++) { release.Append('%').Append(code1[i].ToString("X2")); }
+            byte[] bytes = System.Text.Encoding.GetEncoding("euc-jp").GetBytes(card.Title);
+            var encoded = new StringBuilder(80);
+            for (int i = 0; bytes.Length > i; i++) { encoded.Append('%').Append(bytes[i].ToString("X2")); }
 
-            string Url = string.Format(testStr, release.ToString());
+            string url = string.Format(format, encoded.ToString());
 
-            return Url;
+            return url;
         }
 
         private string GetAuctionUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.YahooAuction);
+            string format = CardRepository.Names.GetPage(UrlCatalog.PageKind.YahooAuction);
 
-            byte[] code1 = System.Text.Encoding.GetEncoding("euc-jp").GetBytes(card.Title);
-            var release = new StringBuilder(80);
-            for (int i = 0; code1.Length > i; i++) { release.Append('%').Append(code1[i].ToString("X2")); }
-            string Url = string.Format(testStr, release.ToString());
+            byte[] bytes = System.Text.Encoding.GetEncoding("euc-jp").GetBytes(card.Title);
+            var encoded = new StringBuilder(80);
+            for (int i = 0; bytes.Length > i; i++) { encoded.Append('%').Append(bytes[i].ToString("X2")); }
+            string url = string.Format(format, encoded.ToString());
 
-            return Url;
+            return url;
         }
 
         private string GetReportUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.CardDataReportPage);
+            string format = CardRepository.Names.GetPage(UrlCatalog.PageKind.CardDataReportPage);
             string highest = string.Empty;
             foreach (CardDataFile file in CardRepository.GetDataSources())
             {
@@ -163,22 +163,22 @@ namespace CardBrowser
                 // above "10".
                 highest = (highest.CompareTo(file.Version) < 0) ? file.Version : highest;
             }
-            string Url = string.Format(testStr, card.FullName, highest);
+            string url = string.Format(format, card.FullName, highest);
 
-            return Url;
+            return url;
         }
 
         private string GetExtraReportUrl(Card card)
         {
-            string testStr = CardRepository.Names.GetPage(UrlCatalog.PageKind.ExtraDataReportPage);
+            string format = CardRepository.Names.GetPage(UrlCatalog.PageKind.ExtraDataReportPage);
             string highest = string.Empty;
             foreach (CardDataFile file in CardRepository.GetDataSources())
             {
                 highest = (highest.CompareTo(file.Version) < 0) ? file.Version : highest;
             }
-            string Url = string.Format(testStr, card.FullName, highest);
+            string url = string.Format(format, card.FullName, highest);
 
-            return Url;
+            return url;
         }
     }
 }
