@@ -1,0 +1,262 @@
+using System.Collections.Generic;
+
+#region ふりがな機能 //
+
+namespace App.Furigana
+{
+    class FuriganaAnnotator : global::Cards.CardDataFile,
+        global::Cards.ICatalog
+    {
+        #region 変数宣言 //
+
+        /// <summary>
+        /// 学年別ふりがな機能データ
+        /// </summary>
+        protected List<KanaEntry>
+            readings;
+        /// <summary>
+        /// ふりがな機能データ一覧
+        /// </summary>
+        protected List<KanaEntry>
+            userReadings;
+
+        #endregion
+        #region コンストラクタ //
+
+        public FuriganaAnnotator()
+            : base(global::App.Settings.Attribute2.Variant6)
+        {
+            this.Title = "読み仮名";
+        }
+
+        #endregion
+
+        #region メインメソッド //
+
+        /// <summary>
+        /// 配列化結果を用い diclist 本体を初期化
+        /// </summary>
+        protected void LoadUserEntries(string[] flag)
+        {
+            // The first two lines of the file are skipped as header lines.
+            for (int i = 2; i < flag.Length; i++)
+            {
+                KanaEntry data = new KanaEntry(flag[i]);
+
+                if (data.Surface != null)
+                    this.userReadings.Add(data);
+            }
+        }
+
+        #endregion
+
+        #region 処理 //
+
+        /// <summary>
+        /// デフォルトのモードを指定しふりがな機能の処理を行う
+        /// </summary>
+        public AnnotationRange[] Annotate(string source, bool all)
+        {
+            int i = 0;
+            string seek = source;
+            List<AnnotationRange> result = new List<AnnotationRange>();
+            List<KanaEntry> entries = new List<KanaEntry>();
+
+            // "all" uses every loaded entry; otherwise only the entries left after the grade
+            // filter in SetMinLevel.
+            if (all)
+                entries = this.userReadings;
+            else
+                entries = this.readings;
+
+            while (i < entries.Count)
+            {
+                KanaEntry seekdata = entries[i];
+
+                int index = seek.IndexOf(seekdata.Surface);
+
+                // The same entry is tried again after a match and moves on only when no occurrence
+                // is left, so every occurrence gets annotated.
+                if (index == -1)
+                {
+                    i++;
+                    continue;
+                }
+
+                // Overwrites each match with '$' of the same length, so later, shorter entries
+                // cannot match inside a word that is already annotated. Indexes stay valid because
+                // the length does not change.
+                seek = seek.Substring(0, index)
+                    + new string('$', seekdata.Surface.Length)
+                    + seek.Substring(index + seekdata.Surface.Length);
+
+                // Length is computed as index + Offset - TrailingLength. Example: index 3, Offset
+                // 1, TrailingLength 1 gives Start 4 and Length 3.
+                result.Add(new AnnotationRange
+                {
+                    Start = index + seekdata.Offset,
+                    Ruby = seekdata.Remainder,
+                    Length = (index + seekdata.Offset
+                        - seekdata.TrailingLength)
+                });
+            }
+
+            // Sorted by Start in descending order, so a caller inserting ruby text works from the
+            // end and earlier positions do not move.
+            result.Sort(
+                delegate (AnnotationRange a, AnnotationRange b)
+                {
+                    return b.Start.CompareTo(a.Start);
+                }
+            );
+
+            return result.ToArray();
+        }
+
+        #endregion
+
+        #region ICatalog //
+
+        /// <summary>
+        /// 学年用ふりがな機能のリフレッシュ
+        /// </summary>
+        public void SetMinLevel(int seed)
+        {
+            // Keeps the entries whose Level is at least the chosen grade. Grade 0 ("すべて") keeps
+            // every entry with a non-negative level. Card entries get level 7, so they pass every
+            // grade from 0 to 6.
+            this.readings = userReadings.FindAll(entry => seed <= entry.Level);
+        }
+
+        /// <summary>
+        /// カードデータごとふりがな機能情報更新
+        /// </summary>
+        public bool Load()
+        {
+            string[] flag;
+
+            // LoadIfCurrent returns null when the file is not usable, and then the existing lists
+            // are kept unchanged.
+            if ((flag = base.LoadIfCurrent()) == null)
+                return false;
+
+            // Rebuilt on each Load, so reloading never duplicates entries. This must happen before
+            // LoadUserEntries, which adds to the list.
+            this.userReadings = new List<KanaEntry>();
+
+            this.LoadUserEntries(flag);               // 手動流し込み情報
+
+            foreach (global::Cards.CardRecord3 card in
+                global::App.Settings.CardRepository.Colors.Tribes)
+            {
+                // Cards whose keyword already equals its reading need no ruby and are skipped.
+                if (card.Keyword == card.Description)
+                    continue;
+
+                KanaEntry data = new KanaEntry(card.Keyword
+                    + "\t" + card.Description + "\t7");
+
+                userReadings.Add(data);
+            }
+
+            // Longest surfaces first, so a compound is annotated before any shorter word inside
+            // it. Annotate relies on this order.
+            userReadings.Sort(
+                delegate (KanaEntry a, KanaEntry b)
+                {
+                    return b.Surface.Length.CompareTo(a.Surface.Length);
+                }
+            );
+
+            this.SetMinLevel(global::App.Settings.AppServices.Settings.KanaGakunen);
+
+            return true;
+        }
+
+        #endregion
+
+        #region 子クラス
+
+        protected class KanaEntry
+        {
+            public readonly string Surface,
+                Reading;
+            public readonly int Level,
+                Offset,
+                TrailingLength;
+            public readonly string Remainder;
+
+            public KanaEntry(string data)
+            {
+                string[] flag = data.Split(
+                    '\t');
+
+                // Lines with fewer than three tab-separated fields leave Surface null, and callers
+                // skip such entries by testing Surface for null.
+                if (flag.Length < 3)
+                    return;
+
+                this.Surface = flag[0];
+                this.Reading = flag[1];
+
+                // The third field must be an integer, or int.Parse throws and the whole load
+                // stops.
+                this.Level = int.Parse(flag[2]);
+
+                Offset = 0;
+                string backup1 = this.Surface;
+                this.Remainder = this.Reading;
+
+                // Strips the characters the surface and the reading share at the front; Offset
+                // counts them. Example: surface "読み", reading "よみ" share no first character, so
+                // Offset stays 0. Both loops stop when either string runs out, as with a surface
+                // equal to its reading.
+                while (backup1.Length != 0 && this.Remainder.Length != 0
+                    && backup1[0]
+                    == this.Remainder[0])
+                {
+                    this.Offset++;
+
+                    backup1 = backup1
+                        .Substring(1);
+
+                    this.Remainder = this.Remainder
+                        .Substring(1);
+                }
+
+                // Strips the characters shared at the back, so only the kanji part and its kana
+                // remain. Example: "読み"/"よみ" both end in "み", leaving "読" and Remainder "よ".
+                while (backup1.Length != 0 && this.Remainder.Length != 0
+                    && backup1
+                    [backup1.Length - 1]
+                    == this.Remainder
+                    [this.Remainder.Length - 1])
+                {
+                    backup1 = backup1
+                        .Substring(0,
+                        backup1.Length - 1);
+
+                    this.Remainder = this.Remainder
+                        .Substring(0,
+                        this.Remainder.Length - 1);
+                }
+
+                // After this, Offset is the index just past the kanji part, and TrailingLength is
+                // that part's length. For "読み" that gives Offset 1 and TrailingLength 1.
+                Offset += backup1.Length;
+
+                this.TrailingLength = backup1.Length;
+            } // end of method
+        }
+
+        public class AnnotationRange
+        {
+            public int Start;
+            public string Ruby;
+            public int Length;
+        }
+
+        #endregion
+    }
+}
+#endregion

@@ -1,0 +1,70 @@
+using System;
+using System.Windows.Forms;
+
+#region 関連カードセル //
+
+namespace Cells
+{
+    class RelatedCardsCell : DataGridViewTextBoxCell,
+        ICellState
+    {
+        #region プロパティ //
+
+        public global::Cards.CardRecord3[] Cards
+        {
+            get
+            {
+                return ((global::CardBrowser.CardGridRow)OwningRow).Card.Tribes;
+            }
+        }
+
+        #endregion
+
+        #region パブリックメソッド //
+
+        /// <summary>
+        /// Returns null when the row has no tribes, so no tooltip is shown. Otherwise it shows the
+        /// value followed by the readings, e.g. "A・B ( a・b )".
+        /// </summary>
+        public string GetText()
+        {
+            if (this.Cards == null || Cards.Length == 0)
+                return null;
+            return Value + string.Format(" ( {0} )",
+                string.Join("・",
+                    Array.ConvertAll<global::Cards.CardRecord3, string>(
+                        this.Cards,
+                        card => card.Description)));
+        }
+        public Object GetCellValue()
+        {
+            return string.Join("・",
+                Array.ConvertAll<global::Cards.CardRecord3, string>(
+                    this.Cards,
+                    card => card.Keyword));
+        }
+
+        #endregion
+
+        #region ICellState //
+
+        public void Reset()
+        {
+            if (this.Cards == null || this.Cards.Length == 0)
+            {
+                Value = null;
+            }
+            else
+                Value = this.GetCellValue();
+
+            ToolTipText = this.GetText();
+        }
+        public void Refresh()
+        {
+        }
+
+        #endregion
+    }
+}
+
+#endregion
