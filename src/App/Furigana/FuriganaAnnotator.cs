@@ -36,15 +36,15 @@ namespace App.Furigana
         /// <summary>
         /// 配列化結果を用い diclist 本体を初期化
         /// </summary>
-        protected void LoadUserEntries(string[] flag)
+        protected void LoadUserEntries(string[] lines)
         {
             // The first two lines of the file are skipped as header lines.
-            for (int i = 2; i < flag.Length; i++)
+            for (int i = 2; i < lines.Length; i++)
             {
-                KanaEntry data = new KanaEntry(flag[i]);
+                KanaEntry entry = new KanaEntry(lines[i]);
 
-                if (data.Surface != null)
-                    this.userReadings.Add(data);
+                if (entry.Surface != null)
+                    this.userReadings.Add(entry);
             }
         }
 
@@ -58,7 +58,7 @@ namespace App.Furigana
         public AnnotationRange[] Annotate(string source, bool all)
         {
             int i = 0;
-            string seek = source;
+            string masked = source;
             List<AnnotationRange> result = new List<AnnotationRange>();
             List<KanaEntry> entries = new List<KanaEntry>();
 
@@ -71,9 +71,9 @@ namespace App.Furigana
 
             while (i < entries.Count)
             {
-                KanaEntry seekdata = entries[i];
+                KanaEntry entry = entries[i];
 
-                int index = seek.IndexOf(seekdata.Surface);
+                int index = masked.IndexOf(entry.Surface);
 
                 // The same entry is tried again after a match and moves on only when no occurrence
                 // is left, so every occurrence gets annotated.
@@ -86,18 +86,18 @@ namespace App.Furigana
                 // Overwrites each match with '$' of the same length, so later, shorter entries
                 // cannot match inside a word that is already annotated. Indexes stay valid because
                 // the length does not change.
-                seek = seek.Substring(0, index)
-                    + new string('$', seekdata.Surface.Length)
-                    + seek.Substring(index + seekdata.Surface.Length);
+                masked = masked.Substring(0, index)
+                    + new string('$', entry.Surface.Length)
+                    + masked.Substring(index + entry.Surface.Length);
 
                 // Length is computed as index + Offset - TrailingLength. Example: index 3, Offset
                 // 1, TrailingLength 1 gives Start 4 and Length 3.
                 result.Add(new AnnotationRange
                 {
-                    Start = index + seekdata.Offset,
-                    Ruby = seekdata.Remainder,
-                    Length = (index + seekdata.Offset
-                        - seekdata.TrailingLength)
+                    Start = index + entry.Offset,
+                    Ruby = entry.Remainder,
+                    Length = (index + entry.Offset
+                        - entry.TrailingLength)
                 });
             }
 
@@ -120,12 +120,12 @@ namespace App.Furigana
         /// <summary>
         /// 学年用ふりがな機能のリフレッシュ
         /// </summary>
-        public void SetMinLevel(int seed)
+        public void SetMinLevel(int minLevel)
         {
             // Keeps the entries whose Level is at least the chosen grade. Grade 0 ("すべて") keeps
             // every entry with a non-negative level. Card entries get level 7, so they pass every
             // grade from 0 to 6.
-            this.readings = userReadings.FindAll(entry => seed <= entry.Level);
+            this.readings = userReadings.FindAll(entry => minLevel <= entry.Level);
         }
 
         /// <summary>
@@ -133,18 +133,18 @@ namespace App.Furigana
         /// </summary>
         public bool Load()
         {
-            string[] flag;
+            string[] lines;
 
             // LoadIfCurrent returns null when the file is not usable, and then the existing lists
             // are kept unchanged.
-            if ((flag = base.LoadIfCurrent()) == null)
+            if ((lines = base.LoadIfCurrent()) == null)
                 return false;
 
             // Rebuilt on each Load, so reloading never duplicates entries. This must happen before
             // LoadUserEntries, which adds to the list.
             this.userReadings = new List<KanaEntry>();
 
-            this.LoadUserEntries(flag);               // 手動流し込み情報
+            this.LoadUserEntries(lines);               // 手動流し込み情報
 
             foreach (global::Cards.CardRecord3 card in
                 global::App.Settings.CardRepository.Colors.Tribes)
@@ -153,10 +153,10 @@ namespace App.Furigana
                 if (card.Keyword == card.Description)
                     continue;
 
-                KanaEntry data = new KanaEntry(card.Keyword
+                KanaEntry entry = new KanaEntry(card.Keyword
                     + "\t" + card.Description + "\t7");
 
-                userReadings.Add(data);
+                userReadings.Add(entry);
             }
 
             // Longest surfaces first, so a compound is annotated before any shorter word inside
@@ -186,38 +186,38 @@ namespace App.Furigana
                 TrailingLength;
             public readonly string Remainder;
 
-            public KanaEntry(string data)
+            public KanaEntry(string line)
             {
-                string[] flag = data.Split(
+                string[] fields = line.Split(
                     '\t');
 
                 // Lines with fewer than three tab-separated fields leave Surface null, and callers
                 // skip such entries by testing Surface for null.
-                if (flag.Length < 3)
+                if (fields.Length < 3)
                     return;
 
-                this.Surface = flag[0];
-                this.Reading = flag[1];
+                this.Surface = fields[0];
+                this.Reading = fields[1];
 
                 // The third field must be an integer, or int.Parse throws and the whole load
                 // stops.
-                this.Level = int.Parse(flag[2]);
+                this.Level = int.Parse(fields[2]);
 
                 Offset = 0;
-                string backup1 = this.Surface;
+                string kanjiPart = this.Surface;
                 this.Remainder = this.Reading;
 
                 // Strips the characters the surface and the reading share at the front; Offset
                 // counts them. Example: surface "読み", reading "よみ" share no first character, so
                 // Offset stays 0. Both loops stop when either string runs out, as with a surface
                 // equal to its reading.
-                while (backup1.Length != 0 && this.Remainder.Length != 0
-                    && backup1[0]
+                while (kanjiPart.Length != 0 && this.Remainder.Length != 0
+                    && kanjiPart[0]
                     == this.Remainder[0])
                 {
                     this.Offset++;
 
-                    backup1 = backup1
+                    kanjiPart = kanjiPart
                         .Substring(1);
 
                     this.Remainder = this.Remainder
@@ -226,15 +226,15 @@ namespace App.Furigana
 
                 // Strips the characters shared at the back, so only the kanji part and its kana
                 // remain. Example: "読み"/"よみ" both end in "み", leaving "読" and Remainder "よ".
-                while (backup1.Length != 0 && this.Remainder.Length != 0
-                    && backup1
-                    [backup1.Length - 1]
+                while (kanjiPart.Length != 0 && this.Remainder.Length != 0
+                    && kanjiPart
+                    [kanjiPart.Length - 1]
                     == this.Remainder
                     [this.Remainder.Length - 1])
                 {
-                    backup1 = backup1
+                    kanjiPart = kanjiPart
                         .Substring(0,
-                        backup1.Length - 1);
+                        kanjiPart.Length - 1);
 
                     this.Remainder = this.Remainder
                         .Substring(0,
@@ -243,9 +243,9 @@ namespace App.Furigana
 
                 // After this, Offset is the index just past the kanji part, and TrailingLength is
                 // that part's length. For "読み" that gives Offset 1 and TrailingLength 1.
-                Offset += backup1.Length;
+                Offset += kanjiPart.Length;
 
-                this.TrailingLength = backup1.Length;
+                this.TrailingLength = kanjiPart.Length;
             } // end of method
         }
 
