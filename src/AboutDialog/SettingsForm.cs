@@ -48,12 +48,7 @@ namespace AboutDialog
         private void SetupItems()
         {
             List<global::App.Settings.UserSettings.CardSetting>
-                columns;
-            {
-                var list = new List<global::App.Settings.UserSettings.CardSetting>(global::App.Settings.AppServices.Settings.Columns.Values);
-
-                columns = list;
-            }
+                columns = new List<global::App.Settings.UserSettings.CardSetting>(global::App.Settings.AppServices.Settings.Columns.Values);
             // The list is shown in Order sequence, not in dictionary order.
             columns.Sort(
                 delegate (global::App.Settings.UserSettings.CardSetting a, global::App.Settings.UserSettings.CardSetting b)

@@ -71,23 +71,12 @@ namespace App.Favorites
             if (answer == DialogResult.No)
                 return;
 
-            DeckFile file;
+            // Always writes to the path for ToggleState.On, as a single-deck file with no
+            // indexes.
+            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(
+                global::App.Settings.ToggleState.On));
 
-            {
-                // Always writes to the path for ToggleState.On, as a single-deck file with no
-                // indexes.
-                var created = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(
-                    global::App.Settings.ToggleState.On));
-
-                file = created;
-            }
-
-            var target = file;
-            {
-                var decks = new Deck[] { Store };
-
-                target.Decks = decks;
-            }
+            file.Decks = new Deck[] { Store };
 
             file.Counts = new int[] { };
 
