@@ -92,9 +92,9 @@ namespace Cards
                 .CompareTo(other.name);
         }
 
-        public bool EqualsName(string b)
+        public bool EqualsName(string name)
         {
-            return this.name == b;
+            return this.name == name;
         }
 
         #endregion

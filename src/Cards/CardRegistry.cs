@@ -32,22 +32,22 @@ namespace Cards
         /// <summary>
         /// 新規にカードセット略号情報を定義または取得
         /// </summary>
-        public CardEntry GetOrAdd(string index)
+        public CardEntry GetOrAdd(string abbreviation)
         {
             CardEntry result;
 
             // An empty abbreviation gives null and is not registered.
-            if (index == string.Empty)
+            if (abbreviation == string.Empty)
                 return null;
 
             // Returns the existing entry for a known abbreviation, so each one is registered only
             // once.
             result = this.Entries
-                .Find(entry => entry.Info.Query == index);
+                .Find(entry => entry.Info.Query == abbreviation);
 
             if (result == null)
             {
-                result = new CardEntry(index);
+                result = new CardEntry(abbreviation);
 
                 this.Entries.Add(result);
             }

@@ -32,7 +32,7 @@ namespace App.Printing2
         {
             ToolStrip toolStrip = null;
 
-            ToolStripButton printoldbutton = null;
+            ToolStripButton oldPrintButton = null;
 
             foreach (Control control in this.Controls)
             {
@@ -67,15 +67,15 @@ namespace App.Printing2
                         || ((ToolStripButton)item).Name
                         == "printToolStripButton")
                     {
-                        printoldbutton = (ToolStripButton)item;
+                        oldPrintButton = (ToolStripButton)item;
                         break;
                     }
                 }
             }
-            if (printoldbutton == null)
+            if (oldPrintButton == null)
                 return;
 
-            toolStrip.Items.Remove(printoldbutton);
+            toolStrip.Items.Remove(oldPrintButton);
 
             {
                 var newButton = new ToolStripButton();
@@ -84,9 +84,9 @@ namespace App.Printing2
                 // button's position was.
                 toolStrip.Items.Insert(0, newButton);
 
-                newButton.DisplayStyle = printoldbutton.DisplayStyle;
-                newButton.ImageIndex = printoldbutton.ImageIndex;
-                newButton.Text = printoldbutton.Text;
+                newButton.DisplayStyle = oldPrintButton.DisplayStyle;
+                newButton.ImageIndex = oldPrintButton.ImageIndex;
+                newButton.Text = oldPrintButton.Text;
                 newButton.Click += this.OnPrintButtonClick;
             }
         }
