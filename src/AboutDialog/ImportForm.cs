@@ -181,11 +181,11 @@ namespace AboutDialog
 
 			// The setting holds comma-separated URL prefixes. Text that starts with any of them is
 			// downloaded, and anything else is parsed as plain text.
-			string[] decklist = App.Settings.CardRepository.Names.GetPage( App.Furigana.UrlCatalog.PageKind.ImportUrls ).Split( ',' );
+			string[] importUrls = App.Settings.CardRepository.Names.GetPage( App.Furigana.UrlCatalog.PageKind.ImportUrls ).Split( ',' );
 
 			DeckEntryBase Analysis;
 
-			if ( Array.Exists( decklist, _ => text.StartsWith( _ ) ) )//取り込み先のアドレスで始まる場合
+			if ( Array.Exists( importUrls, _ => text.StartsWith( _ ) ) )//取り込み先のアドレスで始まる場合
 			{
 				Analysis = new DeckDownloader( text );
 			}
@@ -196,15 +196,15 @@ namespace AboutDialog
 
 			foreach ( DeckEntryBase.DeckEntry item in Analysis.Entries )
 			{
-				HighlightItem baselist = new HighlightItem( item.Text );
-				this._BaseList.Items.Add( baselist );
+				HighlightItem sourceRow = new HighlightItem( item.Text );
+				this._BaseList.Items.Add( sourceRow );
 
 				// Rows are added to both lists in the same order. UpdateHighlight relies on this
 				// to pair a row with its source line by index.
-				ImportItem importlist = new ImportItem( item.Cards, item.Count );//取り込んだ行の列
-				this._ImportList.Items.Add( importlist );
+				ImportItem importRow = new ImportItem( item.Cards, item.Count );//取り込んだ行の列
+				this._ImportList.Items.Add( importRow );
 
-				this.UpdateHighlight( importlist );
+				this.UpdateHighlight( importRow );
 			}
 
 			this.RebuildCards();
@@ -216,23 +216,23 @@ namespace AboutDialog
 		/// <param name="item"></param>
 		private void UpdateHighlight( ImportItem item )
 		{
-			HighlightItem baselist = ( HighlightItem ) this._BaseList.Items[item.Index];
+			HighlightItem sourceRow = ( HighlightItem ) this._BaseList.Items[item.Index];
 
 			// Reset first so a row that now has a single clear match loses an earlier pink or
 			// yellow mark.
-			baselist.MarkDefault();
+			sourceRow.MarkDefault();
 
 			// No card chosen: pink, unless the source line is blank. Yellow marks a chosen card
 			// that still has other candidates.
 			if ( item.Card == null )
 			{
-				baselist.MarkFilled();
+				sourceRow.MarkMissing();
 				return;
 			}
 
 			if ( item.HasNext )
 			{
-				baselist.MarkPending();
+				sourceRow.MarkPending();
 			}
 		}
 
@@ -287,9 +287,9 @@ namespace AboutDialog
 		/// </summary>
 		private void _Preview_DragDrop( object sender, DragEventArgs e )
 		{
-			string ss = ( string ) e.Data.GetData( typeof( string ) );
+			string text = ( string ) e.Data.GetData( typeof( string ) );
 
-			this.ImportText( ss );
+			this.ImportText( text );
 
 			// The text is copied into the dialog, so the drag source is told nothing was moved.
 			e.Effect = DragDropEffects.None;
@@ -310,11 +310,11 @@ namespace AboutDialog
 		/// </summary>
 		private void _InClipBord_Click( object sender, EventArgs e )
 		{
-			var msg = Clipboard.GetText();
+			var text = Clipboard.GetText();
 
-			if ( msg != null )
+			if ( text != null )
 			{
-				this.ImportText( msg );
+				this.ImportText( text );
 			}
 		}
 
@@ -323,14 +323,14 @@ namespace AboutDialog
 		/// </summary>
 		private class HighlightItem : ListViewItem
 		{
-			public HighlightItem( string msg )
+			public HighlightItem( string text )
 			{
-				this.Text = msg;
+				this.Text = text;
 
 				this.MarkDefault();
 			}
 
-			public void MarkFilled()
+			public void MarkMissing()
 			{
 				if ( Text.Trim().Length != 0 )
 				{
@@ -378,7 +378,7 @@ namespace AboutDialog
 			/// <summary>
 			/// 候補のキュー
 			/// </summary>
-			public Queue<MatchResult> List
+			public Queue<MatchResult> Candidates
 			{
 				get;
 				private set;
@@ -390,25 +390,25 @@ namespace AboutDialog
 			/// A, leaving null, B, C, A. Later double-clicks cycle through blank, B, C, A and so
 			/// on. With no matches the queue holds only null, so the row stays blank.
 			/// </summary>
-			public ImportItem( MatchResult[] card, int quantity )
+			public ImportItem( MatchResult[] matches, int quantity )
 			{
 				this.quantity = quantity;
 				this.SubItems.Add( string.Empty );
 
-				this.List = new Queue<MatchResult>();
+				this.Candidates = new Queue<MatchResult>();
 
-				if ( card.Length == 0 )
+				if ( matches.Length == 0 )
 				{
-					this.List.Enqueue( null );
+					this.Candidates.Enqueue( null );
 					return;
 				}
 
-				this.List.Enqueue( card[0] );
-				this.List.Enqueue( null );
+				this.Candidates.Enqueue( matches[0] );
+				this.Candidates.Enqueue( null );
 
-				for ( int i = 1 ; i < card.Length; i++ )
+				for ( int i = 1 ; i < matches.Length; i++ )
 				{
-					this.List.Enqueue( card[i] );
+					this.Candidates.Enqueue( matches[i] );
 				}
 
 				Advance();
@@ -420,9 +420,9 @@ namespace AboutDialog
 			/// </summary>
 			public void Advance()
 			{
-				var info = this.List.Dequeue();
+				var match = this.Candidates.Dequeue();
 
-				if ( info == null )
+				if ( match == null )
 				{
 					this.Card = null;
 					// A blank choice always counts as having other candidates, so the row is
@@ -433,19 +433,19 @@ namespace AboutDialog
 				}
 				else
 				{
-					DeckCard nextInfo = new DeckCard( info.Card );
+					DeckCard deckCard = new DeckCard( match.Card );
 
-					nextInfo.Quantity = this.quantity;
+					deckCard.Quantity = this.quantity;
 
-					this.Card = nextInfo;
+					this.Card = deckCard;
 
-					this.HasNext = info.IsPartial;
+					this.HasNext = match.IsPartial;
 
 					Text = Card.Card.Title;
 					this.SubItems[1].Text = Card.Quantity.Value.ToString() + "枚";
 				}
 
-				this.List.Enqueue( info );
+				this.Candidates.Enqueue( match );
 			}
 		}
 	}
