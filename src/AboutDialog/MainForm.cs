@@ -182,8 +182,8 @@ namespace AboutDialog {
 				this.FilePath = OpenFileDialog.FileName;
 			}
 			else {// 使用済みの場合、新規画面を開いて読み込む
-				MainForm Temporary = this.CreateNewWindow();
-				Temporary.FilePath = OpenFileDialog.FileName;
+				MainForm NewWindow = this.CreateNewWindow();
+				NewWindow.FilePath = OpenFileDialog.FileName;
 			}
 
 			// 終了
@@ -248,11 +248,11 @@ namespace AboutDialog {
 
 		// 複製
 		private void _Copy_Click( object sender, EventArgs e ) {
-			MainForm Temporary = this.CreateNewWindow();
+			MainForm NewWindow = this.CreateNewWindow();
 
 			// 情報をコピーする
 			foreach ( Deck Deck in this._CardList.GetCardLists() ) {
-				Temporary._CardList.AddColumn( Deck, false );
+				NewWindow._CardList.AddColumn( Deck, false );
 			}
 		}
 
@@ -266,16 +266,16 @@ namespace AboutDialog {
 
 		// 列の選択
 		private void _CardList_ColumnClicked( object sender, CardList.IndexArgs e ) {
-			Deck Copy = this._CardList.GetDeck( e.Index );
-			this._StatusTab1.SetDeck( Copy );
-			this._StatusTab2.SetDeck( Copy );
+			Deck SelectedDeck = this._CardList.GetDeck( e.Index );
+			this._StatusTab1.SetDeck( SelectedDeck );
+			this._StatusTab2.SetDeck( SelectedDeck );
 		}
 
 		// 列番号の変更
 		private void _CardList_ColumnIndexChanged( object sender, CardList.ColumnIndexArgs e ) {
-			Deck Copy = this._CardList.GetDeck( e.Index );
-			this._StatusTab1.SetDeck( Copy );
-			this._StatusTab2.SetDeck( Copy );
+			Deck SelectedDeck = this._CardList.GetDeck( e.Index );
+			this._StatusTab1.SetDeck( SelectedDeck );
+			this._StatusTab2.SetDeck( SelectedDeck );
 		}
 
 		// カード選択
@@ -328,10 +328,10 @@ namespace AboutDialog {
 
 		// 編集列 選択式の変更時
 		private void _ColumnSelector_IndexChanged( object sender, ColumnSelector.IndexChangedEventArgs e ) {
-			Deck Copy = this._CardList.GetDeck( e.ColumnIndex );
-			this._MainTab.SetDeck( Copy );
-			this._StatusTab1.SetDeck( Copy );
-			this._StatusTab2.SetDeck( Copy );
+			Deck SelectedDeck = this._CardList.GetDeck( e.ColumnIndex );
+			this._MainTab.SetDeck( SelectedDeck );
+			this._StatusTab1.SetDeck( SelectedDeck );
+			this._StatusTab2.SetDeck( SelectedDeck );
 		}
 
 		// かな表示チェックボックス
@@ -413,33 +413,33 @@ namespace AboutDialog {
 		}
 
 		// インポートFormを開く
-		private void ShowImportForm( string Text ) {
-			ImportForm Form = new ImportForm();
-			if ( Text != null ) {
-				Form.ImportText( Text );
+		private void ShowImportForm( string SourceText ) {
+			ImportForm Dialog = new ImportForm();
+			if ( SourceText != null ) {
+				Dialog.ImportText( SourceText );
 			}
-			DialogResult Ret = Form.ShowDialog( this );
+			DialogResult Ret = Dialog.ShowDialog( this );
 			// A closed modal dialog is not disposed by itself; Cards and Accepted stay readable.
-			Form.Dispose();
+			Dialog.Dispose();
 			if ( Ret != DialogResult.OK ) {
 				return;
 			}
-			Deck ImportedDeck = Form.Cards;
+			Deck ImportedDeck = Dialog.Cards;
 
 			// 選択されているデッキのコーナーに追加
-			CardList Me;
+			CardList TargetList;
 			// Accepted sends the imported deck to a new window; otherwise it is added as a column
 			// here.
-			if ( Form.Accepted ) {
-				MainForm Temporary = this.CreateNewWindow();
-				Me = Temporary._CardList;// 追加するデッキを開く
+			if ( Dialog.Accepted ) {
+				MainForm NewWindow = this.CreateNewWindow();
+				TargetList = NewWindow._CardList;// 追加するデッキを開く
 			}
 			else {
-				Me = this._CardList;// このデッキに追加する
+				TargetList = this._CardList;// このデッキに追加する
 			}
 
 			// 追加
-			Me.AddColumn( ImportedDeck, true );
+			TargetList.AddColumn( ImportedDeck, true );
 		}
 
 		// 検索Formを開く
