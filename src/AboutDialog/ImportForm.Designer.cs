@@ -28,9 +28,9 @@ namespace AboutDialog
 		/// </summary>
 		private void InitializeComponent()
 		{
-			System.Windows.Forms.ColumnHeader base2;
-			System.Windows.Forms.ColumnHeader base3;
-			System.Windows.Forms.ColumnHeader base4;
+			System.Windows.Forms.ColumnHeader sourceTextColumn;
+			System.Windows.Forms.ColumnHeader cardNameColumn;
+			System.Windows.Forms.ColumnHeader countColumn;
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ImportForm));
 			this.splitContainer1 = new System.Windows.Forms.SplitContainer();
 			this.label1 = new System.Windows.Forms.Label();
@@ -42,9 +42,9 @@ namespace AboutDialog
 			this._AddDeck = new System.Windows.Forms.Button();
 			this._BaseList = new SyncedListView();
 			this._ImportList = new SyncedListView();
-			base2 = new System.Windows.Forms.ColumnHeader();
-			base3 = new System.Windows.Forms.ColumnHeader();
-			base4 = new System.Windows.Forms.ColumnHeader();
+			sourceTextColumn = new System.Windows.Forms.ColumnHeader();
+			cardNameColumn = new System.Windows.Forms.ColumnHeader();
+			countColumn = new System.Windows.Forms.ColumnHeader();
 			this.splitContainer1.Panel1.SuspendLayout();
 			this.splitContainer1.Panel2.SuspendLayout();
 			this.splitContainer1.SuspendLayout();
@@ -146,7 +146,7 @@ namespace AboutDialog
 			// 
 			this._BaseList.AllowDrop = true;
 			this._BaseList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            base2});
+            sourceTextColumn});
 			this._BaseList.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._BaseList.Font = new System.Drawing.Font("ＭＳ ゴシック", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
 			this._BaseList.FullRowSelect = true;
@@ -161,17 +161,17 @@ namespace AboutDialog
 			this._BaseList.DragDrop += new System.Windows.Forms.DragEventHandler(this._Preview_DragDrop);
 			this._BaseList.DragEnter += new System.Windows.Forms.DragEventHandler(this._Preview_DragEnter);
 			// 
-			// base2
+			// sourceTextColumn
 			// 
-			base2.Text = "";
-			base2.Width = 346;
+			sourceTextColumn.Text = "";
+			sourceTextColumn.Width = 346;
 			// 
 			// _ImportList
 			// 
 			this._ImportList.AllowDrop = true;
 			this._ImportList.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            base3,
-            base4});
+            cardNameColumn,
+            countColumn});
 			this._ImportList.Dock = System.Windows.Forms.DockStyle.Fill;
 			this._ImportList.Font = new System.Drawing.Font("ＭＳ ゴシック", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(128)));
 			this._ImportList.FullRowSelect = true;
@@ -187,15 +187,15 @@ namespace AboutDialog
 			this._ImportList.DragDrop += new System.Windows.Forms.DragEventHandler(this._Preview_DragDrop);
 			this._ImportList.DragEnter += new System.Windows.Forms.DragEventHandler(this._Preview_DragEnter);
 			// 
-			// base3
+			// cardNameColumn
 			// 
-			base3.Text = "カード名";
-			base3.Width = 314;
+			cardNameColumn.Text = "カード名";
+			cardNameColumn.Width = 314;
 			// 
-			// base4
+			// countColumn
 			// 
-			base4.Text = "枚数";
-			base4.Width = 47;
+			countColumn.Text = "枚数";
+			countColumn.Width = 47;
 			// 
 			// ImportForm
 			// 
