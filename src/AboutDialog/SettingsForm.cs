@@ -95,8 +95,8 @@ namespace AboutDialog
                 for (int i = 0;
                     i < this._KanaGakunenCombobox.Items.Count; i++)
                 {
-                    KanaGradeItem data = (KanaGradeItem)this._KanaGakunenCombobox.Items[i];
-                    if (data.Grade
+                    KanaGradeItem gradeItem = (KanaGradeItem)this._KanaGakunenCombobox.Items[i];
+                    if (gradeItem.Grade
                         == global::App.Settings.AppServices.Settings.KanaGakunen)
                         this._KanaGakunenCombobox.SelectedIndex = i;
                 }
@@ -111,16 +111,16 @@ namespace AboutDialog
         private void OnOkClick(object sender
             , System.EventArgs e)
         {
-            global::App.Settings.UserSettings.CardSetting data;
+            global::App.Settings.UserSettings.CardSetting setting;
 
             // 保存前に現在の設定内容を読み込む
             for (int i = 0; i
                 < this._ColumnHeaderSetting.Items.Count; i++)
             {
-                data = (global::App.Settings.UserSettings.CardSetting)
+                setting = (global::App.Settings.UserSettings.CardSetting)
                     this._ColumnHeaderSetting.Items[i];
 
-                data.Selected = this._ColumnHeaderSetting
+                setting.Selected = this._ColumnHeaderSetting
                     .GetItemChecked(i);
             }
 
