@@ -14,7 +14,7 @@ namespace Views
         /// Required method for Designer support - do not modify
         /// the contents of this method with the code editor.
         /// </summary>
-        private void DesignerBricks()
+        private void InitializeComponent()
         {
             this._ToClipBord = new System.Windows.Forms.Button();
             this._HtmlCode = new System.Windows.Forms.TextBox();
@@ -50,7 +50,7 @@ namespace Views
             this._ToClipBord.UseVisualStyleBackColor = true;
             // The button is wired to the copy handler here, so renaming the handler means changing
             // both files.
-            this._ToClipBord.Click += new System.EventHandler(this.__IndicateFromOutsideToStop);
+            this._ToClipBord.Click += new System.EventHandler(this._ToClipBord_Click);
             // 
             // label5
             // 
