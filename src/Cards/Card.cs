@@ -71,7 +71,7 @@ namespace Cards
         public readonly CardCost ColorCost;
         public readonly GenealogyNode Restriction;
         public readonly CardText Effect;
-        public readonly CardRecord[] Braves;
+        public readonly Brave[] Braves;
         public readonly CardRecord2 SummonCondition;
         public List<CardProduct.CardPrinting> Copies;
         public string Notes;
@@ -645,7 +645,7 @@ namespace Cards
         {
             skill.Base.ApplyElement(this.Colors[0]);
         }
-        private bool IsOwnBrave(CardRecord brave)
+        private bool IsOwnBrave(Brave brave)
         {
             return brave.Name == this.FullName;
         }
@@ -820,9 +820,9 @@ namespace Cards
     }
     internal class BraveTable : CardDataFile, ICatalog
     {
-        private List<CardRecord> braves;
+        private List<Brave> braves;
         private List<CardGroup> groups;
-        public List<CardRecord> Braves
+        public List<Brave> Braves
         {
             get
             {
@@ -856,13 +856,13 @@ namespace Cards
             if (lines == null)
                 return false;
             this.Groups = new List<CardGroup>();
-            this.Braves = new List<CardRecord>();
+            this.Braves = new List<Brave>();
             for (int i = 2; i < lines.Length; ++i)
             {
-                CardRecord brave = new CardRecord(lines[i], this.Groups);
+                Brave brave = new Brave(lines[i], this.Groups);
                 this.Braves.Add(brave);
             }
-            // Items are sorted only after every row has been loaded, because CardRecord adds
+            // Items are sorted only after every row has been loaded, because Brave adds
             // entries into the shared Groups list while it is being built.
             foreach (CardGroup group in this.Groups)
                 group.Items.Sort(delegate (ILabeled x, ILabeled y)

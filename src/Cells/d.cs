@@ -59,7 +59,7 @@ namespace Cells
             return null;
         }
 
-        public CardRecord[] Cards
+        public Brave[] Cards
         {
             get
             {
@@ -90,12 +90,12 @@ namespace Cells
 
         public object GetValue()
         {
-            // Value is whatever CardRecord.Groups builds from the array, so sorting and text
+            // Value is whatever Brave.Groups builds from the array, so sorting and text
             // filters see that result, not the raw records.
-            return CardRecord.Groups(this.Cards);
+            return Brave.Groups(this.Cards);
         }
 
-        public CardRecord[] Cards
+        public Brave[] Cards
         {
             get
             {

@@ -360,8 +360,8 @@ namespace App.Filters
             {
                 return 0;
             }
-            CardRecord[] bravesX = rowX.Card.Braves;
-            CardRecord[] bravesY = rowY.Card.Braves;
+            Brave[] bravesX = rowX.Card.Braves;
+            Brave[] bravesY = rowY.Card.Braves;
             int num;
             // Cards with no records sort first; two such cards compare equal.
             if (bravesX.Length == 0)
@@ -423,7 +423,7 @@ namespace App.Filters
                 }
                 // Only the first record is ever examined: each filter branch returns on the first
                 // iteration.
-                foreach (CardRecord record in cell.Cards)
+                foreach (Brave record in cell.Cards)
                 {
                     if (this.setFilter != null)
                     {

@@ -13,7 +13,7 @@ namespace App.Lookup
 		}
 	}
 
-	internal class ReferenceIndex : TemplateProvider< CardRecord, CardFieldContext >
+	internal class ReferenceIndex : TemplateProvider< Brave, CardFieldContext >
 	{
 		public ReferenceIndex( string name, CardFieldContext context ) : base( name, context )
 		{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Cards
 {
-    class CardRecord
+    class Brave
     {
         public readonly int Index;
 
@@ -64,7 +64,7 @@ namespace Cards
         /// Returns null for no records; otherwise the distinct paths, joined by spaces in
         /// first-seen order.
         /// </summary>
-        public static string Groups ( CardRecord[] records )
+        public static string Groups ( Brave[] records )
         {
             List<string> paths;
 
@@ -85,7 +85,7 @@ namespace Cards
             }
         }
 
-        public CardRecord( string line , List<CardGroup> groups )
+        public Brave( string line , List<CardGroup> groups )
         {
             var columns = line.Split( '\t' );
             // A line with fewer than five tab-separated columns, or a second column that is not an
