@@ -72,7 +72,7 @@ namespace Cards
         public readonly GenealogyNode Restriction;
         public readonly CardText Effect;
         public readonly Brave[] Braves;
-        public readonly CardRecord2 SummonCondition;
+        public readonly SummonCondition SummonCondition;
         public List<CardProduct.CardPrinting> Copies;
         public string Notes;
         public string Flavor;
@@ -649,7 +649,7 @@ namespace Cards
         {
             return brave.Name == this.FullName;
         }
-        private bool IsOwnSummonCondition(CardRecord2 condition)
+        private bool IsOwnSummonCondition(SummonCondition condition)
         {
             return condition.Name == this.FullName;
         }
@@ -874,9 +874,9 @@ namespace Cards
     }
     internal class SummonConditionTable : CardDataFile, ICatalog
     {
-        private List<CardRecord2> summonConditions;
+        private List<SummonCondition> summonConditions;
         private List<ClauseGroup> clauseGroups;
-        public List<CardRecord2> SummonConditions
+        public List<SummonCondition> SummonConditions
         {
             get
             {
@@ -910,10 +910,10 @@ namespace Cards
             if (lines == null)
                 return false;
             this.ClauseGroups = new List<ClauseGroup>();
-            this.SummonConditions = new List<CardRecord2>();
+            this.SummonConditions = new List<SummonCondition>();
             for (int i = 2; i < lines.Length; ++i)
             {
-                CardRecord2 condition = new CardRecord2(lines[i], this.ClauseGroups);
+                SummonCondition condition = new SummonCondition(lines[i], this.ClauseGroups);
                 this.SummonConditions.Add(condition);
             }
             foreach (ClauseGroup group in this.ClauseGroups)

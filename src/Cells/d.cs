@@ -400,7 +400,7 @@ namespace Cells
         /// Reads the card's SummonCondition; a null value means the card has none, and the system
         /// filter then never matches the row.
         /// </summary>
-        public CardRecord2 Note {
+        public SummonCondition Note {
             get
             {
                 return ((CardGridRow)this.OwningRow).Card.SummonCondition;

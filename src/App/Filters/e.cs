@@ -503,8 +503,8 @@ namespace App.Filters
             {
                 return 0;
             }
-            CardRecord2 noteX = rowX.Card.SummonCondition;
-            CardRecord2 noteY = rowY.Card.SummonCondition;
+            SummonCondition noteX = rowX.Card.SummonCondition;
+            SummonCondition noteY = rowY.Card.SummonCondition;
             int N;
             // Same ordering scheme as the source column, but on SummonCondition keys: cards
             // without a note sort first, and two such cards compare equal.

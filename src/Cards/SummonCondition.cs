@@ -4,7 +4,7 @@ namespace Cards
 	using System.Collections.Generic;
 	using System.Linq;
 
-	internal class CardRecord2
+	internal class SummonCondition
 	{
 		private string name;
 
@@ -82,7 +82,7 @@ namespace Cards
 			}
 		}
 
-		public CardRecord2(string line, List<ClauseGroup> knownGroups)
+		public SummonCondition(string line, List<ClauseGroup> knownGroups)
 		{
 			string[] array = line.Split(new char[]
 			{
