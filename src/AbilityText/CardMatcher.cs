@@ -19,7 +19,7 @@ namespace AbilityText
         /// <summary>指定したカードが条件に含まれるか判定する。</summary>
         /// <param name="card">判定するカード</param>
         /// <returns>条件に含まれれば真。</returns>
-        public bool IsUnique(CardRecord3 card)
+        public bool IsUnique(Tribe card)
         {
             // Only card conditions count here. Cost conditions, whether from a list or a range,
             // never make this true.
@@ -80,7 +80,7 @@ namespace AbilityText
                 if (match.Success)
                 {
                     string Genealogy = match.Groups["Genealogy"].Value;
-                    CardRecord3 record = null;
+                    Tribe record = null;
                     // A name with no record whose Keyword matches is dropped. Only the first
                     // matching record for each name is used.
                     foreach (string name in Genealogy.Split('/'))
@@ -136,7 +136,7 @@ namespace AbilityText
         /// <summary>カードの条件。</summary>
         class CardItem : FilterItem
         {
-            public CardRecord3 Card;
+            public Tribe Card;
             /// <summary>カードの条件。</summary>
             public CardItem(): base(2) { }
 

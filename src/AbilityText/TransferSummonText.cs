@@ -19,7 +19,7 @@ namespace AbilityText
 		/// Only card-based entries can match; cost-based entries are filtered out first. The test
 		/// is reference equality on the record.
 		/// </summary>
-		public bool ContainsCard( CardRecord3 record )
+		public bool ContainsCard( Tribe record )
 		{
 			foreach( TransferEntry entry in Array.FindAll( Items, item => item is CardEntry ) )
 			{
@@ -73,7 +73,7 @@ namespace AbilityText
 					string genealogy = match.Groups["Genealogy"].Value;
 					// The genealogy must equal a record's Keyword exactly; otherwise the line
 					// yields nothing and the scan moves on.
-					CardRecord3 record = CardRepository.Colors.Tribes.Find( r => r.Keyword == genealogy );
+					Tribe record = CardRepository.Colors.Tribes.Find( r => r.Keyword == genealogy );
 					if( record != null )
 					{
 						CardEntry cardEntry = new CardEntry();
@@ -137,7 +137,7 @@ namespace AbilityText
 
 		private class CardEntry : TransferEntry
 		{
-			public CardRecord3 Card;
+			public Tribe Card;
 
 			public CardEntry() : base( 2 )
 			{

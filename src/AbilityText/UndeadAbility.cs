@@ -16,7 +16,7 @@ namespace AbilityText {
 		public UndeadAbility() {
 		}
 
-		public bool ContainsCard(CardRecord3 card) {
+		public bool ContainsCard(Tribe card) {
 			foreach(UndeadAbility.CardEntry entry in Array.FindAll<UndeadAbility.UndeadEntry>(this.Items, new Predicate<UndeadAbility.UndeadEntry>(UndeadAbility.IsCardEntry))) {
 				if(entry.Card==card)
 					return true;
@@ -56,7 +56,7 @@ namespace AbilityText {
 						for(int index=0; index<names.Length; index++) {
 							UndeadAbility.GenealogyMatcher matcher=new UndeadAbility.GenealogyMatcher(names[index]);
 							// Names with no matching keyword in the repository add no entry.
-							CardRecord3 record=CardRepository.Colors.Tribes.Find(new Predicate<CardRecord3>(matcher.MatchesName));
+							Tribe record=CardRepository.Colors.Tribes.Find(new Predicate<Tribe>(matcher.MatchesName));
 							if(record!=null) {
 								UndeadAbility.CardEntry cardEntry=new UndeadAbility.CardEntry();
 								cardEntry.Card=record;
@@ -100,7 +100,7 @@ namespace AbilityText {
             }
         }
         private class CardEntry : UndeadAbility.UndeadEntry {
-            public CardRecord3 Card;
+            public Tribe Card;
             public CardEntry() : base(2) { }
             public override int CompareKind(OrderedItem other) {
                 return this.Card.Keyword.CompareTo(((UndeadAbility.CardEntry)other).Card.Keyword);
@@ -116,7 +116,7 @@ namespace AbilityText {
 			public GenealogyMatcher(string name) {
 				this.Name=name;
 			}
-			public bool MatchesName(CardRecord3 record) {
+			public bool MatchesName(Tribe record) {
 				return record.Keyword==this.Name;
 			}
 		}

@@ -165,7 +165,7 @@ namespace App.Filters
 
                 // Cards are placed under a kana row by the first character of Description, which
                 // is the reading. A card whose Description is empty would throw on Substring here.
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
+                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
                     record => prefix.Contains(record.Description.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
@@ -183,7 +183,7 @@ namespace App.Filters
                 // card.
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
+                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
                     record => prefix.Contains(record.Description.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
@@ -227,7 +227,7 @@ namespace App.Filters
             /// <summary>
             /// 対象カード
             /// </summary>
-            public global::Cards.CardRecord3 Card;
+            public global::Cards.Tribe Card;
 
             #endregion
             #region オーバーライド メソッド //
@@ -263,7 +263,7 @@ namespace App.Filters
 
                     foreach (var related in relatedCell.Cards)
                     {
-                        // This compares references, so the cell must hold the same CardRecord3
+                        // This compares references, so the cell must hold the same Tribe
                         // instances that the repository gives out.
                         if (related == Card)
                             return true;
@@ -295,7 +295,7 @@ namespace Cells
     {
         #region プロパティ //
 
-        public global::Cards.CardRecord3[] Cards
+        public global::Cards.Tribe[] Cards
         {
             get
             {
@@ -317,14 +317,14 @@ namespace Cells
                 return null;
             return Value + string.Format(" ( {0} )",
                 string.Join("・",
-                    Array.ConvertAll<global::Cards.CardRecord3, string>(
+                    Array.ConvertAll<global::Cards.Tribe, string>(
                         this.Cards,
                         card => card.Description)));
         }
         public Object GetCellValue()
         {
             return string.Join("・",
-                Array.ConvertAll<global::Cards.CardRecord3, string>(
+                Array.ConvertAll<global::Cards.Tribe, string>(
                     this.Cards,
                     card => card.Keyword));
         }
@@ -1197,7 +1197,7 @@ namespace App.Furigana
 
             this.LoadUserEntries(flag);               // 手動流し込み情報
 
-            foreach (global::Cards.CardRecord3 card in
+            foreach (global::Cards.Tribe card in
                 global::App.Settings.CardRepository.Colors.Tribes)
             {
                 // Cards whose keyword already equals its reading need no ruby and are skipped.

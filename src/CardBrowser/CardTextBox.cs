@@ -251,7 +251,7 @@ namespace CardBrowser
 			attributes.Add(Card.ElementsToText(this.card.Colors));
 			if (this.card.Tribes.Length > 0)
 			{
-				attributes.Add(string.Join("・", Array.ConvertAll<CardRecord3, string>(this.card.Tribes, GetTribeKeyword)));
+				attributes.Add(string.Join("・", Array.ConvertAll<Tribe, string>(this.card.Tribes, GetTribeKeyword)));
 			}
 			attributes.Add(this.card.Series.Name);
 			var summary = string.Format("{0}({1}) / {2}  [{3}]\r\n", this.card.Cost, this.card.ColorCost.GetPlainText(), string.Join(" / ", attributes.ToArray()), this.card.FullName);
@@ -837,7 +837,7 @@ namespace CardBrowser
 
 		#endregion
 
-        static string GetTribeKeyword(CardRecord3 tribe)
+        static string GetTribeKeyword(Tribe tribe)
         {
             return tribe.Keyword;
         }

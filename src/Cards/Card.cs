@@ -64,7 +64,7 @@ namespace Cards
         public readonly Element2[] SecondaryColors;
         public readonly CardType2 CardType;
         public readonly RarityEntry Series;
-        public readonly CardRecord3[] Tribes;
+        public readonly Tribe[] Tribes;
         public readonly CostEntry[] Costs;
         public readonly global::Abilities.Skill[] ComponentCards;
         public readonly int Cost;
@@ -404,14 +404,14 @@ namespace Cards
             this.SecondaryColors = secondaryColors.ToArray();
             this.CardType = Card.CardTypeFromName(fields[index++]);
             this.Series = global::App.Settings.CardRepository.Rarities.FindByName(fields[index++]);
-            List<CardRecord3> tribes = new List<CardRecord3>();
+            List<Tribe> tribes = new List<Tribe>();
             foreach (string tribeName in fields[index++].Split(new[] {
                 ','
             }, StringSplitOptions.RemoveEmptyEntries))
             {
                 // Tribe names not present in the tribe table are silently dropped. Duplicate names
                 // in the field produce duplicate entries.
-                CardRecord3 tribe = tribeTable.Tribes.Find(delegate (CardRecord3 candidate)
+                Tribe tribe = tribeTable.Tribes.Find(delegate (Tribe candidate)
                 {
                     return candidate.Keyword == tribeName;
                 });
@@ -784,8 +784,8 @@ namespace Cards
     }
     internal class TribeTable : CardDataFile, ICatalog
     {
-        private List<CardRecord3> tribes;
-        public List<CardRecord3> Tribes
+        private List<Tribe> tribes;
+        public List<Tribe> Tribes
         {
             get
             {
@@ -806,10 +806,10 @@ namespace Cards
             string[] lines = this.LoadIfCurrent();
             if (lines == null)
                 return false;
-            this.Tribes = new List<CardRecord3>();
+            this.Tribes = new List<Tribe>();
             for (int i = 2; i < lines.Length; ++i)
             {
-                CardRecord3 tribe = new CardRecord3(lines[i]);
+                Tribe tribe = new Tribe(lines[i]);
                 // Rows without a keyword are dropped, so they can never match a tribe name in a
                 // card record.
                 if (tribe.Keyword != null)

@@ -19,7 +19,7 @@ namespace Cards {
         /// <summary>
         /// 対応する固有項目を取得します
         /// </summary>
-        public CardRecord3 Card { get; private set; }
+        public Tribe Card { get; private set; }
 
         #region I検索項目 メンバ
 

@@ -22,7 +22,7 @@ namespace Views
         private DataGridViewTextBoxColumn Column2;
         private DataGridViewTextBoxColumn Column3;
         private bool isUpdating;
-        private CardRecord3[] selectedRecords;
+        private Tribe[] selectedRecords;
 
         protected override void Dispose(bool disposing)
         {
@@ -125,7 +125,7 @@ namespace Views
             }
         }
 
-        public CardRecord3[] SelectedRecords
+        public Tribe[] SelectedRecords
         {
             get
             {
@@ -140,7 +140,7 @@ namespace Views
         public GenealogyStatusView()
         {
             this.InitializeComponent();
-            this.SelectedRecords = new CardRecord3[0];
+            this.SelectedRecords = new Tribe[0];
         }
 
         public void Handle(Deck deck)
@@ -170,14 +170,14 @@ namespace Views
 
         public void UpdateSelection()
         {
-            List<CardRecord3> list = new List<CardRecord3>();
+            List<Tribe> list = new List<Tribe>();
             // Several selected cells may lie in the same row; the reference check below keeps each
             // record once.
             foreach (DataGridViewCell cell in this._List.SelectedCells)
             {
                 CardMatcher matcher = new CardMatcher();
                 matcher.Card = ((CardRow) cell.OwningRow).Card;
-                if (list.Exists(new Predicate<CardRecord3>(matcher.Matches)) == false)
+                if (list.Exists(new Predicate<Tribe>(matcher.Matches)) == false)
                 {
                     list.Add(matcher.Card);
                 }
@@ -187,9 +187,9 @@ namespace Views
         }
         private class CardRow : DataGridViewRow
         {
-            private CardRecord3 card;
+            private Tribe card;
 
-            public CardRecord3 Card
+            public Tribe Card
             {
                 get
                 {
@@ -212,9 +212,9 @@ namespace Views
         }
         private sealed class CardMatcher
         {
-            public CardRecord3 Card;
+            public Tribe Card;
 
-            public bool Matches(CardRecord3 record)
+            public bool Matches(Tribe record)
             {
                 return (object) record == (object) this.Card;
             }

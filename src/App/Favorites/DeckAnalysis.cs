@@ -58,7 +58,7 @@ namespace App.Favorites
         #region 種類別属性
         public class ResourceTally
         {
-            public CardRecord3 Record;
+            public Tribe Record;
             public int Score;
             public int Total;
         }

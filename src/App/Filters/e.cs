@@ -319,10 +319,10 @@ namespace App.Filters
                 {
                     if (entry is CardLookup)
                     {
-                        CardRecord3 source = ((CardLookup)entry).Card;
+                        Tribe source = ((CardLookup)entry).Card;
                         bool exists = false;
                         // Lookups that share a keyword are merged into one menu item, which keeps
-                        // the first lookup's CardRecord3. Cards tied only to a later lookup with
+                        // the first lookup's Tribe. Cards tied only to a later lookup with
                         // the same keyword will not match it.
                         foreach (object dropDownItem in groupItem.DropDownItems)
                         {
@@ -393,7 +393,7 @@ namespace App.Filters
 
             public ILabeled abilityFilter;
 
-            public CardRecord3 sourceFilter;
+            public Tribe sourceFilter;
 
             public override string Apply()
             {

@@ -346,7 +346,7 @@ namespace App.Printing
 					cells.Add(Card.CardTypeName(deckCard.Card.CardType));
 					List<string> tribeCells = cells;
 					string tribeSeparator = "/";
-					CardRecord3[] tribes = deckCard.Card.Tribes;
+					Tribe[] tribes = deckCard.Card.Tribes;
 					tribeCells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckPrinter2.GetTribeKeyword)));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 1));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 2));
@@ -455,7 +455,7 @@ namespace App.Printing
 			return skill.Entry.Query;
 		}
 
-		private static string GetTribeKeyword(CardRecord3 tribe)
+		private static string GetTribeKeyword(Tribe tribe)
 		{
 			return tribe.Keyword;
 		}

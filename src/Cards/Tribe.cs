@@ -8,7 +8,7 @@ namespace Cards
     /// <summary>
     /// 種類を表すクラスです。
     /// </summary>
-    class CardRecord3
+    class Tribe
     {
         /// <summary>
         /// 表記
@@ -37,7 +37,7 @@ namespace Cards
         /// 工程を表すオブジェクトを生成するコンストラクタです。
         /// </summary>
         /// <param name="line"></param>
-        public CardRecord3(string line)
+        public Tribe(string line)
         {
             var fields = line.Split('\t');
             // A line with fewer than two tab fields leaves Keyword and Description null.
