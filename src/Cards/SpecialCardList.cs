@@ -12,12 +12,12 @@ namespace Cards
 		/// <summary>
 		/// 特種カード一覧
 		/// </summary>
-		private List<CardGroup2> _SpecialCards;
+		private List<SpecialCardName> _SpecialCards;
 
 		/// <summary>
 		/// 特種カード一覧
 		/// </summary>
-		public List<CardGroup2> SpecialCards
+		public List<SpecialCardName> SpecialCards
 		{
 			get
 			{
@@ -51,12 +51,12 @@ namespace Cards
 				return false;
 			}
 
-			this.SpecialCards = new List<CardGroup2>();
+			this.SpecialCards = new List<SpecialCardName>();
 			// The first two lines of the file are skipped as headers, and each later line becomes
 			// one group; a line that leaves Pairs null is dropped.
 			for (var i = 2; i < values.Length; i++)
 			{
-				var item = new CardGroup2(values[i]);
+				var item = new SpecialCardName(values[i]);
 				if (item.Pairs != null)
 				{
 					this.SpecialCards.Add(item);
@@ -70,7 +70,7 @@ namespace Cards
 	/// <summary>
 	/// 特殊カード名
 	/// </summary>
-	class CardGroup2
+	class SpecialCardName
 	{
 		/// <summary>
 		/// 条件
@@ -103,7 +103,7 @@ namespace Cards
 		/// <summary>
 		/// コンストラクタ
 		/// </summary>
-		public CardGroup2(string value)
+		public SpecialCardName(string value)
 		{
 			var list = value.Split('\t');
 

@@ -41,11 +41,11 @@ namespace App.Filters
                 w4.Text = str.Substring(0, 1);
                 // The digit row is labelled "数字" instead of "0".
                 w4.Text = (w4.Text == "0") ? "数字" : w4.Text;
-                foreach (CardGroup2 r in this.FindByInitial(str))
+                foreach (SpecialCardName r in this.FindByInitial(str))
                 {
                     FilterItem w5 = new FilterItem();
-                    w5.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r.Pairs, FormatPair));
-                    w5.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r.Pairs, GetKey);
+                    w5.Text = string.Join("/", Array.ConvertAll<SpecialCardName.TokenPair, string>(r.Pairs, FormatPair));
+                    w5.names = Array.ConvertAll<SpecialCardName.TokenPair, string>(r.Pairs, GetKey);
                     w4.DropDownItems.Add(w5);
                 }
                 if (w4.DropDownItems.Count != 0)
@@ -57,12 +57,12 @@ namespace App.Filters
                 w8.Text = (w8.Text == "0") ? "数字" : w8.Text;
                 // The related submenu only takes groups that actually have cards, since its items
                 // match by card list rather than by name text.
-                List<CardGroup2> list2 = this.FindByInitial(str);
-                foreach (CardGroup2 r2 in list2.FindAll(HasCards))
+                List<SpecialCardName> list2 = this.FindByInitial(str);
+                foreach (SpecialCardName r2 in list2.FindAll(HasCards))
                 {
                     FilterItem w9 = new FilterItem();
-                    w9.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r2.Pairs, FormatPair));
-                    w9.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r2.Pairs, GetKey);
+                    w9.Text = string.Join("/", Array.ConvertAll<SpecialCardName.TokenPair, string>(r2.Pairs, FormatPair));
+                    w9.names = Array.ConvertAll<SpecialCardName.TokenPair, string>(r2.Pairs, GetKey);
                     w9.targetCards = r2.Cards;
                     w8.DropDownItems.Add(w9);
                 }
@@ -76,12 +76,12 @@ namespace App.Filters
             // readings.
             FilterItem w = new FilterItem();
             w.Text = "他";
-            List<CardGroup2> list3 = CardRepository.Types.SpecialCards;
-            foreach (CardGroup2 r3 in list3.FindAll(HasEmptyReading))
+            List<SpecialCardName> list3 = CardRepository.Types.SpecialCards;
+            foreach (SpecialCardName r3 in list3.FindAll(HasEmptyReading))
             {
                 FilterItem w11 = new FilterItem();
-                w11.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r3.Pairs, FormatPair));
-                w11.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r3.Pairs, GetKey);
+                w11.Text = string.Join("/", Array.ConvertAll<SpecialCardName.TokenPair, string>(r3.Pairs, FormatPair));
+                w11.names = Array.ConvertAll<SpecialCardName.TokenPair, string>(r3.Pairs, GetKey);
                 w.DropDownItems.Add(w11);
             }
             if (w.DropDownItems.Count != 0)
@@ -90,12 +90,12 @@ namespace App.Filters
             }
             FilterItem w13 = new FilterItem();
             w13.Text = "他";
-            List<CardGroup2> list4 = CardRepository.Types.SpecialCards;
-            foreach (CardGroup2 r4 in list4.FindAll(HasEmptyReadingAndCards))
+            List<SpecialCardName> list4 = CardRepository.Types.SpecialCards;
+            foreach (SpecialCardName r4 in list4.FindAll(HasEmptyReadingAndCards))
             {
                 FilterItem w14 = new FilterItem();
-                w14.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r4.Pairs, FormatPair));
-                w14.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r4.Pairs, GetKey);
+                w14.Text = string.Join("/", Array.ConvertAll<SpecialCardName.TokenPair, string>(r4.Pairs, FormatPair));
+                w14.names = Array.ConvertAll<SpecialCardName.TokenPair, string>(r4.Pairs, GetKey);
                 w14.targetCards = r4.Cards;
                 w13.DropDownItems.Add(w14);
             }
@@ -112,11 +112,11 @@ namespace App.Filters
         /// Returns groups where any pair's reading starts with one of the characters in the given
         /// row.
         /// </summary>
-        private List<CardGroup2> FindByInitial(string a)
+        private List<SpecialCardName> FindByInitial(string a)
         {
             InitialMatcher z = new InitialMatcher();
             z.initialChars = a;
-            return CardRepository.Types.SpecialCards.FindAll(new Predicate<CardGroup2>(z.MatchesInitial));
+            return CardRepository.Types.SpecialCards.FindAll(new Predicate<SpecialCardName>(z.MatchesInitial));
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace App.Filters
         /// Shows "key ( reading )" only when the reading differs, e.g. key A with reading B gives
         /// "A ( B )", while A with A gives just "A".
         /// </summary>
-        private static string FormatPair(CardGroup2.TokenPair a)
+        private static string FormatPair(SpecialCardName.TokenPair a)
         {
             if (a.Key != a.Value)
             {
@@ -186,26 +186,26 @@ namespace App.Filters
             return a.Key;
         }
 
-        private static string GetKey(CardGroup2.TokenPair a)
+        private static string GetKey(SpecialCardName.TokenPair a)
         {
             return a.Key;
         }
 
-        private static bool HasCards(CardGroup2 a)
+        private static bool HasCards(SpecialCardName a)
         {
             return (a.Cards.Length != 0);
         }
 
-        private static bool HasEmptyReading(CardGroup2 a)
+        private static bool HasEmptyReading(SpecialCardName a)
         {
-            return Array.Exists<CardGroup2.TokenPair>(a.Pairs, delegate (CardGroup2.TokenPair p) {
+            return Array.Exists<SpecialCardName.TokenPair>(a.Pairs, delegate (SpecialCardName.TokenPair p) {
                 return p.Value.Length == 0;
             });
         }
 
-        private static bool HasEmptyReadingAndCards(CardGroup2 a)
+        private static bool HasEmptyReadingAndCards(SpecialCardName a)
         {
-            return Array.Exists<CardGroup2.TokenPair>(a.Pairs, delegate (CardGroup2.TokenPair p) {
+            return Array.Exists<SpecialCardName.TokenPair>(a.Pairs, delegate (SpecialCardName.TokenPair p) {
                 return p.Value.Length == 0;
             }) && (a.Cards.Length != 0);
         }
@@ -309,12 +309,12 @@ namespace App.Filters
         {
             public string initialChars;
 
-            internal bool MatchesInitial(CardGroup2 a)
+            internal bool MatchesInitial(SpecialCardName a)
             {
-                return Array.Exists<CardGroup2.TokenPair>(a.Pairs, new Predicate<CardGroup2.TokenPair>(this.MatchesInitialOf));
+                return Array.Exists<SpecialCardName.TokenPair>(a.Pairs, new Predicate<SpecialCardName.TokenPair>(this.MatchesInitialOf));
             }
 
-            internal bool MatchesInitialOf(CardGroup2.TokenPair a)
+            internal bool MatchesInitialOf(SpecialCardName.TokenPair a)
             {
                 return ((a.Value.Length != 0) && this.initialChars.Contains(a.Value.Substring(0, 1)));
             }
