@@ -9,7 +9,7 @@ namespace Abilities
     //色設定判定クラス
     abstract class ColorRule : RuleBase<ColorRule.ColorItem>
     {
-        private static ColorItem[] allColors = Card.AllElements().Select<Card.Element2 , ColorItem>( value => new ColorItem( value ) ).ToArray<ColorItem>();
+        private static ColorItem[] allColors = Card.AllElements().Select<Card.Element , ColorItem>( value => new ColorItem( value ) ).ToArray<ColorItem>();
         protected Regex ColorPattern;
 
         protected ColorRule()
@@ -65,15 +65,15 @@ namespace Abilities
 
         public class ColorItem : OrderedItem
         {
-            public readonly Card.Element2 Kind;
+            public readonly Card.Element Kind;
             /// <summary>
             /// Every colour has rank 1, so two colours are ordered by Kind.
             /// </summary>
-            public ColorItem( Card.Element2 value ) : base( 1 ) { Kind = value; }
+            public ColorItem( Card.Element value ) : base( 1 ) { Kind = value; }
             public override string Format //コンストラクタで指定したデッキレシピ文字列表現
             {
                 get {
-                    var getColorArr = new Card.Element2[ 1 ] {
+                    var getColorArr = new Card.Element[ 1 ] {
                             Kind };
                     return Card.ElementsToText( getColorArr );
                 }

@@ -35,8 +35,8 @@ namespace Abilities
             protected set { subAbilities = value; }
         }
 
-        private Cards.Card.Element2 element;
-        public Cards.Card.Element2 Element
+        private Cards.Card.Element element;
+        public Cards.Card.Element Element
         {
             get { return element; }
             private set { element = value; }
@@ -167,7 +167,7 @@ namespace Abilities
         }
 
         // 色を設定
-        public virtual void ApplyElement(Cards.Card.Element2 element)
+        public virtual void ApplyElement(Cards.Card.Element element)
         {
             this.Element = element;
         }

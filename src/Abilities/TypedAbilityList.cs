@@ -36,14 +36,14 @@ namespace Abilities {
 				return new Skill[0];
 			return ((Skill)this.SubAbilities[0]).GetVariants();
 		}
-		public override void ApplyElement(Card.Element2 element) {
+		public override void ApplyElement(Card.Element element) {
 			// Assault sets blue first, then still applies the given element below.
 			if(typeof(T) == typeof(AssaultParser))
-				base.ApplyElement(Card.Element2.Blue);
+				base.ApplyElement(Card.Element.Blue);
 
 			// Undead always uses purple, and the given element is ignored.
 			if(typeof(T) == typeof(UndeadAbility)) {
-				base.ApplyElement(Card.Element2.Purple);
+				base.ApplyElement(Card.Element.Purple);
 				return;
 			}
 			base.ApplyElement(element);

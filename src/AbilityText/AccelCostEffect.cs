@@ -18,7 +18,7 @@ namespace AbilityText
 			return new AccelCostEffect();
 		}
 
-		public static void ParseAccelCost(string text, out int count, out Card.CardCost reduction, Card.Element2 element)
+		public static void ParseAccelCost(string text, out int count, out Card.CardCost reduction, Card.Element element)
 		{
 			count = 0;
 			reduction = new Card.CardCost();

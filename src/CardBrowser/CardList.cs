@@ -2024,28 +2024,28 @@ private static void HideColumn(DataGridViewColumn column) {
   column.Visible = false;
 }
 
-private static bool IsRed(Card.Element2 color) {
-  return color == Card.Element2.Red;
+private static bool IsRed(Card.Element color) {
+  return color == Card.Element.Red;
 }
 
-private static bool IsPurple(Card.Element2 color) {
-  return color == Card.Element2.Purple;
+private static bool IsPurple(Card.Element color) {
+  return color == Card.Element.Purple;
 }
 
-private static bool IsGreen(Card.Element2 color) {
-  return color == Card.Element2.Green;
+private static bool IsGreen(Card.Element color) {
+  return color == Card.Element.Green;
 }
 
-private static bool IsWhite(Card.Element2 color) {
-  return color == Card.Element2.White;
+private static bool IsWhite(Card.Element color) {
+  return color == Card.Element.White;
 }
 
-private static bool IsYellow(Card.Element2 color) {
-  return color == Card.Element2.Yellow;
+private static bool IsYellow(Card.Element color) {
+  return color == Card.Element.Yellow;
 }
 
-private static bool IsBlue(Card.Element2 color) {
-  return color == Card.Element2.Blue;
+private static bool IsBlue(Card.Element color) {
+  return color == Card.Element.Blue;
 }
 
 private bool IsCurrentFilterButton(FilterButton button) {

@@ -547,7 +547,7 @@ namespace CardBrowser
 										// symbol icon.
 										for (var count = 0; count < accelColors.Amounts[element]; count++)
 										{
-											costText += string.Format("〔{0}〕", Card.ElementsToText(new Card.Element2[] { (Card.Element2)accelColors.Elements[element] }));
+											costText += string.Format("〔{0}〕", Card.ElementsToText(new Card.Element[] { (Card.Element)accelColors.Elements[element] }));
 										}
 									}
 									this.AppendRuns(this.Parse(costText, this.fontSet.NameFont));
@@ -704,11 +704,11 @@ namespace CardBrowser
 			}
 		}
 
-		void AppendSymbol(Card.Element2 element)
+		void AppendSymbol(Card.Element element)
 		{
 			this.AppendSymbol(element, SymbolSet.PngSymbols);
 		}
-		void AppendSymbol(Card.Element2 element, SymbolSet set)
+		void AppendSymbol(Card.Element element, SymbolSet set)
 		{
 			// Element values 1 to 7 map to image indexes 0 to 6. Any other value prints all
 			// secondary colours as text, or なし, followed by a line break.
@@ -718,7 +718,7 @@ namespace CardBrowser
 				string symbolText;
 				if (card.SecondaryColors.Length > 0)
 				{
-					symbolText = string.Join("", Array.ConvertAll<Card.Element2, string>(card.SecondaryColors, ElementToText));
+					symbolText = string.Join("", Array.ConvertAll<Card.Element, string>(card.SecondaryColors, ElementToText));
 				}
 				else
 				{
@@ -842,9 +842,9 @@ namespace CardBrowser
             return tribe.Keyword;
         }
 
-		static string ElementToText(Card.Element2 element)
+		static string ElementToText(Card.Element element)
 		{
-			return Card.ElementsToText(new Card.Element2[] { element });
+			return Card.ElementsToText(new Card.Element[] { element });
 		}
 
 		#region
@@ -940,9 +940,9 @@ namespace CardBrowser
 			protected static List<string> CreateBracketEntries(string open, string close)
 			{
 				var entries = new List<string>();
-                foreach (Card.Element2 element in Card.AllElements())
+                foreach (Card.Element element in Card.AllElements())
 				{
-					entries.Add(open + Card.ElementsToText(new Card.Element2[] { element }) + close);
+					entries.Add(open + Card.ElementsToText(new Card.Element[] { element }) + close);
 				}
 				return entries;
 			}

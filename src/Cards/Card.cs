@@ -7,7 +7,7 @@ namespace Cards
 {
     internal partial class Card
     {
-        public enum Element2 : int
+        public enum Element : int
         {
             None = 0,
             Red = 1,
@@ -60,8 +60,8 @@ namespace Cards
         public readonly string Title;
         public string AlternateTitle;
         public readonly NumberedName Category;
-        public readonly Element2[] Colors;
-        public readonly Element2[] SecondaryColors;
+        public readonly Element[] Colors;
+        public readonly Element[] SecondaryColors;
         public readonly CardType2 CardType;
         public readonly RarityEntry Series;
         public readonly Tribe[] Tribes;
@@ -110,105 +110,105 @@ namespace Cards
         /// Brushes are shared statics created once and never disposed, so callers must not dispose
         /// the returned brush. None and Mixed fall through to the default grey.
         /// </summary>
-        static public SolidBrush BrushFor(Element2 element)
+        static public SolidBrush BrushFor(Element element)
         {
-            Element2 current = element;
+            Element current = element;
             switch (current)
             {
-                case Element2.Red:
+                case Element.Red:
                     return redBrush;
-                case Element2.Purple:
+                case Element.Purple:
                     return purpleBrush;
-                case Element2.Green:
+                case Element.Green:
                     return greenBrush;
-                case Element2.White:
+                case Element.White:
                     return whiteBrush;
-                case Element2.Yellow:
+                case Element.Yellow:
                     return yellowBrush;
-                case Element2.Blue:
+                case Element.Blue:
                     return blueBrush;
-                case Element2.Extreme:
+                case Element.Extreme:
                     return extremeBrush;
-                case Element2.Divine:
+                case Element.Divine:
                     return divineBrush;
                 default:
                     return defaultBrush;
             }
         }
-        static public Color ColorFor(Element2 element)
+        static public Color ColorFor(Element element)
         {
-            Element2 current = element;
+            Element current = element;
             switch (current)
             {
-                case Element2.Red:
+                case Element.Red:
                     return redColor;
-                case Element2.Purple:
+                case Element.Purple:
                     return purpleColor;
-                case Element2.Green:
+                case Element.Green:
                     return greenColor;
-                case Element2.White:
+                case Element.White:
                     return whiteColor;
-                case Element2.Yellow:
+                case Element.Yellow:
                     return yellowColor;
-                case Element2.Blue:
+                case Element.Blue:
                     return blueColor;
-                case Element2.Extreme:
+                case Element.Extreme:
                     return extremeColor;
-                case Element2.Divine:
+                case Element.Divine:
                     return divineColor;
                 default:
                     return defaultColor;
             }
         }
-        static public Element2 ElementFromChar(char symbol)
+        static public Element ElementFromChar(char symbol)
         {
             char current = symbol;
             switch (current)
             {
                 case '赤':
-                    return Element2.Red;
+                    return Element.Red;
                 case '紫':
-                    return Element2.Purple;
+                    return Element.Purple;
                 case '緑':
-                    return Element2.Green;
+                    return Element.Green;
                 case '白':
-                    return Element2.White;
+                    return Element.White;
                 case '黄':
-                    return Element2.Yellow;
+                    return Element.Yellow;
                 case '青':
-                    return Element2.Blue;
+                    return Element.Blue;
                 case '極':
-                    return Element2.Extreme;
+                    return Element.Extreme;
                 case '神':
-                    return Element2.Divine;
+                    return Element.Divine;
                 default:
-                    return Element2.None;
+                    return Element.None;
             }
         }
         /// <summary>
         /// These letters are not the initials of the English color names; for example Purple maps
         /// to "A". None and Mixed map to a single space.
         /// </summary>
-        static public string ElementLetter(Element2 element)
+        static public string ElementLetter(Element element)
         {
-            Element2 current = element;
+            Element current = element;
             switch (current)
             {
-                case Element2.Red:
+                case Element.Red:
                     return "R";
-                case Element2.Purple:
+                case Element.Purple:
                     return "A";
-                case Element2.Green:
+                case Element.Green:
                     return "E";
-                case Element2.White:
+                case Element.White:
                     return "D";
-                case Element2.Yellow:
+                case Element.Yellow:
                     return "T";
-                case Element2.Blue:
+                case Element.Blue:
                     return "S";
-                case Element2.Extreme:
+                case Element.Extreme:
                     return "U";
-                case Element2.Divine:
+                case Element.Divine:
                     return "G";
                 default:
                     return " ";
@@ -217,66 +217,66 @@ namespace Cards
         /// <summary>
         /// Extreme and Divine both map to "Gold", so this name does not tell the two apart.
         /// </summary>
-        static public string ElementColorName(Element2 element)
+        static public string ElementColorName(Element element)
         {
-            Element2 current = element;
+            Element current = element;
             switch (current)
             {
-                case Element2.Red:
+                case Element.Red:
                     return "red";
-                case Element2.Purple:
+                case Element.Purple:
                     return "purple";
-                case Element2.Green:
+                case Element.Green:
                     return "green";
-                case Element2.White:
+                case Element.White:
                     return "white";
-                case Element2.Yellow:
+                case Element.Yellow:
                     return "yellow";
-                case Element2.Blue:
+                case Element.Blue:
                     return "blue";
-                case Element2.Extreme:
+                case Element.Extreme:
                     return "Gold";
-                case Element2.Divine:
+                case Element.Divine:
                     return "Gold";
                 default:
                     return " ";
             }
         }
-        static public string ElementsToText(params Element2[] elements)
+        static public string ElementsToText(params Element[] elements)
         {
             string text = string.Empty;
-            foreach (Element2 element in elements)
+            foreach (Element element in elements)
             {
-                Element2 current = element;
+                Element current = element;
                 switch (current)
                 {
-                    case Element2.Red:
+                    case Element.Red:
                         text += "赤";
                         break;
-                    case Element2.Purple:
+                    case Element.Purple:
                         text += "紫";
                         break;
-                    case Element2.Green:
+                    case Element.Green:
                         text += "緑";
                         break;
-                    case Element2.White:
+                    case Element.White:
                         text += "白";
                         break;
-                    case Element2.Yellow:
+                    case Element.Yellow:
                         text += "黄";
                         break;
-                    case Element2.Blue:
+                    case Element.Blue:
                         text += "青";
                         break;
-                    case Element2.Extreme:
+                    case Element.Extreme:
                         text += "極";
                         break;
-                    case Element2.Divine:
+                    case Element.Divine:
                         text += "神";
                         break;
                     // Mixed ends the whole conversion at once and returns only "混色", discarding
                     // anything already appended from earlier elements.
-                    case Element2.Mixed:
+                    case Element.Mixed:
                         return "混色";
                 }
             }
@@ -390,15 +390,15 @@ namespace Cards
             // Every character of the color field gets a slot, and unknown characters become None.
             // The secondary colors below, by contrast, drop None, so the two arrays are not built
             // the same way.
-            this.Colors = new Element2[colorText.Length];
+            this.Colors = new Element[colorText.Length];
             for (int i = 0; i < colorText.Length; i++)
                 this.Colors[i] = Card.ElementFromChar(colorText[i]);
-            List<Element2> secondaryColors = new List<Element2>();
+            List<Element> secondaryColors = new List<Element>();
             string secondaryText = fields[index++];
             for (int i = 0; i < secondaryText.Length; i++)
             {
-                Element2 element = Card.ElementFromChar(secondaryText[i]);
-                if (element != Element2.None)
+                Element element = Card.ElementFromChar(secondaryText[i]);
+                if (element != Element.None)
                     secondaryColors.Add(element);
             }
             this.SecondaryColors = secondaryColors.ToArray();
@@ -507,17 +507,17 @@ namespace Cards
         /// <summary>
         /// Mixed and None are deliberately left out; this is the list of single colors only.
         /// </summary>
-        static public Element2[] AllElements()
+        static public Element[] AllElements()
         {
-            return new Element2[] {
-                                                Element2.Red,
-                                                Element2.Purple,
-                                                Element2.Green,
-                                                Element2.White,
-                                                Element2.Yellow,
-                                                Element2.Blue,
-                                                Element2.Extreme,
-                                                Element2.Divine
+            return new Element[] {
+                                                Element.Red,
+                                                Element.Purple,
+                                                Element.Green,
+                                                Element.White,
+                                                Element.Yellow,
+                                                Element.Blue,
+                                                Element.Extreme,
+                                                Element.Divine
                                  };
         }
         static public CardType2 CardTypeFromName(string name)
@@ -669,10 +669,10 @@ namespace Cards
         {
             private string text;
             private string plainText;
-            private Element2[] elements;
+            private Element[] elements;
             private int[] amounts;
             private int total;
-            public Element2[] Elements
+            public Element[] Elements
             {
                 get
                 {
@@ -705,7 +705,7 @@ namespace Cards
                     this.total = value;
                 }
             }
-            public void AddCostFromText(string costText, Element2 defaultElement)
+            public void AddCostFromText(string costText, Element defaultElement)
             {
                 System.Text.RegularExpressions.Regex pattern = new System.Text.RegularExpressions.Regex("(?<symbol>[赤紫緑白黄青極神])(?<count>[\\d]+)");
                 System.Text.RegularExpressions.MatchCollection matches = pattern.Matches(costText);
@@ -734,9 +734,9 @@ namespace Cards
             /// <summary>
             /// 色と数を1つ加える（例: 赤2）
             /// </summary>
-            private void AddCost(Element2 element, int amount)
+            private void AddCost(Element element, int amount)
             {
-                List<Element2> elements = new List<Element2>(this.Elements ?? new Element2[0]);
+                List<Element> elements = new List<Element>(this.Elements ?? new Element[0]);
                 List<int> amounts = new List<int>(this.Amounts ?? new int[0]);
                 elements.Add(element);
                 amounts.Add(amount);

@@ -31,7 +31,7 @@ namespace Cells {
 	}
 
 	class AttributeCell : System.Windows.Forms.DataGridViewTextBoxCell, FilterCheckCell, ICellState {
-		public Cards.Card.Element2[] Attributes {
+		public Cards.Card.Element[] Attributes {
 			get {
 				return ((global::CardBrowser.CardGridRow)OwningRow).Card.SecondaryColors;
 			}
@@ -82,7 +82,7 @@ namespace Cells {
 			foreach (var ch in Attributes) {
 				e.Graphics.FillEllipse(global::Cards.Card.BrushFor(ch), rect);
 				e.Graphics.DrawEllipse(System.Drawing.Pens.Black, rect);
-				e.Graphics.DrawString(global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { ch }), labelFont, System.Drawing.SystemBrushes.WindowText, rect, fmt);
+				e.Graphics.DrawString(global::Cards.Card.ElementsToText(new global::Cards.Card.Element[] { ch }), labelFont, System.Drawing.SystemBrushes.WindowText, rect, fmt);
 				// Each next circle starts size - 3 pixels to the right, so the circles sit 5
 				// pixels apart, as each is size - 8 wide.
 				rect.Offset(size - 3, 0);

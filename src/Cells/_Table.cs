@@ -343,7 +343,7 @@ namespace Cells
 		/// <summary>
 		/// 自身の生成パラメータ(除去)
 		/// </summary>
-		public Card.Element2[] Colors
+		public Card.Element[] Colors
 		{
 			get
 			{
@@ -368,9 +368,9 @@ namespace Cells
 				// Two colours are separated by a space; three to five are run together with no
 				// separator.
 				string separator = (this.Colors.Length == 2) ? " " : string.Empty;
-				foreach (Card.Element2 color in this.Colors)
+				foreach (Card.Element color in this.Colors)
 				{
-					text = text + ((text.Length == 0) ? string.Empty : separator) + Card.ElementsToText(new Card.Element2[] { color });
+					text = text + ((text.Length == 0) ? string.Empty : separator) + Card.ElementsToText(new Card.Element[] { color });
 				}
 				this.Value = text;
 			}
@@ -401,9 +401,9 @@ namespace Cells
 		public object GetSortValue()
 		{
 			string text = string.Empty;
-			foreach (Card.Element2 color in this.Colors)
+			foreach (Card.Element color in this.Colors)
 			{
-				text = text + ((text.Length == 0) ? string.Empty : " ") + Card.ElementsToText(new Card.Element2[] { color });
+				text = text + ((text.Length == 0) ? string.Empty : " ") + Card.ElementsToText(new Card.Element[] { color });
 			}
 			return text;
 		}
@@ -434,13 +434,13 @@ namespace Cells
 				// 100-pixel cell that is 5 parts of 20 pixels: solid, gradient, solid, gradient,
 				// solid.
 				int num = a.CellBounds.Width / (this.Colors.Length * 2 - 1);
-				Card.Element2 ah = this.Colors[0];
+				Card.Element ah = this.Colors[0];
 				System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(a.CellBounds.X, a.CellBounds.Y, num, a.CellBounds.Height);
 				a.Graphics.FillRectangle(Card.BrushFor(ah), rectangle);
 				rectangle.X += num;
 				for(int i = 1; i < this.Colors.Length; i++)
 				{
-					Card.Element2 ah2 = this.Colors[i];
+					Card.Element ah2 = this.Colors[i];
 					ManaCostCell.DrawGradient(a.Graphics, Card.ColorFor(ah), Card.ColorFor(ah2), rectangle);
 					rectangle.X += num;
 					a.Graphics.FillRectangle(Card.BrushFor(ah2), rectangle);
@@ -586,13 +586,13 @@ namespace Cells
 				// are 7 parts of 10 pixels. A card with no colours would divide by minus one here
 				// and index past the array above.
 				int num = a.CellBounds.Width / (this.CardData.Colors.Length * 2 - 1);
-				Card.Element2 ah = ols.Colors[0];
+				Card.Element ah = ols.Colors[0];
 				System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(a.CellBounds.X, a.CellBounds.Y, num, a.CellBounds.Height);
 				a.Graphics.FillRectangle(Card.BrushFor(ah), rectangle);
 				rectangle.X += num;
 				for (int i = 1; i < this.CardData.Colors.Length; i++)
 				{
-					Card.Element2 ah2 = ols.Colors[i];
+					Card.Element ah2 = ols.Colors[i];
 					DrawGradient(a.Graphics, Card.ColorFor(ah), Card.ColorFor(ah2), rectangle);
 					rectangle.X += num;
 					a.Graphics.FillRectangle(Card.BrushFor(ah2), rectangle);

@@ -114,15 +114,15 @@ namespace Cells
         /// Caches are static and shared by every cost cell; each bitmap is sized from the first
         /// cell that drew it, so a later change of column width or row height keeps the old size.
         /// </summary>
-        private static Dictionary<Card.Element2, Bitmap> selectedElementBitmaps = new Dictionary<Card.Element2, Bitmap>();
+        private static Dictionary<Card.Element, Bitmap> selectedElementBitmaps = new Dictionary<Card.Element, Bitmap>();
 
-        private static Dictionary<Card.Element2, Bitmap> elementBitmaps = new Dictionary<Card.Element2, Bitmap>();
+        private static Dictionary<Card.Element, Bitmap> elementBitmaps = new Dictionary<Card.Element, Bitmap>();
 
         private static Dictionary<int, Bitmap> selectedCostBitmaps = new Dictionary<int, Bitmap>();
 
         private static Dictionary<int, Bitmap> costBitmaps = new Dictionary<int, Bitmap>();
 
-        private Card.Element2[] costElements;
+        private Card.Element[] costElements;
 
         private Bitmap selectedBitmap;
 
@@ -157,7 +157,7 @@ namespace Cells
             // Each element is repeated as many times as its amount, e.g. 赤2 gives two red slots.
             // More than seven slots in total throws IndexOutOfRange; unused slots keep the default
             // element value.
-            this.costElements = new Card.Element2[7];
+            this.costElements = new Card.Element[7];
             int index = 0;
             for (int i = 0; i < this.Cost.Elements.Length; i++)
             {
@@ -213,16 +213,16 @@ namespace Cells
             e.Handled = true;
         }
 
-        private Bitmap GetBitmap(Card.Element2[] cs, bool isSelected)
+        private Bitmap GetBitmap(Card.Element[] cs, bool isSelected)
         {
             Dictionary<int, Bitmap> dictionary = isSelected ? selectedCostBitmaps : costBitmaps;
             int key = 0;
-            Card.Element2[] array = cs;
+            Card.Element[] array = cs;
 
             // The key is the slot values read as base-10 digits. For slots 3,3,1 followed by zeros
             // it is 3310000. This keeps patterns apart only while every element value is below 10;
             // otherwise two patterns can share one bitmap.
-            foreach (Card.Element2 z in array)
+            foreach (Card.Element z in array)
             {
                 key = (key * 10) + ((int) z);
             }
@@ -235,7 +235,7 @@ namespace Cells
             return b;
         }
 
-        private Bitmap CreateBitmap(Card.Element2[] cs, bool isSelected)
+        private Bitmap CreateBitmap(Card.Element[] cs, bool isSelected)
         {
             Rectangle rectangle = new Rectangle(0, 0, this.OwningColumn.Width, this.OwningRow.Height);
             Bitmap bitmap = new Bitmap(this.OwningColumn.Width, this.OwningRow.Height);
@@ -269,9 +269,9 @@ namespace Cells
             return bitmap;
         }
 
-        private Bitmap GetBitmap(Card.Element2 c, bool isSelected)
+        private Bitmap GetBitmap(Card.Element c, bool isSelected)
         {
-            Dictionary<Card.Element2, Bitmap> dictionary = isSelected ? selectedElementBitmaps : elementBitmaps;
+            Dictionary<Card.Element, Bitmap> dictionary = isSelected ? selectedElementBitmaps : elementBitmaps;
             Bitmap b;
             if (!dictionary.TryGetValue(c, out b))
             {
@@ -281,7 +281,7 @@ namespace Cells
             return b;
         }
 
-        private Bitmap CreateBitmap(Card.Element2 c, bool isSelected)
+        private Bitmap CreateBitmap(Card.Element c, bool isSelected)
         {
             StringFormat stringFormat = new StringFormat
             {
@@ -296,7 +296,7 @@ namespace Cells
             {
                 // Returns a transparent bitmap for None so an empty slot lets the row background
                 // show through.
-                if (c == Card.Element2.None)
+                if (c == Card.Element.None)
                 {
                     return bitmap;
                 }

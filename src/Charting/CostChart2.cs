@@ -18,12 +18,12 @@ namespace Charting
 			/// </summary>
 			public int Quantity = 0;
 
-			private Card.Element2[] cards;
+			private Card.Element[] cards;
 			/// <summary>
 			/// スピリット・ブレイヴのリスト
 			/// コスト計算の都合上多色対応
 			/// </summary>
-			public Card.Element2[] Cards {
+			public Card.Element[] Cards {
 				get { return cards; }
 				private set { cards = value; }
 			}
@@ -33,9 +33,9 @@ namespace Charting
 			/// Duplicate colours are dropped and first-seen order is kept. This order decides the
 			/// left-to-right stripes in DrawFill.
 			/// </summary>
-			public CostEntry( Card.Element2[] colors )
+			public CostEntry( Card.Element[] colors )
 			{
-				List<Card.Element2> colorList = new List<Card.Element2>();
+				List<Card.Element> colorList = new List<Card.Element>();
 
 				foreach ( var item in colors )
 				{
@@ -52,7 +52,7 @@ namespace Charting
 			/// Colour sets are compared as sets, ignoring order and repeats. For example, {Red,
 			/// Blue} matches {Blue, Red, Red}, but {Red} does not match {Red, Blue}.
 			/// </summary>
-			public bool IsCompatibleWith( Card.Element2[] colors )
+			public bool IsCompatibleWith( Card.Element[] colors )
 			{
 				if ( Array.Exists( Cards, _ => Array.Exists( colors, _2 => _2 == _ )==false )== true )
 				{

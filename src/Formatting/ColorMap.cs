@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace Formatting {
   internal abstract class ColorMap {
-    private Dictionary<Cards.Card.Element2, string> colorNames;
+    private Dictionary<Cards.Card.Element, string> colorNames;
     public int CardCount;
     public int CardTypeCount;
     public abstract string Localize(string text);
@@ -13,30 +13,30 @@ namespace Formatting {
       // Each line is "color,name"; blank lines and lines without a comma are skipped. A later line
       // for the same colour overwrites the earlier one.
       string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
-      this.colorNames = new Dictionary<Cards.Card.Element2, string>();
+      this.colorNames = new Dictionary<Cards.Card.Element, string>();
       foreach (string line in lines) {
         fields = line.Split(new char[] { ',' });
         if (2 <= fields.Length) {
           // Only the first character of a non-mixed field is used; an empty first field throws.
-          Cards.Card.Element2 cost = fields[0] == "混色" ? Cards.Card.Element2.Mixed : Cards.Card.ElementFromChar(fields[0][0]);
+          Cards.Card.Element cost = fields[0] == "混色" ? Cards.Card.Element.Mixed : Cards.Card.ElementFromChar(fields[0][0]);
           this.colorNames[cost] = fields[1];
         }
       }
     }
-    public string GetColorName(Cards.Card.Element2[] elements) {
+    public string GetColorName(Cards.Card.Element[] elements) {
       string str;
       // Zero or several elements map to Mixed; an empty array therefore looks up Mixed rather than
       // failing.
-      Cards.Card.Element2 cost = elements.Length == 1 ? elements[0] : Cards.Card.Element2.Mixed;
+      Cards.Card.Element cost = elements.Length == 1 ? elements[0] : Cards.Card.Element.Mixed;
       if (colorNames.TryGetValue(cost, out str)) {
         return str;
       }
-      return "未設定の色:" + Cards.Card.ElementsToText(new Cards.Card.Element2[] { cost });
+      return "未設定の色:" + Cards.Card.ElementsToText(new Cards.Card.Element[] { cost });
     }
     public void LoadCardCounts(string text) {
       string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
       // Creates an empty colorNames only when none is loaded yet, so names loaded earlier are kept.
-      this.colorNames = this.colorNames ?? new Dictionary<Cards.Card.Element2, string>();
+      this.colorNames = this.colorNames ?? new Dictionary<Cards.Card.Element, string>();
       foreach (string line in lines) {
         fields = line.Split(new char[] { ',' });
         if (2 <= fields.Length) {

@@ -170,9 +170,9 @@ namespace Views
             _SummaryGraph.SetSeries(unitCosts, nexusCosts, magicCosts);
 
             {
-                List<Card.Element2> colors = new List<Card.Element2>();
+                List<Card.Element> colors = new List<Card.Element>();
                 colors.AddRange(Card.AllElements());
-                colors.Add(Card.Element2.Mixed);
+                colors.Add(Card.Element.Mixed);
 
                 // Spirit, Brave and Ultimate share the first set and Nexus has the second. Magic
                 // appears only in the summary series.
@@ -188,7 +188,7 @@ namespace Views
             _CostGraphHost.Start();
         }
 
-        private List<CostChart2.CostEntry>[] BuildCostBuckets(List<Card.Element2> colors, params Card.CardType2[] types)
+        private List<CostChart2.CostEntry>[] BuildCostBuckets(List<Card.Element> colors, params Card.CardType2[] types)
         {
             // Every slot is filled up front, so the Sort below never meets a null list.
             var buckets = new List<CostChart2.CostEntry>[MaxCost + 1];

@@ -369,7 +369,7 @@ namespace Views
                 get
                 {
                     string summary = string.Empty;
-                    foreach (Card.Element2 element in this.Card.Colors)
+                    foreach (Card.Element element in this.Card.Colors)
                     {
                         summary += Card.ElementsToText(element);
                     }

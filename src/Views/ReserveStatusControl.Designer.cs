@@ -342,27 +342,27 @@ namespace Views {
 		}
 
 		static bool IsRed(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Red;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Red;
 		}
 
 		static bool IsPurple(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Purple;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Purple;
 		}
 
 		static bool IsGreen(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Green;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Green;
 		}
 
 		static bool IsWhite(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.White;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.White;
 		}
 
 		static bool IsYellow(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Yellow;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Yellow;
 		}
 
 		static bool IsBlue(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Blue;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Blue;
 		}
 
 		static bool IsMixed(Card c) {

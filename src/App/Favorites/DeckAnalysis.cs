@@ -274,7 +274,7 @@ namespace App.Favorites
 
         private static int[] CountSymbols(Deck deck)
         {
-            // Indexed by the Element2 value, so every element value must be below 100.
+            // Indexed by the Element value, so every element value must be below 100.
             int[] symbols = new int[100];
             foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0))
                 foreach (var element in entry.Card.SecondaryColors)
@@ -309,15 +309,15 @@ namespace App.Favorites
         public static object[,] BuildCostTable(Deck deck)
         {
             Card.CardType2[] types = Card.CardTypeOrder();
-            Card.Element2[] elements = new Card.Element2[]
+            Card.Element[] elements = new Card.Element[]
             {
-                Card.Element2.Red,
-                Card.Element2.Purple,
-                Card.Element2.Green,
-                Card.Element2.White,
-                Card.Element2.Yellow,
-                Card.Element2.Blue,
-                Card.Element2.Mixed,
+                Card.Element.Red,
+                Card.Element.Purple,
+                Card.Element.Green,
+                Card.Element.White,
+                Card.Element.Yellow,
+                Card.Element.Blue,
+                Card.Element.Mixed,
             };
             // The extra two rows and columns hold sums and percentages of the deck total.
             var table = new object[elements.Length + 2, types.Length + 2];

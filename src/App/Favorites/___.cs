@@ -122,14 +122,14 @@ namespace App.Favorites
         /// <param name="type"></param>
         /// <param name="element"></param>
         /// <returns></returns>
-        public int CountByColorAndSkill(Card.CardType2 type, Card.Element2 element)
+        public int CountByColorAndSkill(Card.CardType2 type, Card.Element element)
         {
             int total = 0;
 
             // Mixed matches any multicolour card; the other elements match only single-colour
             // cards of that colour.
             foreach (var entry in this.FindAll(i =>
-                i.Card.CardType == type && (element == Card.Element2.Mixed ? (1 < i.Card.Colors.Length) : (i.Card.Colors[0] == element && i.Card.Colors.Length == 1))))
+                i.Card.CardType == type && (element == Card.Element.Mixed ? (1 < i.Card.Colors.Length) : (i.Card.Colors[0] == element && i.Card.Colors.Length == 1))))
                 total += entry.Quantity.HasValue ? entry.Quantity.Value : 0;
 
             return total;

@@ -45,11 +45,11 @@ namespace App.Filters {
 			RangeFilterItem colorMenu = color;
 			items.Add(colorMenu);
 
-			foreach (Cards.Card.Element2 type in global::Cards.Card.AllElements()) {
+			foreach (Cards.Card.Element type in global::Cards.Card.AllElements()) {
 				RangeFilterItem elementItem = new RangeFilterItem();
 				elementItem.AttributeValue = type;
 				RangeFilterItem item = elementItem;
-				item.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { type });
+				item.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element[] { type });
 				colorMenu.DropDownItems.Add(item);
 			}
 
@@ -86,7 +86,7 @@ namespace App.Filters {
 
 		protected class RangeFilterItem : ColumnFilterMenu2.FilterMenuItem {
 			public int? ExactValue;
-			public global::Cards.Card.Element2? AttributeValue;
+			public global::Cards.Card.Element? AttributeValue;
 			public int? MinValue;
 			public int? MaxValue;
 			public bool IsMultiColor;
@@ -135,7 +135,7 @@ namespace App.Filters {
 				else if (AttributeValue.HasValue) {
 					// A colour only matches when the amount is non-zero, so a cost of 0 never
 					// counts as any colour.
-					return x.Total != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element2 z) { return z == AttributeValue.Value; });
+					return x.Total != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element z) { return z == AttributeValue.Value; });
 				}
 				// An item with no condition set matches only cells with no value.
 				return cell.Value == null;

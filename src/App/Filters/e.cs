@@ -26,13 +26,13 @@ namespace App.Filters
 
         protected override List<FilterMenuItem> CreateExtraItems()
         {
-            List<Card.Element2> colors = new List<Card.Element2> { Card.Element2.Red, Card.Element2.Purple, Card.Element2.Green, Card.Element2.White, Card.Element2.Yellow, Card.Element2.Blue };
+            List<Card.Element> colors = new List<Card.Element> { Card.Element.Red, Card.Element.Purple, Card.Element.Green, Card.Element.White, Card.Element.Yellow, Card.Element.Blue };
             List<FilterMenuItem> items = new List<FilterMenuItem>();
-            foreach (Card.Element2 color in colors)
+            foreach (Card.Element color in colors)
             {
                 ColorFilterItem item = new ColorFilterItem
                 {
-                    Text = Card.ElementsToText(new Card.Element2[] { color }),
+                    Text = Card.ElementsToText(new Card.Element[] { color }),
                     color = color
                 };
                 items.Add(item);
@@ -40,7 +40,7 @@ namespace App.Filters
             ColorFilterItem mixedItem = new ColorFilterItem
             {
                 Text = "混色",
-                color = Card.Element2.None,
+                color = Card.Element.None,
                 isMixed = true
             };
             items.Add(mixedItem);
@@ -61,8 +61,8 @@ namespace App.Filters
             {
                 return 0;
             }
-            Card.Element2 colorX = (Card.Element2)((rowX.Card.Colors.Length == 1) ? ((int) rowX.Card.Colors[0]) : 100);
-            Card.Element2 colorY = (Card.Element2)((rowY.Card.Colors.Length == 1) ? ((int) rowY.Card.Colors[0]) : 100);
+            Card.Element colorX = (Card.Element)((rowX.Card.Colors.Length == 1) ? ((int) rowX.Card.Colors[0]) : 100);
+            Card.Element colorY = (Card.Element)((rowY.Card.Colors.Length == 1) ? ((int) rowY.Card.Colors[0]) : 100);
             int result = colorX.CompareTo(colorY);
             if (base.SortDirection == ListSortDirection.Ascending)
             {
@@ -75,7 +75,7 @@ namespace App.Filters
         {
             public bool isMixed;
 
-            public Card.Element2 color;
+            public Card.Element color;
 
             public override string Apply()
             {
@@ -83,7 +83,7 @@ namespace App.Filters
                 {
                     return "混色";
                 }
-                Card.Element2[] array = new Card.Element2[1];
+                Card.Element[] array = new Card.Element[1];
                 array[0] = this.color;
                 return Card.ElementsToText(array);
             }
@@ -97,7 +97,7 @@ namespace App.Filters
                 {
                     return true;
                 }
-                foreach (Card.Element2 color in card.Colors)
+                foreach (Card.Element color in card.Colors)
                 {
                     if (color == this.color)
                     {
@@ -597,10 +597,10 @@ namespace App.Filters
             relatedRoot.Text = "関連カード";
             // Every enum value gets a submenu, including None. Mixed is labelled "共通"; elements
             // with no skills are left out.
-            Card.Element2[] elements = (Card.Element2[])Enum.GetValues(typeof(Card.Element2));
-            foreach (Card.Element2 element in elements)
+            Card.Element[] elements = (Card.Element[])Enum.GetValues(typeof(Card.Element));
+            foreach (Card.Element element in elements)
             {
-                string label = (element == Card.Element2.Mixed) ? "共通" : Card.ElementsToText(new Card.Element2[]
+                string label = (element == Card.Element.Mixed) ? "共通" : Card.ElementsToText(new Card.Element[]
                 {
                     element
                 });

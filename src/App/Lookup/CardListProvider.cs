@@ -4,9 +4,9 @@ using App.Images;
 namespace App.Lookup
 {
   /// <summary>
-  /// Template provider whose current item is a Card.Element2, filled from a CardFieldContext.
+  /// Template provider whose current item is a Card.Element, filled from a CardFieldContext.
   /// </summary>
-  class CardListProvider : Formatting.TemplateProvider<Card.Element2, CardFieldContext>
+  class CardListProvider : Formatting.TemplateProvider<Card.Element, CardFieldContext>
   {
     #region _プロパティ
 
