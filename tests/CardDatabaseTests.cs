@@ -18,7 +18,7 @@ namespace DeckBuilder.Tests
             Assert.Equal("炎竜兵ガルドラ", card.Title);
             Assert.Equal(3, card.Cost);
             Assert.Equal(new[] { Card.Element.Red }, card.Colors);
-            Assert.Equal(Card.CardType2.Spirit, card.CardType);
+            Assert.Equal(Card.CardKind.Spirit, card.CardType);
             Assert.Equal("赤2", card.ColorCost.ToString());
             Assert.Contains("強襲", card.ComponentCards.Select(skill => skill.Base.Entry.Query));
 

@@ -230,7 +230,7 @@ namespace Abilities2
                 // not matching this card by zeroing its hits.
                 if (!centerDotOption)
                 {
-                    foreach (global::Cards.Card.CardType2 cardType in global::Cards.Card.CardTypeOrder())
+                    foreach (global::Cards.Card.CardKind cardType in global::Cards.Card.CardTypeOrder())
                     {
                         string bfRes = global::Cards.Card.CardTypeName(cardType);
                         if (query.Contains(bfRes))

@@ -1972,23 +1972,23 @@ private static bool IsUnreleased(Card card) {
 }
 
 private static bool IsSpirit(Card card) {
-  return card.CardType == Card.CardType2.Spirit;
+  return card.CardType == Card.CardKind.Spirit;
 }
 
 private static bool IsUltimate(Card card) {
-  return card.CardType == Card.CardType2.Ultimate;
+  return card.CardType == Card.CardKind.Ultimate;
 }
 
 private static bool IsBrave(Card card) {
-  return card.CardType == Card.CardType2.Brave;
+  return card.CardType == Card.CardKind.Brave;
 }
 
 private static bool IsNexus(Card card) {
-  return card.CardType == Card.CardType2.Nexus;
+  return card.CardType == Card.CardKind.Nexus;
 }
 
 private static bool IsMagic(Card card) {
-  return card.CardType == Card.CardType2.Magic;
+  return card.CardType == Card.CardKind.Magic;
 }
 
 private static bool IsFavorite(Card card) {

@@ -265,7 +265,7 @@ namespace CardBrowser
 				var costLine = string.Format("{1} Lv{0}", entry.Slot, ("<" + entry.Amount + ">").PadLeft(4));
 				// Only spirit, brave and ultimate cards show the per-level modifier, right-aligned
 				// to 6 characters.
-				if ((this.card.CardType == Card.CardType2.Spirit) || (this.card.CardType == Card.CardType2.Brave) || (this.card.CardType == Card.CardType2.Ultimate))
+				if ((this.card.CardType == Card.CardKind.Spirit) || (this.card.CardType == Card.CardKind.Brave) || (this.card.CardType == Card.CardKind.Ultimate))
 				{
 					costLine += string.Format("/{0}", entry.Modifier.ToString().PadLeft(6));
 				}

@@ -10,7 +10,7 @@ namespace CardCatalog
 
 		public static int periodCount;
 
-		public Card.CardType2 cardType;
+		public Card.CardKind cardType;
 
 		public CardCounter(string name, CountingContext context) : base(name, context)
 		{

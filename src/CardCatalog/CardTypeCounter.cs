@@ -2,18 +2,18 @@ namespace CardCatalog
 {
 	using Cards;
 
-	internal class CardTypeCounter : Formatting.TemplateProvider<Card.CardType2, CountingContext>
+	internal class CardTypeCounter : Formatting.TemplateProvider<Card.CardKind, CountingContext>
 	{
-		private Card.CardType2 cardType;
+		private Card.CardKind cardType;
 
-		public CardTypeCounter(string name, Card.CardType2 cardType, CountingContext context) : base(name, context)
+		public CardTypeCounter(string name, Card.CardKind cardType, CountingContext context) : base(name, context)
 		{
 			this.cardType = cardType;
 		}
 
-		protected override Card.CardType2[] GetItems()
+		protected override Card.CardKind[] GetItems()
 		{
-			Card.CardType2[] items = new Card.CardType2[1];
+			Card.CardKind[] items = new Card.CardKind[1];
 			items[0] = this.cardType;
 			return items;
 		}
@@ -23,7 +23,7 @@ namespace CardCatalog
 			if (section.Name == "card")
 			{
 				CardCounter counter = new CardCounter(section.Text, this.colorMap);
-				this.pendingActions.Add(delegate (Card.CardType2 type) { counter.cardType = type; });
+				this.pendingActions.Add(delegate (Card.CardKind type) { counter.cardType = type; });
 				return counter;
 			}
 			return base.Resolve(section);

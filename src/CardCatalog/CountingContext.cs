@@ -8,7 +8,7 @@ namespace CardCatalog
 
 		public override string Localize(string key)
 		{
-			foreach (Card.CardType2 cardType in Card.CardTypeOrder())
+			foreach (Card.CardKind cardType in Card.CardTypeOrder())
 			{
 				if (Card.CardTypeKey(cardType) + "_count" == key)
 				{

@@ -30,7 +30,7 @@ namespace CardCatalog
 			{
 				this.colorMap.LoadCardCounts(section.Text);
 			}
-			foreach (Cards.Card.CardType2 cardType in Cards.Card.CardTypeOrder())
+			foreach (Cards.Card.CardKind cardType in Cards.Card.CardTypeOrder())
 			{
 				if (Cards.Card.CardTypeKey(cardType) == section.Name)
 				{

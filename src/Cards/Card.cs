@@ -20,7 +20,7 @@ namespace Cards
             Divine = 8,
             Mixed = 100
         }
-        public enum CardType2 : int
+        public enum CardKind : int
         {
             Unknown = 0,
             Spirit = 1,
@@ -62,7 +62,7 @@ namespace Cards
         public readonly NumberedName Category;
         public readonly Element[] Colors;
         public readonly Element[] SecondaryColors;
-        public readonly CardType2 CardType;
+        public readonly CardKind CardType;
         public readonly RarityEntry Series;
         public readonly Tribe[] Tribes;
         public readonly CostEntry[] Costs;
@@ -520,7 +520,7 @@ namespace Cards
                                                 Element.Divine
                                  };
         }
-        static public CardType2 CardTypeFromName(string name)
+        static public CardKind CardTypeFromName(string name)
         {
             string value = name;
             if (value != null)
@@ -528,51 +528,51 @@ namespace Cards
                 switch (value)
                 {
                     case ("スピリット"):
-                        return CardType2.Spirit;
+                        return CardKind.Spirit;
                     case ("ネクサス"):
-                        return CardType2.Nexus;
+                        return CardKind.Nexus;
                     case ("マジック"):
-                        return CardType2.Magic;
+                        return CardKind.Magic;
                     case ("ブレイヴ"):
-                        return CardType2.Brave;
+                        return CardKind.Brave;
                     case ("アルティメット"):
-                        return CardType2.Ultimate;
+                        return CardKind.Ultimate;
                 }
             }
-            return CardType2.Unknown;
+            return CardKind.Unknown;
         }
-        static public string CardTypeName(CardType2 type)
+        static public string CardTypeName(CardKind type)
         {
-            CardType2 current = type;
+            CardKind current = type;
             switch (current)
             {
-                case CardType2.Spirit:
+                case CardKind.Spirit:
                     return "スピリット";
-                case CardType2.Nexus:
+                case CardKind.Nexus:
                     return "ネクサス";
-                case CardType2.Magic:
+                case CardKind.Magic:
                     return "マジック";
-                case CardType2.Brave:
+                case CardKind.Brave:
                     return "ブレイヴ";
-                case CardType2.Ultimate:
+                case CardKind.Ultimate:
                     return "アルティメット";
             }
             return string.Empty;
         }
-        static public string CardTypeKey(CardType2 type)
+        static public string CardTypeKey(CardKind type)
         {
-            CardType2 current = type;
+            CardKind current = type;
             switch (current)
             {
-                case CardType2.Spirit:
+                case CardKind.Spirit:
                     return "spirit";
-                case CardType2.Nexus:
+                case CardKind.Nexus:
                     return "nexus";
-                case CardType2.Magic:
+                case CardKind.Magic:
                     return "magic";
-                case CardType2.Brave:
+                case CardKind.Brave:
                     return "brave";
-                case CardType2.Ultimate:
+                case CardKind.Ultimate:
                     return "ultimate";
             }
             return string.Empty;
@@ -580,14 +580,14 @@ namespace Cards
         /// <summary>
         /// This is the display order, which differs from the numeric order of the enum values.
         /// </summary>
-        static public CardType2[] CardTypeOrder()
+        static public CardKind[] CardTypeOrder()
         {
-            return new CardType2[] {
-                                                CardType2.Spirit,
-                                                CardType2.Ultimate,
-                                                CardType2.Brave,
-                                                CardType2.Nexus,
-                                                CardType2.Magic
+            return new CardKind[] {
+                                                CardKind.Spirit,
+                                                CardKind.Ultimate,
+                                                CardKind.Brave,
+                                                CardKind.Nexus,
+                                                CardKind.Magic
                                  };
         }
         static public string FormatCostLabel(Card card, int slot)
@@ -604,15 +604,15 @@ namespace Cards
                 return null;
             switch (card.CardType)
             {
-                case CardType2.Spirit:
-                case CardType2.Brave:
-                case CardType2.Ultimate:
+                case CardKind.Spirit:
+                case CardKind.Brave:
+                case CardKind.Ultimate:
                     // A null Modifier formats as an empty string padded to five spaces, so the
                     // label width matches the Nexus case below.
                     return string.Format("({0}){1}", cost.Amount, cost.Modifier.ToString().PadLeft(5));
-                case CardType2.Nexus:
+                case CardKind.Nexus:
                     return string.Format("({0}){1}", cost.Amount, "     ");
-                case CardType2.Magic:
+                case CardKind.Magic:
                     return null;
             }
             return null;

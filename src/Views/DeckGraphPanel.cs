@@ -177,8 +177,8 @@ namespace Views
                 // Spirit, Brave and Ultimate share the first set and Nexus has the second. Magic
                 // appears only in the summary series.
                 _CostGraph.SetBuckets(
-                    this.BuildCostBuckets(colors, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate),
-                    this.BuildCostBuckets(colors, Card.CardType2.Nexus));
+                    this.BuildCostBuckets(colors, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate),
+                    this.BuildCostBuckets(colors, Card.CardKind.Nexus));
             }
 
             _SummaryGraphHost.Invalidate();
@@ -188,7 +188,7 @@ namespace Views
             _CostGraphHost.Start();
         }
 
-        private List<CostChart2.CostEntry>[] BuildCostBuckets(List<Card.Element> colors, params Card.CardType2[] types)
+        private List<CostChart2.CostEntry>[] BuildCostBuckets(List<Card.Element> colors, params Card.CardKind[] types)
         {
             // Every slot is filled up front, so the Sort below never meets a null list.
             var buckets = new List<CostChart2.CostEntry>[MaxCost + 1];
@@ -248,17 +248,17 @@ namespace Views
 
         private float AverageUnitCost(int cost)
         {
-            return (float)(DeckAnalysis.AverageCost(_Deck, cost, new Card.CardType2[] { Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate }) ?? 0);
+            return (float)(DeckAnalysis.AverageCost(_Deck, cost, new Card.CardKind[] { Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate }) ?? 0);
         }
 
         private float AverageNexusCost(int cost)
         {
-            return (float)(DeckAnalysis.AverageCost(_Deck, cost, new Card.CardType2[] { Card.CardType2.Nexus }) ?? 0);
+            return (float)(DeckAnalysis.AverageCost(_Deck, cost, new Card.CardKind[] { Card.CardKind.Nexus }) ?? 0);
         }
 
         private float AverageMagicCost(int cost)
         {
-            return (float)(DeckAnalysis.AverageCost(_Deck, cost, new Card.CardType2[] { Card.CardType2.Magic }) ?? 0);
+            return (float)(DeckAnalysis.AverageCost(_Deck, cost, new Card.CardKind[] { Card.CardKind.Magic }) ?? 0);
         }
     }
 }

@@ -94,8 +94,8 @@ namespace Views
                 row.Cells[1].Value = Card.CardTypeName(drawn.Card.CardType);
                 switch (drawn.Card.CardType)
                 {
-                    case Card.CardType2.Spirit:
-                    case Card.CardType2.Brave:
+                    case Card.CardKind.Spirit:
+                    case Card.CardKind.Brave:
                     {
                         row.Cells[1].Style.BackColor = Color.FromArgb(128, 255, 255);
                         break;
@@ -105,7 +105,7 @@ namespace Views
                 // Only the first five draws, the opening hand, are highlighted, and only for
                 // Spirit or Brave cards. Cost 3 or less is cyan, cost 4 is yellow, anything higher
                 // gets no colour.
-                if (drawNumber <= 5 && (drawn.Card.CardType == Card.CardType2.Spirit || drawn.Card.CardType == Card.CardType2.Brave))  {
+                if (drawNumber <= 5 && (drawn.Card.CardType == Card.CardKind.Spirit || drawn.Card.CardType == Card.CardKind.Brave))  {
                     if (drawn.Card.Cost <= 3)  {
                         row.Cells[2].Style.BackColor = Color.FromArgb(128, 255, 255);
                     }

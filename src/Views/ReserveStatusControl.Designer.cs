@@ -376,7 +376,7 @@ namespace Views {
 			};
 		}
 
-		static ColumnDefinition CreateTypeColumn(Card.CardType2 type) {
+		static ColumnDefinition CreateTypeColumn(Card.CardKind type) {
 			return new ColumnDefinition() {
 				Name = Card.CardTypeName(type),
 				Filter = card => card.CardType == type

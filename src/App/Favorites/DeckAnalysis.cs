@@ -69,7 +69,7 @@ namespace App.Favorites
 
             // Only Spirit, Brave and Ultimate cards contribute their tribes to Score.
             foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 &&
-                (i.Card.CardType == Card.CardType2.Spirit || i.Card.CardType == Card.CardType2.Brave || i.Card.CardType == Card.CardType2.Ultimate)))
+                (i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate)))
                 foreach (var record in entry.Card.Tribes)
                 {
                     // Records are compared by reference, so two records with the same text stay
@@ -133,7 +133,7 @@ namespace App.Favorites
             {
                 int count = deck == null ? 0 : deck.CountMatching(filter);
                 int total = deck == null ? 0 : deck.CountMatching(i =>
-                    i.Card.CardType == Card.CardType2.Spirit || i.Card.CardType == Card.CardType2.Brave || i.Card.CardType == Card.CardType2.Ultimate);
+                    i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate);
                 // With no Spirit, Brave or Ultimate cards the ratio is null instead of dividing by
                 // zero.
                 if (total != 0)
@@ -154,7 +154,7 @@ namespace App.Favorites
             var columns = new List<ReportColumn>();
 
             Predicate<DeckCard> isSummonable = i =>
-                i.Card.CardType == Card.CardType2.Spirit || i.Card.CardType == Card.CardType2.Brave || i.Card.CardType == Card.CardType2.Ultimate;
+                i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate;
 
             // Costs[0] is taken as the level-1 entry; a Modifier without a value compares false
             // and is excluded.
@@ -183,7 +183,7 @@ namespace App.Favorites
         /// <returns></returns>
         private static string AverageCostNoReduction(Deck deck)
         {
-            float? average = AverageCost(deck, 0, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate);
+            float? average = AverageCost(deck, 0, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate);
             if (average.HasValue)
                 return average.Value.ToString("0.00");
             return null;
@@ -195,7 +195,7 @@ namespace App.Favorites
         /// <returns></returns>
         private static string AverageCostSpread2(Deck deck)
         {
-            float? average = AverageCost(deck, 2, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate);
+            float? average = AverageCost(deck, 2, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate);
             if (average.HasValue)
                 return average.Value.ToString("0.00");
             return null;
@@ -207,7 +207,7 @@ namespace App.Favorites
         /// <returns></returns>
         private static string AverageCostSpread4(Deck deck)
         {
-            float? average = AverageCost(deck, 4, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate);
+            float? average = AverageCost(deck, 4, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate);
             if (average.HasValue)
                 return average.Value.ToString("0.00");
             return null;
@@ -237,7 +237,7 @@ namespace App.Favorites
         /// spread is how many field cards are assumed to be in play for symbol reduction; 0 uses
         /// printed costs. Returns null when no cards of the given types are in the deck.
         /// </summary>
-        public static float? AverageCost(Deck deck, int spread, params Card.CardType2[] types)
+        public static float? AverageCost(Deck deck, int spread, params Card.CardKind[] types)
         {
             int fieldCount = 0;
             int count = 0;
@@ -250,8 +250,8 @@ namespace App.Favorites
 
                 // The field pool counts Spirit, Nexus, Brave and Ultimate cards, so Nexus cards
                 // add to the pool but are never averaged.
-                fieldCount = deck.CountByColor(Card.CardType2.Spirit) + deck.CountByColor(Card.CardType2.Nexus)
-                    + deck.CountByColor(Card.CardType2.Brave) + deck.CountByColor(Card.CardType2.Ultimate);
+                fieldCount = deck.CountByColor(Card.CardKind.Spirit) + deck.CountByColor(Card.CardKind.Nexus)
+                    + deck.CountByColor(Card.CardKind.Brave) + deck.CountByColor(Card.CardKind.Ultimate);
                 foreach (var target in targets)
                 {
                     if (spread != 0)
@@ -308,7 +308,7 @@ namespace App.Favorites
 
         public static object[,] BuildCostTable(Deck deck)
         {
-            Card.CardType2[] types = Card.CardTypeOrder();
+            Card.CardKind[] types = Card.CardTypeOrder();
             Card.Element[] elements = new Card.Element[]
             {
                 Card.Element.Red,

@@ -106,7 +106,7 @@ namespace App.Favorites
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
-        public int CountByColor(Card.CardType2 type)
+        public int CountByColor(Card.CardKind type)
         {
             int total = 0;
 
@@ -122,7 +122,7 @@ namespace App.Favorites
         /// <param name="type"></param>
         /// <param name="element"></param>
         /// <returns></returns>
-        public int CountByColorAndSkill(Card.CardType2 type, Card.Element element)
+        public int CountByColorAndSkill(Card.CardKind type, Card.Element element)
         {
             int total = 0;
 

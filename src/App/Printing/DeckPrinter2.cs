@@ -260,7 +260,7 @@ namespace App.Printing
 			object[,] table = DeckAnalysis.BuildCostTable(this.Deck);
 			List<string> rowLabels = new List<string>();
 			List<string> typeLabels = rowLabels;
-			Card.CardType2[] cardTypes = Card.CardTypeOrder();
+			Card.CardKind[] cardTypes = Card.CardTypeOrder();
 			typeLabels.AddRange(Array.ConvertAll(cardTypes, DeckPrinter2.GetCardTypeName));
 			rowLabels.Add("枚数");
 			rowLabels.Add("比率");
@@ -321,15 +321,15 @@ namespace App.Printing
 				{
 					DeckCard deckCard = queue.Dequeue();
 					string abilityText = string.Empty;
-					Card.CardType2 cardType;
+					Card.CardKind cardType;
 					cardType = deckCard.Card.CardType;
-					if (cardType == Card.CardType2.Spirit)
+					if (cardType == Card.CardKind.Spirit)
 					{
 						string skillSeparator = "/";
 						Skill[] skills = deckCard.Card.ComponentCards;
 						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckPrinter2.GetSkillLabel));
 					}
-					else if (cardType == Card.CardType2.Magic)
+					else if (cardType == Card.CardKind.Magic)
 					{
 						if (deckCard.Card.Effect.Texts[1].Length == 0)
 						{
@@ -440,7 +440,7 @@ namespace App.Printing
 			fixedFont = new Font("ＭＳ ゴシック", 8f);
 		}
 
-		private static string GetCardTypeName(Card.CardType2 cardType)
+		private static string GetCardTypeName(Card.CardKind cardType)
 		{
 			return Card.CardTypeName(cardType);
 		}
