@@ -135,7 +135,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.SpiritSoulAbility>();
                         break;
                     case "起導":
-                        skill = new Abilities.TypedAbilityList<AbilityText.DamageAbility>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.GuidanceAbility>();
                         break;
                     case "アクセル":
                         skill = new Abilities.TypedAbilityList<AbilityText.AccelCostEffect>();
@@ -227,7 +227,7 @@ namespace Cards
                     result = ((Abilities.TypedAbilityList<AbilityText.SpiritSoulAbility>)skill).FromText(text);
                     break;
                 case "起導":
-                    result = ((Abilities.TypedAbilityList<AbilityText.DamageAbility>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.GuidanceAbility>)skill).FromText(text);
                     break;
                 case "アクセル":
                     result = ((Abilities.TypedAbilityList<AbilityText.AccelCostEffect>)skill).FromText(text);

@@ -3,8 +3,8 @@ using System.Windows.Forms;
 using Abilities;
 
 namespace AbilityText {
-    class DamageAbility : ColorRule {
-        public DamageAbility() {
+    class GuidanceAbility : ColorRule {
+        public GuidanceAbility() {
             // The lead pattern finds the bracketed color tag. ColorPattern also needs a later
             // "与える。" in the text.
             this.pattern = _leadPattern;
@@ -14,7 +14,7 @@ namespace AbilityText {
         protected override Skill Resolve() {
             // A fresh instance is returned for each resolution, so no state is shared between
             // matches.
-            return new DamageAbility();
+            return new GuidanceAbility();
         }
 
         private static Regex _leadPattern = new Regex(@"【起導：(?<color>[^】]+)】");
