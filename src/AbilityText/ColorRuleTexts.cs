@@ -77,9 +77,9 @@ namespace AbilityText
 	/// <summary>
 	/// 【超重装甲】
 	/// </summary>
-	internal class SuperArmorText : ColorRule
+	internal class SuperHeavyArmorText : ColorRule
 	{
-		public SuperArmorText()
+		public SuperHeavyArmorText()
 		{
 			pattern = TextPattern;
 			ColorPattern = EffectPattern;
@@ -87,7 +87,7 @@ namespace AbilityText
 
 		protected override Skill Resolve()
 		{
-			return new SuperArmorText();
+			return new SuperHeavyArmorText();
 		}
 
 		/// <summary>
@@ -115,7 +115,7 @@ namespace AbilityText
 		}
 
 		/// <summary>
-		/// Needs 【 directly before 重, so a 【超重装甲：…】 text is left to SuperArmorText.
+		/// Needs 【 directly before 重, so a 【超重装甲：…】 text is left to SuperHeavyArmorText.
 		/// </summary>
 		private static Regex TextPattern = new Regex( "【重装甲：(?<color>[^】]+)】" );
 		private static Regex EffectPattern = new Regex( "【重装甲：(?<color>[^】]+)】.*与える。" );

@@ -99,7 +99,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.SuperArmorAbility>();
                         break;
                     case "超重装甲":
-                        skill = new Abilities.TypedAbilityList<AbilityText.SuperArmorText>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.SuperHeavyArmorText>();
                         break;
                     case "チーム":
                         skill = new Abilities.TeamAbilityFilter();
@@ -188,7 +188,7 @@ namespace Cards
                     result = ((Abilities.TypedAbilityList<AbilityText.SuperArmorAbility>)skill).FromText(text);
                     break;
                 case "超重装甲":
-                    result = ((Abilities.TypedAbilityList<AbilityText.SuperArmorText>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.SuperHeavyArmorText>)skill).FromText(text);
                     break;
                 case "チーム":
                     result = ((Abilities.TeamAbilityFilter)skill).FromText(text);
