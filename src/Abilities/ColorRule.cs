@@ -18,42 +18,42 @@ namespace Abilities
 
         protected override ColorItem[] ToEffect( CardText cardData )
         {
-            var ml = new List<string>();
+            var colors = new List<string>();
             // Colours come from step labels through pattern, and also from Texts when ColorPattern
             // is set, with duplicates dropped.
-            ml = this.MatchColors( pattern , cardData.StepLabels );
+            colors = this.MatchColors( pattern , cardData.StepLabels );
             if ( ColorPattern != null )
                 foreach ( var value in this.MatchColors( ColorPattern , cardData.Texts ) )
-                    if ( ml.Exists( ( Ch ) => Ch == value ) == false )
-                        ml.Add( value );
+                    if ( colors.Exists( ( existing ) => existing == value ) == false )
+                        colors.Add( value );
 
             return 
-                ml
+                colors
                 .ConvertAll<ColorItem>( ( name ) => new ColorItem( Card.ElementFromChar( name[ 0 ] ) ) )
                 .ToArray();
         }
-        private List<string> MatchColors( Regex rx , string[] rt )
+        private List<string> MatchColors( Regex regex , string[] texts )
         {
-            var ml = new List<string>();
-            foreach ( var element in rt )
+            var colors = new List<string>();
+            foreach ( var text in texts )
             {
-                var sf = rx.Match( element );
-                if ( sf.Success )
+                var match = regex.Match( text );
+                if ( match.Success )
                 {
-                    var mk = sf.Groups["color"].Value;
+                    var colorText = match.Groups["color"].Value;
                     // The wildcard words "∞", "可変" and "全色" each expand to the full list of eight
                     // colours before splitting.
-                    mk = mk.Replace( "∞" , "赤/紫/緑/白/黄/青/極/神" );
-                    mk = mk.Replace( "可変" , "赤/紫/緑/白/黄/青/極/神" );
-                    mk = mk.Replace( "全色" , "赤/紫/緑/白/黄/青/極/神" );
-                    foreach ( var value in mk.Split( '/' ) )
+                    colorText = colorText.Replace( "∞" , "赤/紫/緑/白/黄/青/極/神" );
+                    colorText = colorText.Replace( "可変" , "赤/紫/緑/白/黄/青/極/神" );
+                    colorText = colorText.Replace( "全色" , "赤/紫/緑/白/黄/青/極/神" );
+                    foreach ( var value in colorText.Split( '/' ) )
                     {
-                        if ( ml.Exists( ( Ch ) => Ch == value ) == false )
-                            ml.Add( value );
+                        if ( colors.Exists( ( existing ) => existing == value ) == false )
+                            colors.Add( value );
                     }
                 }
             }
-            return ml;
+            return colors;
         }
         /// <summary>
         /// Always offers every element, whatever the category's rules hold.
