@@ -18,10 +18,9 @@ namespace Abilities
 
         protected override ColorItem[] ToEffect( CardText cardData )
         {
-            var colors = new List<string>();
             // Colours come from step labels through pattern, and also from Texts when ColorPattern
             // is set, with duplicates dropped.
-            colors = this.MatchColors( pattern , cardData.StepLabels );
+            var colors = this.MatchColors( pattern , cardData.StepLabels );
             if ( ColorPattern != null )
                 foreach ( var value in this.MatchColors( ColorPattern , cardData.Texts ) )
                     if ( colors.Exists( ( existing ) => existing == value ) == false )
@@ -73,9 +72,7 @@ namespace Abilities
             public override string Format //コンストラクタで指定したデッキレシピ文字列表現
             {
                 get {
-                    var getColorArr = new Card.Element[ 1 ] {
-                            Kind };
-                    return Card.ElementsToText( getColorArr );
+                    return Card.ElementsToText( Kind );
                 }
             }
             public override int CompareKind( OrderedItem other )
