@@ -112,8 +112,7 @@ namespace Cards
         /// </summary>
         static public SolidBrush BrushFor(Element element)
         {
-            Element current = element;
-            switch (current)
+            switch (element)
             {
                 case Element.Red:
                     return redBrush;
@@ -137,8 +136,7 @@ namespace Cards
         }
         static public Color ColorFor(Element element)
         {
-            Element current = element;
-            switch (current)
+            switch (element)
             {
                 case Element.Red:
                     return redColor;
@@ -162,8 +160,7 @@ namespace Cards
         }
         static public Element ElementFromChar(char symbol)
         {
-            char current = symbol;
-            switch (current)
+            switch (symbol)
             {
                 case '赤':
                     return Element.Red;
@@ -191,8 +188,7 @@ namespace Cards
         /// </summary>
         static public string ElementLetter(Element element)
         {
-            Element current = element;
-            switch (current)
+            switch (element)
             {
                 case Element.Red:
                     return "R";
@@ -219,8 +215,7 @@ namespace Cards
         /// </summary>
         static public string ElementColorName(Element element)
         {
-            Element current = element;
-            switch (current)
+            switch (element)
             {
                 case Element.Red:
                     return "red";
@@ -247,8 +242,7 @@ namespace Cards
             string text = string.Empty;
             foreach (Element element in elements)
             {
-                Element current = element;
-                switch (current)
+                switch (element)
                 {
                     case Element.Red:
                         text += "赤";
@@ -522,10 +516,9 @@ namespace Cards
         }
         static public CardKind CardTypeFromName(string name)
         {
-            string value = name;
-            if (value != null)
+            if (name != null)
             {
-                switch (value)
+                switch (name)
                 {
                     case ("スピリット"):
                         return CardKind.Spirit;
@@ -543,8 +536,7 @@ namespace Cards
         }
         static public string CardTypeName(CardKind type)
         {
-            CardKind current = type;
-            switch (current)
+            switch (type)
             {
                 case CardKind.Spirit:
                     return "スピリット";
@@ -561,8 +553,7 @@ namespace Cards
         }
         static public string CardTypeKey(CardKind type)
         {
-            CardKind current = type;
-            switch (current)
+            switch (type)
             {
                 case CardKind.Spirit:
                     return "spirit";
