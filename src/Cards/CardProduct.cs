@@ -51,40 +51,40 @@ namespace Cards
             }
         }
 
-        public CardProduct (string info, string memo, bool random, bool promos, string table, int packType, DateTime? date)
+        public CardProduct (string productName, string variant, bool isRandom, bool isDistribution, string seriesPath, int setNumber, DateTime? releaseDate)
         {
-            ProductName = info;
-            Variant = memo;
-            IsRandom = random;
-            IsDistribution = promos;
-            SeriesPath = table;
-            SetNumber = packType;
+            ProductName = productName;
+            Variant = variant;
+            IsRandom = isRandom;
+            IsDistribution = isDistribution;
+            SeriesPath = seriesPath;
+            SetNumber = setNumber;
             Printings = new List<CardPrinting>();
             DisplayName = ProductName;
             // Variant must not be null, since its Length is read here.
             if(Variant.Length>0){ DisplayName += "(" + Variant + ")"; };
-            ReleaseDate = date;
+            ReleaseDate = releaseDate;
 
             // Element 0 is the top-level series, which the catalog and the view use as the
             // grouping key.
-            SeriesPathParts = table.Split ('/');
+            SeriesPathParts = seriesPath.Split ('/');
         }
 
-        public void AddPrinting (string id, int? count, NameEntry pack)
+        public void AddPrinting (string id, int? count, NameEntry rarity)
         {
             // Lookup is by FullName, and an id with no matching card is silently ignored.
             Card card = CardRepository.Cards.Items.Find (x => x.FullName == id);
             if (card == null) { return; }
 
-            DeckCard fi = new DeckCard (card);
+            DeckCard deckCard = new DeckCard (card);
             // The count goes on a new DeckCard wrapper, so the original card is left unchanged.
-            fi.Quantity = count;
+            deckCard.Quantity = count;
 
-            CardPrinting contents = new CardPrinting (fi, pack, this);
-            Printings.Add (contents);
+            CardPrinting printing = new CardPrinting (deckCard, rarity, this);
+            Printings.Add (printing);
             // Each printing is registered both in this product and in the card, so the two lists
             // stay in step.
-            card.Copies.Add (contents);
+            card.Copies.Add (printing);
         }
 
         public class CardPrinting
@@ -92,11 +92,11 @@ namespace Cards
             public readonly DeckCard            Card;
             public readonly CardProduct         Product;
             public readonly NameEntry           Rarity;
-            public CardPrinting(DeckCard info, NameEntry count, CardProduct packindex)
+            public CardPrinting(DeckCard card, NameEntry rarity, CardProduct product)
             {
-                this.Card               = info;
-                this.Product            = packindex;
-                this.Rarity             = count;
+                this.Card               = card;
+                this.Product            = product;
+                this.Rarity             = rarity;
             }
         }
 
