@@ -8,13 +8,13 @@ namespace Cards
 {
     class PrintingCatalog : CardDataFile, ICatalog
     {
-        private List<CardProduct> _List;
+        private List<CardProduct> _Products;
         private int[] _SetOrder;
 
         public List<CardProduct> Products
         {
-            get { return _List; }
-            private set { _List = value; }
+            get { return _Products; }
+            private set { _Products = value; }
         }
 
         public int[] SetOrder
@@ -38,67 +38,67 @@ namespace Cards
         /// <returns>読み込み失敗ならfalse</returns>
         public bool Load()
         {
-            string[] result = LoadIfCurrent();
-            if (result == null)
+            string[] lines = LoadIfCurrent();
+            if (lines == null)
             {
                 return false;
             }
 
             this.Products = new List<CardProduct>();
 
-            var Index = new Dictionary<string, int>();
+            var seriesNumbers = new Dictionary<string, int>();
 
             // Rows 0 and 1 are headers. Rows with fewer than 7 fields are skipped; a row without
             // field 7 has an empty block icon.
-            for (int m = 2; m < result.Length; m++)
+            for (int row = 2; row < lines.Length; row++)
             {
-                string[] dataParts = result[m].Split('\t');
-                if (dataParts.Length < 7) { continue; }
+                string[] fields = lines[row].Split('\t');
+                if (fields.Length < 7) { continue; }
 
-                string       pid                                = dataParts[0];
-                string       packName, rei, table;
-                packName = dataParts[1];
-                rei = dataParts[2];
+                string       code                                = fields[0];
+                string       packName, variant, seriesPath;
+                packName = fields[1];
+                variant = fields[2];
                 // Field 3 marks either random inclusion or distribution; any other value means
                 // neither.
-                bool random                     = dataParts[3] == "ランダム";
-                bool promos                     = dataParts[3] == "配布";
-                table = dataParts[5];
-                int hoge;
-                int? load;
+                bool random                     = fields[3] == "ランダム";
+                bool distribution                     = fields[3] == "配布";
+                seriesPath = fields[5];
+                int parsedCount;
+                int? count;
                 // A non-numeric count becomes null.
-                load=int.TryParse(dataParts[4],out hoge) ? (int?)hoge :null;
+                count=int.TryParse(fields[4],out parsedCount) ? (int?)parsedCount :null;
 
                 DateTime? date = null;
-                if (6 < dataParts.Length)
+                if (6 < fields.Length)
                 {
-                    DateTime buf;
-                    date            = DateTime.TryParse(dataParts[6], out buf) ? (DateTime?)buf : null;
+                    DateTime parsedDate;
+                    date            = DateTime.TryParse(fields[6], out parsedDate) ? (DateTime?)parsedDate : null;
                 }
 
-                NameEntry source         = CardRepository.BlockIconInfos.GetOrAdd(7 < dataParts.Length ? dataParts[7] : "");
+                NameEntry rarity         = CardRepository.BlockIconInfos.GetOrAdd(7 < fields.Length ? fields[7] : "");
 
                 // パックを検索し、収録リストを更新する。
-                CardProduct pack = this.Products.Find(x => x.ProductName == packName && x.Variant == rei && x.SeriesPath == table);
+                CardProduct pack = this.Products.Find(x => x.ProductName == packName && x.Variant == variant && x.SeriesPath == seriesPath);
                 if (pack == null)
                 {
-                    int packKind;
-                    string[] pack_tab= table.Split('/');
-                    if (!Index.TryGetValue(pack_tab[0], out packKind))
+                    int setNumber;
+                    string[] seriesParts= seriesPath.Split('/');
+                    if (!seriesNumbers.TryGetValue(seriesParts[0], out setNumber))
                     {
                         {
                             // Series numbers are handed out from 1 in order of first appearance.
                             // For example, "X/a", "Y", "X/b" give X=1 and Y=2.
-                            packKind = Index.Count + 1;
+                            setNumber = seriesNumbers.Count + 1;
                         }
-                        Index[pack_tab[0]] = packKind;
+                        seriesNumbers[seriesParts[0]] = setNumber;
                     }
 
                     // パック情報を追加
-                    pack = new CardProduct(packName, rei, random, promos, table, Index[pack_tab[0]], date);
+                    pack = new CardProduct(packName, variant, random, distribution, seriesPath, seriesNumbers[seriesParts[0]], date);
                     Products.Add(pack);
                 }
-                pack.AddPrinting(pid,load,source);
+                pack.AddPrinting(code,count,rarity);
             }
 
             foreach (Card card in CardRepository.Cards.Items)
@@ -130,8 +130,8 @@ namespace Cards
 
             // SetOrder holds the series numbers in ascending order, which is the same as their
             // order of first appearance.
-            this.SetOrder = new int[Index.Count];
-            Index.Values.CopyTo(SetOrder, 0);
+            this.SetOrder = new int[seriesNumbers.Count];
+            seriesNumbers.Values.CopyTo(SetOrder, 0);
             Array.Sort<int>(this.SetOrder, delegate(int a, int b) { return a.CompareTo(b); });
 
             return true;
