@@ -60,7 +60,7 @@ namespace Cards
 		/// <summary>
 		/// 初期化
 		/// </summary>
-		public bool LoadCards(CardEffectTable cardInfos, TribeTable colorInfos, BraveTable rarityInfos, SummonConditionTable specialRarityInfos, RestrictionTable typeInfos)
+		public bool LoadCards(CardEffectTable effectTable, TribeTable tribeTable, BraveTable braveTable, SummonConditionTable summonTable, RestrictionTable restrictionTable)
 		{
 			var values = LoadIfCurrent();
 
@@ -74,7 +74,7 @@ namespace Cards
 			// left out.
 			for (var i = 2; i < values.Length; i++)
 			{
-				var item = new Card(values[i], cardInfos, colorInfos, rarityInfos, specialRarityInfos, typeInfos);
+				var item = new Card(values[i], effectTable, tribeTable, braveTable, summonTable, restrictionTable);
 
 				if (item.Title == null)
 				{
