@@ -78,29 +78,29 @@ namespace Cards
         public GenealogyNode(string line)
         {
             this.Children = new List<GenealogyNode>();
-            string[] strArray = line.Split(new[] {'\t'});
+            string[] fields = line.Split(new[] {'\t'});
             // Fields are read in order and reading stops at the first one that fails to parse,
             // leaving the later fields at their defaults. A line with fewer than four fields
             // leaves the title null.
-            if (strArray.Length < 4)
+            if (fields.Length < 4)
             {
                 return;
             }
-            this.Title = strArray[0];
+            this.Title = fields[0];
             int parsedNumber = 0;
-            if (!int.TryParse(strArray[1], out parsedNumber))
+            if (!int.TryParse(fields[1], out parsedNumber))
             {
                 return;
             }
             this.Number = parsedNumber;
             int parsedDepth = 0;
-            if (!int.TryParse(strArray[2], out parsedDepth))
+            if (!int.TryParse(fields[2], out parsedDepth))
             {
                 return;
             }
             this.Depth = parsedDepth;
             DateTime parsedDate = new DateTime();
-            if (!DateTime.TryParse(strArray[3], out parsedDate))
+            if (!DateTime.TryParse(fields[3], out parsedDate))
             {
                 return;
             }

@@ -114,30 +114,30 @@ namespace Cards
 
         public RarityEntry(string line)
         {
-            string[] strArray = line.Split(new[] {'\t'});
+            string[] fields = line.Split(new[] {'\t'});
             // A line that is too short or has a bad number returns early, before Name is set, so
             // Name stays null and no Index is taken.
-            if (strArray.Length < 5)
+            if (fields.Length < 5)
             {
                 return;
             }
-            this.Label = strArray[1];
+            this.Label = fields[1];
             int parsedOrder = 0;
-            if (!int.TryParse(strArray[2], out parsedOrder))
+            if (!int.TryParse(fields[2], out parsedOrder))
             {
                 return;
             }
             this.Order = parsedOrder;
-            this.Note = strArray[3];
+            this.Note = fields[3];
             int parsedRank = 0;
-            if (!int.TryParse(strArray[4], out parsedRank))
+            if (!int.TryParse(fields[4], out parsedRank))
             {
                 return;
             }
             this.Rank = parsedRank;
             // Name and Index are set only after every field has parsed, so a non-null Name marks a
             // fully read entry.
-            this.Name = strArray[0];
+            this.Name = fields[0];
             this.Index = nextIndex;
             nextIndex++;
         }
