@@ -140,8 +140,7 @@ namespace Cards
             this.Children.Add(added);
             if (depthComparison == null)
             {
-                Comparison<GenealogyNode> comparison = new Comparison<GenealogyNode>(CompareByDepth);
-                depthComparison = comparison;
+                depthComparison = new Comparison<GenealogyNode>(CompareByDepth);
             }
             // Children are kept sorted by ascending depth after every add. List.Sort is not
             // stable, so children of equal depth may change order.

@@ -46,8 +46,7 @@ namespace Cards
             this.Items.Add(item);
             if (categoryComparison == null)
             {
-                Comparison<NumberedName> comparison = new Comparison<NumberedName>(CompareByCategory);
-                categoryComparison = comparison;
+                categoryComparison = new Comparison<NumberedName>(CompareByCategory);
             }
             this.Items.Sort(categoryComparison);
             return item;
