@@ -103,7 +103,7 @@ namespace Cards
                 delegate(Card card) {
                     // Category is compared by reference, so cards must hold the same instance this
                     // catalog returned.
-                    return ((object)card.Category == (object)item) && card.ScheduledDate.HasValue;
+                    return (card.Category == item) && card.ScheduledDate.HasValue;
                 })== false);
         }
 

@@ -55,7 +55,7 @@ namespace Cards
                 // The default "C" rarity gets an empty short name and every other entry shows its
                 // full name. If no "C" exists, DefaultRarity is null and every entry keeps its
                 // name.
-                candidate.ShortName = ((object)candidate != (object)this.DefaultRarity) ? candidate.Name : string.Empty;
+                candidate.ShortName = (candidate != this.DefaultRarity) ? candidate.Name : string.Empty;
             });
             return (true);
         }
