@@ -71,7 +71,7 @@ namespace Cards
 
             // The step with an empty Query is kept as the fallback for labels that carry only a
             // level such as "Lv2".
-            EffectEntry levelStep = global::App.Settings.CardRepository.Products.FilePath.Find(
+            EffectEntry levelStep = global::App.Settings.CardRepository.Products.SortedItems.Find(
                     
                     delegate(EffectEntry e)
                     {
@@ -101,7 +101,7 @@ namespace Cards
                 {
                     #region 専用ステップを取り出して格納
 
-                    EffectEntry step = global::App.Settings.CardRepository.Products.FilePath.Find(
+                    EffectEntry step = global::App.Settings.CardRepository.Products.SortedItems.Find(
                         delegate(EffectEntry e)
                         {
                             // The empty-Query entry is left out here because every string contains

@@ -11,9 +11,9 @@ namespace Cards {
 		}
 
 		/// <summary>
-		/// Despite its name, this holds the entries sorted by query length, longest first.
+		/// The entries sorted by query length, longest first.
 		/// </summary>
-		public List<EffectEntry> FilePath {
+		public List<EffectEntry> SortedItems {
 			get { return sortedItems; }
 			private set { sortedItems = value; }
 		}
@@ -36,10 +36,10 @@ namespace Cards {
 				Items.Add(entry);
 			}
 
-			FilePath = new List<EffectEntry>(this.Items);
+			SortedItems = new List<EffectEntry>(this.Items);
 			// Longest query first, so a search over this list meets a longer phrase before any
 			// shorter one contained in it.
-			FilePath.Sort(delegate(EffectEntry x, EffectEntry y) {
+			SortedItems.Sort(delegate(EffectEntry x, EffectEntry y) {
 				return y.Info.Query.Length.CompareTo(x.Info.Query.Length);
 			});
 			return true;
