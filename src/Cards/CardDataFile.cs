@@ -1,13 +1,13 @@
 using System;
 using System.IO;
-using x = App.Settings;
+using App.Settings;
  
 namespace Cards {
   /// <summary>
   /// マスターデータを利用
   /// </summary>
   abstract internal class CardDataFile {
-    public readonly x.Attribute2 Kind;
+    public readonly Attribute2 Kind;
     private string version;
     private string title;
     private string filePath;
@@ -32,7 +32,7 @@ namespace Cards {
     /// マスターデータを使用。バージョンが足りない場合は更新して再度読み込む
     /// </summary>
     /// <param name="kind">マスターファイルの種類</param>
-    public CardDataFile(x.Attribute2 kind) {
+    public CardDataFile(Attribute2 kind) {
       Kind = kind;
     }
     /// <summary>
@@ -41,15 +41,15 @@ namespace Cards {
     /// and refreshes an outdated one at most once.
     /// </summary>
     protected string[] LoadIfCurrent() {
-      FilePath = x.AppPaths.GetMasterFilePath(Kind);
+      FilePath = AppPaths.GetMasterFilePath(Kind);
       bool updated = false;
       string[] lines;
       Net.AppUpdater updater = null;
       do {
-        if (!File.Exists(this.FilePath) && !x.CardRepository.UpdateCardData(this.FilePath, true)) {
+        if (!File.Exists(this.FilePath) && !CardRepository.UpdateCardData(this.FilePath, true)) {
           break;
         }
-        lines = File.ReadAllLines(this.FilePath, x.AppResources.ShiftJis);
+        lines = File.ReadAllLines(this.FilePath, AppResources.ShiftJis);
         if (lines.Length < 3) {
           break;
         }
@@ -71,7 +71,7 @@ namespace Cards {
           updater.UpdateFiles(null, new String[] { this.FilePath });
         }
         else {
-          if (x.CardRepository.TryMatchListNumber(lines[1])) {
+          if (CardRepository.TryMatchListNumber(lines[1])) {
             return lines;
           }
           break;
