@@ -56,11 +56,11 @@ namespace Cards {
         // The version is the second space-separated word of line 0; the appended space keeps a
         // one-word line from throwing and yields "".
         this.Version = (lines[0] + " ").Split(' ')[1];
-        int num;
-        if (!int.TryParse(this.Version, out num)) {
+        int versionNumber;
+        if (!int.TryParse(this.Version, out versionNumber)) {
           break;
         }
-        if (num < this.ExpectedVersion) {
+        if (versionNumber < this.ExpectedVersion) {
           if (updated) {
             break;
           }
