@@ -146,7 +146,7 @@ namespace Cards
                     // The group name decides which label type is created, and only for items not
                     // already in that group.
                     if ( group.Key == "系統" )
-                        item = new CardLookup( firstParts[ i ] );
+                        item = new TribeLabel( firstParts[ i ] );
                     else if ( group.Key == "コスト" )
                         item = new CostLabel( firstParts[ i ] );
                     else

@@ -66,7 +66,7 @@ namespace Cards
             //特技、特殊能力、使
             foreach (var brave in card.Braves)
                 foreach (var entry in brave.Items)
-                    if (entry is CardLookup && ((CardLookup)entry).Card == this)
+                    if (entry is TribeLabel && ((TribeLabel)entry).Tribe == this)
                         return true;
 
             // Cards without effect text can only match through Braves entries.

@@ -317,9 +317,9 @@ namespace App.Filters
                 groupItem.DropDownItems.Add(new ToolStripSeparator());
                 foreach (ILabeled entry in group.Items)
                 {
-                    if (entry is CardLookup)
+                    if (entry is TribeLabel)
                     {
-                        Tribe source = ((CardLookup)entry).Card;
+                        Tribe source = ((TribeLabel)entry).Tribe;
                         bool exists = false;
                         // Lookups that share a keyword are merged into one menu item, which keeps
                         // the first lookup's Tribe. Cards tied only to a later lookup with
@@ -446,7 +446,7 @@ namespace App.Filters
                     {
                         foreach (ILabeled entry in record.Items)
                         {
-                            if (entry is CardLookup && ((CardLookup)entry).Card == this.sourceFilter)
+                            if (entry is TribeLabel && ((TribeLabel)entry).Tribe == this.sourceFilter)
                             {
                                 return true;
                             }

@@ -2,15 +2,15 @@ using System;
 using App.Settings;
 
 namespace Cards {
-    class CardLookup : ILabeled {
-        public CardLookup(string value) {
+    class TribeLabel : ILabeled {
+        public TribeLabel(string value) {
             // An exact keyword match is tried first; the substring match below runs only when
             // there is none, so a short keyword cannot take the place of an exact one.
-            this.Card = CardRepository.Colors.Tribes.Find(record => record.Keyword == value);
-            if (this.Card == null) {
-                // The first record whose keyword appears anywhere in the value wins. Card stays
+            this.Tribe = CardRepository.Colors.Tribes.Find(record => record.Keyword == value);
+            if (this.Tribe == null) {
+                // The first record whose keyword appears anywhere in the value wins. Tribe stays
                 // null when nothing matches.
-                this.Card = CardRepository.Colors.Tribes.Find(record => value.Contains(record.Keyword));
+                this.Tribe = CardRepository.Colors.Tribes.Find(record => value.Contains(record.Keyword));
             }
 
             this.Label = value;
@@ -19,7 +19,7 @@ namespace Cards {
         /// <summary>
         /// 対応する固有項目を取得します
         /// </summary>
-        public Tribe Card { get; private set; }
+        public Tribe Tribe { get; private set; }
 
         #region I検索項目 メンバ
 
@@ -32,12 +32,12 @@ namespace Cards {
         }
 
         public int CompareTo(ILabeled other) {
-            CardLookup lookup = other as CardLookup;
+            TribeLabel lookup = other as TribeLabel;
             if (lookup == null) {
                 return 0;
             }
 
-            // Only another CardLookup is ordered. Against any other label type this returns 0.
+            // Only another TribeLabel is ordered. Against any other label type this returns 0.
             return this.Label.CompareTo(lookup.Label);
         }
 
