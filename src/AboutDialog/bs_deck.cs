@@ -163,14 +163,14 @@ namespace App.Filters
             {
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                // Cards are placed under a kana row by the first character of Description, which
-                // is the reading. A card whose Description is empty would throw on Substring here.
+                // Cards are placed under a kana row by the first character of Reading, which
+                // is the reading. A card whose Reading is empty would throw on Substring here.
                 foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
-                    record => prefix.Contains(record.Description.Substring(0, 1))))
+                    record => prefix.Contains(record.Reading.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
                     {
-                        Text = card.Keyword + " ( " + card.Description + " )",
+                        Text = card.Keyword + " ( " + card.Reading + " )",
                         Card = card
                     });
                 }
@@ -184,12 +184,12 @@ namespace App.Filters
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
                 foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
-                    record => prefix.Contains(record.Description.Substring(0, 1))
+                    record => prefix.Contains(record.Reading.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
                     {
-                        Text = card.Keyword + " ( " + card.Description + " )",
+                        Text = card.Keyword + " ( " + card.Reading + " )",
                         Card = card,
                         Tags = card.MatchingCards
                     });
@@ -319,7 +319,7 @@ namespace Cells
                 string.Join("・",
                     Array.ConvertAll<global::Cards.Tribe, string>(
                         this.Cards,
-                        card => card.Description)));
+                        card => card.Reading)));
         }
         public Object GetCellValue()
         {
@@ -1201,11 +1201,11 @@ namespace App.Furigana
                 global::App.Settings.CardRepository.Colors.Tribes)
             {
                 // Cards whose keyword already equals its reading need no ruby and are skipped.
-                if (card.Keyword == card.Description)
+                if (card.Keyword == card.Reading)
                     continue;
 
                 KanaEntry data = new KanaEntry(card.Keyword
-                    + "\t" + card.Description + "\t7");
+                    + "\t" + card.Reading + "\t7");
 
                 userReadings.Add(data);
             }

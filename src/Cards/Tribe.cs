@@ -17,7 +17,7 @@ namespace Cards
         /// <summary>
         /// 発音
         /// </summary>
-        public readonly string Description;
+        public readonly string Reading;
         private Card[] matchingCards;
         /// <summary>
         /// 該当するカードの一覧を取得します。
@@ -40,12 +40,12 @@ namespace Cards
         public Tribe(string line)
         {
             var fields = line.Split('\t');
-            // A line with fewer than two tab fields leaves Keyword and Description null.
+            // A line with fewer than two tab fields leaves Keyword and Reading null.
             if (fields.Length < 2)
                 return;
 
             Keyword = fields[0];
-            Description = fields[1];
+            Reading = fields[1];
         }
 
         /// <summary>
