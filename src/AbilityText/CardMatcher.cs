@@ -19,7 +19,7 @@ namespace AbilityText
         /// <summary>指定したカードが条件に含まれるか判定する。</summary>
         /// <param name="card">判定するカード</param>
         /// <returns>条件に含まれれば真。</returns>
-        public bool IsUnique(Tribe card)
+        public bool ContainsCard(Tribe card)
         {
             // Only card conditions count here. Cost conditions, whether from a list or a range,
             // never make this true.
@@ -79,11 +79,11 @@ namespace AbilityText
                 match = GenealogyPattern.Match(text);
                 if (match.Success)
                 {
-                    string Genealogy = match.Groups["Genealogy"].Value;
+                    string genealogy = match.Groups["Genealogy"].Value;
                     Tribe record = null;
                     // A name with no record whose Keyword matches is dropped. Only the first
                     // matching record for each name is used.
-                    foreach (string name in Genealogy.Split('/'))
+                    foreach (string name in genealogy.Split('/'))
                     {
                         record = System.Linq.Enumerable.FirstOrDefault(CardRepository.Colors.Tribes, r => r.Keyword == name);
                         if(record != null) items.Add(new CardItem(){ Card=record });
