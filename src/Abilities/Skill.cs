@@ -214,10 +214,10 @@ namespace Abilities
         protected System.Text.RegularExpressions.Regex pattern;
 
         // アビリティチェック。 アビリティステップ数字記録
-        public abstract bool Check(ref RuleSource a);
+        public abstract bool Check(ref RuleSource source);
 
         // アビリティステップ記録
-        public abstract void Apply(string a, RuleSource b);
+        public abstract void Apply(string name, RuleSource source);
 
         // 辿り
         protected abstract Skill Resolve();
