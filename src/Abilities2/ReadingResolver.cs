@@ -47,7 +47,7 @@ namespace Abilities2
             //マッチングの処理を行う
             if (this.Query.Length != 0)
             {
-                m_sort();
+                CollectMatches();
             }
 
             // With no matches, count detection is skipped because it indexes Matches[0].
@@ -58,7 +58,7 @@ namespace Abilities2
 
             if (checkCount)
             {
-                detectCount();
+                DetectCount();
             }
             
         }
@@ -66,18 +66,18 @@ namespace Abilities2
 
         #region 枚数判定
         ///<summary>検索ワードから枚数を判定する</summary>
-        void detectCount()
+        void DetectCount()
         {
             // Padding with spaces lets the pattern's surrounding non-digit classes match a count
             // at the very start or end of the query.
             string q = " " + this.Query + " ";
             // A single 1-3 (half or full width) counts only when not next to another digit or a
             // slash, so "12" or "1/2" are not read as a count.
-            Regex reg = new Regex(@"[^/\d](?<count>[123１２３])[^/\d]");
-            Match uno = reg.Match(q);
-            if ( uno.Success )
+            Regex regex = new Regex(@"[^/\d](?<count>[123１２３])[^/\d]");
+            Match match = regex.Match(q);
+            if ( match.Success )
             {
-                string n = uno.Groups["count"].Value;
+                string n = match.Groups["count"].Value;
                 n = n.Replace('１', '1');
                 n = n.Replace('２', '2');
                 n = n.Replace('３', '3');
@@ -103,75 +103,75 @@ namespace Abilities2
 
         #region ソート・集約処理
         ///<summary>カードを集約して検索結果を作成する</summary>
-        void m_sort()
+        void CollectMatches()
         {
             System.Collections.Generic.List<Candidate> list1
-                = global::App.Settings.CardRepository.Cards.Items.ConvertAll<Candidate>(m_createSortCandidate);
+                = global::App.Settings.CardRepository.Cards.Items.ConvertAll<Candidate>(CreateCandidate);
             System.Collections.Generic.List<Candidate> list = list1;
             // Candidates whose constructor nulled Card did not qualify and are dropped here.
-            list = list.FindAll(m_isFirstSortCanditate);
-            list.Sort(m_compareSortCandidate);
+            list = list.FindAll(HasCard);
+            list.Sort(CompareCandidates);
             if ( list.Count != 0 )
             {
-                List<MatchResult> comList = new List<MatchResult>();
-                int maxConflictNum = 0;
+                List<MatchResult> results = new List<MatchResult>();
+                int maxHits = 0;
 
-                for (int nn =0,m = list.Count; nn < m; ++nn )
+                for (int i =0,count = list.Count; i < count; ++i )
                 {
-                    Candidate candidate = list[nn];
+                    Candidate candidate = list[i];
                     // The first candidate after sorting sets the running maximum; later ones are
                     // cut once they fall below rate times that maximum, e.g. rate 0.5 and max 8
                     // stops at the first candidate with fewer than 4 hits.
-                    maxConflictNum = System.Math.Max(maxConflictNum, candidate.Hits);
+                    maxHits = System.Math.Max(maxHits, candidate.Hits);
                     // Because the list is sorted by IsMatch first, the maximum may rise after a
                     // non-matching prefix, so it is recomputed each iteration.
-                    if (candidate.Hits < maxConflictNum * m_codeSortRate)
+                    if (candidate.Hits < maxHits * m_codeSortRate)
                     {
                         break;
                     }
 
                     //フラグ
-                    bool danmenFlg =false;
+                    bool isPartial =false;
                     
                     //一致文字数とカード名の長さが不一致なら、フラグを立てる
-                    if ( candidate.Misses != candidate.Card.Title.Length )
+                    if ( candidate.Matched != candidate.Card.Title.Length )
                     {
-                        danmenFlg = true;
+                        isPartial = true;
                     }
 
                     // A lone candidate is accepted even when IsMatch is false, so a single
                     // survivor is never lost.
                     if (candidate.IsMatch || list.Count == 1)
                     {
-                        comList.Add(new MatchResult(list[nn].Card, danmenFlg));
+                        results.Add(new MatchResult(list[i].Card, isPartial));
                     }
                 }
                 // When nothing was accepted, the top-sorted candidate is returned flagged as
                 // partial so the result is never empty here.
-                if (comList.Count == 0)
+                if (results.Count == 0)
                 {   //候補が無かったら、0番目を使う
-                    comList.Add(new MatchResult(list[0].Card, true));
+                    results.Add(new MatchResult(list[0].Card, true));
                 }
 
-                this.Matches = comList.ToArray();
+                this.Matches = results.ToArray();
             }
         }
 
 
         /// <summary>カードを集約するための判定データを作成する</summary>
         /// <param name="card">判定対象のカード</param>
-        Candidate m_createSortCandidate(global::Cards.Card card)
+        Candidate CreateCandidate(global::Cards.Card card)
         {
             return new Candidate(card, this.Query, m_centerDotOption, m_cardTypeCharOption, m_codeSortLabel);
         }
 
-        static bool m_isFirstSortCanditate(Candidate candidate)
+        static bool HasCard(Candidate candidate)
         {
             return candidate.Card != null;
         }
 
         /// <summary>ソート用データの比較処理</summary>
-        static int m_compareSortCandidate(Candidate x, Candidate y)
+        static int CompareCandidates(Candidate x, Candidate y)
         {
             // Order: matches first, then more hits, longer streak, more matched characters, and
             // finally the shorter title.
@@ -187,9 +187,9 @@ namespace Abilities2
             {
                 return y.Streak.CompareTo(x.Streak);
             }
-            else if (x.Misses != y.Misses)
+            else if (x.Matched != y.Matched)
             {
-                return y.Misses.CompareTo(x.Misses);
+                return y.Matched.CompareTo(x.Matched);
             }
             else
             {
@@ -206,7 +206,7 @@ namespace Abilities2
         class Candidate
         {
             public int Hits  { get; private set; }
-            public int Misses  { get; private set; }
+            public int Matched  { get; private set; }
             public int Streak  { get; private set; }
             public global::Cards.Card Card  { get; private set; }
             public bool IsMatch  { get; private set; }
@@ -214,33 +214,33 @@ namespace Abilities2
             internal Candidate(global::Cards.Card card, string query, bool centerDotOption, bool cardTypeCharOption, bool codeSortLabel)
             {
                 this.Card = card;
-                int aa = 0;
-                int bb = 0;
-                int cc = 0;
+                int hits = 0;
+                int matched = 0;
+                int streak = 0;
                 // The label option chooses which reading string of the card is compared against
                 // the query.
-                string findwrd = codeSortLabel ? this.Card.AlternateTitleKana : this.Card.TitleKana;
-                m_addData(findwrd, query, ref aa, ref bb, ref cc);
+                string reading = codeSortLabel ? this.Card.AlternateTitleKana : this.Card.TitleKana;
+                CountMatches(reading, query, ref hits, ref matched, ref streak);
                 // The streak stored while scanning is the longest run before a miss; the final run
                 // and a +1 offset are added here.
-                this.Streak = System.Math.Max(this.Streak, cc) + 1;
-                this.Hits = System.Math.Max(this.Hits, aa);
-                this.Misses = System.Math.Max(this.Misses, bb);
+                this.Streak = System.Math.Max(this.Streak, streak) + 1;
+                this.Hits = System.Math.Max(this.Hits, hits);
+                this.Matched = System.Math.Max(this.Matched, matched);
                 // Unless disabled, a query that mostly consists of a card-type word is treated as
                 // not matching this card by zeroing its hits.
                 if (!centerDotOption)
                 {
                     foreach (global::Cards.Card.CardKind cardType in global::Cards.Card.CardTypeOrder())
                     {
-                        string bfRes = global::Cards.Card.CardTypeName(cardType);
-                        if (query.Contains(bfRes))
+                        string typeName = global::Cards.Card.CardTypeName(cardType);
+                        if (query.Contains(typeName))
                         {
-                            if (this.Misses <= bfRes.Length)
+                            if (this.Matched <= typeName.Length)
                             {
                                 this.Hits = 0;
                                 break;
                             }
-                            else if (this.Streak == bfRes.Length)
+                            else if (this.Streak == typeName.Length)
                             {
                                 this.Hits = 0;
                                 break;
@@ -259,12 +259,12 @@ namespace Abilities2
                     this.IsMatch = true;
                     return;
                 }
-                if (cardTypeCharOption && this.Misses == 2 && this.Streak == 2)
+                if (cardTypeCharOption && this.Matched == 2 && this.Streak == 2)
                 {
                     this.IsMatch = true;
                     return;
                 }
-                if (cardTypeCharOption && this.Streak == 1 && this.Misses == 1)
+                if (cardTypeCharOption && this.Streak == 1 && this.Matched == 1)
                 {
                     this.IsMatch = true;
                     return;
@@ -281,35 +281,35 @@ namespace Abilities2
                 this.Card = null;
             }
 
-            void m_addData(string word, string query, ref int hits, ref int misses, ref int streak)
+            void CountMatches(string word, string query, ref int hits, ref int matched, ref int streak)
             {
                 // The previous position starts far negative so the first found character always
                 // starts a new run.
-                int num = -100;
-                foreach (char age in word)
+                int previous = -100;
+                foreach (char ch in word)
                 {
-                    if (age != ' ')
+                    if (ch != ' ')
                     {
                         // Searching from the previous position prefers an in-order occurrence; a
                         // miss falls back to searching from the start.
-                        int num2 = query.IndexOf(age, num < 0 ? 0 : num);
-                        if (num2 == -1)
+                        int position = query.IndexOf(ch, previous < 0 ? 0 : previous);
+                        if (position == -1)
                         {
-                            num2 = query.IndexOf(age);
+                            position = query.IndexOf(ch);
                         }
-                        if (num2 != -1)
+                        if (position != -1)
                         {
                             // A position before the previous one, or more than two ahead, ends the
                             // current run; its totals are kept as maxima and the counters reset.
-                            if (num2 < num || 2 < num2 - num)
+                            if (position < previous || 2 < position - previous)
                             {
                                 //最大重複数を更新する
                                 this.Hits = System.Math.Max(this.Hits, hits);
-                                this.Misses = System.Math.Max(this.Misses, misses);
+                                this.Matched = System.Math.Max(this.Matched, matched);
                                 hits = 0;
-                                misses = 0;
+                                matched = 0;
                             }
-                            if (num2 == num + 1)
+                            if (position == previous + 1)
                             {
                                 streak = streak + 1;
                                 if (2 <= streak)
@@ -331,8 +331,8 @@ namespace Abilities2
                                     hits = hits + 1;
                                     break;
                             }
-                            misses = misses + 1;
-                            num = num2;
+                            matched = matched + 1;
+                            previous = position;
                         }
                         else
                         {
