@@ -105,9 +105,8 @@ namespace Abilities2
         ///<summary>カードを集約して検索結果を作成する</summary>
         void CollectMatches()
         {
-            System.Collections.Generic.List<Candidate> list1
+            System.Collections.Generic.List<Candidate> list
                 = global::App.Settings.CardRepository.Cards.Items.ConvertAll<Candidate>(CreateCandidate);
-            System.Collections.Generic.List<Candidate> list = list1;
             // Candidates whose constructor nulled Card did not qualify and are dropped here.
             list = list.FindAll(HasCard);
             list.Sort(CompareCandidates);
