@@ -18,7 +18,7 @@ namespace CardCatalog
 
 		protected override DeckCard[] GetItems()
 		{
-			return this.colorMap.printer.DeckCards.FindAll(this.IsCardOfType).ToArray();
+			return this.context.printer.DeckCards.FindAll(this.IsCardOfType).ToArray();
 		}
 
 		protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CountingContext>.Section section)
@@ -26,11 +26,11 @@ namespace CardCatalog
 			switch (section.Name)
 			{
 				case "ability":
-					AbilityListLoader loader = new AbilityListLoader(section.Text, this.colorMap);
+					AbilityListLoader loader = new AbilityListLoader(section.Text, this.context);
 					this.pendingActions.Add(delegate (DeckCard deckCard) { loader.Card = deckCard.Card; });
 					return loader;
 				case "break":
-					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.colorMap);
+					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.context);
 			}
 			return base.Resolve(section);
 		}

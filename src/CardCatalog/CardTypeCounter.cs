@@ -22,7 +22,7 @@ namespace CardCatalog
 		{
 			if (section.Name == "card")
 			{
-				CardCounter counter = new CardCounter(section.Text, this.colorMap);
+				CardCounter counter = new CardCounter(section.Text, this.context);
 				this.pendingActions.Add(delegate (Card.CardKind type) { counter.cardType = type; });
 				return counter;
 			}

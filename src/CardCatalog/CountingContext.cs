@@ -2,7 +2,7 @@ namespace CardCatalog
 {
 	using Cards;
 
-	internal class CountingContext : Formatting.ColorMap
+	internal class CountingContext : Formatting.TemplateContext
 	{
 		public App.Favorites.Deck printer;
 

@@ -17,7 +17,7 @@ namespace CardCatalog
 		{
 			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.None);
 			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
-			this.colorMap = new CountingContext { printer = deck };
+			this.context = new CountingContext { printer = deck };
 			this.children.Clear();
 			CardCounter.periodCount = 0;
 			this.AddSections(this.text);
@@ -28,13 +28,13 @@ namespace CardCatalog
 		{
 			if (section.Name == "setting")
 			{
-				this.colorMap.LoadCardCounts(section.Text);
+				this.context.LoadCardCounts(section.Text);
 			}
 			foreach (Cards.Card.CardKind cardType in Cards.Card.CardTypeOrder())
 			{
 				if (Cards.Card.CardTypeKey(cardType) == section.Name)
 				{
-					return new CardTypeCounter(section.Text, cardType, this.colorMap);
+					return new CardTypeCounter(section.Text, cardType, this.context);
 				}
 			}
 			return base.Resolve(section);

@@ -5,12 +5,12 @@ using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
 namespace Formatting {
-  internal abstract class SectionedTemplate<T> : ITextProvider where T : ColorMap {
-    protected T colorMap;
+  internal abstract class SectionedTemplate<T> : ITextProvider where T : TemplateContext {
+    protected T context;
     protected List<ITextProvider> children;
 
     public virtual string Localize(string text) {
-      return this.colorMap.Localize(text);
+      return this.context.Localize(text);
     }
     public virtual string Render() {
       string str = string.Empty;

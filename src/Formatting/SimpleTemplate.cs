@@ -6,7 +6,7 @@ namespace Formatting
   /// <summary>
   /// Like TemplateText, but it always substitutes, with no check on whether a context is loaded.
   /// </summary>
-  class SimpleTemplate<T0> : ITextProvider where T0 : ColorMap
+  class SimpleTemplate<T0> : ITextProvider where T0 : TemplateContext
   {
     #region _プロパティ
     public string Template;

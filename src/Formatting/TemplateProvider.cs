@@ -7,7 +7,7 @@ namespace Formatting
   /// Holds the current item and queued actions for a sectioned template; subclasses override
   /// Resolve, GetItems and RenderItem.
   /// </summary>
-  abstract class TemplateProvider<T0, T1> : SectionedTemplate<T1> where T1 : ColorMap
+  abstract class TemplateProvider<T0, T1> : SectionedTemplate<T1> where T1 : TemplateContext
   {
     #region _プロパティ
     protected T0 currentValue;
@@ -17,7 +17,7 @@ namespace Formatting
 
     protected TemplateProvider(string template, T1 context)
     {
-      this.colorMap = context;
+      this.context = context;
       this.pendingActions = new List<Action<T0>>();
       this.AddSections(template);
     }

@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace Formatting
 {
-  class TemplateText<T0> : ITextProvider where T0 : ColorMap
+  class TemplateText<T0> : ITextProvider where T0 : TemplateContext
   {
     #region _プロパティ
     public string Template;

@@ -17,7 +17,7 @@ namespace App.Lookup
 		{
 			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.First);
 			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
-			this.colorMap = new CardFieldContext { Card = card };
+			this.context = new CardFieldContext { Card = card };
 			this.children.Clear();
 			this.AddSections(this.text);
 			return this.Render();
@@ -28,10 +28,10 @@ namespace App.Lookup
 			switch (section.Name)
 			{
 				case "color":
-					this.colorMap.LoadColorNames(section.Text);
+					this.context.LoadColorNames(section.Text);
 					break;
 				case "cost":
-					return new CardFieldProvider(section.Text, this.colorMap);
+					return new CardFieldProvider(section.Text, this.context);
 			}
 			return base.Resolve(section);
 		}

@@ -7,7 +7,7 @@ namespace App.Lookup
   /// <summary>
   /// カード情報をテンプレートに埋め込むためのパラメータを提供する。
   /// </summary>
-  class CardFieldContext : Formatting.ColorMap
+  class CardFieldContext : Formatting.TemplateContext
   {
     /// <summary>対象カード。</summary>
     public Card Card;

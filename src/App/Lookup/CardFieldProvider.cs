@@ -17,14 +17,14 @@ namespace App.Lookup
 
     protected override Card.CostEntry[] GetItems()
     {
-      return this.colorMap.Card.Costs;
+      return this.context.Card.Costs;
     }
 
     protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CardFieldContext>.Section section)
     {
       if (section.Name == "bp")
       {
-        CardOptionalIntProvider provider = new CardOptionalIntProvider(section.Text, this.colorMap);
+        CardOptionalIntProvider provider = new CardOptionalIntProvider(section.Text, this.context);
         this.pendingActions.Add(delegate (Card.CostEntry entry) { provider.CostInfo = entry; });
         return provider;
       }

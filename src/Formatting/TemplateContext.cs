@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace Formatting {
-  internal abstract class ColorMap {
+  internal abstract class TemplateContext {
     private Dictionary<Cards.Card.Element, string> colorNames;
     public int CardCount;
     public int CardTypeCount;
