@@ -18,7 +18,7 @@ namespace CardCatalog
 
 		protected override DeckCard[] GetItems()
 		{
-			return this.context.printer.DeckCards.FindAll(this.IsCardOfType).ToArray();
+			return this.context.deck.DeckCards.FindAll(this.IsCardOfType).ToArray();
 		}
 
 		protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CountingContext>.Section section)

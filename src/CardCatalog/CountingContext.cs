@@ -4,7 +4,7 @@ namespace CardCatalog
 
 	internal class CountingContext : Formatting.TemplateContext
 	{
-		public App.Favorites.Deck printer;
+		public App.Favorites.Deck deck;
 
 		public override string Localize(string key)
 		{
@@ -12,7 +12,7 @@ namespace CardCatalog
 			{
 				if (Card.CardTypeKey(cardType) + "_count" == key)
 				{
-					return this.printer.CountByColor(cardType).ToString();
+					return this.deck.CountByColor(cardType).ToString();
 				}
 			}
 			return "<不明なパラメータ:" + key + ">";

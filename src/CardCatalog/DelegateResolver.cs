@@ -17,7 +17,7 @@ namespace CardCatalog
 		{
 			string path = App.Settings.AppPaths.GetTemplateFilePath(App.Settings.OptionKind.None);
 			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
-			this.context = new CountingContext { printer = deck };
+			this.context = new CountingContext { deck = deck };
 			this.children.Clear();
 			CardCounter.periodCount = 0;
 			this.AddSections(this.text);
