@@ -26,7 +26,7 @@ namespace CardCatalog
 			switch (section.Name)
 			{
 				case "ability":
-					AbilityListLoader loader = new AbilityListLoader(section.Text, this.context);
+					AbilityListTemplate loader = new AbilityListTemplate(section.Text, this.context);
 					this.pendingActions.Add(delegate (DeckCard deckCard) { loader.Card = deckCard.Card; });
 					return loader;
 				case "break":

@@ -4,11 +4,11 @@ using Formatting;
 
 namespace CardCatalog
 {
-	internal class AbilityListLoader : TemplateProvider< Skill, CountingContext >
+	internal class AbilityListTemplate : TemplateProvider< Skill, CountingContext >
 	{
 		public Card Card;
 
-		public AbilityListLoader( string name, CountingContext context ) : base( name, context )
+		public AbilityListTemplate( string name, CountingContext context ) : base( name, context )
 		{
 		}
 
