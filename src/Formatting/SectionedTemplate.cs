@@ -13,11 +13,11 @@ namespace Formatting {
       return this.context.Localize(text);
     }
     public virtual string Render() {
-      string str = string.Empty;
-      foreach (ITextProvider ret in this.children) {
-        str = str + ret.Render();
+      string text = string.Empty;
+      foreach (ITextProvider child in this.children) {
+        text = text + child.Render();
       }
-      return str;
+      return text;
     }
 
     /// <summary>
@@ -45,40 +45,40 @@ namespace Formatting {
     /// consumed as well. Empty sections are dropped.
     /// </summary>
     protected Section[] SplitSections(string text) {
-      string str = text;
-      List<Section> list = new List<Section>();
+      string rest = text;
+      List<Section> sections = new List<Section>();
 
       while (true) {
-        Regex rx1 = new Regex(@"\<!\-\-(?<name>[^/_]+)_area\-\-\>(\r\n)?", RegexOptions.Multiline);
-        Match mat = rx1.Match(str);
-        if (!mat.Success) break;
+        Regex openPattern = new Regex(@"\<!\-\-(?<name>[^/_]+)_area\-\-\>(\r\n)?", RegexOptions.Multiline);
+        Match match = openPattern.Match(rest);
+        if (!match.Success) break;
 
-        list.Add(new Section { Text = str.Substring(0, mat.Index) });
-        str = str.Substring(mat.Index);
+        sections.Add(new Section { Text = rest.Substring(0, match.Index) });
+        rest = rest.Substring(match.Index);
 
-        string tag = mat.Value;
-        string name = mat.Groups["name"].Value;
-        str = str.Substring(mat.Length);
+        string tag = match.Value;
+        string name = match.Groups["name"].Value;
+        rest = rest.Substring(match.Length);
 
         // The name goes into the pattern unescaped, so regex metacharacters in a name change the
         // match.
-        Regex rx2 = new Regex(@"\<!\-\-/" + name + @"_area\-\-\>(\r\n)?");
-        mat = rx2.Match(str);
-        if (mat.Success) {
-          list.Add(new Section { Name = name, Text = str.Substring(0, mat.Index) });
-          str = str.Substring(mat.Index);
-          str = str.Substring(mat.Length);
+        Regex closePattern = new Regex(@"\<!\-\-/" + name + @"_area\-\-\>(\r\n)?");
+        match = closePattern.Match(rest);
+        if (match.Success) {
+          sections.Add(new Section { Name = name, Text = rest.Substring(0, match.Index) });
+          rest = rest.Substring(match.Index);
+          rest = rest.Substring(match.Length);
         }
         else {
           // With no closing tag, the opening tag becomes plain text with a marker. The rest stays
-          // in str and is scanned again for further openers.
-          list.Add(new Section { Text = tag + "<!--終端タグ無し-->" });
+          // in rest and is scanned again for further openers.
+          sections.Add(new Section { Text = tag + "<!--終端タグ無し-->" });
         }
       }
 
-      list.Add(new Section { Text = str });
+      sections.Add(new Section { Text = rest });
 
-      return list.FindAll((Section section) => section.Text.Length != 0).ToArray();
+      return sections.FindAll((Section section) => section.Text.Length != 0).ToArray();
     }
 
     public class Section {

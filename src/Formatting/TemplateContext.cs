@@ -18,20 +18,20 @@ namespace Formatting {
         fields = line.Split(new char[] { ',' });
         if (2 <= fields.Length) {
           // Only the first character of a non-mixed field is used; an empty first field throws.
-          Cards.Card.Element cost = fields[0] == "混色" ? Cards.Card.Element.Mixed : Cards.Card.ElementFromChar(fields[0][0]);
-          this.colorNames[cost] = fields[1];
+          Cards.Card.Element element = fields[0] == "混色" ? Cards.Card.Element.Mixed : Cards.Card.ElementFromChar(fields[0][0]);
+          this.colorNames[element] = fields[1];
         }
       }
     }
     public string GetColorName(Cards.Card.Element[] elements) {
-      string str;
+      string name;
       // Zero or several elements map to Mixed; an empty array therefore looks up Mixed rather than
       // failing.
-      Cards.Card.Element cost = elements.Length == 1 ? elements[0] : Cards.Card.Element.Mixed;
-      if (colorNames.TryGetValue(cost, out str)) {
-        return str;
+      Cards.Card.Element element = elements.Length == 1 ? elements[0] : Cards.Card.Element.Mixed;
+      if (colorNames.TryGetValue(element, out name)) {
+        return name;
       }
-      return "未設定の色:" + Cards.Card.ElementsToText(new Cards.Card.Element[] { cost });
+      return "未設定の色:" + Cards.Card.ElementsToText(new Cards.Card.Element[] { element });
     }
     public void LoadCardCounts(string text) {
       string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
