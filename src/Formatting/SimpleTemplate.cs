@@ -28,8 +28,7 @@ namespace Formatting
 
     private string ReplaceKey(Match match)
     {
-      string s = source.Localize(match.Groups["key"].Value);
-      return s;
+      return source.Localize(match.Groups["key"].Value);
     }
   }
 }

@@ -31,7 +31,7 @@ namespace Formatting {
       if (colorNames.TryGetValue(element, out name)) {
         return name;
       }
-      return "未設定の色:" + Cards.Card.ElementsToText(new Cards.Card.Element[] { element });
+      return "未設定の色:" + Cards.Card.ElementsToText(element);
     }
     public void LoadCardCounts(string text) {
       string[] fields, lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);

@@ -43,8 +43,7 @@ namespace Formatting
     private string ReplaceKey(Match match)
     {
       // Each key is looked up through the source template's Localize, not through the context.
-      string text = this.source.Localize(match.Groups["key"].Value);
-      return text;
+      return this.source.Localize(match.Groups["key"].Value);
     }
   }
 }
