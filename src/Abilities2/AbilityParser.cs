@@ -72,15 +72,15 @@ namespace Abilities2
 
             // Each match is either a run of non-operator characters or one operator with the
             // spaces around it, e.g. "A (B|C)" gives "A", " (", "B", "|", "C", ")".
-            MatchCollection mcol = rx.Matches(query);
+            MatchCollection matches = rx.Matches(query);
 
             Queue<string> tokens = new Queue<string>();
-            foreach (Match m in mcol)
+            foreach (Match match in matches)
             {
                 // Spaces are removed, so a match made only of spaces becomes empty and is dropped
                 // below; spaces between terms end up as adjacency, which joins them with AND
                 // later.
-                string token = m.Value.Replace(" ", "");
+                string token = match.Value.Replace(" ", "");
 
                 if (token.Length == 0)
                     continue;

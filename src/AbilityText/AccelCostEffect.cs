@@ -26,8 +26,8 @@ namespace AbilityText
 			if (match.Success)
 			{
 				count = int.Parse(match.Groups["count"].Value);
-				string str = match.Groups["reduce"].Value;
-				reduction.AddCostFromText(str, element);
+				string reduceText = match.Groups["reduce"].Value;
+				reduction.AddCostFromText(reduceText, element);
 			}
 		}
 

@@ -69,25 +69,25 @@ namespace AbilityText
 
         if (match.Success)
         {
-          string s = match.Groups["cost"].Value;
-          bool flag = match.Groups["lower"].Value != string.Empty;
-          bool flag2 = match.Groups["upper"].Value != string.Empty;
+          string costs = match.Groups["cost"].Value;
+          bool orLess = match.Groups["lower"].Value != string.Empty;
+          bool orMore = match.Groups["upper"].Value != string.Empty;
           // Slash-separated costs each become a threshold carrying the same or-less and or-more
           // flags.
-          string[] array = s.Split(new Char[] 
+          string[] parts = costs.Split(new Char[] 
           {
             '/'
           });
 
-          foreach (string s2 in array)
+          foreach (string part in parts)
           {
-            Int32 num;
+            Int32 cost;
             // Parts that are not numbers are skipped without an error.
-            if (Int32.TryParse(s2, out num))
+            if (Int32.TryParse(part, out cost))
             {
-              list.Add(new CostThreshold(flag, flag2)
+              list.Add(new CostThreshold(orLess, orMore)
               {
-                Cost = num
+                Cost = cost
               });
             }
           }
