@@ -20,11 +20,11 @@ namespace DeckBuilder.Tests
             Assert.Equal(new[] { Card.Element.Red }, card.Colors);
             Assert.Equal(Card.CardKind.Spirit, card.CardType);
             Assert.Equal("赤2", card.ColorCost.ToString());
-            Assert.Contains("強襲", card.ComponentCards.Select(skill => skill.Base.Entry.Query));
+            Assert.Contains("強襲", card.Skills.Select(skill => skill.Base.Entry.Query));
 
             Card twoAbilities = Workspace.Card("BS02-004");
             Assert.Equal(new[] { Card.Element.Purple, Card.Element.Green }, twoAbilities.Colors);
-            Assert.Equal(new[] { "不死", "毒刃" }, twoAbilities.ComponentCards.Select(skill => skill.Base.Entry.Query).OrderBy(q => q).ToArray());
+            Assert.Equal(new[] { "不死", "毒刃" }, twoAbilities.Skills.Select(skill => skill.Base.Entry.Query).OrderBy(q => q).ToArray());
         }
 
         // J1: the cards load from master files with odd rows. A pack row without its empty block icon

@@ -91,7 +91,7 @@ namespace DeckBuilder.Tests
                 Assert.True(CardRepository.UpdateCardData(AppPaths.GetMasterFilePath(Attribute2.Variant1), false));
                 Assert.Equal(12, CardRepository.Cards.Items.Count);
                 Cards.Card card = CardRepository.Cards.Items.Find(item => item.FullName == "BS01-001");
-                Assert.Contains("強襲", card.ComponentCards.Select(skill => skill.Base.Entry.Query));
+                Assert.Contains("強襲", card.Skills.Select(skill => skill.Base.Entry.Query));
                 // The served kouka.txt is the shipped one.
                 Assert.Equal(File.ReadAllBytes(Path.Combine(Directory.GetCurrentDirectory(), "master", "kouka.txt")), File.ReadAllBytes(Path.Combine(master, "kouka.txt")));
             }, null, null);

@@ -15,9 +15,9 @@ namespace CardCatalog
 		protected override Skill[] GetItems()
 		{
 			// Returns an empty array instead of null when the card has no component list.
-			if( Card.ComponentCards != null )
+			if( Card.Skills != null )
 			{
-				return Card.ComponentCards;
+				return Card.Skills;
 			}
 			return new Skill[0];
 		}

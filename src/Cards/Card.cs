@@ -66,7 +66,7 @@ namespace Cards
         public readonly RarityEntry Series;
         public readonly Tribe[] Tribes;
         public readonly CostEntry[] Costs;
-        public readonly global::Abilities.Skill[] ComponentCards;
+        public readonly global::Abilities.Skill[] Skills;
         public readonly int Cost;
         public readonly CardCost ColorCost;
         public readonly GenealogyNode Restriction;
@@ -434,19 +434,19 @@ namespace Cards
             // loop above never moves index, so this jump is what keeps the fields after it
             // aligned.
             index += 12;
-            // The effect is looked up before ComponentCards is built because ToSkill passes
+            // The effect is looked up before Skills is built because ToSkill passes
             // this.Effect to FindSkill. Moving this line below that call would hand FindSkill a
             // null effect.
             this.Effect = effectTable.Effects.Find(this.IsOwnEffect);
             string[] skillNames = fields[index++].Split(new[] {
                 '/'
             }, StringSplitOptions.RemoveEmptyEntries);
-            this.ComponentCards = System.Array.FindAll(System.Array.ConvertAll(skillNames, this.ToSkill), Card.IsNotNull);
+            this.Skills = System.Array.FindAll(System.Array.ConvertAll(skillNames, this.ToSkill), Card.IsNotNull);
             // Only when the rarity's order is 1 and the card has exactly one color does every
             // component skill take that color. In every other case the skills are left as GetSkill
             // returned them.
             if (this.Series.Order == 1 && this.Colors.Length == 1)
-                System.Array.ForEach(this.ComponentCards, this.ApplyElement);
+                System.Array.ForEach(this.Skills, this.ApplyElement);
             // Value on a null int? throws InvalidOperationException, so an empty cost field fails
             // the whole record here rather than yielding a zero cost.
             this.Cost = Card.ParseOptionalInt(fields[index++]).Value;

@@ -74,7 +74,7 @@ namespace Cards
                 return false;
 
             //④種類
-            var transfers = from i in card.ComponentCards
+            var transfers = from i in card.Skills
                             let j = i as TransferSummonText
                             where j != null
                             where j.ContainsCard(this)
@@ -83,7 +83,7 @@ namespace Cards
                 return true;
 
             //⑤詳細
-            var undeads = from i in card.ComponentCards
+            var undeads = from i in card.Skills
                           let j = i as UndeadAbility
                           where j != null
                           where j.ContainsCard(this)

@@ -18,7 +18,7 @@ namespace Cells
 		{
 			get
 			{
-				return ((CardGridRow)(this.OwningRow)).Card.ComponentCards;
+				return ((CardGridRow)(this.OwningRow)).Card.Skills;
 			}
 		}
 		/// <summary>

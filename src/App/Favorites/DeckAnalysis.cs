@@ -23,11 +23,11 @@ namespace App.Favorites
             if (deck == null) return new CardTally[0];
             var tallies = new List<CardTally>();
 
-            // Only cards with a non-zero quantity and a ComponentCards list count; Power sums the
+            // Only cards with a non-zero quantity and a Skills list count; Power sums the
             // quantity once per matching component, so a card listing the same Base twice adds its
             // quantity twice.
-            foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 && i.Card.ComponentCards != null))
-                foreach (var skill in entry.Card.ComponentCards)
+            foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 && i.Card.Skills != null))
+                foreach (var skill in entry.Card.Skills)
                 {
                     // Tallies are matched by the Base of each component skill, so distinct skills
                     // sharing one Base fold into a single tally.

@@ -326,7 +326,7 @@ namespace App.Printing
 					if (cardType == Card.CardKind.Spirit)
 					{
 						string skillSeparator = "/";
-						Skill[] skills = deckCard.Card.ComponentCards;
+						Skill[] skills = deckCard.Card.Skills;
 						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckPrinter2.GetSkillLabel));
 					}
 					else if (cardType == Card.CardKind.Magic)
