@@ -253,7 +253,7 @@ namespace CardBrowser
 			{
 				attributes.Add(string.Join("・", Array.ConvertAll<Tribe, string>(this.card.Tribes, GetTribeKeyword)));
 			}
-			attributes.Add(this.card.Series.Name);
+			attributes.Add(this.card.Rarity.Name);
 			var summary = string.Format("{0}({1}) / {2}  [{3}]\r\n", this.card.Cost, this.card.ColorCost.GetPlainText(), string.Join(" / ", attributes.ToArray()), this.card.FullName);
 			this.AppendRuns(this.Parse(summary, this.fontSet.ValueFont));
 

@@ -63,7 +63,7 @@ namespace Cards
         public readonly Element[] Colors;
         public readonly Element[] SecondaryColors;
         public readonly CardKind CardType;
-        public readonly RarityEntry Series;
+        public readonly RarityEntry Rarity;
         public readonly Tribe[] Tribes;
         public readonly CostEntry[] Costs;
         public readonly global::Abilities.Skill[] Skills;
@@ -397,7 +397,7 @@ namespace Cards
             }
             this.SecondaryColors = secondaryColors.ToArray();
             this.CardType = Card.CardTypeFromName(fields[index++]);
-            this.Series = global::App.Settings.CardRepository.Rarities.FindByName(fields[index++]);
+            this.Rarity = global::App.Settings.CardRepository.Rarities.FindByName(fields[index++]);
             List<Tribe> tribes = new List<Tribe>();
             foreach (string tribeName in fields[index++].Split(new[] {
                 ','
@@ -445,7 +445,7 @@ namespace Cards
             // Only when the rarity's order is 1 and the card has exactly one color does every
             // component skill take that color. In every other case the skills are left as GetSkill
             // returned them.
-            if (this.Series.Order == 1 && this.Colors.Length == 1)
+            if (this.Rarity.Order == 1 && this.Colors.Length == 1)
                 System.Array.ForEach(this.Skills, this.ApplyElement);
             // Value on a null int? throws InvalidOperationException, so an empty cost field fails
             // the whole record here rather than yielding a zero cost.

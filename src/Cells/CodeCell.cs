@@ -98,7 +98,7 @@ namespace Cells {
 	class InfoCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState {
 		public global::Cards.RarityEntry Info {
 			get {
-				return ((global::CardBrowser.CardGridRow)OwningRow).Card.Series;
+				return ((global::CardBrowser.CardGridRow)OwningRow).Card.Rarity;
 			}
 		}
 

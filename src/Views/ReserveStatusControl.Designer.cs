@@ -372,7 +372,7 @@ namespace Views {
 		static ColumnDefinition CreateRarityColumn(List<RarityEntry> rarities) {
 			return new ColumnDefinition() {
 				Name = rarities[0].Note,
-				Filter = card => rarities.Exists(rarity => rarity == card.Series)
+				Filter = card => rarities.Exists(rarity => rarity == card.Rarity)
 			};
 		}
 

@@ -252,7 +252,7 @@ namespace App.Filters
             {
                 return 0;
             }
-            int result = rowX.Card.Series.Label.CompareTo(rowY.Card.Series.Label);
+            int result = rowX.Card.Rarity.Label.CompareTo(rowY.Card.Rarity.Label);
             if (base.SortDirection == ListSortDirection.Ascending)
             {
                 return result;
@@ -280,11 +280,11 @@ namespace App.Filters
                     return c.Value != null && ((string)c.Value).Trim() != string.Empty;
                 }
                 Card card = ((RecordRow)c.OwningRow).Card;
-                // Matching is by reference equality of RarityEntry, so the groups and card.Series
+                // Matching is by reference equality of RarityEntry, so the groups and card.Rarity
                 // must come from the same repository objects.
                 return this.cards.Exists(delegate(RarityEntry entry)
                 {
-                    return entry == card.Series;
+                    return entry == card.Rarity;
                 });
             }
         }

@@ -31,7 +31,7 @@ namespace App.Lookup
         case "reduce":
           return this.Card.ColorCost.ToString();
         case "rarity":
-          return this.Card.Series.Name;
+          return this.Card.Rarity.Name;
         case "cardcolorcode":
           return this.GetColorName(this.Card.Colors);
         case "cardcolor":
