@@ -84,36 +84,36 @@ namespace Cards
 
 		public SummonCondition(string line, List<ClauseGroup> knownGroups)
 		{
-			string[] array = line.Split(new char[]
+			string[] fields = line.Split(new char[]
 			{
 				'\t'
 			});
 
-			if (array.Length < 3)
+			if (fields.Length < 3)
 			{
 				return;
 			}
-			this.Name = array[0];
-			string text = "他";
-			if (array[2].StartsWith("コスト"))
+			this.Name = fields[0];
+			string category = "他";
+			if (fields[2].StartsWith("コスト"))
 			{
-				text = "コスト";
+				category = "コスト";
 			}
-			else if (array[2].Length != 0 && "赤紫緑白黄青極神".Contains(array[2][0].ToString()))
+			else if (fields[2].Length != 0 && "赤紫緑白黄青極神".Contains(fields[2][0].ToString()))
 			{
-				text = "色";
+				category = "色";
 			}
 			string[] keyNames = new string[]
 			{
-				array[1]
+				fields[1]
 			};
 			string[] labels = new string[]
 			{
-				array[2]
+				fields[2]
 			};
 			string[] categories = new string[]
 			{
-				text
+				category
 			};
 			if (keyNames.Length != categories.Length)
 			{
