@@ -419,14 +419,14 @@ namespace Cards
             // index 10, column 12 gives Slot 3 and reads its modifier from column 18. An empty
             // cost column is skipped, so Slot numbers can have gaps and Costs is not indexed by
             // slot.
-            for (int column = index; column < index + 6; ++column)
+            for (int column = index; column < index + LevelCount; ++column)
             {
                 if (fields[column].Length != 0)
                     costs.Add(new CostEntry
                     {
                         Slot = column + 1 - index,
                         Amount = int.Parse(fields[column]),
-                        Modifier = Card.ParseOptionalInt(fields[column + 6])
+                        Modifier = Card.ParseOptionalInt(fields[column + LevelCount])
                     });
             }
             this.Costs = costs.ToArray();
