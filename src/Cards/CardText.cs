@@ -43,10 +43,10 @@ namespace Cards
         {
 
             // カンマ区切りで５つ記録
-            string stepText = new string(@","[0], MaxSteps - 1);
-            this.StepLabels = stepText.Split(@","[0]);
-            string textText = new string(@","[0], MaxSteps - 1);
-            this.Texts = textText.Split(@","[0]);
+            string stepText = new string(',', MaxSteps - 1);
+            this.StepLabels = stepText.Split(',');
+            string textText = new string(',', MaxSteps - 1);
+            this.Texts = textText.Split(',');
 
             this.Steps = new EffectEntry[MaxSteps];
 
