@@ -56,10 +56,9 @@ namespace Cards
             this.UTriggerFlags = new bool[MaxSteps];
             this.UHandFlags = new bool[MaxSteps];
 
-            string source = line;
             // Split always gives at least one field, so this early return never runs and Title is
             // always set.
-            string[] fields = source.Split('\t');
+            string[] fields = line.Split('\t');
             if (fields.Length < 1)
             {
                 // ＤＢレコードとして不正な文字列
