@@ -105,16 +105,16 @@ namespace Abilities
         /// </summary>
         protected virtual T0[] CollectItems()
         {
-            List<T0> getList = new List<T0>();
+            List<T0> collected = new List<T0>();
             foreach ( RuleBase<T0> rule in this.Parent.SubAbilities )
             {
                 foreach ( T0 item in rule.Items )
-                    if ( !getList.Exists( existing => existing.Equals( item ) ) )
-                        getList.Add( item );
+                    if ( !collected.Exists( existing => existing.Equals( item ) ) )
+                        collected.Add( item );
             }
-            getList.Sort( ( a , b ) => a.CompareTo( b ) );
+            collected.Sort( ( a , b ) => a.CompareTo( b ) );
 
-            return getList.ToArray();
+            return collected.ToArray();
         }
         public override Skill[] GetVariants()
         {
