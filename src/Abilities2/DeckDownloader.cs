@@ -18,14 +18,14 @@ namespace Abilities2
         public DeckDownloader(string url)
         {
             // Webサイトを取得する
-            WebClient wc = new WebClient();
+            WebClient client = new WebClient();
             // The page is decoded as UTF-8 so the full-width parentheses and 枚 in the pattern can
             // match.
-            wc.Encoding = Encoding.UTF8;
-            string site;
+            client.Encoding = Encoding.UTF8;
+            string page;
             try
             {
-                site = wc.DownloadString(url);
+                page = client.DownloadString(url);
             }
             catch
             {
@@ -38,10 +38,10 @@ namespace Abilities2
             Regex regex = new Regex(@"(?<code>[^ \t]+)（(?<count>[\d]+)枚）");
 
             // デッキリストを解析する
-            for (Match match = regex.Match(site); match.Success; match = match.NextMatch())
+            for (Match match = regex.Match(page); match.Success; match = match.NextMatch())
             {
                 // コードに一致するカードを探す
-                Card card = CardRepository.Cards.Items.Find(u => u.FullName == match.Groups["code"].Value);
+                Card card = CardRepository.Cards.Items.Find(candidate => candidate.FullName == match.Groups["code"].Value);
                 // A code with no known card is still kept, with zero copies and the matched text,
                 // so it stays visible.
                 if (card == null)

@@ -17,17 +17,17 @@ namespace Abilities2
         public DeckTextParser(string text)
         {
             // ファイルストリームを作成する
-            StringReader sr = new StringReader(text);
+            StringReader reader = new StringReader(text);
 
             // デッキリストを解析する
-            string s;
+            string line;
             // Every line becomes an entry, including blank lines, so entries keep the same order
             // and count as the text's lines.
-            while ((s = sr.ReadLine()) != null)
+            while ((line = reader.ReadLine()) != null)
             {
                 // 一行のデッキリストを作成する
-                ReadingResolver resolver = new ReadingResolver(s, false, false);
-                this.Entries.Add(new DeckEntry(resolver.Matches, s, resolver.Count));
+                ReadingResolver resolver = new ReadingResolver(line, false, false);
+                this.Entries.Add(new DeckEntry(resolver.Matches, line, resolver.Count));
             }
         }
     }
