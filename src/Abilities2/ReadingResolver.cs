@@ -70,19 +70,19 @@ namespace Abilities2
         {
             // Padding with spaces lets the pattern's surrounding non-digit classes match a count
             // at the very start or end of the query.
-            string q = " " + this.Query + " ";
+            string padded = " " + this.Query + " ";
             // A single 1-3 (half or full width) counts only when not next to another digit or a
             // slash, so "12" or "1/2" are not read as a count.
             Regex regex = new Regex(@"[^/\d](?<count>[123１２３])[^/\d]");
-            Match match = regex.Match(q);
+            Match match = regex.Match(padded);
             if ( match.Success )
             {
-                string n = match.Groups["count"].Value;
-                n = n.Replace('１', '1');
-                n = n.Replace('２', '2');
-                n = n.Replace('３', '3');
+                string digit = match.Groups["count"].Value;
+                digit = digit.Replace('１', '1');
+                digit = digit.Replace('２', '2');
+                digit = digit.Replace('３', '3');
                 // Full-width digits are mapped to ASCII first so int.Parse always sees 1, 2 or 3.
-                this.Count = int.Parse(n);
+                this.Count = int.Parse(digit);
             }
             else
             {

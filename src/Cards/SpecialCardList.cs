@@ -105,27 +105,27 @@ namespace Cards
 		/// </summary>
 		public SpecialCardName(string value)
 		{
-			var list = value.Split('\t');
+			var fields = value.Split('\t');
 
 			// A line with fewer than two tab-separated fields, or with unequal comma counts,
 			// leaves Pairs null.
-			if (list.Length < 2)
+			if (fields.Length < 2)
 			{
 				return;
 			}
 
-			var c1s = list[0].Split(',');
-			var c2s = list[1].Split(',');
+			var keys = fields[0].Split(',');
+			var values = fields[1].Split(',');
 
-			if (c1s.Length != c2s.Length)
+			if (keys.Length != values.Length)
 			{
 				return;
 			}
 
-			this.Pairs = new TokenPair[c1s.Length];
-			for (var i = 0; i < c1s.Length; i++)
+			this.Pairs = new TokenPair[keys.Length];
+			for (var i = 0; i < keys.Length; i++)
 			{
-				this.Pairs[i] = new TokenPair(c1s[i], c2s[i]);
+				this.Pairs[i] = new TokenPair(keys[i], values[i]);
 			}
 		}
 
@@ -150,11 +150,11 @@ namespace Cards
 				return false;
 			}
 
-			foreach (var ef in card.Effect.Texts)
+			foreach (var text in card.Effect.Texts)
 			{
 				// A match needs the key wrapped in 「」 brackets, so "「A」" matches key A but a bare
 				// A does not. If Pairs is null, Array.Exists throws.
-				if (Array.Exists(Pairs, (c) => ef.Contains($"「{c.Key}」")))
+				if (Array.Exists(Pairs, (pair) => text.Contains($"「{pair.Key}」")))
 				{
 					return true;
 				}
@@ -181,10 +181,10 @@ namespace Cards
 			/// <summary>
 			/// コンストラクタ
 			/// </summary>
-			public TokenPair(string cond1, string cond2)
+			public TokenPair(string key, string value)
 			{
-				this.Key = cond1;
-				this.Value = cond2;
+				this.Key = key;
+				this.Value = value;
 			}
 		}
 	}
