@@ -87,7 +87,7 @@ namespace DeckBuilder.Tests
         public void ReadingEqualToItsSurfaceLoadsWithTheOtherReadings()
         {
             Workspace.Card("BS01-001");
-            string yomi = AppPaths.GetMasterFilePath(Attribute2.Variant6);
+            string yomi = AppPaths.GetMasterFilePath(MasterFileKind.Variant6);
             byte[] shipped = File.ReadAllBytes(yomi);
             File.AppendAllText(yomi, "ソウルコア\tソウルコア\t3\r\n", AppResources.ShiftJis);
             try
@@ -227,10 +227,10 @@ namespace DeckBuilder.Tests
             Assert.Null(loader.Load(null, 0));
 
             ImageSource.ImageRule rule = new ImageSource.ImageRule("BS01-003\timg/{code}.png\t{code}.png");
-            typeof(ImageLoader).GetField("m_craw_hagama_data", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader,
+            typeof(ImageLoader).GetField("m_waitingQueue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(loader,
                 new ImageSource.ImageQueue(new System.Collections.Generic.List<ImageSource.ImageRule> { rule }, card, "BS01-003"));
             typeof(ImageLoader).GetMethod("OnTimerTick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loader, new object[] { null, EventArgs.Empty });
-            Assert.Empty(StartTests.Field<System.Collections.IList>(loader, "m_list_allReady"));
+            Assert.Empty(StartTests.Field<System.Collections.IList>(loader, "m_downloads"));
         }
 
         private class HoverPanel : ImagePanel

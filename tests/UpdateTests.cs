@@ -23,7 +23,7 @@ namespace DeckBuilder.Tests
         {
             Assert.NotNull(Workspace.Cards);
             CardUpdatePanel panel = new CardUpdatePanel();
-            panel.UpdateCards();
+            panel.ShowFileVersions();
 
             string[] lines = StartTests.Field<ListBox>(panel, "fileVersionList").Items.Cast<string>().ToArray();
             Assert.Equal(16, lines.Length);
@@ -86,9 +86,9 @@ namespace DeckBuilder.Tests
             {
                 string master = OwnMaster();
                 File.Delete(Path.Combine(master, "kouka.txt"));
-                Assert.True(CardRepository.Names.Load());
+                Assert.True(CardRepository.Urls.Load());
 
-                Assert.True(CardRepository.UpdateCardData(AppPaths.GetMasterFilePath(Attribute2.Variant1), false));
+                Assert.True(CardRepository.UpdateCardData(AppPaths.GetMasterFilePath(MasterFileKind.Variant1), false));
                 Assert.Equal(12, CardRepository.Cards.Items.Count);
                 Cards.Card card = CardRepository.Cards.Items.Find(item => item.FullName == "BS01-001");
                 Assert.Contains("強襲", card.Skills.Select(skill => skill.Base.Entry.Query));
@@ -108,7 +108,7 @@ namespace DeckBuilder.Tests
                 File.WriteAllText(brave, File.ReadAllText(brave, AppResources.ShiftJis).Replace("ブレイヴ情報 2024050101", "ブレイヴ情報 2011010101"), AppResources.ShiftJis);
 
                 Assert.Equal(12, CardRepository.Cards.Items.Count);
-                Assert.Equal("2024050101", CardRepository.Sets.Version);
+                Assert.Equal("2024050101", CardRepository.Braves.Version);
                 Assert.Equal("ブレイヴ情報 2024050101", File.ReadAllLines(brave, AppResources.ShiftJis)[0]);
             }, null, null);
         }

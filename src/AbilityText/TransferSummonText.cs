@@ -73,7 +73,7 @@ namespace AbilityText
 					string genealogy = match.Groups["Genealogy"].Value;
 					// The genealogy must equal a record's Keyword exactly; otherwise the line
 					// yields nothing and the scan moves on.
-					Tribe record = CardRepository.Colors.Tribes.Find( r => r.Keyword == genealogy );
+					Tribe record = CardRepository.Tribes.Tribes.Find( r => r.Keyword == genealogy );
 					if( record != null )
 					{
 						CardEntry cardEntry = new CardEntry();

@@ -165,7 +165,7 @@ namespace App.Filters
 
                 // Cards are placed under a kana row by the first character of Reading, which
                 // is the reading. A card whose Reading is empty would throw on Substring here.
-                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
+                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
                     record => prefix.Contains(record.Reading.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
@@ -183,7 +183,7 @@ namespace App.Filters
                 // card.
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Colors.Tribes.FindAll(
+                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
                     record => prefix.Contains(record.Reading.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
@@ -676,7 +676,7 @@ namespace AboutDialog
 
             // Reapplies the grade filter at once, so the new level takes effect without reloading
             // the reading data.
-            global::App.Settings.CardRepository.CardColors.SetMinLevel(
+            global::App.Settings.CardRepository.Readings.SetMinLevel(
                 global::App.Settings.AppServices.Settings.KanaGakunen);
 
             global::App.Settings.AppServices.Settings.Save();
@@ -1075,7 +1075,7 @@ namespace App.Furigana
         #region コンストラクタ //
 
         public FuriganaAnnotator()
-            : base(global::App.Settings.Attribute2.Variant6)
+            : base(global::App.Settings.MasterFileKind.Variant6)
         {
             this.Title = "読み仮名";
         }
@@ -1198,7 +1198,7 @@ namespace App.Furigana
             this.LoadUserEntries(flag);               // 手動流し込み情報
 
             foreach (global::Cards.Tribe card in
-                global::App.Settings.CardRepository.Colors.Tribes)
+                global::App.Settings.CardRepository.Tribes.Tribes)
             {
                 // Cards whose keyword already equals its reading need no ruby and are skipped.
                 if (card.Keyword == card.Reading)
@@ -1395,10 +1395,10 @@ namespace App.Favorites
             DeckFile file;
 
             {
-                // Always writes to the path for ToggleState.On, as a single-deck file with no
+                // Always writes to the path for UserFileKind.On, as a single-deck file with no
                 // indexes.
                 var created = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(
-                    global::App.Settings.ToggleState.On));
+                    global::App.Settings.UserFileKind.On));
 
                 file = created;
             }
@@ -1424,7 +1424,7 @@ namespace App.Favorites
         /// <summary>
         /// Any cost change marks the favorites as needing a save and raises Changed.
         /// </summary>
-        private void OnCostChanged(object sender, DeckCard.CostChangedEventArgs e)
+        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.OnChanged(EventArgs.Empty);
 
@@ -1440,12 +1440,12 @@ namespace App.Favorites
         /// </summary>
         private FavoritesSaver()
         {
-            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.On);
+            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.UserFileKind.On);
             var file = new DeckFile(path);
             file.LoadIfExists();
             this.Store = file.Decks.Length != 0 ? file.Decks[0] : new Deck();
             foreach (var item in this.Store)
-                item.CostChanged += this.OnCostChanged;
+                item.QuantityChanged += this.OnCostChanged;
         }
 
         #endregion

@@ -53,7 +53,7 @@ namespace CardBrowser
     /// <summary>進捗バー。</summary>
     private System.Windows.Forms.ProgressBar progressBar;
 
-    public static Image LastCardImage;
+    public static Image DefaultCardImage;
 
     protected override void Dispose(bool disposing)
     {
@@ -230,17 +230,17 @@ namespace CardBrowser
       this.versionLabel.Text = string.Format("Version {0}.{1}.{2}", version.Major, version.Minor, version.Build);
       // Publishes the designer image through a static field so other code can reach the card
       // picture after this panel is built.
-      CardUpdatePanel.LastCardImage = this.cardImage.Image;
+      CardUpdatePanel.DefaultCardImage = this.cardImage.Image;
       this.updateMessageLabel.Text = string.Empty;
       // The link text doubles as the target that OnClickWebLink opens, so it must hold a full page
       // address.
-      this.webPageLink.Text = CardRepository.Names.GetPage(UrlCatalog.PageKind.HomePage);
+      this.webPageLink.Text = CardRepository.Urls.GetPage(UrlCatalog.PageKind.HomePage);
     }
 
     /// <summary>
     /// 使用しているファイルのバージョンを一覧表示します。
     /// </summary>
-    public void UpdateCards()
+    public void ShowFileVersions()
     {
       foreach (CardDataFile file in CardRepository.GetDataSources())
       {
@@ -258,8 +258,7 @@ namespace CardBrowser
     {
       // Pads the name with full-width spaces (U+3000) to ten characters so Japanese names line up;
       // names longer than ten are left as they are.
-      string s = string.Format("{0}\tversion {1}\t[{2}]", name.PadRight(10, '\u3000'), version, path);
-      this.fileVersionList.Items.Add(s);
+      this.fileVersionList.Items.Add(string.Format("{0}\tversion {1}\t[{2}]", name.PadRight(10, '\u3000'), version, path));
     }
 
     /// <summary>

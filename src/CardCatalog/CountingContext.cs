@@ -12,7 +12,7 @@ namespace CardCatalog
 			{
 				if (Card.CardTypeKey(cardType) + "_count" == key)
 				{
-					return this.deck.CountByColor(cardType).ToString();
+					return this.deck.CountByType(cardType).ToString();
 				}
 			}
 			return "<不明なパラメータ:" + key + ">";

@@ -6,11 +6,11 @@ namespace Cards {
         public TribeLabel(string value) {
             // An exact keyword match is tried first; the substring match below runs only when
             // there is none, so a short keyword cannot take the place of an exact one.
-            this.Tribe = CardRepository.Colors.Tribes.Find(record => record.Keyword == value);
+            this.Tribe = CardRepository.Tribes.Tribes.Find(record => record.Keyword == value);
             if (this.Tribe == null) {
                 // The first record whose keyword appears anywhere in the value wins. Tribe stays
                 // null when nothing matches.
-                this.Tribe = CardRepository.Colors.Tribes.Find(record => value.Contains(record.Keyword));
+                this.Tribe = CardRepository.Tribes.Tribes.Find(record => value.Contains(record.Keyword));
             }
 
             this.Label = value;

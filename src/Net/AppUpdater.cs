@@ -3,12 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text.RegularExpressions;
-using x = App.Settings;
+using App.Settings;
  
 namespace Net {
   partial class AppUpdater {
     private bool needsRetry;
-    private int itemCount;
+    private int updatedCount;
     private bool isRunning;
     private bool hasNewVersion;
     private string newVersion;
@@ -19,8 +19,8 @@ namespace Net {
       private set { this.needsRetry = value; }
     }
     public int UpdatedCount {
-      get { return this.itemCount; }
-      private set { this.itemCount = value; }
+      get { return this.updatedCount; }
+      private set { this.updatedCount = value; }
     }
     public bool IsRunning {
       get { return this.isRunning; }
@@ -69,7 +69,7 @@ namespace Net {
     private IEnumerable<string> EnumerateUpdates(bool force, string[] files) {
       yield return "更新開始";
       yield return "ファイルバージョン確認";
-      HttpDownloader versionFile = new HttpDownloader(x.CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.VersionList));
+      HttpDownloader versionFile = new HttpDownloader(CardRepository.Urls.GetPage(App.Furigana.UrlCatalog.PageKind.VersionList));
       versionFile.Start();
       string input = versionFile.Content ?? string.Empty;
       // The version list is read from an HTML comment in the downloaded text; if it is missing,
@@ -81,11 +81,11 @@ namespace Net {
         yield break;
       }
       FileEntry[] entries = FileEntry.ParseEntries(match.Groups["value"].Value);
-      string[] masterFiles = Array.ConvertAll(x.AppPaths.AllMasterFileKinds(), x.AppPaths.GetMasterFileName);
+      string[] masterFiles = Array.ConvertAll(AppPaths.AllMasterFileKinds(), AppPaths.GetMasterFileName);
       this.UpdatedCount = 0;
       foreach (FileEntry entry in entries) {
-        string localFile = Array.IndexOf(masterFiles, entry.Name) < 0 ? null : Path.Combine(x.AppPaths.MasterDirectory, entry.Name);
-        bool isProgram = entry.Name == x.AppResources.AppTitle + ".exe";
+        string localFile = Array.IndexOf(masterFiles, entry.Name) < 0 ? null : Path.Combine(AppPaths.MasterDirectory, entry.Name);
+        bool isProgram = entry.Name == AppResources.AppTitle + ".exe";
         if (!force) {
           // Check mode with no file list: a file is updated when the recorded version differs or
           // its data file is missing locally. The executable only sets the new-version flag and
@@ -93,7 +93,7 @@ namespace Net {
           if (files == null) {
             bool needsUpdate = false;
             string displayName = null;
-            Cards.CardDataFile record = x.CardRepository.GetDataSources().Find(file => x.AppPaths.GetMasterFileName(file.Kind) == entry.Name);
+            Cards.CardDataFile record = CardRepository.GetDataSources().Find(file => AppPaths.GetMasterFileName(file.Kind) == entry.Name);
             if (record != null && entry.Version != record.Version) {
               needsUpdate = true;
               displayName = record.Title;
@@ -136,12 +136,12 @@ namespace Net {
         if (isProgram) {
           continue;
         }
-        string dataFiles = x.CardRepository.Names.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
+        string dataFiles = CardRepository.Urls.GetPage(App.Furigana.UrlCatalog.PageKind.DataFiles);
         List<HttpDownloader> downloads = new List<HttpDownloader>();
-        if (entry.MinValue.HasValue && entry.MaxValue.HasValue) {
+        if (entry.FirstPart.HasValue && entry.LastPart.HasValue) {
           // Split files are fetched as numbered parts and joined. For "cards.txt" with parts 1
           // to 3 that is cards1.txt, cards2.txt and cards3.txt, bounds included.
-          for (int part = entry.MinValue.Value; part <= entry.MaxValue.Value; ++part) {
+          for (int part = entry.FirstPart.Value; part <= entry.LastPart.Value; ++part) {
             string partName = string.Format("{0}{1}{2}", Path.GetFileNameWithoutExtension(entry.Name), part.ToString(), Path.GetExtension(entry.Name));
             downloads.Add(new HttpDownloader(dataFiles + partName) { Progress = this.Progress });
           }
@@ -163,7 +163,7 @@ namespace Net {
           }
           // Entries that are not master files are downloaded but not saved.
           if (!failed && localFile != null) {
-            File.WriteAllText(localFile, text, x.AppResources.ShiftJis);
+            File.WriteAllText(localFile, text, AppResources.ShiftJis);
             this.UpdatedCount = this.UpdatedCount + 1;
           }
         }
@@ -173,9 +173,9 @@ namespace Net {
       yield return "ファイルを更新しました";
       // The text cache is cleared and the settings saved only when at least one file was written.
       if (this.UpdatedCount != 0) {
-        x.AppSettings.Instance.UpdateSerialNumber();
-        x.AppSettings.Instance.ClearTextCache = true;
-        x.AppSettings.Instance.Save();
+        AppSettings.Instance.UpdateSerialNumber();
+        AppSettings.Instance.ClearTextCache = true;
+        AppSettings.Instance.Save();
       }
       this.NeedsRetry = true;
     }
@@ -183,8 +183,8 @@ namespace Net {
     private class FileEntry {
       private string name;
       private string version;
-      private int? minValue;
-      private int? maxValue;
+      private int? firstPart;
+      private int? lastPart;
       public string Name {
         get { return name; }
         private set { name = value; }
@@ -193,35 +193,35 @@ namespace Net {
         get { return version; }
         private set { version = value; }
       }
-      public int? MinValue {
-        get { return minValue; }
-        private set { minValue = value; }
+      public int? FirstPart {
+        get { return firstPart; }
+        private set { firstPart = value; }
       }
-      public int? MaxValue {
-        get { return maxValue; }
-        private set { maxValue = value; }
+      public int? LastPart {
+        get { return lastPart; }
+        private set { lastPart = value; }
       }
       /// <summary>
-      /// Each line is "name,version[,min,max]". Lines with fewer than 2 fields are skipped, and
-      /// min/max are set only when 4 or more fields exist. Non-numeric min/max throw.
+      /// Each line is "name,version[,first,last]". Lines with fewer than 2 fields are skipped, and
+      /// first/last are set only when 4 or more fields exist. Non-numeric first/last throw.
       /// </summary>
       public static FileEntry[] ParseEntries(string text) {
-        string[] strArray = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
+        string[] lines = text.Split(new string[] { "\r", "\n" }, StringSplitOptions.RemoveEmptyEntries);
         List<FileEntry> list = new List<FileEntry>();
-        foreach (string line in strArray) {
-          string[] strArray2 = line.Split(new char[] { ',' });
-          if (2 <= strArray2.Length) {
-            int? nullable = null;
-            int? nullable2 = null;
-            if (4 <= strArray2.Length) {
-              nullable = new int?(int.Parse(strArray2[2]));
-              nullable2 = new int?(int.Parse(strArray2[3]));
+        foreach (string line in lines) {
+          string[] fields = line.Split(new char[] { ',' });
+          if (2 <= fields.Length) {
+            int? firstPart = null;
+            int? lastPart = null;
+            if (4 <= fields.Length) {
+              firstPart = new int?(int.Parse(fields[2]));
+              lastPart = new int?(int.Parse(fields[3]));
             }
             list.Add(new FileEntry {
-              Name = strArray2[0],
-              Version = strArray2[1],
-              MinValue = nullable,
-              MaxValue = nullable2
+              Name = fields[0],
+              Version = fields[1],
+              FirstPart = firstPart,
+              LastPart = lastPart
             });
           }
         }

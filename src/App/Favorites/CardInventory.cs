@@ -33,7 +33,7 @@ namespace App.Favorites
         /// </summary>
         private CardInventory()
         {
-            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off);
+            string path = global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.UserFileKind.Off);
             DeckFile file = new DeckFile(path);
             file.LoadIfExists();
             this.CardSets = new Deck[global::App.Settings.CardRepository.BlockIconInfos.Entries.Count];
@@ -50,10 +50,10 @@ namespace App.Favorites
                 foreach (Deck set in this.CardSets)
                 {
                     total += set[index].Quantity.GetValueOrDefault();
-                    set[index].CostChanged += updater.ApplyToOwned;
+                    set[index].QuantityChanged += updater.ApplyToOwned;
                 }
                 this.OwnedCards[index].Quantity = total == 0 ? null : new int?(total);
-                this.OwnedCards[index].CostChanged += updater.ApplyToSets;
+                this.OwnedCards[index].QuantityChanged += updater.ApplyToSets;
             }
         }
 
@@ -161,7 +161,7 @@ namespace App.Favorites
             {
                 return;
             }
-            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.ToggleState.Off));
+            DeckFile file = new DeckFile(global::App.Settings.AppPaths.GetUserFilePath(global::App.Settings.UserFileKind.Off));
             file.Decks = this.CardSets;
             // An empty counts array is written, so only the per-set decks carry owned counts.
             file.Counts = new int[0];
@@ -182,7 +182,7 @@ namespace App.Favorites
             public bool isUpdating;
             public CardInventory owner;
 
-            public void ApplyToSets(object sender, DeckCard.CostChangedEventArgs e)
+            public void ApplyToSets(object sender, DeckCard.QuantityChangedEventArgs e)
             {
                 SourceItemMatcher matcher = new SourceItemMatcher();
                 matcher.source = this;
@@ -218,7 +218,7 @@ namespace App.Favorites
                 this.isUpdating = false;
             }
 
-            public void ApplyToOwned(object sender, DeckCard.CostChangedEventArgs e)
+            public void ApplyToOwned(object sender, DeckCard.QuantityChangedEventArgs e)
             {
                 TargetItemMatcher matcher = new TargetItemMatcher();
                 matcher.source = this;
@@ -253,7 +253,7 @@ namespace App.Favorites
                 /// </summary>
                 public bool SameRef(DeckCard item)
                 {
-                    return (object)item.Card == (object)this.target.Card;
+                    return item.Card == this.target.Card;
                 }
             }
             private sealed class TargetItemMatcher
@@ -263,7 +263,7 @@ namespace App.Favorites
 
                 public bool SameRef(DeckCard item)
                 {
-                    return (object)item.Card == (object)this.target.Card;
+                    return item.Card == this.target.Card;
                 }
             }
         }
@@ -274,7 +274,7 @@ namespace App.Favorites
 
             public bool SameRef(DeckCard item)
             {
-                return (object)item.Card == (object)this.target.Card;
+                return item.Card == this.target.Card;
             }
         }
         private sealed class ItemRefPredicate
@@ -283,7 +283,7 @@ namespace App.Favorites
 
             public bool SameRef(DeckCard item)
             {
-                return (object)item.Card == (object)this.target.Card;
+                return item.Card == this.target.Card;
             }
         }
     }

@@ -250,8 +250,8 @@ namespace App.Favorites
 
                 // The field pool counts Spirit, Nexus, Brave and Ultimate cards, so Nexus cards
                 // add to the pool but are never averaged.
-                fieldCount = deck.CountByColor(Card.CardKind.Spirit) + deck.CountByColor(Card.CardKind.Nexus)
-                    + deck.CountByColor(Card.CardKind.Brave) + deck.CountByColor(Card.CardKind.Ultimate);
+                fieldCount = deck.CountByType(Card.CardKind.Spirit) + deck.CountByType(Card.CardKind.Nexus)
+                    + deck.CountByType(Card.CardKind.Brave) + deck.CountByType(Card.CardKind.Ultimate);
                 foreach (var target in targets)
                 {
                     if (spread != 0)
@@ -286,7 +286,7 @@ namespace App.Favorites
         {
             // The share of symbols assumed in play: spread 2 with 20 field cards gives 0.1, capped
             // at 1 when spread exceeds the pool.
-            float ratio = Math.Min((float)spread / (float)fieldCount, 1f);
+            float ratio = Math.Min((float)spread / fieldCount, 1f);
             float reduction = 0f;
 
             foreach (var element in Card.AllElements())
@@ -300,7 +300,7 @@ namespace App.Favorites
                     int available = symbols[(int)element] - Array.FindAll(target.Card.SecondaryColors, e => e == element).Length;
                     // Each colour reduces by at most that colour's reduction amount: limit 3 with
                     // 12 available symbols at ratio 0.1 gives 1.2.
-                    reduction += Math.Min((float)limit, available * ratio);
+                    reduction += Math.Min(limit, available * ratio);
                 }
             }
             return reduction;
@@ -325,7 +325,7 @@ namespace App.Favorites
             for (int row = 0; row < elements.Length; row++)
                 for (int column = 0; column < types.Length; column++)
                 {
-                    int count = deck == null ? 0 : deck.CountByColorAndSkill(types[column], elements[row]);
+                    int count = deck == null ? 0 : deck.CountByTypeAndColor(types[column], elements[row]);
                     table[row, column] = count == 0 ? null : (object)count;
                 }
 
