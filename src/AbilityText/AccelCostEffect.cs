@@ -18,7 +18,7 @@ namespace AbilityText
 			return new AccelCostEffect();
 		}
 
-		public static void ParseAccelCost(string text, out int count, out Card.CardCost reduction, Card.Element2 element)
+		public static void ParseAccelCost(string text, out int count, out Card.CardCost reduction, Card.Element element)
 		{
 			count = 0;
 			reduction = new Card.CardCost();
@@ -26,8 +26,8 @@ namespace AbilityText
 			if (match.Success)
 			{
 				count = int.Parse(match.Groups["count"].Value);
-				string str = match.Groups["reduce"].Value;
-				reduction.AddCostFromText(str, element);
+				string reduceText = match.Groups["reduce"].Value;
+				reduction.AddCostFromText(reduceText, element);
 			}
 		}
 

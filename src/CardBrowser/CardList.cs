@@ -1972,23 +1972,23 @@ private static bool IsUnreleased(Card card) {
 }
 
 private static bool IsSpirit(Card card) {
-  return card.CardType == Card.CardType2.Spirit;
+  return card.CardType == Card.CardKind.Spirit;
 }
 
 private static bool IsUltimate(Card card) {
-  return card.CardType == Card.CardType2.Ultimate;
+  return card.CardType == Card.CardKind.Ultimate;
 }
 
 private static bool IsBrave(Card card) {
-  return card.CardType == Card.CardType2.Brave;
+  return card.CardType == Card.CardKind.Brave;
 }
 
 private static bool IsNexus(Card card) {
-  return card.CardType == Card.CardType2.Nexus;
+  return card.CardType == Card.CardKind.Nexus;
 }
 
 private static bool IsMagic(Card card) {
-  return card.CardType == Card.CardType2.Magic;
+  return card.CardType == Card.CardKind.Magic;
 }
 
 private static bool IsFavorite(Card card) {
@@ -2024,28 +2024,28 @@ private static void HideColumn(DataGridViewColumn column) {
   column.Visible = false;
 }
 
-private static bool IsRed(Card.Element2 color) {
-  return color == Card.Element2.Red;
+private static bool IsRed(Card.Element color) {
+  return color == Card.Element.Red;
 }
 
-private static bool IsPurple(Card.Element2 color) {
-  return color == Card.Element2.Purple;
+private static bool IsPurple(Card.Element color) {
+  return color == Card.Element.Purple;
 }
 
-private static bool IsGreen(Card.Element2 color) {
-  return color == Card.Element2.Green;
+private static bool IsGreen(Card.Element color) {
+  return color == Card.Element.Green;
 }
 
-private static bool IsWhite(Card.Element2 color) {
-  return color == Card.Element2.White;
+private static bool IsWhite(Card.Element color) {
+  return color == Card.Element.White;
 }
 
-private static bool IsYellow(Card.Element2 color) {
-  return color == Card.Element2.Yellow;
+private static bool IsYellow(Card.Element color) {
+  return color == Card.Element.Yellow;
 }
 
-private static bool IsBlue(Card.Element2 color) {
-  return color == Card.Element2.Blue;
+private static bool IsBlue(Card.Element color) {
+  return color == Card.Element.Blue;
 }
 
 private bool IsCurrentFilterButton(FilterButton button) {

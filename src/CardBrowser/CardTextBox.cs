@@ -251,9 +251,9 @@ namespace CardBrowser
 			attributes.Add(Card.ElementsToText(this.card.Colors));
 			if (this.card.Tribes.Length > 0)
 			{
-				attributes.Add(string.Join("・", Array.ConvertAll<CardRecord3, string>(this.card.Tribes, GetTribeKeyword)));
+				attributes.Add(string.Join("・", Array.ConvertAll<Tribe, string>(this.card.Tribes, GetTribeKeyword)));
 			}
-			attributes.Add(this.card.Series.Name);
+			attributes.Add(this.card.Rarity.Name);
 			var summary = string.Format("{0}({1}) / {2}  [{3}]\r\n", this.card.Cost, this.card.ColorCost.GetPlainText(), string.Join(" / ", attributes.ToArray()), this.card.FullName);
 			this.AppendRuns(this.Parse(summary, this.fontSet.ValueFont));
 
@@ -265,7 +265,7 @@ namespace CardBrowser
 				var costLine = string.Format("{1} Lv{0}", entry.Slot, ("<" + entry.Amount + ">").PadLeft(4));
 				// Only spirit, brave and ultimate cards show the per-level modifier, right-aligned
 				// to 6 characters.
-				if ((this.card.CardType == Card.CardType2.Spirit) || (this.card.CardType == Card.CardType2.Brave) || (this.card.CardType == Card.CardType2.Ultimate))
+				if ((this.card.CardType == Card.CardKind.Spirit) || (this.card.CardType == Card.CardKind.Brave) || (this.card.CardType == Card.CardKind.Ultimate))
 				{
 					costLine += string.Format("/{0}", entry.Modifier.ToString().PadLeft(6));
 				}
@@ -547,7 +547,7 @@ namespace CardBrowser
 										// symbol icon.
 										for (var count = 0; count < accelColors.Amounts[element]; count++)
 										{
-											costText += string.Format("〔{0}〕", Card.ElementsToText(new Card.Element2[] { (Card.Element2)accelColors.Elements[element] }));
+											costText += string.Format("〔{0}〕", Card.ElementsToText(new Card.Element[] { (Card.Element)accelColors.Elements[element] }));
 										}
 									}
 									this.AppendRuns(this.Parse(costText, this.fontSet.NameFont));
@@ -704,11 +704,11 @@ namespace CardBrowser
 			}
 		}
 
-		void AppendSymbol(Card.Element2 element)
+		void AppendSymbol(Card.Element element)
 		{
 			this.AppendSymbol(element, SymbolSet.PngSymbols);
 		}
-		void AppendSymbol(Card.Element2 element, SymbolSet set)
+		void AppendSymbol(Card.Element element, SymbolSet set)
 		{
 			// Element values 1 to 7 map to image indexes 0 to 6. Any other value prints all
 			// secondary colours as text, or なし, followed by a line break.
@@ -718,7 +718,7 @@ namespace CardBrowser
 				string symbolText;
 				if (card.SecondaryColors.Length > 0)
 				{
-					symbolText = string.Join("", Array.ConvertAll<Card.Element2, string>(card.SecondaryColors, ElementToText));
+					symbolText = string.Join("", Array.ConvertAll<Card.Element, string>(card.SecondaryColors, ElementToText));
 				}
 				else
 				{
@@ -837,14 +837,14 @@ namespace CardBrowser
 
 		#endregion
 
-        static string GetTribeKeyword(CardRecord3 tribe)
+        static string GetTribeKeyword(Tribe tribe)
         {
             return tribe.Keyword;
         }
 
-		static string ElementToText(Card.Element2 element)
+		static string ElementToText(Card.Element element)
 		{
-			return Card.ElementsToText(new Card.Element2[] { element });
+			return Card.ElementsToText(new Card.Element[] { element });
 		}
 
 		#region
@@ -940,9 +940,9 @@ namespace CardBrowser
 			protected static List<string> CreateBracketEntries(string open, string close)
 			{
 				var entries = new List<string>();
-                foreach (Card.Element2 element in Card.AllElements())
+                foreach (Card.Element element in Card.AllElements())
 				{
-					entries.Add(open + Card.ElementsToText(new Card.Element2[] { element }) + close);
+					entries.Add(open + Card.ElementsToText(new Card.Element[] { element }) + close);
 				}
 				return entries;
 			}

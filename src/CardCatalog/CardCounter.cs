@@ -10,7 +10,7 @@ namespace CardCatalog
 
 		public static int periodCount;
 
-		public Card.CardType2 cardType;
+		public Card.CardKind cardType;
 
 		public CardCounter(string name, CountingContext context) : base(name, context)
 		{
@@ -18,7 +18,7 @@ namespace CardCatalog
 
 		protected override DeckCard[] GetItems()
 		{
-			return this.colorMap.printer.DeckCards.FindAll(this.IsCardOfType).ToArray();
+			return this.context.deck.DeckCards.FindAll(this.IsCardOfType).ToArray();
 		}
 
 		protected override Formatting.ITextProvider Resolve(Formatting.SectionedTemplate<CountingContext>.Section section)
@@ -26,11 +26,11 @@ namespace CardCatalog
 			switch (section.Name)
 			{
 				case "ability":
-					AbilityListLoader loader = new AbilityListLoader(section.Text, this.colorMap);
+					AbilityListTemplate loader = new AbilityListTemplate(section.Text, this.context);
 					this.pendingActions.Add(delegate (DeckCard deckCard) { loader.Card = deckCard.Card; });
 					return loader;
 				case "break":
-					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.colorMap);
+					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.context);
 			}
 			return base.Resolve(section);
 		}

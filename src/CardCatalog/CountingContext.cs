@@ -2,17 +2,17 @@ namespace CardCatalog
 {
 	using Cards;
 
-	internal class CountingContext : Formatting.ColorMap
+	internal class CountingContext : Formatting.TemplateContext
 	{
-		public App.Favorites.Deck printer;
+		public App.Favorites.Deck deck;
 
 		public override string Localize(string key)
 		{
-			foreach (Card.CardType2 cardType in Card.CardTypeOrder())
+			foreach (Card.CardKind cardType in Card.CardTypeOrder())
 			{
 				if (Card.CardTypeKey(cardType) + "_count" == key)
 				{
-					return this.printer.CountByType(cardType).ToString();
+					return this.deck.CountByType(cardType).ToString();
 				}
 			}
 			return "<不明なパラメータ:" + key + ">";

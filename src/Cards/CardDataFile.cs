@@ -1,13 +1,13 @@
 using System;
 using System.IO;
-using x = App.Settings;
+using App.Settings;
  
 namespace Cards {
   /// <summary>
   /// マスターデータを利用
   /// </summary>
   abstract internal class CardDataFile {
-    public readonly x.MasterFileKind Kind;
+    public readonly MasterFileKind Kind;
     private string version;
     private string title;
     private string filePath;
@@ -32,7 +32,7 @@ namespace Cards {
     /// マスターデータを使用。バージョンが足りない場合は更新して再度読み込む
     /// </summary>
     /// <param name="kind">マスターファイルの種類</param>
-    public CardDataFile(x.MasterFileKind kind) {
+    public CardDataFile(MasterFileKind kind) {
       Kind = kind;
     }
     /// <summary>
@@ -41,26 +41,26 @@ namespace Cards {
     /// and refreshes an outdated one at most once.
     /// </summary>
     protected string[] LoadIfCurrent() {
-      FilePath = x.AppPaths.GetMasterFilePath(Kind);
+      FilePath = AppPaths.GetMasterFilePath(Kind);
       bool updated = false;
       string[] lines;
       Net.AppUpdater updater = null;
       do {
-        if (!File.Exists(this.FilePath) && !x.CardRepository.UpdateCardData(this.FilePath, true)) {
+        if (!File.Exists(this.FilePath) && !CardRepository.UpdateCardData(this.FilePath, true)) {
           break;
         }
-        lines = File.ReadAllLines(this.FilePath, x.AppResources.ShiftJis);
+        lines = File.ReadAllLines(this.FilePath, AppResources.ShiftJis);
         if (lines.Length < 3) {
           break;
         }
         // The version is the second space-separated word of line 0; the appended space keeps a
         // one-word line from throwing and yields "".
         this.Version = (lines[0] + " ").Split(' ')[1];
-        int num;
-        if (!int.TryParse(this.Version, out num)) {
+        int versionNumber;
+        if (!int.TryParse(this.Version, out versionNumber)) {
           break;
         }
-        if (num < this.ExpectedVersion) {
+        if (versionNumber < this.ExpectedVersion) {
           if (updated) {
             break;
           }
@@ -71,7 +71,7 @@ namespace Cards {
           updater.UpdateFiles(null, new String[] { this.FilePath });
         }
         else {
-          if (x.CardRepository.TryMatchListNumber(lines[1])) {
+          if (CardRepository.TryMatchListNumber(lines[1])) {
             return lines;
           }
           break;

@@ -46,8 +46,7 @@ namespace Cards
             this.Items.Add(item);
             if (categoryComparison == null)
             {
-                Comparison<NumberedName> comparison = new Comparison<NumberedName>(CompareByCategory);
-                categoryComparison = comparison;
+                categoryComparison = new Comparison<NumberedName>(CompareByCategory);
             }
             this.Items.Sort(categoryComparison);
             return item;
@@ -104,7 +103,7 @@ namespace Cards
                 delegate(Card card) {
                     // Category is compared by reference, so cards must hold the same instance this
                     // catalog returned.
-                    return ((object)card.Category == (object)item) && card.ScheduledDate.HasValue;
+                    return (card.Category == item) && card.ScheduledDate.HasValue;
                 })== false);
         }
 

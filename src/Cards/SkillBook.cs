@@ -99,7 +99,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.SuperArmorAbility>();
                         break;
                     case "超重装甲":
-                        skill = new Abilities.TypedAbilityList<AbilityText.SuperArmorText>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.SuperHeavyArmorText>();
                         break;
                     case "チーム":
                         skill = new Abilities.TeamAbilityFilter();
@@ -135,7 +135,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.SpiritSoulAbility>();
                         break;
                     case "起導":
-                        skill = new Abilities.TypedAbilityList<AbilityText.DamageAbility>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.GuidanceAbility>();
                         break;
                     case "アクセル":
                         skill = new Abilities.TypedAbilityList<AbilityText.AccelCostEffect>();
@@ -188,7 +188,7 @@ namespace Cards
                     result = ((Abilities.TypedAbilityList<AbilityText.SuperArmorAbility>)skill).FromText(text);
                     break;
                 case "超重装甲":
-                    result = ((Abilities.TypedAbilityList<AbilityText.SuperArmorText>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.SuperHeavyArmorText>)skill).FromText(text);
                     break;
                 case "チーム":
                     result = ((Abilities.TeamAbilityFilter)skill).FromText(text);
@@ -227,7 +227,7 @@ namespace Cards
                     result = ((Abilities.TypedAbilityList<AbilityText.SpiritSoulAbility>)skill).FromText(text);
                     break;
                 case "起導":
-                    result = ((Abilities.TypedAbilityList<AbilityText.DamageAbility>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.GuidanceAbility>)skill).FromText(text);
                     break;
                 case "アクセル":
                     result = ((Abilities.TypedAbilityList<AbilityText.AccelCostEffect>)skill).FromText(text);

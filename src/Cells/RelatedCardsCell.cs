@@ -10,7 +10,7 @@ namespace Cells
     {
         #region プロパティ //
 
-        public global::Cards.CardRecord3[] Cards
+        public global::Cards.Tribe[] Cards
         {
             get
             {
@@ -32,14 +32,14 @@ namespace Cells
                 return null;
             return Value + string.Format(" ( {0} )",
                 string.Join("・",
-                    Array.ConvertAll<global::Cards.CardRecord3, string>(
+                    Array.ConvertAll<global::Cards.Tribe, string>(
                         this.Cards,
-                        card => card.Description)));
+                        card => card.Reading)));
         }
         public Object GetCellValue()
         {
             return string.Join("・",
-                Array.ConvertAll<global::Cards.CardRecord3, string>(
+                Array.ConvertAll<global::Cards.Tribe, string>(
                     this.Cards,
                     card => card.Keyword));
         }

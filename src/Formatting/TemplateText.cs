@@ -3,7 +3,7 @@ using System.Text.RegularExpressions;
 
 namespace Formatting
 {
-  class TemplateText<T0> : ITextProvider where T0 : ColorMap
+  class TemplateText<T0> : ITextProvider where T0 : TemplateContext
   {
     #region _プロパティ
     public string Template;
@@ -43,8 +43,7 @@ namespace Formatting
     private string ReplaceKey(Match match)
     {
       // Each key is looked up through the source template's Localize, not through the context.
-      string text = this.source.Localize(match.Groups["key"].Value);
-      return text;
+      return this.source.Localize(match.Groups["key"].Value);
     }
   }
 }

@@ -342,27 +342,27 @@ namespace Views {
 		}
 
 		static bool IsRed(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Red;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Red;
 		}
 
 		static bool IsPurple(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Purple;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Purple;
 		}
 
 		static bool IsGreen(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Green;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Green;
 		}
 
 		static bool IsWhite(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.White;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.White;
 		}
 
 		static bool IsYellow(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Yellow;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Yellow;
 		}
 
 		static bool IsBlue(Card c) {
-			return c.Colors.Length == 1 && c.Colors[0] == Card.Element2.Blue;
+			return c.Colors.Length == 1 && c.Colors[0] == Card.Element.Blue;
 		}
 
 		static bool IsMixed(Card c) {
@@ -372,11 +372,11 @@ namespace Views {
 		static ColumnDefinition CreateRarityColumn(List<RarityEntry> rarities) {
 			return new ColumnDefinition() {
 				Name = rarities[0].Note,
-				Filter = card => rarities.Exists(rarity => rarity == card.Series)
+				Filter = card => rarities.Exists(rarity => rarity == card.Rarity)
 			};
 		}
 
-		static ColumnDefinition CreateTypeColumn(Card.CardType2 type) {
+		static ColumnDefinition CreateTypeColumn(Card.CardKind type) {
 			return new ColumnDefinition() {
 				Name = Card.CardTypeName(type),
 				Filter = card => card.CardType == type

@@ -23,11 +23,11 @@ namespace App.Favorites
             if (deck == null) return new CardTally[0];
             var tallies = new List<CardTally>();
 
-            // Only cards with a non-zero quantity and a ComponentCards list count; Power sums the
+            // Only cards with a non-zero quantity and a Skills list count; Power sums the
             // quantity once per matching component, so a card listing the same Base twice adds its
             // quantity twice.
-            foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 && i.Card.ComponentCards != null))
-                foreach (var skill in entry.Card.ComponentCards)
+            foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 && i.Card.Skills != null))
+                foreach (var skill in entry.Card.Skills)
                 {
                     // Tallies are matched by the Base of each component skill, so distinct skills
                     // sharing one Base fold into a single tally.
@@ -58,7 +58,7 @@ namespace App.Favorites
         #region 種類別属性
         public class ResourceTally
         {
-            public CardRecord3 Record;
+            public Tribe Record;
             public int Score;
             public int Total;
         }
@@ -69,7 +69,7 @@ namespace App.Favorites
 
             // Only Spirit, Brave and Ultimate cards contribute their tribes to Score.
             foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 &&
-                (i.Card.CardType == Card.CardType2.Spirit || i.Card.CardType == Card.CardType2.Brave || i.Card.CardType == Card.CardType2.Ultimate)))
+                (i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate)))
                 foreach (var record in entry.Card.Tribes)
                 {
                     // Records are compared by reference, so two records with the same text stay
@@ -133,7 +133,7 @@ namespace App.Favorites
             {
                 int count = deck == null ? 0 : deck.CountMatching(filter);
                 int total = deck == null ? 0 : deck.CountMatching(i =>
-                    i.Card.CardType == Card.CardType2.Spirit || i.Card.CardType == Card.CardType2.Brave || i.Card.CardType == Card.CardType2.Ultimate);
+                    i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate);
                 // With no Spirit, Brave or Ultimate cards the ratio is null instead of dividing by
                 // zero.
                 if (total != 0)
@@ -154,7 +154,7 @@ namespace App.Favorites
             var columns = new List<ReportColumn>();
 
             Predicate<DeckCard> isSummonable = i =>
-                i.Card.CardType == Card.CardType2.Spirit || i.Card.CardType == Card.CardType2.Brave || i.Card.CardType == Card.CardType2.Ultimate;
+                i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate;
 
             // Costs[0] is taken as the level-1 entry; a Modifier without a value compares false
             // and is excluded.
@@ -183,7 +183,7 @@ namespace App.Favorites
         /// <returns></returns>
         private static string AverageCostNoReduction(Deck deck)
         {
-            float? average = AverageCost(deck, 0, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate);
+            float? average = AverageCost(deck, 0, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate);
             if (average.HasValue)
                 return average.Value.ToString("0.00");
             return null;
@@ -195,7 +195,7 @@ namespace App.Favorites
         /// <returns></returns>
         private static string AverageCostSpread2(Deck deck)
         {
-            float? average = AverageCost(deck, 2, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate);
+            float? average = AverageCost(deck, 2, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate);
             if (average.HasValue)
                 return average.Value.ToString("0.00");
             return null;
@@ -207,7 +207,7 @@ namespace App.Favorites
         /// <returns></returns>
         private static string AverageCostSpread4(Deck deck)
         {
-            float? average = AverageCost(deck, 4, Card.CardType2.Spirit, Card.CardType2.Brave, Card.CardType2.Ultimate);
+            float? average = AverageCost(deck, 4, Card.CardKind.Spirit, Card.CardKind.Brave, Card.CardKind.Ultimate);
             if (average.HasValue)
                 return average.Value.ToString("0.00");
             return null;
@@ -237,7 +237,7 @@ namespace App.Favorites
         /// spread is how many field cards are assumed to be in play for symbol reduction; 0 uses
         /// printed costs. Returns null when no cards of the given types are in the deck.
         /// </summary>
-        public static float? AverageCost(Deck deck, int spread, params Card.CardType2[] types)
+        public static float? AverageCost(Deck deck, int spread, params Card.CardKind[] types)
         {
             int fieldCount = 0;
             int count = 0;
@@ -250,8 +250,8 @@ namespace App.Favorites
 
                 // The field pool counts Spirit, Nexus, Brave and Ultimate cards, so Nexus cards
                 // add to the pool but are never averaged.
-                fieldCount = deck.CountByType(Card.CardType2.Spirit) + deck.CountByType(Card.CardType2.Nexus)
-                    + deck.CountByType(Card.CardType2.Brave) + deck.CountByType(Card.CardType2.Ultimate);
+                fieldCount = deck.CountByType(Card.CardKind.Spirit) + deck.CountByType(Card.CardKind.Nexus)
+                    + deck.CountByType(Card.CardKind.Brave) + deck.CountByType(Card.CardKind.Ultimate);
                 foreach (var target in targets)
                 {
                     if (spread != 0)
@@ -274,7 +274,7 @@ namespace App.Favorites
 
         private static int[] CountSymbols(Deck deck)
         {
-            // Indexed by the Element2 value, so every element value must be below 100.
+            // Indexed by the Element value, so every element value must be below 100.
             int[] symbols = new int[100];
             foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0))
                 foreach (var element in entry.Card.SecondaryColors)
@@ -308,16 +308,16 @@ namespace App.Favorites
 
         public static object[,] BuildCostTable(Deck deck)
         {
-            Card.CardType2[] types = Card.CardTypeOrder();
-            Card.Element2[] elements = new Card.Element2[]
+            Card.CardKind[] types = Card.CardTypeOrder();
+            Card.Element[] elements = new Card.Element[]
             {
-                Card.Element2.Red,
-                Card.Element2.Purple,
-                Card.Element2.Green,
-                Card.Element2.White,
-                Card.Element2.Yellow,
-                Card.Element2.Blue,
-                Card.Element2.Mixed,
+                Card.Element.Red,
+                Card.Element.Purple,
+                Card.Element.Green,
+                Card.Element.White,
+                Card.Element.Yellow,
+                Card.Element.Blue,
+                Card.Element.Mixed,
             };
             // The extra two rows and columns hold sums and percentages of the deck total.
             var table = new object[elements.Length + 2, types.Length + 2];

@@ -48,14 +48,14 @@ namespace App.Filters
             {
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                // Cards are placed under a kana row by the first character of Description, which
-                // is the reading. A card whose Description is empty would throw on Substring here.
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
-                    record => prefix.Contains(record.Description.Substring(0, 1))))
+                // Cards are placed under a kana row by the first character of Reading, which
+                // is the reading. A card whose Reading is empty would throw on Substring here.
+                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
+                    record => prefix.Contains(record.Reading.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
                     {
-                        Text = card.Keyword + " ( " + card.Description + " )",
+                        Text = card.Keyword + " ( " + card.Reading + " )",
                         Card = card
                     });
                 }
@@ -68,13 +68,13 @@ namespace App.Filters
                 // card.
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                foreach (global::Cards.CardRecord3 card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
-                    record => prefix.Contains(record.Description.Substring(0, 1))
+                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
+                    record => prefix.Contains(record.Reading.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
                     {
-                        Text = card.Keyword + " ( " + card.Description + " )",
+                        Text = card.Keyword + " ( " + card.Reading + " )",
                         Card = card,
                         Tags = card.MatchingCards
                     });
@@ -112,7 +112,7 @@ namespace App.Filters
             /// <summary>
             /// 対象カード
             /// </summary>
-            public global::Cards.CardRecord3 Card;
+            public global::Cards.Tribe Card;
 
             #endregion
             #region オーバーライド メソッド //
@@ -148,7 +148,7 @@ namespace App.Filters
 
                     foreach (var related in relatedCell.Cards)
                     {
-                        // This compares references, so the cell must hold the same CardRecord3
+                        // This compares references, so the cell must hold the same Tribe
                         // instances that the repository gives out.
                         if (related == Card)
                             return true;

@@ -26,13 +26,13 @@ namespace App.Filters
 
         protected override List<FilterMenuItem> CreateExtraItems()
         {
-            List<Card.Element2> colors = new List<Card.Element2> { Card.Element2.Red, Card.Element2.Purple, Card.Element2.Green, Card.Element2.White, Card.Element2.Yellow, Card.Element2.Blue };
+            List<Card.Element> colors = new List<Card.Element> { Card.Element.Red, Card.Element.Purple, Card.Element.Green, Card.Element.White, Card.Element.Yellow, Card.Element.Blue };
             List<FilterMenuItem> items = new List<FilterMenuItem>();
-            foreach (Card.Element2 color in colors)
+            foreach (Card.Element color in colors)
             {
                 ColorFilterItem item = new ColorFilterItem
                 {
-                    Text = Card.ElementsToText(new Card.Element2[] { color }),
+                    Text = Card.ElementsToText(new Card.Element[] { color }),
                     color = color
                 };
                 items.Add(item);
@@ -40,7 +40,7 @@ namespace App.Filters
             ColorFilterItem mixedItem = new ColorFilterItem
             {
                 Text = "混色",
-                color = Card.Element2.None,
+                color = Card.Element.None,
                 isMixed = true
             };
             items.Add(mixedItem);
@@ -61,8 +61,8 @@ namespace App.Filters
             {
                 return 0;
             }
-            Card.Element2 colorX = (Card.Element2)((rowX.Card.Colors.Length == 1) ? ((int) rowX.Card.Colors[0]) : 100);
-            Card.Element2 colorY = (Card.Element2)((rowY.Card.Colors.Length == 1) ? ((int) rowY.Card.Colors[0]) : 100);
+            Card.Element colorX = (Card.Element)((rowX.Card.Colors.Length == 1) ? ((int) rowX.Card.Colors[0]) : 100);
+            Card.Element colorY = (Card.Element)((rowY.Card.Colors.Length == 1) ? ((int) rowY.Card.Colors[0]) : 100);
             int result = colorX.CompareTo(colorY);
             if (base.SortDirection == ListSortDirection.Ascending)
             {
@@ -75,7 +75,7 @@ namespace App.Filters
         {
             public bool isMixed;
 
-            public Card.Element2 color;
+            public Card.Element color;
 
             public override string Apply()
             {
@@ -83,7 +83,7 @@ namespace App.Filters
                 {
                     return "混色";
                 }
-                Card.Element2[] array = new Card.Element2[1];
+                Card.Element[] array = new Card.Element[1];
                 array[0] = this.color;
                 return Card.ElementsToText(array);
             }
@@ -97,7 +97,7 @@ namespace App.Filters
                 {
                     return true;
                 }
-                foreach (Card.Element2 color in card.Colors)
+                foreach (Card.Element color in card.Colors)
                 {
                     if (color == this.color)
                     {
@@ -252,7 +252,7 @@ namespace App.Filters
             {
                 return 0;
             }
-            int result = rowX.Card.Series.Label.CompareTo(rowY.Card.Series.Label);
+            int result = rowX.Card.Rarity.Label.CompareTo(rowY.Card.Rarity.Label);
             if (base.SortDirection == ListSortDirection.Ascending)
             {
                 return result;
@@ -280,11 +280,11 @@ namespace App.Filters
                     return c.Value != null && ((string)c.Value).Trim() != string.Empty;
                 }
                 Card card = ((RecordRow)c.OwningRow).Card;
-                // Matching is by reference equality of RarityEntry, so the groups and card.Series
+                // Matching is by reference equality of RarityEntry, so the groups and card.Rarity
                 // must come from the same repository objects.
                 return this.cards.Exists(delegate(RarityEntry entry)
                 {
-                    return entry == card.Series;
+                    return entry == card.Rarity;
                 });
             }
         }
@@ -317,12 +317,12 @@ namespace App.Filters
                 groupItem.DropDownItems.Add(new ToolStripSeparator());
                 foreach (ILabeled entry in group.Items)
                 {
-                    if (entry is CardLookup)
+                    if (entry is TribeLabel)
                     {
-                        CardRecord3 source = ((CardLookup)entry).Card;
+                        Tribe source = ((TribeLabel)entry).Tribe;
                         bool exists = false;
                         // Lookups that share a keyword are merged into one menu item, which keeps
-                        // the first lookup's CardRecord3. Cards tied only to a later lookup with
+                        // the first lookup's Tribe. Cards tied only to a later lookup with
                         // the same keyword will not match it.
                         foreach (object dropDownItem in groupItem.DropDownItems)
                         {
@@ -360,8 +360,8 @@ namespace App.Filters
             {
                 return 0;
             }
-            CardRecord[] bravesX = rowX.Card.Braves;
-            CardRecord[] bravesY = rowY.Card.Braves;
+            Brave[] bravesX = rowX.Card.Braves;
+            Brave[] bravesY = rowY.Card.Braves;
             int num;
             // Cards with no records sort first; two such cards compare equal.
             if (bravesX.Length == 0)
@@ -393,7 +393,7 @@ namespace App.Filters
 
             public ILabeled abilityFilter;
 
-            public CardRecord3 sourceFilter;
+            public Tribe sourceFilter;
 
             public override string Apply()
             {
@@ -423,7 +423,7 @@ namespace App.Filters
                 }
                 // Only the first record is ever examined: each filter branch returns on the first
                 // iteration.
-                foreach (CardRecord record in cell.Cards)
+                foreach (Brave record in cell.Cards)
                 {
                     if (this.setFilter != null)
                     {
@@ -446,7 +446,7 @@ namespace App.Filters
                     {
                         foreach (ILabeled entry in record.Items)
                         {
-                            if (entry is CardLookup && ((CardLookup)entry).Card == this.sourceFilter)
+                            if (entry is TribeLabel && ((TribeLabel)entry).Tribe == this.sourceFilter)
                             {
                                 return true;
                             }
@@ -503,8 +503,8 @@ namespace App.Filters
             {
                 return 0;
             }
-            CardRecord2 noteX = rowX.Card.SummonCondition;
-            CardRecord2 noteY = rowY.Card.SummonCondition;
+            SummonCondition noteX = rowX.Card.SummonCondition;
+            SummonCondition noteY = rowY.Card.SummonCondition;
             int N;
             // Same ordering scheme as the source column, but on SummonCondition keys: cards
             // without a note sort first, and two such cards compare equal.
@@ -597,10 +597,10 @@ namespace App.Filters
             relatedRoot.Text = "関連カード";
             // Every enum value gets a submenu, including None. Mixed is labelled "共通"; elements
             // with no skills are left out.
-            Card.Element2[] elements = (Card.Element2[])Enum.GetValues(typeof(Card.Element2));
-            foreach (Card.Element2 element in elements)
+            Card.Element[] elements = (Card.Element[])Enum.GetValues(typeof(Card.Element));
+            foreach (Card.Element element in elements)
             {
-                string label = (element == Card.Element2.Mixed) ? "共通" : Card.ElementsToText(new Card.Element2[]
+                string label = (element == Card.Element.Mixed) ? "共通" : Card.ElementsToText(new Card.Element[]
                 {
                     element
                 });

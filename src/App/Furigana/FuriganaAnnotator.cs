@@ -146,15 +146,15 @@ namespace App.Furigana
 
             this.LoadUserEntries(lines);               // 手動流し込み情報
 
-            foreach (global::Cards.CardRecord3 card in
+            foreach (global::Cards.Tribe card in
                 global::App.Settings.CardRepository.Tribes.Tribes)
             {
                 // Cards whose keyword already equals its reading need no ruby and are skipped.
-                if (card.Keyword == card.Description)
+                if (card.Keyword == card.Reading)
                     continue;
 
                 KanaEntry entry = new KanaEntry(card.Keyword
-                    + "\t" + card.Description + "\t7");
+                    + "\t" + card.Reading + "\t7");
 
                 userReadings.Add(entry);
             }

@@ -7,7 +7,7 @@ namespace App.Lookup
   /// <summary>
   /// カード情報をテンプレートに埋め込むためのパラメータを提供する。
   /// </summary>
-  class CardFieldContext : Formatting.ColorMap
+  class CardFieldContext : Formatting.TemplateContext
   {
     /// <summary>対象カード。</summary>
     public Card Card;
@@ -31,7 +31,7 @@ namespace App.Lookup
         case "reduce":
           return this.Card.ColorCost.ToString();
         case "rarity":
-          return this.Card.Series.Name;
+          return this.Card.Rarity.Name;
         case "cardcolorcode":
           return this.GetColorName(this.Card.Colors);
         case "cardcolor":

@@ -260,7 +260,7 @@ namespace App.Printing
 			object[,] table = DeckAnalysis.BuildCostTable(this.Deck);
 			List<string> rowLabels = new List<string>();
 			List<string> typeLabels = rowLabels;
-			Card.CardType2[] cardTypes = Card.CardTypeOrder();
+			Card.CardKind[] cardTypes = Card.CardTypeOrder();
 			typeLabels.AddRange(Array.ConvertAll(cardTypes, DeckPrinter2.GetCardTypeName));
 			rowLabels.Add("枚数");
 			rowLabels.Add("比率");
@@ -321,15 +321,15 @@ namespace App.Printing
 				{
 					DeckCard deckCard = queue.Dequeue();
 					string abilityText = string.Empty;
-					Card.CardType2 cardType;
+					Card.CardKind cardType;
 					cardType = deckCard.Card.CardType;
-					if (cardType == Card.CardType2.Spirit)
+					if (cardType == Card.CardKind.Spirit)
 					{
 						string skillSeparator = "/";
-						Skill[] skills = deckCard.Card.ComponentCards;
+						Skill[] skills = deckCard.Card.Skills;
 						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckPrinter2.GetSkillLabel));
 					}
-					else if (cardType == Card.CardType2.Magic)
+					else if (cardType == Card.CardKind.Magic)
 					{
 						if (deckCard.Card.Effect.Texts[1].Length == 0)
 						{
@@ -346,7 +346,7 @@ namespace App.Printing
 					cells.Add(Card.CardTypeName(deckCard.Card.CardType));
 					List<string> tribeCells = cells;
 					string tribeSeparator = "/";
-					CardRecord3[] tribes = deckCard.Card.Tribes;
+					Tribe[] tribes = deckCard.Card.Tribes;
 					tribeCells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckPrinter2.GetTribeKeyword)));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 1));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 2));
@@ -440,7 +440,7 @@ namespace App.Printing
 			fixedFont = new Font("ＭＳ ゴシック", 8f);
 		}
 
-		private static string GetCardTypeName(Card.CardType2 cardType)
+		private static string GetCardTypeName(Card.CardKind cardType)
 		{
 			return Card.CardTypeName(cardType);
 		}
@@ -455,7 +455,7 @@ namespace App.Printing
 			return skill.Entry.Query;
 		}
 
-		private static string GetTribeKeyword(CardRecord3 tribe)
+		private static string GetTribeKeyword(Tribe tribe)
 		{
 			return tribe.Keyword;
 		}

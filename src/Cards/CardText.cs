@@ -43,10 +43,10 @@ namespace Cards
         {
 
             // カンマ区切りで５つ記録
-            string stepText = new string(@","[0], MaxSteps - 1);
-            this.StepLabels = stepText.Split(@","[0]);
-            string textText = new string(@","[0], MaxSteps - 1);
-            this.Texts = textText.Split(@","[0]);
+            string stepText = new string(',', MaxSteps - 1);
+            this.StepLabels = stepText.Split(',');
+            string textText = new string(',', MaxSteps - 1);
+            this.Texts = textText.Split(',');
 
             this.Steps = new EffectEntry[MaxSteps];
 
@@ -56,10 +56,9 @@ namespace Cards
             this.UTriggerFlags = new bool[MaxSteps];
             this.UHandFlags = new bool[MaxSteps];
 
-            string source = line;
             // Split always gives at least one field, so this early return never runs and Title is
             // always set.
-            string[] fields = source.Split('\t');
+            string[] fields = line.Split('\t');
             if (fields.Length < 1)
             {
                 // ＤＢレコードとして不正な文字列
@@ -71,7 +70,7 @@ namespace Cards
 
             // The step with an empty Query is kept as the fallback for labels that carry only a
             // level such as "Lv2".
-            EffectEntry levelStep = global::App.Settings.CardRepository.EffectTimings.FilePath.Find(
+            EffectEntry levelStep = global::App.Settings.CardRepository.EffectTimings.SortedItems.Find(
                     
                     delegate(EffectEntry e)
                     {
@@ -101,7 +100,7 @@ namespace Cards
                 {
                     #region 専用ステップを取り出して格納
 
-                    EffectEntry step = global::App.Settings.CardRepository.EffectTimings.FilePath.Find(
+                    EffectEntry step = global::App.Settings.CardRepository.EffectTimings.SortedItems.Find(
                         delegate(EffectEntry e)
                         {
                             // The empty-Query entry is left out here because every string contains

@@ -4,20 +4,20 @@ using Formatting;
 
 namespace CardCatalog
 {
-	internal class AbilityListLoader : TemplateProvider< Skill, CountingContext >
+	internal class AbilityListTemplate : TemplateProvider< Skill, CountingContext >
 	{
 		public Card Card;
 
-		public AbilityListLoader( string name, CountingContext context ) : base( name, context )
+		public AbilityListTemplate( string name, CountingContext context ) : base( name, context )
 		{
 		}
 
 		protected override Skill[] GetItems()
 		{
 			// Returns an empty array instead of null when the card has no component list.
-			if( Card.ComponentCards != null )
+			if( Card.Skills != null )
 			{
-				return Card.ComponentCards;
+				return Card.Skills;
 			}
 			return new Skill[0];
 		}

@@ -35,8 +35,8 @@ namespace Abilities
             protected set { subAbilities = value; }
         }
 
-        private Cards.Card.Element2 element;
-        public Cards.Card.Element2 Element
+        private Cards.Card.Element element;
+        public Cards.Card.Element Element
         {
             get { return element; }
             private set { element = value; }
@@ -167,7 +167,7 @@ namespace Abilities
         }
 
         // 色を設定
-        public virtual void ApplyElement(Cards.Card.Element2 element)
+        public virtual void ApplyElement(Cards.Card.Element element)
         {
             this.Element = element;
         }
@@ -214,10 +214,10 @@ namespace Abilities
         protected System.Text.RegularExpressions.Regex pattern;
 
         // アビリティチェック。 アビリティステップ数字記録
-        public abstract bool Check(ref RuleSource a);
+        public abstract bool Check(ref RuleSource source);
 
         // アビリティステップ記録
-        public abstract void Apply(string a, RuleSource b);
+        public abstract void Apply(string name, RuleSource source);
 
         // 辿り
         protected abstract Skill Resolve();

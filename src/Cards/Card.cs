@@ -7,7 +7,7 @@ namespace Cards
 {
     internal partial class Card
     {
-        public enum Element2 : int
+        public enum Element : int
         {
             None = 0,
             Red = 1,
@@ -20,7 +20,7 @@ namespace Cards
             Divine = 8,
             Mixed = 100
         }
-        public enum CardType2 : int
+        public enum CardKind : int
         {
             Unknown = 0,
             Spirit = 1,
@@ -60,19 +60,19 @@ namespace Cards
         public readonly string Title;
         public string AlternateTitle;
         public readonly NumberedName Category;
-        public readonly Element2[] Colors;
-        public readonly Element2[] SecondaryColors;
-        public readonly CardType2 CardType;
-        public readonly RarityEntry Series;
-        public readonly CardRecord3[] Tribes;
+        public readonly Element[] Colors;
+        public readonly Element[] SecondaryColors;
+        public readonly CardKind CardType;
+        public readonly RarityEntry Rarity;
+        public readonly Tribe[] Tribes;
         public readonly CostEntry[] Costs;
-        public readonly global::Abilities.Skill[] ComponentCards;
+        public readonly global::Abilities.Skill[] Skills;
         public readonly int Cost;
         public readonly CardCost ColorCost;
         public readonly GenealogyNode Restriction;
         public readonly CardText Effect;
-        public readonly CardRecord[] Braves;
-        public readonly CardRecord2 SummonCondition;
+        public readonly Brave[] Braves;
+        public readonly SummonCondition SummonCondition;
         public List<CardProduct.CardPrinting> Copies;
         public string Notes;
         public string Flavor;
@@ -110,105 +110,101 @@ namespace Cards
         /// Brushes are shared statics created once and never disposed, so callers must not dispose
         /// the returned brush. None and Mixed fall through to the default grey.
         /// </summary>
-        static public SolidBrush BrushFor(Element2 element)
+        static public SolidBrush BrushFor(Element element)
         {
-            Element2 current = element;
-            switch (current)
+            switch (element)
             {
-                case Element2.Red:
+                case Element.Red:
                     return redBrush;
-                case Element2.Purple:
+                case Element.Purple:
                     return purpleBrush;
-                case Element2.Green:
+                case Element.Green:
                     return greenBrush;
-                case Element2.White:
+                case Element.White:
                     return whiteBrush;
-                case Element2.Yellow:
+                case Element.Yellow:
                     return yellowBrush;
-                case Element2.Blue:
+                case Element.Blue:
                     return blueBrush;
-                case Element2.Extreme:
+                case Element.Extreme:
                     return extremeBrush;
-                case Element2.Divine:
+                case Element.Divine:
                     return divineBrush;
                 default:
                     return defaultBrush;
             }
         }
-        static public Color ColorFor(Element2 element)
+        static public Color ColorFor(Element element)
         {
-            Element2 current = element;
-            switch (current)
+            switch (element)
             {
-                case Element2.Red:
+                case Element.Red:
                     return redColor;
-                case Element2.Purple:
+                case Element.Purple:
                     return purpleColor;
-                case Element2.Green:
+                case Element.Green:
                     return greenColor;
-                case Element2.White:
+                case Element.White:
                     return whiteColor;
-                case Element2.Yellow:
+                case Element.Yellow:
                     return yellowColor;
-                case Element2.Blue:
+                case Element.Blue:
                     return blueColor;
-                case Element2.Extreme:
+                case Element.Extreme:
                     return extremeColor;
-                case Element2.Divine:
+                case Element.Divine:
                     return divineColor;
                 default:
                     return defaultColor;
             }
         }
-        static public Element2 ElementFromChar(char symbol)
+        static public Element ElementFromChar(char symbol)
         {
-            char current = symbol;
-            switch (current)
+            switch (symbol)
             {
                 case '赤':
-                    return Element2.Red;
+                    return Element.Red;
                 case '紫':
-                    return Element2.Purple;
+                    return Element.Purple;
                 case '緑':
-                    return Element2.Green;
+                    return Element.Green;
                 case '白':
-                    return Element2.White;
+                    return Element.White;
                 case '黄':
-                    return Element2.Yellow;
+                    return Element.Yellow;
                 case '青':
-                    return Element2.Blue;
+                    return Element.Blue;
                 case '極':
-                    return Element2.Extreme;
+                    return Element.Extreme;
                 case '神':
-                    return Element2.Divine;
+                    return Element.Divine;
                 default:
-                    return Element2.None;
+                    return Element.None;
             }
         }
         /// <summary>
         /// These letters are not the initials of the English color names; for example Purple maps
         /// to "A". None and Mixed map to a single space.
         /// </summary>
-        static public string ElementLetter(Element2 element)
+        static public string ElementLetter(Element element)
         {
-            Element2 current = element;
-            switch (current)
+            switch (element)
             {
-                case Element2.Red:
+                case Element.Red:
                     return "R";
-                case Element2.Purple:
+                case Element.Purple:
                     return "A";
-                case Element2.Green:
+                case Element.Green:
                     return "E";
-                case Element2.White:
+                case Element.White:
                     return "D";
-                case Element2.Yellow:
+                case Element.Yellow:
                     return "T";
-                case Element2.Blue:
+                case Element.Blue:
                     return "S";
-                case Element2.Extreme:
+                case Element.Extreme:
                     return "U";
-                case Element2.Divine:
+                case Element.Divine:
                     return "G";
                 default:
                     return " ";
@@ -217,66 +213,64 @@ namespace Cards
         /// <summary>
         /// Extreme and Divine both map to "Gold", so this name does not tell the two apart.
         /// </summary>
-        static public string ElementColorName(Element2 element)
+        static public string ElementColorName(Element element)
         {
-            Element2 current = element;
-            switch (current)
+            switch (element)
             {
-                case Element2.Red:
+                case Element.Red:
                     return "red";
-                case Element2.Purple:
+                case Element.Purple:
                     return "purple";
-                case Element2.Green:
+                case Element.Green:
                     return "green";
-                case Element2.White:
+                case Element.White:
                     return "white";
-                case Element2.Yellow:
+                case Element.Yellow:
                     return "yellow";
-                case Element2.Blue:
+                case Element.Blue:
                     return "blue";
-                case Element2.Extreme:
+                case Element.Extreme:
                     return "Gold";
-                case Element2.Divine:
+                case Element.Divine:
                     return "Gold";
                 default:
                     return " ";
             }
         }
-        static public string ElementsToText(params Element2[] elements)
+        static public string ElementsToText(params Element[] elements)
         {
             string text = string.Empty;
-            foreach (Element2 element in elements)
+            foreach (Element element in elements)
             {
-                Element2 current = element;
-                switch (current)
+                switch (element)
                 {
-                    case Element2.Red:
+                    case Element.Red:
                         text += "赤";
                         break;
-                    case Element2.Purple:
+                    case Element.Purple:
                         text += "紫";
                         break;
-                    case Element2.Green:
+                    case Element.Green:
                         text += "緑";
                         break;
-                    case Element2.White:
+                    case Element.White:
                         text += "白";
                         break;
-                    case Element2.Yellow:
+                    case Element.Yellow:
                         text += "黄";
                         break;
-                    case Element2.Blue:
+                    case Element.Blue:
                         text += "青";
                         break;
-                    case Element2.Extreme:
+                    case Element.Extreme:
                         text += "極";
                         break;
-                    case Element2.Divine:
+                    case Element.Divine:
                         text += "神";
                         break;
                     // Mixed ends the whole conversion at once and returns only "混色", discarding
                     // anything already appended from earlier elements.
-                    case Element2.Mixed:
+                    case Element.Mixed:
                         return "混色";
                 }
             }
@@ -390,28 +384,28 @@ namespace Cards
             // Every character of the color field gets a slot, and unknown characters become None.
             // The secondary colors below, by contrast, drop None, so the two arrays are not built
             // the same way.
-            this.Colors = new Element2[colorText.Length];
+            this.Colors = new Element[colorText.Length];
             for (int i = 0; i < colorText.Length; i++)
                 this.Colors[i] = Card.ElementFromChar(colorText[i]);
-            List<Element2> secondaryColors = new List<Element2>();
+            List<Element> secondaryColors = new List<Element>();
             string secondaryText = fields[index++];
             for (int i = 0; i < secondaryText.Length; i++)
             {
-                Element2 element = Card.ElementFromChar(secondaryText[i]);
-                if (element != Element2.None)
+                Element element = Card.ElementFromChar(secondaryText[i]);
+                if (element != Element.None)
                     secondaryColors.Add(element);
             }
             this.SecondaryColors = secondaryColors.ToArray();
             this.CardType = Card.CardTypeFromName(fields[index++]);
-            this.Series = global::App.Settings.CardRepository.Rarities.FindByName(fields[index++]);
-            List<CardRecord3> tribes = new List<CardRecord3>();
+            this.Rarity = global::App.Settings.CardRepository.Rarities.FindByName(fields[index++]);
+            List<Tribe> tribes = new List<Tribe>();
             foreach (string tribeName in fields[index++].Split(new[] {
                 ','
             }, StringSplitOptions.RemoveEmptyEntries))
             {
                 // Tribe names not present in the tribe table are silently dropped. Duplicate names
                 // in the field produce duplicate entries.
-                CardRecord3 tribe = tribeTable.Tribes.Find(delegate (CardRecord3 candidate)
+                Tribe tribe = tribeTable.Tribes.Find(delegate (Tribe candidate)
                 {
                     return candidate.Keyword == tribeName;
                 });
@@ -425,14 +419,14 @@ namespace Cards
             // index 10, column 12 gives Slot 3 and reads its modifier from column 18. An empty
             // cost column is skipped, so Slot numbers can have gaps and Costs is not indexed by
             // slot.
-            for (int column = index; column < index + 6; ++column)
+            for (int column = index; column < index + LevelCount; ++column)
             {
                 if (fields[column].Length != 0)
                     costs.Add(new CostEntry
                     {
                         Slot = column + 1 - index,
                         Amount = int.Parse(fields[column]),
-                        Modifier = Card.ParseOptionalInt(fields[column + 6])
+                        Modifier = Card.ParseOptionalInt(fields[column + LevelCount])
                     });
             }
             this.Costs = costs.ToArray();
@@ -440,19 +434,19 @@ namespace Cards
             // loop above never moves index, so this jump is what keeps the fields after it
             // aligned.
             index += 12;
-            // The effect is looked up before ComponentCards is built because ToSkill passes
+            // The effect is looked up before Skills is built because ToSkill passes
             // this.Effect to FindSkill. Moving this line below that call would hand FindSkill a
             // null effect.
             this.Effect = effectTable.Effects.Find(this.IsOwnEffect);
             string[] skillNames = fields[index++].Split(new[] {
                 '/'
             }, StringSplitOptions.RemoveEmptyEntries);
-            this.ComponentCards = System.Array.FindAll(System.Array.ConvertAll(skillNames, this.ToSkill), Card.IsNotNull);
+            this.Skills = System.Array.FindAll(System.Array.ConvertAll(skillNames, this.ToSkill), Card.IsNotNull);
             // Only when the rarity's order is 1 and the card has exactly one color does every
             // component skill take that color. In every other case the skills are left as GetSkill
             // returned them.
-            if (this.Series.Order == 1 && this.Colors.Length == 1)
-                System.Array.ForEach(this.ComponentCards, this.ApplyElement);
+            if (this.Rarity.Order == 1 && this.Colors.Length == 1)
+                System.Array.ForEach(this.Skills, this.ApplyElement);
             // Value on a null int? throws InvalidOperationException, so an empty cost field fails
             // the whole record here rather than yielding a zero cost.
             this.Cost = Card.ParseOptionalInt(fields[index++]).Value;
@@ -507,72 +501,69 @@ namespace Cards
         /// <summary>
         /// Mixed and None are deliberately left out; this is the list of single colors only.
         /// </summary>
-        static public Element2[] AllElements()
+        static public Element[] AllElements()
         {
-            return new Element2[] {
-                                                Element2.Red,
-                                                Element2.Purple,
-                                                Element2.Green,
-                                                Element2.White,
-                                                Element2.Yellow,
-                                                Element2.Blue,
-                                                Element2.Extreme,
-                                                Element2.Divine
+            return new Element[] {
+                                                Element.Red,
+                                                Element.Purple,
+                                                Element.Green,
+                                                Element.White,
+                                                Element.Yellow,
+                                                Element.Blue,
+                                                Element.Extreme,
+                                                Element.Divine
                                  };
         }
-        static public CardType2 CardTypeFromName(string name)
+        static public CardKind CardTypeFromName(string name)
         {
-            string value = name;
-            if (value != null)
+            if (name != null)
             {
-                switch (value)
+                switch (name)
                 {
                     case ("スピリット"):
-                        return CardType2.Spirit;
+                        return CardKind.Spirit;
                     case ("ネクサス"):
-                        return CardType2.Nexus;
+                        return CardKind.Nexus;
                     case ("マジック"):
-                        return CardType2.Magic;
+                        return CardKind.Magic;
                     case ("ブレイヴ"):
-                        return CardType2.Brave;
+                        return CardKind.Brave;
                     case ("アルティメット"):
-                        return CardType2.Ultimate;
+                        return CardKind.Ultimate;
                 }
             }
-            return CardType2.Unknown;
+            return CardKind.Unknown;
         }
-        static public string CardTypeName(CardType2 type)
+        static public string CardTypeName(CardKind type)
         {
-            CardType2 current = type;
-            switch (current)
+            switch (type)
             {
-                case CardType2.Spirit:
+                case CardKind.Spirit:
                     return "スピリット";
-                case CardType2.Nexus:
+                case CardKind.Nexus:
                     return "ネクサス";
-                case CardType2.Magic:
+                case CardKind.Magic:
                     return "マジック";
-                case CardType2.Brave:
+                case CardKind.Brave:
                     return "ブレイヴ";
-                case CardType2.Ultimate:
+                case CardKind.Ultimate:
                     return "アルティメット";
             }
             return string.Empty;
         }
-        static public string CardTypeKey(CardType2 type)
+        static public string CardTypeKey(CardKind type)
         {
-            CardType2 current = type;
-            switch (current)
+            switch (type)
             {
-                case CardType2.Spirit:
+                case CardKind.Spirit:
                     return "spirit";
-                case CardType2.Nexus:
+                case CardKind.Nexus:
                     return "nexus";
-                case CardType2.Magic:
+                case CardKind.Magic:
                     return "magic";
-                case CardType2.Brave:
+                case CardKind.Brave:
                     return "brave";
-                case CardType2.Ultimate:
+                case CardKind.Ultimate:
                     return "ultimate";
             }
             return string.Empty;
@@ -580,14 +571,14 @@ namespace Cards
         /// <summary>
         /// This is the display order, which differs from the numeric order of the enum values.
         /// </summary>
-        static public CardType2[] CardTypeOrder()
+        static public CardKind[] CardTypeOrder()
         {
-            return new CardType2[] {
-                                                CardType2.Spirit,
-                                                CardType2.Ultimate,
-                                                CardType2.Brave,
-                                                CardType2.Nexus,
-                                                CardType2.Magic
+            return new CardKind[] {
+                                                CardKind.Spirit,
+                                                CardKind.Ultimate,
+                                                CardKind.Brave,
+                                                CardKind.Nexus,
+                                                CardKind.Magic
                                  };
         }
         static public string FormatCostLabel(Card card, int slot)
@@ -604,15 +595,15 @@ namespace Cards
                 return null;
             switch (card.CardType)
             {
-                case CardType2.Spirit:
-                case CardType2.Brave:
-                case CardType2.Ultimate:
+                case CardKind.Spirit:
+                case CardKind.Brave:
+                case CardKind.Ultimate:
                     // A null Modifier formats as an empty string padded to five spaces, so the
                     // label width matches the Nexus case below.
                     return string.Format("({0}){1}", cost.Amount, cost.Modifier.ToString().PadLeft(5));
-                case CardType2.Nexus:
+                case CardKind.Nexus:
                     return string.Format("({0}){1}", cost.Amount, "     ");
-                case CardType2.Magic:
+                case CardKind.Magic:
                     return null;
             }
             return null;
@@ -645,11 +636,11 @@ namespace Cards
         {
             skill.Base.ApplyElement(this.Colors[0]);
         }
-        private bool IsOwnBrave(CardRecord brave)
+        private bool IsOwnBrave(Brave brave)
         {
             return brave.Name == this.FullName;
         }
-        private bool IsOwnSummonCondition(CardRecord2 condition)
+        private bool IsOwnSummonCondition(SummonCondition condition)
         {
             return condition.Name == this.FullName;
         }
@@ -669,10 +660,10 @@ namespace Cards
         {
             private string text;
             private string plainText;
-            private Element2[] elements;
+            private Element[] elements;
             private int[] amounts;
             private int total;
-            public Element2[] Elements
+            public Element[] Elements
             {
                 get
                 {
@@ -705,7 +696,7 @@ namespace Cards
                     this.total = value;
                 }
             }
-            public void AddCostFromText(string costText, Element2 defaultElement)
+            public void AddCostFromText(string costText, Element defaultElement)
             {
                 System.Text.RegularExpressions.Regex pattern = new System.Text.RegularExpressions.Regex("(?<symbol>[赤紫緑白黄青極神])(?<count>[\\d]+)");
                 System.Text.RegularExpressions.MatchCollection matches = pattern.Matches(costText);
@@ -734,9 +725,9 @@ namespace Cards
             /// <summary>
             /// 色と数を1つ加える（例: 赤2）
             /// </summary>
-            private void AddCost(Element2 element, int amount)
+            private void AddCost(Element element, int amount)
             {
-                List<Element2> elements = new List<Element2>(this.Elements ?? new Element2[0]);
+                List<Element> elements = new List<Element>(this.Elements ?? new Element[0]);
                 List<int> amounts = new List<int>(this.Amounts ?? new int[0]);
                 elements.Add(element);
                 amounts.Add(amount);
@@ -784,8 +775,8 @@ namespace Cards
     }
     internal class TribeTable : CardDataFile, ICatalog
     {
-        private List<CardRecord3> tribes;
-        public List<CardRecord3> Tribes
+        private List<Tribe> tribes;
+        public List<Tribe> Tribes
         {
             get
             {
@@ -806,10 +797,10 @@ namespace Cards
             string[] lines = this.LoadIfCurrent();
             if (lines == null)
                 return false;
-            this.Tribes = new List<CardRecord3>();
+            this.Tribes = new List<Tribe>();
             for (int i = 2; i < lines.Length; ++i)
             {
-                CardRecord3 tribe = new CardRecord3(lines[i]);
+                Tribe tribe = new Tribe(lines[i]);
                 // Rows without a keyword are dropped, so they can never match a tribe name in a
                 // card record.
                 if (tribe.Keyword != null)
@@ -820,9 +811,9 @@ namespace Cards
     }
     internal class BraveTable : CardDataFile, ICatalog
     {
-        private List<CardRecord> braves;
+        private List<Brave> braves;
         private List<CardGroup> groups;
-        public List<CardRecord> Braves
+        public List<Brave> Braves
         {
             get
             {
@@ -856,13 +847,13 @@ namespace Cards
             if (lines == null)
                 return false;
             this.Groups = new List<CardGroup>();
-            this.Braves = new List<CardRecord>();
+            this.Braves = new List<Brave>();
             for (int i = 2; i < lines.Length; ++i)
             {
-                CardRecord brave = new CardRecord(lines[i], this.Groups);
+                Brave brave = new Brave(lines[i], this.Groups);
                 this.Braves.Add(brave);
             }
-            // Items are sorted only after every row has been loaded, because CardRecord adds
+            // Items are sorted only after every row has been loaded, because Brave adds
             // entries into the shared Groups list while it is being built.
             foreach (CardGroup group in this.Groups)
                 group.Items.Sort(delegate (ILabeled x, ILabeled y)
@@ -874,9 +865,9 @@ namespace Cards
     }
     internal class SummonConditionTable : CardDataFile, ICatalog
     {
-        private List<CardRecord2> summonConditions;
+        private List<SummonCondition> summonConditions;
         private List<ClauseGroup> clauseGroups;
-        public List<CardRecord2> SummonConditions
+        public List<SummonCondition> SummonConditions
         {
             get
             {
@@ -910,10 +901,10 @@ namespace Cards
             if (lines == null)
                 return false;
             this.ClauseGroups = new List<ClauseGroup>();
-            this.SummonConditions = new List<CardRecord2>();
+            this.SummonConditions = new List<SummonCondition>();
             for (int i = 2; i < lines.Length; ++i)
             {
-                CardRecord2 condition = new CardRecord2(lines[i], this.ClauseGroups);
+                SummonCondition condition = new SummonCondition(lines[i], this.ClauseGroups);
                 this.SummonConditions.Add(condition);
             }
             foreach (ClauseGroup group in this.ClauseGroups)

@@ -8,7 +8,7 @@ namespace Cards
     /// <summary>
     /// 種類を表すクラスです。
     /// </summary>
-    class CardRecord3
+    class Tribe
     {
         /// <summary>
         /// 表記
@@ -17,7 +17,7 @@ namespace Cards
         /// <summary>
         /// 発音
         /// </summary>
-        public readonly string Description;
+        public readonly string Reading;
         private Card[] matchingCards;
         /// <summary>
         /// 該当するカードの一覧を取得します。
@@ -37,15 +37,15 @@ namespace Cards
         /// 工程を表すオブジェクトを生成するコンストラクタです。
         /// </summary>
         /// <param name="line"></param>
-        public CardRecord3(string line)
+        public Tribe(string line)
         {
             var fields = line.Split('\t');
-            // A line with fewer than two tab fields leaves Keyword and Description null.
+            // A line with fewer than two tab fields leaves Keyword and Reading null.
             if (fields.Length < 2)
                 return;
 
             Keyword = fields[0];
-            Description = fields[1];
+            Reading = fields[1];
         }
 
         /// <summary>
@@ -66,7 +66,7 @@ namespace Cards
             //特技、特殊能力、使
             foreach (var brave in card.Braves)
                 foreach (var entry in brave.Items)
-                    if (entry is CardLookup && ((CardLookup)entry).Card == this)
+                    if (entry is TribeLabel && ((TribeLabel)entry).Tribe == this)
                         return true;
 
             // Cards without effect text can only match through Braves entries.
@@ -74,7 +74,7 @@ namespace Cards
                 return false;
 
             //④種類
-            var transfers = from i in card.ComponentCards
+            var transfers = from i in card.Skills
                             let j = i as TransferSummonText
                             where j != null
                             where j.ContainsCard(this)
@@ -83,7 +83,7 @@ namespace Cards
                 return true;
 
             //⑤詳細
-            var undeads = from i in card.ComponentCards
+            var undeads = from i in card.Skills
                           let j = i as UndeadAbility
                           where j != null
                           where j.ContainsCard(this)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Cards
 {
-    class CardRecord
+    class Brave
     {
         public readonly int Index;
 
@@ -64,7 +64,7 @@ namespace Cards
         /// Returns null for no records; otherwise the distinct paths, joined by spaces in
         /// first-seen order.
         /// </summary>
-        public static string Groups ( CardRecord[] records )
+        public static string Groups ( Brave[] records )
         {
             List<string> paths;
 
@@ -85,7 +85,7 @@ namespace Cards
             }
         }
 
-        public CardRecord( string line , List<CardGroup> groups )
+        public Brave( string line , List<CardGroup> groups )
         {
             var columns = line.Split( '\t' );
             // A line with fewer than five tab-separated columns, or a second column that is not an
@@ -146,7 +146,7 @@ namespace Cards
                     // The group name decides which label type is created, and only for items not
                     // already in that group.
                     if ( group.Key == "系統" )
-                        item = new CardLookup( firstParts[ i ] );
+                        item = new TribeLabel( firstParts[ i ] );
                     else if ( group.Key == "コスト" )
                         item = new CostLabel( firstParts[ i ] );
                     else
