@@ -16,8 +16,8 @@ namespace App.Filters
     {
         private ToolStripTextBox searchBox;
 
-        public KanaMenuFilter(DataGridViewColumn a)
-            : base(a, false)
+        public KanaMenuFilter(DataGridViewColumn column)
+            : base(column, false)
         {
             base.ShowRowItem = true;
         }
@@ -29,111 +29,111 @@ namespace App.Filters
         /// </summary>
         protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems()
         {
-            List<ColumnFilterMenu2.FilterMenuItem> list = new List<ColumnFilterMenu2.FilterMenuItem>();
-            FilterItem item = new FilterItem();
-            item.Text = "関連カード";
+            List<ColumnFilterMenu2.FilterMenuItem> items = new List<ColumnFilterMenu2.FilterMenuItem>();
+            FilterItem relatedRoot = new FilterItem();
+            relatedRoot.Text = "関連カード";
             // Each string lists every character (plain, voiced, half-voiced, hiragana and
             // katakana) that counts as one initial row; the first character becomes the menu
             // label.
-            foreach (string str in new string[] { "あいうえおアイウエオヴ", "かきくけこがぎぐげごカキクケコガギグゲゴ", "さしすせそざじずぜぞサシスセソザジズゼゾ", "たちつてとだぢづでどタチツテトダヂヅデド", "なにぬねのナニヌネノ", "はひふへほばびぶべぼぱぴぷぺぽハヒフヘホバビブベボパピプペポ", "まみむめもマミムメモ", "やゆよヤユヨ", "らりるれろラリルレロ", "わワ", "0123456789" })
+            foreach (string initials in new string[] { "あいうえおアイウエオヴ", "かきくけこがぎぐげごカキクケコガギグゲゴ", "さしすせそざじずぜぞサシスセソザジズゼゾ", "たちつてとだぢづでどタチツテトダヂヅデド", "なにぬねのナニヌネノ", "はひふへほばびぶべぼぱぴぷぺぽハヒフヘホバビブベボパピプペポ", "まみむめもマミムメモ", "やゆよヤユヨ", "らりるれろラリルレロ", "わワ", "0123456789" })
             {
-                FilterItem w4 = new FilterItem();
-                w4.Text = str.Substring(0, 1);
+                FilterItem initialItem = new FilterItem();
+                initialItem.Text = initials.Substring(0, 1);
                 // The digit row is labelled "数字" instead of "0".
-                w4.Text = (w4.Text == "0") ? "数字" : w4.Text;
-                foreach (CardGroup2 r in this.FindByInitial(str))
+                initialItem.Text = (initialItem.Text == "0") ? "数字" : initialItem.Text;
+                foreach (CardGroup2 group in this.FindByInitial(initials))
                 {
-                    FilterItem w5 = new FilterItem();
-                    w5.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r.Pairs, FormatPair));
-                    w5.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r.Pairs, GetKey);
-                    w4.DropDownItems.Add(w5);
+                    FilterItem groupItem = new FilterItem();
+                    groupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, FormatPair));
+                    groupItem.names = Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, GetKey);
+                    initialItem.DropDownItems.Add(groupItem);
                 }
-                if (w4.DropDownItems.Count != 0)
+                if (initialItem.DropDownItems.Count != 0)
                 {
-                    list.Add(w4);
+                    items.Add(initialItem);
                 }
-                FilterItem w8 = new FilterItem();
-                w8.Text = str.Substring(0, 1);
-                w8.Text = (w8.Text == "0") ? "数字" : w8.Text;
+                FilterItem relatedInitialItem = new FilterItem();
+                relatedInitialItem.Text = initials.Substring(0, 1);
+                relatedInitialItem.Text = (relatedInitialItem.Text == "0") ? "数字" : relatedInitialItem.Text;
                 // The related submenu only takes groups that actually have cards, since its items
                 // match by card list rather than by name text.
-                List<CardGroup2> list2 = this.FindByInitial(str);
-                foreach (CardGroup2 r2 in list2.FindAll(HasCards))
+                List<CardGroup2> list2 = this.FindByInitial(initials);
+                foreach (CardGroup2 relatedGroup in list2.FindAll(HasCards))
                 {
-                    FilterItem w9 = new FilterItem();
-                    w9.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r2.Pairs, FormatPair));
-                    w9.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r2.Pairs, GetKey);
-                    w9.targetCards = r2.Cards;
-                    w8.DropDownItems.Add(w9);
+                    FilterItem relatedGroupItem = new FilterItem();
+                    relatedGroupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(relatedGroup.Pairs, FormatPair));
+                    relatedGroupItem.names = Array.ConvertAll<CardGroup2.TokenPair, string>(relatedGroup.Pairs, GetKey);
+                    relatedGroupItem.targetCards = relatedGroup.Cards;
+                    relatedInitialItem.DropDownItems.Add(relatedGroupItem);
                 }
-                if (w8.DropDownItems.Count != 0)
+                if (relatedInitialItem.DropDownItems.Count != 0)
                 {
-                    item.DropDownItems.Add(w8);
+                    relatedRoot.DropDownItems.Add(relatedInitialItem);
                 }
             }
             // Groups with an empty reading can never match an initial row, so they are gathered
             // under "他"; a group can appear both here and under an initial if its other pairs have
             // readings.
-            FilterItem w = new FilterItem();
-            w.Text = "他";
+            FilterItem otherItem = new FilterItem();
+            otherItem.Text = "他";
             List<CardGroup2> list3 = CardRepository.Types.SpecialCards;
-            foreach (CardGroup2 r3 in list3.FindAll(HasEmptyReading))
+            foreach (CardGroup2 group in list3.FindAll(HasEmptyReading))
             {
-                FilterItem w11 = new FilterItem();
-                w11.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r3.Pairs, FormatPair));
-                w11.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r3.Pairs, GetKey);
-                w.DropDownItems.Add(w11);
+                FilterItem otherGroupItem = new FilterItem();
+                otherGroupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, FormatPair));
+                otherGroupItem.names = Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, GetKey);
+                otherItem.DropDownItems.Add(otherGroupItem);
             }
-            if (w.DropDownItems.Count != 0)
+            if (otherItem.DropDownItems.Count != 0)
             {
-                list.Add(w);
+                items.Add(otherItem);
             }
-            FilterItem w13 = new FilterItem();
-            w13.Text = "他";
+            FilterItem relatedOtherItem = new FilterItem();
+            relatedOtherItem.Text = "他";
             List<CardGroup2> list4 = CardRepository.Types.SpecialCards;
-            foreach (CardGroup2 r4 in list4.FindAll(HasEmptyReadingAndCards))
+            foreach (CardGroup2 group in list4.FindAll(HasEmptyReadingAndCards))
             {
-                FilterItem w14 = new FilterItem();
-                w14.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(r4.Pairs, FormatPair));
-                w14.names = Array.ConvertAll<CardGroup2.TokenPair, string>(r4.Pairs, GetKey);
-                w14.targetCards = r4.Cards;
-                w13.DropDownItems.Add(w14);
+                FilterItem relatedOtherGroupItem = new FilterItem();
+                relatedOtherGroupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, FormatPair));
+                relatedOtherGroupItem.names = Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, GetKey);
+                relatedOtherGroupItem.targetCards = group.Cards;
+                relatedOtherItem.DropDownItems.Add(relatedOtherGroupItem);
             }
-            if (w13.DropDownItems.Count != 0)
+            if (relatedOtherItem.DropDownItems.Count != 0)
             {
-                item.DropDownItems.Add(w13);
+                relatedRoot.DropDownItems.Add(relatedOtherItem);
             }
             // The related-card parent is always appended, even when it has no children.
-            list.Add(item);
-            return list;
+            items.Add(relatedRoot);
+            return items;
         }
 
         /// <summary>
         /// Returns groups where any pair's reading starts with one of the characters in the given
         /// row.
         /// </summary>
-        private List<CardGroup2> FindByInitial(string a)
+        private List<CardGroup2> FindByInitial(string initials)
         {
-            InitialMatcher z = new InitialMatcher();
-            z.initialChars = a;
-            return CardRepository.Types.SpecialCards.FindAll(new Predicate<CardGroup2>(z.MatchesInitial));
+            InitialMatcher matcher = new InitialMatcher();
+            matcher.initialChars = initials;
+            return CardRepository.Types.SpecialCards.FindAll(new Predicate<CardGroup2>(matcher.MatchesInitial));
         }
 
         /// <summary>
         /// Per-card entry offered only for cards that have related cards; null means no item for
         /// this card.
         /// </summary>
-        protected override ColumnFilterMenu2.FilterMenuItem CreateFilterItem(Card a)
+        protected override ColumnFilterMenu2.FilterMenuItem CreateFilterItem(Card card)
         {
-            if (a.RelatedCards.Length == 0)
+            if (card.RelatedCards.Length == 0)
             {
                 return null;
             }
             FilterItem item = new FilterItem();
-            item.Text = "効果に [" + a.Title + "] を含むカード";
+            item.Text = "効果に [" + card.Title + "] を含むカード";
             FilterItem w = item;
-            w.names = new string[] { a.Title };
-            w.targetCards = a.RelatedCards;
+            w.names = new string[] { card.Title };
+            w.targetCards = card.RelatedCards;
             return item;
         }
 
@@ -153,23 +153,23 @@ namespace App.Filters
         /// Enter turns the typed text into a new checked search item; unchecking it later asks the
         /// base menu to rebuild when next opened.
         /// </summary>
-        private void OnSearchKeyPress(object a, KeyPressEventArgs b)
+        private void OnSearchKeyPress(object sender, KeyPressEventArgs e)
         {
-            if (b.KeyChar == '\r')
+            if (e.KeyChar == '\r')
             {
-                FuzzySearchItem y = new FuzzySearchItem(this.searchBox.Text);
-                y.Text = "検索 [" + this.searchBox.Text + "] ";
-                base.AddFilterItem(y);
-                y.CheckedChanged += delegate (object A_1, EventArgs A_2) {
-                    if (!y.Checked)
+                FuzzySearchItem searchItem = new FuzzySearchItem(this.searchBox.Text);
+                searchItem.Text = "検索 [" + this.searchBox.Text + "] ";
+                base.AddFilterItem(searchItem);
+                searchItem.CheckedChanged += delegate (object source, EventArgs args) {
+                    if (!searchItem.Checked)
                     {
-                        this.RebuildOnOpen(y);
+                        this.RebuildOnOpen(searchItem);
                     }
                 };
                 this.searchBox.Text = string.Empty;
                 ((ToolStripMenuItem) this.searchBox.OwnerItem).HideDropDown();
-                y.PerformClick();
-                b.Handled = true;
+                searchItem.PerformClick();
+                e.Handled = true;
             }
         }
 
@@ -177,37 +177,37 @@ namespace App.Filters
         /// Shows "key ( reading )" only when the reading differs, e.g. key A with reading B gives
         /// "A ( B )", while A with A gives just "A".
         /// </summary>
-        private static string FormatPair(CardGroup2.TokenPair a)
+        private static string FormatPair(CardGroup2.TokenPair pair)
         {
-            if (a.Key != a.Value)
+            if (pair.Key != pair.Value)
             {
-                return string.Format("{0} ( {1} )", a.Key, a.Value);
+                return string.Format("{0} ( {1} )", pair.Key, pair.Value);
             }
-            return a.Key;
+            return pair.Key;
         }
 
-        private static string GetKey(CardGroup2.TokenPair a)
+        private static string GetKey(CardGroup2.TokenPair pair)
         {
-            return a.Key;
+            return pair.Key;
         }
 
-        private static bool HasCards(CardGroup2 a)
+        private static bool HasCards(CardGroup2 group)
         {
-            return (a.Cards.Length != 0);
+            return (group.Cards.Length != 0);
         }
 
-        private static bool HasEmptyReading(CardGroup2 a)
+        private static bool HasEmptyReading(CardGroup2 group)
         {
-            return Array.Exists<CardGroup2.TokenPair>(a.Pairs, delegate (CardGroup2.TokenPair p) {
-                return p.Value.Length == 0;
+            return Array.Exists<CardGroup2.TokenPair>(group.Pairs, delegate (CardGroup2.TokenPair pair) {
+                return pair.Value.Length == 0;
             });
         }
 
-        private static bool HasEmptyReadingAndCards(CardGroup2 a)
+        private static bool HasEmptyReadingAndCards(CardGroup2 group)
         {
-            return Array.Exists<CardGroup2.TokenPair>(a.Pairs, delegate (CardGroup2.TokenPair p) {
-                return p.Value.Length == 0;
-            }) && (a.Cards.Length != 0);
+            return Array.Exists<CardGroup2.TokenPair>(group.Pairs, delegate (CardGroup2.TokenPair pair) {
+                return pair.Value.Length == 0;
+            }) && (group.Cards.Length != 0);
         }
 
         protected class FilterItem : ColumnFilterMenu2.FilterMenuItem
@@ -233,32 +233,32 @@ namespace App.Filters
             /// with them the row's card must be one of the targets by reference. The cell value is
             /// cast to string, so a non-string value throws.
             /// </summary>
-            public override bool Matches(DataGridViewCell a)
+            public override bool Matches(DataGridViewCell cell)
             {
                 if (this.targetCards == null)
                 {
-                    string str = (string) a.Value;
-                    foreach (string str2 in this.names)
+                    string text = (string) cell.Value;
+                    foreach (string name in this.names)
                     {
-                        if (str.Contains(str2))
+                        if (text.Contains(name))
                         {
                             return true;
                         }
                     }
                     return false;
                 }
-                SameCardMatcher x = new SameCardMatcher();
-                x.card = ((RecordRow) a.OwningRow).Card;
-                return Array.Exists<Card>(this.targetCards, new Predicate<Card>(x.IsSame));
+                SameCardMatcher matcher = new SameCardMatcher();
+                matcher.card = ((RecordRow) cell.OwningRow).Card;
+                return Array.Exists<Card>(this.targetCards, new Predicate<Card>(matcher.IsSame));
             }
 
             private sealed class SameCardMatcher
             {
                 public Card card;
 
-                internal bool IsSame(Card a)
+                internal bool IsSame(Card other)
                 {
-                    return (a == this.card);
+                    return (other == this.card);
                 }
             }
         }
@@ -272,15 +272,15 @@ namespace App.Filters
             private Card[] cards;
             private string keyword;
 
-            public FuzzySearchItem(string a)
+            public FuzzySearchItem(string keyword)
             {
                 // A single-character keyword is passed with a different flag than longer ones, so
                 // one-letter searches resolve differently.
-                ReadingResolver c = new ReadingResolver(a, true, a.Length == 1, false);
-                this.cards = Array.ConvertAll<MatchResult, Card>(c.Matches, delegate (MatchResult r) {
-                    return r.Card;
+                ReadingResolver resolver = new ReadingResolver(keyword, true, keyword.Length == 1, false);
+                this.cards = Array.ConvertAll<MatchResult, Card>(resolver.Matches, delegate (MatchResult result) {
+                    return result.Card;
                 });
-                this.keyword = a;
+                this.keyword = keyword;
             }
 
             public override string Apply()
@@ -291,12 +291,12 @@ namespace App.Filters
             /// <summary>
             /// Matches by exact title equality against the resolved cards, not by substring.
             /// </summary>
-            public override bool Matches(DataGridViewCell a)
+            public override bool Matches(DataGridViewCell cell)
             {
-                string str = (string) a.Value;
-                foreach (Card s2 in this.cards)
+                string title = (string) cell.Value;
+                foreach (Card card in this.cards)
                 {
-                    if (s2.Title == str)
+                    if (card.Title == title)
                     {
                         return true;
                     }
@@ -309,14 +309,14 @@ namespace App.Filters
         {
             public string initialChars;
 
-            internal bool MatchesInitial(CardGroup2 a)
+            internal bool MatchesInitial(CardGroup2 group)
             {
-                return Array.Exists<CardGroup2.TokenPair>(a.Pairs, new Predicate<CardGroup2.TokenPair>(this.MatchesInitialOf));
+                return Array.Exists<CardGroup2.TokenPair>(group.Pairs, new Predicate<CardGroup2.TokenPair>(this.MatchesInitialOf));
             }
 
-            internal bool MatchesInitialOf(CardGroup2.TokenPair a)
+            internal bool MatchesInitialOf(CardGroup2.TokenPair pair)
             {
-                return ((a.Value.Length != 0) && this.initialChars.Contains(a.Value.Substring(0, 1)));
+                return ((pair.Value.Length != 0) && this.initialChars.Contains(pair.Value.Substring(0, 1)));
             }
         }
     }
