@@ -57,8 +57,7 @@ namespace App.Filters
                 relatedInitialItem.Text = (relatedInitialItem.Text == "0") ? "数字" : relatedInitialItem.Text;
                 // The related submenu only takes groups that actually have cards, since its items
                 // match by card list rather than by name text.
-                List<CardGroup2> list2 = this.FindByInitial(initials);
-                foreach (CardGroup2 relatedGroup in list2.FindAll(HasCards))
+                foreach (CardGroup2 relatedGroup in this.FindByInitial(initials).FindAll(HasCards))
                 {
                     FilterItem relatedGroupItem = new FilterItem();
                     relatedGroupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(relatedGroup.Pairs, FormatPair));
@@ -76,8 +75,7 @@ namespace App.Filters
             // readings.
             FilterItem otherItem = new FilterItem();
             otherItem.Text = "他";
-            List<CardGroup2> list3 = CardRepository.Types.SpecialCards;
-            foreach (CardGroup2 group in list3.FindAll(HasEmptyReading))
+            foreach (CardGroup2 group in CardRepository.Types.SpecialCards.FindAll(HasEmptyReading))
             {
                 FilterItem otherGroupItem = new FilterItem();
                 otherGroupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, FormatPair));
@@ -90,8 +88,7 @@ namespace App.Filters
             }
             FilterItem relatedOtherItem = new FilterItem();
             relatedOtherItem.Text = "他";
-            List<CardGroup2> list4 = CardRepository.Types.SpecialCards;
-            foreach (CardGroup2 group in list4.FindAll(HasEmptyReadingAndCards))
+            foreach (CardGroup2 group in CardRepository.Types.SpecialCards.FindAll(HasEmptyReadingAndCards))
             {
                 FilterItem relatedOtherGroupItem = new FilterItem();
                 relatedOtherGroupItem.Text = string.Join("/", Array.ConvertAll<CardGroup2.TokenPair, string>(group.Pairs, FormatPair));
@@ -131,9 +128,8 @@ namespace App.Filters
             }
             FilterItem item = new FilterItem();
             item.Text = "効果に [" + card.Title + "] を含むカード";
-            FilterItem w = item;
-            w.names = new string[] { card.Title };
-            w.targetCards = card.RelatedCards;
+            item.names = new string[] { card.Title };
+            item.targetCards = card.RelatedCards;
             return item;
         }
 
@@ -141,12 +137,11 @@ namespace App.Filters
         {
             ToolStripMenuItem item = new ToolStripMenuItem();
             item.Text = "あいまい検索";
-            ToolStripMenuItem item2 = item;
             this.searchBox = new ToolStripTextBox();
             this.searchBox.Control.ImeMode = ImeMode.On;
-            item2.DropDownItems.Add(this.searchBox);
+            item.DropDownItems.Add(this.searchBox);
             this.searchBox.KeyPress += new KeyPressEventHandler(this.OnSearchKeyPress);
-            return new ToolStripItem[] { item2 };
+            return new ToolStripItem[] { item };
         }
 
         /// <summary>
