@@ -12,11 +12,11 @@ namespace App.Filters
     /// </summary>
     internal class RestrictionFilter : ColumnFilterMenu2, IComparer
     {
-        public RestrictionFilter(DataGridViewColumn a) : base(a, false)
+        public RestrictionFilter(DataGridViewColumn column) : base(column, false)
         {
         }
 
-        public RestrictionFilter(DataGridViewColumn a, bool b) : base(a, b)
+        public RestrictionFilter(DataGridViewColumn column, bool rebuild) : base(column, rebuild)
         {
         }
 
@@ -49,20 +49,20 @@ namespace App.Filters
             return list;
         }
 
-        public int Compare(object a, object b)
+        public int Compare(object x, object y)
         {
-            RecordRow fVar = (RecordRow) a;
-            RecordRow fVar2 = (RecordRow) b;
-            if ((fVar.Card != null) && (fVar2.Card != null))
+            RecordRow first = (RecordRow) x;
+            RecordRow second = (RecordRow) y;
+            if ((first.Card != null) && (second.Card != null))
             {
                 // Sort key: the restriction level when present, else 3 for a scheduled
                 // (unreleased) card and 4 for an unrestricted one, so both sort after restricted
                 // levels 0 to 2.
-                int num = (fVar.Card.Restriction != null) ? fVar.Card.Restriction.Number : (fVar.Card.ScheduledDate.HasValue ? 3 : 4);
-                int num2 = (fVar2.Card.Restriction != null) ? fVar2.Card.Restriction.Number : (fVar2.Card.ScheduledDate.HasValue ? 3 : 4);
-                int num3 = num.CompareTo(num2);
+                int firstKey = (first.Card.Restriction != null) ? first.Card.Restriction.Number : (first.Card.ScheduledDate.HasValue ? 3 : 4);
+                int secondKey = (second.Card.Restriction != null) ? second.Card.Restriction.Number : (second.Card.ScheduledDate.HasValue ? 3 : 4);
+                int result = firstKey.CompareTo(secondKey);
                 // A nonzero SortDirection reverses the order.
-                return ((this.SortDirection != 0) ? -num3 : num3);
+                return ((this.SortDirection != 0) ? -result : result);
             }
             // Rows without a card compare as equal to everything.
             return 0;
@@ -82,18 +82,18 @@ namespace App.Filters
             /// A card with a restriction matches its exact level. Unreleased means any scheduled
             /// date, even if restricted. "制限なし" needs neither.
             /// </summary>
-            public override bool Matches(DataGridViewCell a)
+            public override bool Matches(DataGridViewCell cell)
             {
-                Card s = ((RecordRow) a.OwningRow).Card;
+                Card card = ((RecordRow) cell.OwningRow).Card;
                 if (this.limitValue.HasValue)
                 {
-                    return ((s.Restriction != null) && (this.limitValue.Value == s.Restriction.Number));
+                    return ((card.Restriction != null) && (this.limitValue.Value == card.Restriction.Number));
                 }
                 if (this.isUnreleased)
                 {
-                    return s.ScheduledDate.HasValue;
+                    return card.ScheduledDate.HasValue;
                 }
-                return ((s.Restriction == null) && !s.ScheduledDate.HasValue);
+                return ((card.Restriction == null) && !card.ScheduledDate.HasValue);
             }
         }
     }
