@@ -61,8 +61,8 @@ namespace App.Filters
                 int firstKey = (first.Card.Restriction != null) ? first.Card.Restriction.Number : (first.Card.ScheduledDate.HasValue ? 3 : 4);
                 int secondKey = (second.Card.Restriction != null) ? second.Card.Restriction.Number : (second.Card.ScheduledDate.HasValue ? 3 : 4);
                 int result = firstKey.CompareTo(secondKey);
-                // A nonzero SortDirection reverses the order.
-                return ((this.SortDirection != 0) ? -result : result);
+                // A descending SortDirection reverses the order.
+                return ((this.SortDirection != System.ComponentModel.ListSortDirection.Ascending) ? -result : result);
             }
             // Rows without a card compare as equal to everything.
             return 0;
