@@ -21,28 +21,20 @@ namespace App.Filters {
 			related.Text = "関連カード";
 			FilterItem ownStep = new FilterItem();
 			ownStep.Text = "自分のステップ";
-			FilterItem ownStepMenu = ownStep;
 			FilterItem ownRelated = new FilterItem();
 			ownRelated.Text = "自分のステップ";
-			ToolStripMenuItem ownRelatedMenu = ownRelated;
 			FilterItem opponentStep = new FilterItem();
 			opponentStep.Text = "相手のステップ";
-			FilterItem opponentStepMenu = opponentStep;
 			FilterItem opponentRelated = new FilterItem();
 			opponentRelated.Text = "相手のステップ";
-			ToolStripMenuItem opponentRelatedMenu = opponentRelated;
 			FilterItem bothStep = new FilterItem();
 			bothStep.Text = "お互いのステップ";
-			FilterItem bothStepMenu = bothStep;
 			FilterItem bothRelated = new FilterItem();
 			bothRelated.Text = "お互いのステップ";
-			ToolStripMenuItem bothRelatedMenu = bothRelated;
 			FilterItem thisCard = new FilterItem();
 			thisCard.Text = "このカード";
-			FilterItem thisCardMenu = thisCard;
 			FilterItem thisCardRelated = new FilterItem();
 			thisCardRelated.Text = "このカード";
-			ToolStripMenuItem thisCardRelatedMenu = thisCardRelated;
 
 			List<ColumnFilterMenu2.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenu2.FilterMenuItem>();
 			items.Add(new FilterItem() { Text = "メイン", IsMain = true });
@@ -52,7 +44,6 @@ namespace App.Filters {
 				FilterItem stepItem = new FilterItem();
 				stepItem.Text = entry.Info.Query.Length != 0 ? entry.Info.Query : entry.Info.Tag;
 				stepItem.Card = entry;
-				FilterItem stepMenuItem = stepItem;
 				// The text before the first "/" of the tag is the group key; the appended "/"
 				// makes a tag without a slash give the whole tag.
 				string groupKey = (entry.Info.Tag + "/").Split('/')[0];
@@ -61,16 +52,16 @@ namespace App.Filters {
 				// other tags in the fixed group list go to "this card", and M and F are left out
 				// because the Main and Flash items above already cover them.
 				if (entry.Info.Tag.StartsWith("自"))
-					ownStepMenu.DropDownItems.Add(stepMenuItem);
+					ownStep.DropDownItems.Add(stepItem);
 				else if (entry.Info.Tag.StartsWith("相"))
-					opponentStepMenu.DropDownItems.Add(stepMenuItem);
+					opponentStep.DropDownItems.Add(stepItem);
 				else if (entry.Info.Tag.StartsWith("互"))
-					bothStepMenu.DropDownItems.Add(stepMenuItem);
+					bothStep.DropDownItems.Add(stepItem);
 				else {
 					if (Array.Exists(new string[] { "煌臨", "召喚", "配置", "破壊", "BT", "AT", "BL", "BAT" }, delegate(string x) { return x == groupKey; }))
-						thisCardMenu.DropDownItems.Add(stepMenuItem);
+						thisCard.DropDownItems.Add(stepItem);
 					else if (entry.Info.Tag != "M" && entry.Info.Tag != "F")
-						items.Add(stepMenuItem);
+						items.Add(stepItem);
 				}
 
 				// Reading RelatedCards here runs the card search for every entry the first time
@@ -80,25 +71,24 @@ namespace App.Filters {
 					relatedItem.Text = entry.Info.Query.Length != 0 ? entry.Info.Query : entry.Info.Tag;
 					relatedItem.Card = entry;
 					relatedItem.RelatedCards = entry.RelatedCards;
-					ToolStripMenuItem relatedMenuItem = relatedItem;
 					// Padding with three spaces lets Substring take three characters even from a
 					// short query; a match files the related item under its side and skips the
 					// general related list.
 					switch ((entry.Info.Query + "   ").Substring(0, 3)) {
 						case "『自分":
-							ownRelatedMenu.DropDownItems.Add(relatedMenuItem);
+							ownRelated.DropDownItems.Add(relatedItem);
 							continue;
 						case "『相手":
-							opponentRelatedMenu.DropDownItems.Add(relatedMenuItem);
+							opponentRelated.DropDownItems.Add(relatedItem);
 							continue;
 						case "『お互":
-							bothRelatedMenu.DropDownItems.Add(relatedMenuItem);
+							bothRelated.DropDownItems.Add(relatedItem);
 							continue;
 						case "『この":
-							thisCardRelatedMenu.DropDownItems.Add(relatedMenuItem);
+							thisCardRelated.DropDownItems.Add(relatedItem);
 							continue;
 					}
-					related.DropDownItems.Add(relatedMenuItem);
+					related.DropDownItems.Add(relatedItem);
 				}
 			}
 
@@ -109,12 +99,12 @@ namespace App.Filters {
 			items.Insert(0, new FilterItem() { Text = "Uトリガー/WUトリガー/TUトリガー", IsUTrigger = true });
 			items.Insert(0, new FilterItem() { Text = "Uハンド", IsUHand = true });
 
-			items.Add(ownStepMenu);
-			items.Add(opponentStepMenu);
-			items.Add(bothStepMenu);
-			items.Add(thisCardMenu);
+			items.Add(ownStep);
+			items.Add(opponentStep);
+			items.Add(bothStep);
+			items.Add(thisCard);
 
-			foreach (ToolStripMenuItem item in new ToolStripMenuItem[] { ownRelatedMenu, opponentRelatedMenu, bothRelatedMenu, thisCardRelatedMenu }) {
+			foreach (ToolStripMenuItem item in new ToolStripMenuItem[] { ownRelated, opponentRelated, bothRelated, thisCardRelated }) {
 				if (item.DropDownItems.Count != 0)
 					related.DropDownItems.Add(item);
 			}
@@ -136,10 +126,8 @@ namespace App.Filters {
 
 		protected override ToolStripItem[] CreateToolItems() {
 			#region フリーワードを作る
-			ToolStripMenuItem searchMenu;
-			ToolStripMenuItem menu = new ToolStripMenuItem();
-			menu.Text = "効果検索";
-			searchMenu = menu;
+			ToolStripMenuItem searchMenu = new ToolStripMenuItem();
+			searchMenu.Text = "効果検索";
 			searchBox = new ToolStripTextBox();
 			searchBox.Control.ImeMode = System.Windows.Forms.ImeMode.On;
 			searchMenu.DropDownItems.Add(searchBox);
