@@ -16,7 +16,7 @@ namespace App.Filters
 		{
 		}
 
-		public ColumnFilter( DataGridViewColumn column, bool flag ) : base( column, flag )
+		public ColumnFilter( DataGridViewColumn column, bool rebuild ) : base( column, rebuild )
 		{
 		}
 

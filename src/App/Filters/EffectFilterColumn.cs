@@ -11,8 +11,8 @@ namespace App.Filters {
 			: base(column, false) {
 		}
 
-		public EffectFilterColumn(System.Windows.Forms.DataGridViewColumn column, bool flag)
-			: base(column, flag) {
+		public EffectFilterColumn(System.Windows.Forms.DataGridViewColumn column, bool rebuild)
+			: base(column, rebuild) {
 		}
 
 		protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
@@ -245,10 +245,10 @@ namespace App.Filters {
 			/// The parser runs once here, so the matching cards are fixed when the item is made and
 			/// later card changes are not seen.
 			/// </summary>
-			public SearchTextItem(string s) {
-				Abilities2.AbilityParser parser = new global::Abilities2.AbilityParser(s);
+			public SearchTextItem(string searchText) {
+				Abilities2.AbilityParser parser = new global::Abilities2.AbilityParser(searchText);
 				this.cards = parser.Matches;
-				this.searchText = s;
+				this.searchText = searchText;
 			}
 
 			public override string Apply() {
