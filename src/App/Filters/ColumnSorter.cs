@@ -12,17 +12,17 @@ namespace App.Filters
 		/// <summary>
 		/// 初期化
 		/// </summary>
-		/// <param name="a">対象の列</param>
-		public ColumnSorter(System.Windows.Forms.DataGridViewColumn a) : base(a, false)
+		/// <param name="column">対象の列</param>
+		public ColumnSorter(System.Windows.Forms.DataGridViewColumn column) : base(column, false)
 		{
 		}
 
 		/// <summary>
 		/// 初期化
 		/// </summary>
-		/// <param name="a">対象の列</param>
-		/// <param name="b">基底クラスに渡す設定</param>
-		public ColumnSorter(System.Windows.Forms.DataGridViewColumn a, bool b) : base(a, b)
+		/// <param name="column">対象の列</param>
+		/// <param name="rebuild">基底クラスに渡す設定</param>
+		public ColumnSorter(System.Windows.Forms.DataGridViewColumn column, bool rebuild) : base(column, rebuild)
 		{
 		}
 
@@ -101,7 +101,7 @@ namespace App.Filters
 			// comment in Matches treats as not being a promotion.
 			FilterMenuItem notPromoItem = new FilterMenuItem();
 			notPromoItem.Text = "プロモ以外";
-			notPromoItem.isPromoOnly = true;
+			notPromoItem.isNonPromo = true;
 			codeItem.DropDownItems.Add(notPromoItem);
 
 			// 製品による分類
@@ -115,12 +115,12 @@ namespace App.Filters
 		/// <summary>
 		/// 製品の階層メニューを作る
 		/// </summary>
-		private void BuildProductMenu(FilterMenuItem a)
+		private void BuildProductMenu(FilterMenuItem root)
 		{
 			foreach (CardProduct product in CardRepository.Links.Products)
 			{
 				// 分類の階層をたどる
-				FilterMenuItem parent = a;
+				FilterMenuItem parent = root;
 				foreach (string groupName in product.SeriesPathParts)
 				{
 					FilterMenuItem found = null;
@@ -159,24 +159,24 @@ namespace App.Filters
 					productItem = new FilterMenuItem();
 					productItem.Text = product.BaseName;
 					parent.DropDownItems.Add(productItem);
-					productItem.matchingCards = new System.Collections.Generic.List<CardProduct>();
+					productItem.products = new System.Collections.Generic.List<CardProduct>();
 				}
-				productItem.matchingCards.Add(product);
+				productItem.products.Add(product);
 
 				// 種類違いの項目
 				if (product.Variant != string.Empty)
 				{
 					FilterMenuItem variantItem = new FilterMenuItem();
 					variantItem.Text = product.Variant;
-					variantItem.matchingCards = new System.Collections.Generic.List<CardProduct>();
-					variantItem.matchingCards.Add(product);
+					variantItem.products = new System.Collections.Generic.List<CardProduct>();
+					variantItem.products.Add(product);
 					productItem.DropDownItems.Add(variantItem);
 				}
 			}
 
 			// 複数の製品をまとめる項目に「すべて」を付ける
 			System.Collections.Generic.Queue<FilterMenuItem> queue = new System.Collections.Generic.Queue<FilterMenuItem>();
-			queue.Enqueue(a);
+			queue.Enqueue(root);
 			while (queue.Count != 0)
 			{
 				FilterMenuItem current = queue.Dequeue();
@@ -184,12 +184,12 @@ namespace App.Filters
 				{
 					// Insert at index 0 goes in reverse order: the separator first, then "すべて" in
 					// front of it, so "すべて" ends up on top.
-					if (child.matchingCards != null && 2 <= child.matchingCards.Count)
+					if (child.products != null && 2 <= child.products.Count)
 					{
 						child.DropDownItems.Insert(0, new System.Windows.Forms.ToolStripSeparator());
 						FilterMenuItem allItem = new FilterMenuItem();
 						allItem.Text = "すべて";
-						allItem.matchingCards = child.matchingCards;
+						allItem.products = child.products;
 						child.DropDownItems.Insert(0, allItem);
 					}
 					else
@@ -203,21 +203,21 @@ namespace App.Filters
 		/// <summary>
 		/// 行の比較
 		/// </summary>
-		public int Compare(object a, object b)
+		public int Compare(object x, object y)
 		{
-			RecordRow x = (RecordRow)a;
-			RecordRow y = (RecordRow)b;
+			RecordRow rowX = (RecordRow)x;
+			RecordRow rowY = (RecordRow)y;
 			// A row without a card compares equal to every row, so its place after sorting is not
 			// fixed.
-			if (x.Card == null || y.Card == null)
+			if (rowX.Card == null || rowY.Card == null)
 			{
 				return 0;
 			}
 
 			// A leading space makes every card with a number sort before every card without one in
 			// ascending order, because a space is less than the first character of most names.
-			string xName = x.Card.Category.Code.Length == 0 ? x.Card.FullName : " " + x.Card.FullName;
-			string yName = y.Card.Category.Code.Length == 0 ? y.Card.FullName : " " + y.Card.FullName;
+			string xName = rowX.Card.Category.Code.Length == 0 ? rowX.Card.FullName : " " + rowX.Card.FullName;
+			string yName = rowY.Card.Category.Code.Length == 0 ? rowY.Card.FullName : " " + rowY.Card.FullName;
 			int result = xName.CompareTo(yName);
 			if (this.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
 			{
@@ -235,7 +235,7 @@ namespace App.Filters
 			/// <summary>
             /// プロモ以外を一括で表現できる特別なフラグ
             /// </summary>
-			public bool isPromoOnly;
+			public bool isNonPromo;
 			/// <summary>
 			/// 収録弾の条件
 			/// </summary>
@@ -243,7 +243,7 @@ namespace App.Filters
 			/// <summary>
             /// 製品の条件
 			/// </summary>
-			public System.Collections.Generic.List<CardProduct> matchingCards;
+			public System.Collections.Generic.List<CardProduct> products;
 			
 			/// <summary>
 			/// 文字列取得
@@ -256,21 +256,21 @@ namespace App.Filters
 			/// <summary>
 			/// 条件判定
 			/// </summary>
-			public override bool Matches(System.Windows.Forms.DataGridViewCell a)
+			public override bool Matches(System.Windows.Forms.DataGridViewCell cell)
 			{
 				FilterContext context = new FilterContext();
-				context.Card = ((RecordRow)a.OwningRow).Card;
+				context.Card = ((RecordRow)cell.OwningRow).Card;
 
 				// The flag is tested before the other conditions, so an item that has it set
 				// ignores any series or product set on it.
-				if (this.isPromoOnly)
+				if (this.isNonPromo)
 					return !(context.Card.Category.Code.Length == 0);    // 番号があるものがプロモ以外
 
 				if (this.SourceSet != null)
 					return context.Card.Category == this.SourceSet;
 
-				if (this.matchingCards != null)
-					return this.matchingCards.Exists(new System.Predicate<CardProduct>(context.HasMatchingEntry));
+				if (this.products != null)
+					return this.products.Exists(new System.Predicate<CardProduct>(context.HasMatchingEntry));
 
 				// Items that only group other items have no condition and match no cell.
 				return false;
@@ -288,19 +288,19 @@ namespace App.Filters
 				/// <summary>
 				/// 製品にこのカードが含まれるか
 				/// </summary>
-				public bool HasMatchingEntry(CardProduct a)
+				public bool HasMatchingEntry(CardProduct product)
 				{
-					return a.Printings.Exists(new System.Predicate<CardProduct.CardPrinting>(this.IsSameCard));
+					return product.Printings.Exists(new System.Predicate<CardProduct.CardPrinting>(this.IsSameCard));
 				}
 
 				/// <summary>
 				/// 同じカードか
 				/// </summary>
-				public bool IsSameCard(CardProduct.CardPrinting a)
+				public bool IsSameCard(CardProduct.CardPrinting printing)
 				{
 					// The printing is compared with the card by reference through Card, so a
 					// copy with equal contents does not match.
-					return a.Card.Card == this.Card;
+					return printing.Card.Card == this.Card;
 				}
             }
 		}
