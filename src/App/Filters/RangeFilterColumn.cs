@@ -11,10 +11,8 @@ namespace App.Filters {
 		protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
 			RangeFilterItem lower = new RangeFilterItem();
 			lower.Text = "下限";
-			RangeFilterItem lowerMenu = lower;
 			RangeFilterItem upper = new RangeFilterItem();
 			upper.Text = "上限";
-			RangeFilterItem upperMenu = upper;
 
 			List<ColumnFilterMenu2.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenu2.FilterMenuItem>();
 			// Makes exact items 0 to 6; the lower-bound submenu skips 0 and the upper-bound
@@ -23,43 +21,40 @@ namespace App.Filters {
 				RangeFilterItem valueItem = new RangeFilterItem();
 				valueItem.Text = i.ToString();
 				valueItem.ExactValue = i;
-				RangeFilterItem exactItem = valueItem;
 				if (i != 0) {
-					lowerMenu.DropDownItems.Add(new RangeFilterItem() {
+					lower.DropDownItems.Add(new RangeFilterItem() {
 						Text = i.ToString(),
 						MinValue = i
 					});
 				}
 				if (i != 6) {
-					upperMenu.DropDownItems.Add(new RangeFilterItem() {
+					upper.DropDownItems.Add(new RangeFilterItem() {
 						Text = i.ToString(),
 						MaxValue = i
 					});
 				}
-				items.Add(exactItem);
+				items.Add(valueItem);
 			}
 			items.Add(new RangeFilterItem() { Text = "多色", IsMultiColor = true });
 
 			RangeFilterItem color = new RangeFilterItem();
 			color.Text = "色";
-			RangeFilterItem colorMenu = color;
-			items.Add(colorMenu);
+			items.Add(color);
 
 			foreach (Cards.Card.Element2 type in global::Cards.Card.AllElements()) {
 				RangeFilterItem elementItem = new RangeFilterItem();
 				elementItem.AttributeValue = type;
-				RangeFilterItem item = elementItem;
-				item.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { type });
-				colorMenu.DropDownItems.Add(item);
+				elementItem.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { type });
+				color.DropDownItems.Add(elementItem);
 			}
 
 			// The upper and lower submenus are added last, upper first, and only when they hold
 			// items.
-			if (upperMenu.DropDownItems.Count != 0)
-				items.Add(upperMenu);
+			if (upper.DropDownItems.Count != 0)
+				items.Add(upper);
 
-			if (lowerMenu.DropDownItems.Count != 0)
-				items.Add(lowerMenu);
+			if (lower.DropDownItems.Count != 0)
+				items.Add(lower);
 
 			return items;
 		}
@@ -96,12 +91,10 @@ namespace App.Filters {
 					return "多色";
 
 				if (ExactValue.HasValue) {
-					int value = ExactValue.Value;
-					return value.ToString();
+					return ExactValue.Value.ToString();
 				}
 				else if (MinValue.HasValue) {
-					int min = MinValue.Value;
-					return min.ToString() + "以上";
+					return MinValue.Value.ToString() + "以上";
 				}
 				else if (MaxValue.HasValue) {
 					return MaxValue.Value.ToString() + "以下";
