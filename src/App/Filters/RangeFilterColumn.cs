@@ -41,10 +41,10 @@ namespace App.Filters {
 			color.Text = "色";
 			items.Add(color);
 
-			foreach (Cards.Card.Element2 type in global::Cards.Card.AllElements()) {
+			foreach (Cards.Card.Element2 element in global::Cards.Card.AllElements()) {
 				RangeFilterItem elementItem = new RangeFilterItem();
-				elementItem.AttributeValue = type;
-				elementItem.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { type });
+				elementItem.AttributeValue = element;
+				elementItem.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { element });
 				color.DropDownItems.Add(elementItem);
 			}
 
@@ -59,24 +59,24 @@ namespace App.Filters {
 			return items;
 		}
 
-		public int Compare(object a, object b) {
-			global::CardBrowser.RecordRow x = (global::CardBrowser.RecordRow)a;
-			global::CardBrowser.RecordRow y = (global::CardBrowser.RecordRow)b;
+		public int Compare(object x, object y) {
+			global::CardBrowser.RecordRow rowX = (global::CardBrowser.RecordRow)x;
+			global::CardBrowser.RecordRow rowY = (global::CardBrowser.RecordRow)y;
 			// A row without a card compares equal to everything, so such rows keep no fixed place.
-			if (x.Card == null || y.Card == null)
+			if (rowX.Card == null || rowY.Card == null)
 				return 0;
 
 			// Colour amount weighs 1000 per unit, so it decides the order and Cost only breaks
 			// ties; for example amount 2 with cost 5 gives 2005 and sorts after amount 1 with cost
 			// 999, which gives 1999.
-			int cost1 = x.Card.ColorCost.Total * 1000 + x.Card.Cost;
-			int cost2 = y.Card.ColorCost.Total * 1000 + y.Card.Cost;
-			int c = cost1.CompareTo(cost2);
+			int cost1 = rowX.Card.ColorCost.Total * 1000 + rowX.Card.Cost;
+			int cost2 = rowY.Card.ColorCost.Total * 1000 + rowY.Card.Cost;
+			int result = cost1.CompareTo(cost2);
 
 			if (SortDirection == System.ComponentModel.ListSortDirection.Ascending) //昇順
-				return c;
+				return result;
 			else //降順
-				return -c;
+				return -result;
 		}
 
 		protected class RangeFilterItem : ColumnFilterMenu2.FilterMenuItem {
@@ -107,28 +107,28 @@ namespace App.Filters {
 			}
 
 			public override bool Matches(DataGridViewCell cell) {
-				global::Cards.Card.CardCost x = (global::Cards.Card.CardCost)cell.Value;
+				global::Cards.Card.CardCost cost = (global::Cards.Card.CardCost)cell.Value;
 				// A multi-colour item that does not match still goes on to the checks below; with
 				// none of those set, it ends at the null test.
 				if (IsMultiColor) {
-					if (1 < x.Elements.Length)
+					if (1 < cost.Elements.Length)
 						return true;
 				}
 				if (ExactValue.HasValue) {
-					return ExactValue.Equals(x.Total);
+					return ExactValue.Equals(cost.Total);
 				}
 				else if (MinValue.HasValue) {
 					// A null cell counts as amount 0 for the bound checks, so "at most n" always
 					// keeps it.
-					return MinValue.Value <= (cell.Value == null ? 0 : x.Total);
+					return MinValue.Value <= (cell.Value == null ? 0 : cost.Total);
 				}
 				else if (MaxValue.HasValue) {
-					return (cell.Value == null ? 0 : x.Total) <= MaxValue.Value;
+					return (cell.Value == null ? 0 : cost.Total) <= MaxValue.Value;
 				}
 				else if (AttributeValue.HasValue) {
 					// A colour only matches when the amount is non-zero, so a cost of 0 never
 					// counts as any colour.
-					return x.Total != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element2 z) { return z == AttributeValue.Value; });
+					return cost.Total != 0 && Array.Exists(cost.Elements, delegate(global::Cards.Card.Element2 element) { return element == AttributeValue.Value; });
 				}
 				// An item with no condition set matches only cells with no value.
 				return cell.Value == null;
