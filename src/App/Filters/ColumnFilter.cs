@@ -74,7 +74,7 @@ namespace App.Filters
 				}
 				// Every item except non-blank requires the cell to be a StyledTextCell; any other
 				// cell type throws on this cast.
-				StyledTextCell styled = (StyledTextCell)(object)cell;
+				StyledTextCell styled = (StyledTextCell)cell;
 				return styled.SourceCard == Record;
 			}
 

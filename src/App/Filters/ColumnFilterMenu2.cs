@@ -330,17 +330,14 @@ namespace App.Filters {
         /// </returns>
         protected virtual ToolStripItem[] CreateToolItems()
         {
-            ToolStripItem[] result;
-            result = new ToolStripItem[0];
-            return result;
+            return new ToolStripItem[0];
         }
 
         protected delegate string[] CellValueSelector(DataGridViewCell c1);
 
         protected List<DataGridViewCell> GetCellsMatching(CellComparer comparer)
         {
-            List<DataGridViewCell> result;
-            result = new List<DataGridViewCell>();
+            List<DataGridViewCell> result = new List<DataGridViewCell>();
             foreach (DataGridViewRow row in column.DataGridView.Rows)
             {
                 if (!(row is CardBrowser.CardList.PlaceholderRow))
@@ -359,8 +356,7 @@ namespace App.Filters {
 
         protected List<string> GetDistinctValues(CellValueSelector selector)
         {
-            List<string> result;
-            result = new List<string>();
+            List<string> result = new List<string>();
             foreach (DataGridViewRow row in column.DataGridView.Rows)
             {
                 // Placeholder rows are left out, so they never add filter values.

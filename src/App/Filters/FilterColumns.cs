@@ -83,9 +83,7 @@ namespace App.Filters
                 {
                     return "混色";
                 }
-                Card.Element2[] array = new Card.Element2[1];
-                array[0] = this.color;
-                return Card.ElementsToText(array);
+                return Card.ElementsToText(new Card.Element2[] { this.color });
             }
 
             public override bool Matches(DataGridViewCell c)

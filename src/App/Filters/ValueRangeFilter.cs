@@ -18,10 +18,8 @@ namespace App.Filters {
             // produce a single menu item.
             List<DataGridViewCell> cells = this.GetCellsMatching(new ColumnFilterMenu2.CellComparer(ValueRangeFilter.HaveSameValue));
 
-            // This is the same list as cells, not a copy, so the sort below also orders the loop
-            // and the first/last checks.
-            List<DataGridViewCell> sortedCells=cells;
-            sortedCells.Sort(new Comparison<DataGridViewCell>(CompareByValue));
+            // The sort also orders the loop and the first/last checks.
+            cells.Sort(new Comparison<DataGridViewCell>(CompareByValue));
 
             FilterItem lowerMenu = new FilterItem();
             lowerMenu.Text = "下限";
