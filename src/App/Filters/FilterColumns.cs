@@ -130,32 +130,32 @@ namespace App.Filters
             {
                 sameValueComparer = new CellComparer(TextFilterColumn.HasSameValue);
             }
-            List<DataGridViewCell> list = this.GetCellsMatching(sameValueComparer);
-            List<FilterMenuItem> list2 = new List<FilterMenuItem>();
-            foreach (DataGridViewCell cell in list)
+            List<DataGridViewCell> cells = this.GetCellsMatching(sameValueComparer);
+            List<FilterMenuItem> items = new List<FilterMenuItem>();
+            foreach (DataGridViewCell cell in cells)
             {
-                TextFilterItem node = new TextFilterItem();
-                node.Text = (string)cell.Value;
-                node.text = (string)cell.Value;
+                TextFilterItem item = new TextFilterItem();
+                item.Text = (string)cell.Value;
+                item.text = (string)cell.Value;
                 // If more than one distinct blank value is found (null, empty or whitespace), each
                 // one inserts another pair at the top, so the blank entries repeat.
-                if (node.Text == null || node.Text.Trim().Length == 0)
+                if (item.Text == null || item.Text.Trim().Length == 0)
                 {
                     // The shown label is replaced, but text keeps the raw value. A whitespace-only
                     // item therefore still matches only that exact string, not every blank cell.
-                    node.Text = "<<空白>>";
-                    TextFilterItem node2 = new TextFilterItem();
-                    node2.Text = "<<空白以外>>";
-                    node2.isNonBlank = true;
-                    list2.Insert(0, node2);
-                    list2.Insert(1, node);
+                    item.Text = "<<空白>>";
+                    TextFilterItem nonBlankItem = new TextFilterItem();
+                    nonBlankItem.Text = "<<空白以外>>";
+                    nonBlankItem.isNonBlank = true;
+                    items.Insert(0, nonBlankItem);
+                    items.Insert(1, item);
                 }
                 else
                 {
-                    list2.Add(node);
+                    items.Add(item);
                 }
             }
-            return list2;
+            return items;
         }
 
         private static bool HasSameValue(DataGridViewCell left, DataGridViewCell right)
@@ -360,29 +360,29 @@ namespace App.Filters
             }
             CardRecord[] bravesX = rowX.Card.Braves;
             CardRecord[] bravesY = rowY.Card.Braves;
-            int num;
+            int result;
             // Cards with no records sort first; two such cards compare equal.
             if (bravesX.Length == 0)
             {
-                num = bravesY.Length == 0 ? 0 : -1;
+                result = bravesY.Length == 0 ? 0 : -1;
             }
             else if (bravesY.Length == 0)
             {
-                num = 1;
+                result = 1;
             }
             else if (bravesX[0].Items.Length != bravesY[0].Items.Length)
             {
-                num = bravesX[0].Items.Length.CompareTo(bravesY[0].Items.Length);
+                result = bravesX[0].Items.Length.CompareTo(bravesY[0].Items.Length);
             }
             else
             {
-                num = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
+                result = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
             }
             if (base.SortDirection == ListSortDirection.Ascending)
             {
-                return num;
+                return result;
             }
-            return -num;
+            return -result;
         }
 
         protected class SourceFilterItem : FilterMenuItem
@@ -503,30 +503,30 @@ namespace App.Filters
             }
             CardRecord2 noteX = rowX.Card.SummonCondition;
             CardRecord2 noteY = rowY.Card.SummonCondition;
-            int N;
+            int result;
             // Same ordering scheme as the source column, but on SummonCondition keys: cards
             // without a note sort first, and two such cards compare equal.
             if (noteX == null)
             {
-                N = noteY == null ? 0 : -1;
+                result = noteY == null ? 0 : -1;
             }
             else if (noteY == null)
             {
-                N = 1;
+                result = 1;
             }
             else if (noteX.Keys.Length != noteY.Keys.Length)
             {
-                N = noteX.Keys.Length.CompareTo(noteY.Keys.Length);
+                result = noteX.Keys.Length.CompareTo(noteY.Keys.Length);
             }
             else
             {
-                N = noteX.Keys[0].CompareTo(noteY.Keys[0]);
+                result = noteX.Keys[0].CompareTo(noteY.Keys[0]);
             }
             if (base.SortDirection == ListSortDirection.Ascending)
             {
-                return N;
+                return result;
             }
-            return -N;
+            return -result;
         }
 
         protected class SystemFilterItem : FilterMenuItem
