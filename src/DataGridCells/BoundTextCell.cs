@@ -46,7 +46,7 @@ namespace DataGridCells {
             : base()
         {
             this.Style.BackColor = Color.Azure;
-            ValueType = ((object)0).GetType();
+            ValueType = typeof(int);
             this.Style.DataSourceNullValue = null;
         }
 

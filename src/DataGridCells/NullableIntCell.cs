@@ -13,8 +13,7 @@ namespace DataGridCells
 
         public NullableIntCell()
         {
-            int a = 0;
-            base.ValueType = ((object) a).GetType();
+            base.ValueType = typeof(int);
             // Stores an empty cell as null, so WriteBack sees null rather than DBNull.
             base.Style.DataSourceNullValue = null;
         }
