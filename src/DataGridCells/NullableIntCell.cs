@@ -47,7 +47,7 @@ namespace DataGridCells
             }
         }
 
-        private void OnCostChanged(object a, DeckCard.CostChangedEventArgs b)
+        private void OnCostChanged(object sender, DeckCard.CostChangedEventArgs e)
         {
             this.UpdateValue();
         }

@@ -22,7 +22,7 @@ namespace DataGridCells
             this.Limit.Quantity = ((base.Value != null) && ((bool) base.Value)) ? new int?(1) : null;
         }
 
-        private void OnCostChanged(object A_1, DeckCard.CostChangedEventArgs A_2)
+        private void OnCostChanged(object sender, DeckCard.CostChangedEventArgs e)
         {
             this.UpdateValue();
         }
@@ -31,9 +31,9 @@ namespace DataGridCells
         {
             if (this.Limit.Quantity.HasValue)
             {
-                int? nullable = this.Limit.Quantity;
+                int? quantity = this.Limit.Quantity;
                 // Only a count of exactly 0 or null shows as unchecked.
-                if ((nullable.GetValueOrDefault() != 0) || !nullable.HasValue)
+                if ((quantity.GetValueOrDefault() != 0) || !quantity.HasValue)
                 {
                     base.Value = true;
                     return;
