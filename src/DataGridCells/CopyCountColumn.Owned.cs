@@ -22,11 +22,11 @@ namespace DataGridCells
         }
 
         /// <summary>
-        /// この列の枚数を保有数（getCountSource の保有デッキ）に sign 倍して足す。0 以下は空にする。
+        /// この列の枚数を保有数（GetCountSource の保有デッキ）に sign 倍して足す。0 以下は空にする。
         /// </summary>
         private void AddToOwned(int sign)
         {
-            Deck owned = getCountSource();
+            Deck owned = GetCountSource();
             foreach (DeckCard item in CountSource)
             {
                 if (item.Quantity.HasValue)

@@ -26,7 +26,7 @@ namespace DataGridCells
         public event ValueRequestedHandler ValueRequested;
         private void OnValueRequested(ValueRequestedEventArgs e) { if (ValueRequested != null) { ValueRequested(this, e); } }
 
-        private bool IsEnableColumnAdditonalFunction;
+        private bool hasCountMenu;
         private Deck _CountSource;
         private int _Ordinal;
 
@@ -53,7 +53,7 @@ namespace DataGridCells
             this.CellTemplate = new BoundTextCell();
 
             // This decides whether GetMenuItems returns the full menu or an empty one.
-            IsEnableColumnAdditonalFunction = addMenu;
+            hasCountMenu = addMenu;
         }
 
         /// <summary>
@@ -65,21 +65,21 @@ namespace DataGridCells
             // The result is the count-adjust submenu, then a separator, then delete and copy.
             List<ToolStripItem> result = new List<ToolStripItem>();
 
-            ToolStripMenuItem QtyMenu = new ToolStripMenuItem("数量調整");
-            result.Add(QtyMenu);
+            ToolStripMenuItem countMenu = new ToolStripMenuItem("数量調整");
+            result.Add(countMenu);
 
             result.Add(new ToolStripSeparator());
             result.AddRange(UserDefinedMenu());
 
-            ToolStripMenuItem Cards_AddToOwned = new ToolStripMenuItem("保有数へ加算");
-            ToolStripMenuItem Cards_SubtractFromOwned = new ToolStripMenuItem("保有数から減算");
-            QtyMenu.DropDownItems.Add(Cards_AddToOwned);
-            QtyMenu.DropDownItems.Add(Cards_SubtractFromOwned);
+            ToolStripMenuItem addToOwned = new ToolStripMenuItem("保有数へ加算");
+            ToolStripMenuItem subtractFromOwned = new ToolStripMenuItem("保有数から減算");
+            countMenu.DropDownItems.Add(addToOwned);
+            countMenu.DropDownItems.Add(subtractFromOwned);
 
             // The handlers are attached after the items are added; their methods live in the other
             // part of this partial class.
-            Cards_AddToOwned.Click += new EventHandler(Cards_AddToOwned_Click);
-            Cards_SubtractFromOwned.Click += new EventHandler(Cards_SubtractFromOwned_Click);
+            addToOwned.Click += new EventHandler(Cards_AddToOwned_Click);
+            subtractFromOwned.Click += new EventHandler(Cards_SubtractFromOwned_Click);
 
             return result.ToArray();
         }
@@ -101,7 +101,7 @@ namespace DataGridCells
         /// <returns></returns>
         public ToolStripItem[] GetMenuItems()
         {
-            if (this.IsEnableColumnAdditonalFunction)
+            if (this.hasCountMenu)
             {
                 return BuildCountMenu();
             }
@@ -111,15 +111,15 @@ namespace DataGridCells
 
         private ToolStripMenuItem[] UserDefinedMenu()
         {
-            ToolStripMenuItem Selected_Delete = new ToolStripMenuItem("列の削除");
-            Selected_Delete.Click += new EventHandler(Selected_Delete_Click);
+            ToolStripMenuItem deleteItem = new ToolStripMenuItem("列の削除");
+            deleteItem.Click += new EventHandler(Selected_Delete_Click);
 
-            ToolStripMenuItem Selected_Add = new ToolStripMenuItem("列の複写");
-            Selected_Add.Click += new EventHandler(Selected_Add_Click);
-            return new ToolStripMenuItem[2] { Selected_Delete, Selected_Add };
+            ToolStripMenuItem copyItem = new ToolStripMenuItem("列の複写");
+            copyItem.Click += new EventHandler(Selected_Add_Click);
+            return new ToolStripMenuItem[2] { deleteItem, copyItem };
         }
 
-        private Deck getCountSource()
+        private Deck GetCountSource()
         {
             ValueRequestedEventArgs args = new ValueRequestedEventArgs();
             OnValueRequested(args);
