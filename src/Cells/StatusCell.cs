@@ -35,20 +35,20 @@ namespace Cells
 			{
 				// OwningRow must be a CardBrowser.CardGridRow; the cast throws otherwise, including
 				// when the cell is not yet in a row.
-				Card.CostEntry [] _Procedures = ((CardBrowser.CardGridRow) OwningRow).Card.Costs;
+				Card.CostEntry [] costs = ((CardBrowser.CardGridRow) OwningRow).Card.Costs;
 
-				if (_Procedures.Length == 0)
+				if (costs.Length == 0)
 					return null;
 
 				// When the first entry is slot 1 the array is read by position; otherwise the
 				// entry whose Slot equals CostIndex + 1 is searched, so CostIndex 2 looks for slot
 				// 3.
-				if (_Procedures [0].Slot == 1)
-					return CostIndex < _Procedures.Length ? (Card.CostEntry?) _Procedures [CostIndex] : null;
+				if (costs [0].Slot == 1)
+					return CostIndex < costs.Length ? (Card.CostEntry?) costs [CostIndex] : null;
 				else
 				{
-					int index = Array.FindIndex (_Procedures, _Progression => MatchesSlot (_Progression));
-					return index == -1 ? (Card.CostEntry?) null : _Procedures [index];
+					int index = Array.FindIndex (costs, entry => MatchesSlot (entry));
+					return index == -1 ? (Card.CostEntry?) null : costs [index];
 				}
 			}
 		}
