@@ -76,9 +76,7 @@ namespace Cells
 		/// </summary>
 		public void Refresh ()
 		{
-			int _Successes;
-
-			if (Entry != null && 2 <= (_Successes = Entry.Value.Amount) && Entry.Value.Slot == 1)
+			if (Entry != null && 2 <= Entry.Value.Amount && Entry.Value.Slot == 1)
 			{
 				Style.Font = new Font (App.Settings.AppResources.ExtraData, FontStyle.Bold);
 				Style.ForeColor = Color.Red;
