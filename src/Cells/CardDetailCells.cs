@@ -34,14 +34,14 @@ namespace Cells
             // stays.
             if (this.Cards.Length != 0)
             {
-                int toughness = this.Cards[0].Index;
+                int power = this.Cards[0].Index;
                 // Both tests can hold only if 0x2710 <= 0x0fa0, which is false, so at most one
                 // branch changes the style; a value in between keeps the default style.
-                if (toughness <= 0x0fa0)
+                if (power <= 0x0fa0)
                 {
                     this.Style.ForeColor = Color.Red;
                 }
-                if (0x2710 <= toughness)
+                if (0x2710 <= power)
                 {
                     // A new Font is made on every Refresh of a high value.
                     this.Style.Font = new Font(AppResources.SmallFont, FontStyle.Bold);
@@ -213,29 +213,29 @@ namespace Cells
             e.Handled = true;
         }
 
-        private Bitmap GetBitmap(Card.Element2[] cs, bool isSelected)
+        private Bitmap GetBitmap(Card.Element2[] elements, bool isSelected)
         {
             Dictionary<int, Bitmap> dictionary = isSelected ? selectedCostBitmaps : costBitmaps;
             int key = 0;
-            Card.Element2[] array = cs;
+            Card.Element2[] array = elements;
 
             // The key is the slot values read as base-10 digits. For slots 3,3,1 followed by zeros
             // it is 3310000. This keeps patterns apart only while every element value is below 10;
             // otherwise two patterns can share one bitmap.
-            foreach (Card.Element2 z in array)
+            foreach (Card.Element2 element in array)
             {
-                key = (key * 10) + ((int) z);
+                key = (key * 10) + ((int) element);
             }
-            Bitmap b;
-            if (!dictionary.TryGetValue(key, out b))
+            Bitmap bitmap;
+            if (!dictionary.TryGetValue(key, out bitmap))
             {
-                b = this.CreateBitmap(cs, isSelected);
-                dictionary[key] = b;
+                bitmap = this.CreateBitmap(elements, isSelected);
+                dictionary[key] = bitmap;
             }
-            return b;
+            return bitmap;
         }
 
-        private Bitmap CreateBitmap(Card.Element2[] cs, bool isSelected)
+        private Bitmap CreateBitmap(Card.Element2[] elements, bool isSelected)
         {
             Rectangle rectangle = new Rectangle(0, 0, this.OwningColumn.Width, this.OwningRow.Height);
             Bitmap bitmap = new Bitmap(this.OwningColumn.Width, this.OwningRow.Height);
@@ -257,31 +257,31 @@ namespace Cells
                 // Only the first six of the seven slots are drawn.
                 for (int i = 0; i < 6; i++)
                 {
-                    Rectangle rectangle2 = rectangle;
+                    Rectangle slotBounds = rectangle;
                     // Slot width is whole-column width / 6 rounded down, e.g. 100 px gives six 16
                     // px slots and 4 px left blank at the right.
-                    rectangle2.Width /= 6;
-                    rectangle2.X += rectangle2.Width * i;
-                    Bitmap bitmap2 = this.GetBitmap(cs[i], isSelected);
-                    graphics.DrawImage(bitmap2, rectangle2.Location);
+                    slotBounds.Width /= 6;
+                    slotBounds.X += slotBounds.Width * i;
+                    Bitmap slotBitmap = this.GetBitmap(elements[i], isSelected);
+                    graphics.DrawImage(slotBitmap, slotBounds.Location);
                 }
             }
             return bitmap;
         }
 
-        private Bitmap GetBitmap(Card.Element2 c, bool isSelected)
+        private Bitmap GetBitmap(Card.Element2 element, bool isSelected)
         {
             Dictionary<Card.Element2, Bitmap> dictionary = isSelected ? selectedElementBitmaps : elementBitmaps;
-            Bitmap b;
-            if (!dictionary.TryGetValue(c, out b))
+            Bitmap bitmap;
+            if (!dictionary.TryGetValue(element, out bitmap))
             {
-                b = this.CreateBitmap(c, isSelected);
-                dictionary[c] = b;
+                bitmap = this.CreateBitmap(element, isSelected);
+                dictionary[element] = bitmap;
             }
-            return b;
+            return bitmap;
         }
 
-        private Bitmap CreateBitmap(Card.Element2 c, bool isSelected)
+        private Bitmap CreateBitmap(Card.Element2 element, bool isSelected)
         {
             StringFormat stringFormat = new StringFormat
             {
@@ -289,14 +289,14 @@ namespace Cells
                 LineAlignment = StringAlignment.Center
             };
             int height = this.OwningRow.Height;
-            int num = this.OwningColumn.Width / 6;
-            Rectangle rectangle = new Rectangle(0, 0, num, height);
-            Bitmap bitmap = new Bitmap(num, height);
+            int slotWidth = this.OwningColumn.Width / 6;
+            Rectangle rectangle = new Rectangle(0, 0, slotWidth, height);
+            Bitmap bitmap = new Bitmap(slotWidth, height);
             using (Graphics graphics = Graphics.FromImage(bitmap))
             {
                 // Returns a transparent bitmap for None so an empty slot lets the row background
                 // show through.
-                if (c == Card.Element2.None)
+                if (element == Card.Element2.None)
                 {
                     return bitmap;
                 }
@@ -309,11 +309,11 @@ namespace Cells
                 }
                 else
                 {
-                    SolidBrush solidBrush = Card.BrushFor(c);
+                    SolidBrush solidBrush = Card.BrushFor(element);
                     graphics.FillRectangle(solidBrush, rectangle);
                     brush = SystemBrushes.WindowText;
                 }
-                graphics.DrawString(Card.ElementLetter(c), ManaCell.costFont, brush, rectangle, stringFormat);
+                graphics.DrawString(Card.ElementLetter(element), ManaCell.costFont, brush, rectangle, stringFormat);
             }
             return bitmap;
         }
