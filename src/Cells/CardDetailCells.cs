@@ -217,12 +217,10 @@ namespace Cells
         {
             Dictionary<int, Bitmap> dictionary = isSelected ? selectedCostBitmaps : costBitmaps;
             int key = 0;
-            Card.Element2[] array = elements;
-
             // The key is the slot values read as base-10 digits. For slots 3,3,1 followed by zeros
             // it is 3310000. This keeps patterns apart only while every element value is below 10;
             // otherwise two patterns can share one bitmap.
-            foreach (Card.Element2 element in array)
+            foreach (Card.Element2 element in elements)
             {
                 key = (key * 10) + ((int) element);
             }
@@ -247,12 +245,10 @@ namespace Cells
                     {
                         graphics.FillRectangle(selectedCellBrush, rectangle);
                     }
-                    isSelected = true;
                 }
                 else
                 {
                     graphics.FillRectangle(Brushes.Gainsboro, rectangle);
-                    isSelected = false;
                 }
                 // Only the first six of the seven slots are drawn.
                 for (int i = 0; i < 6; i++)
@@ -309,8 +305,7 @@ namespace Cells
                 }
                 else
                 {
-                    SolidBrush solidBrush = Card.BrushFor(element);
-                    graphics.FillRectangle(solidBrush, rectangle);
+                    graphics.FillRectangle(Card.BrushFor(element), rectangle);
                     brush = SystemBrushes.WindowText;
                 }
                 graphics.DrawString(Card.ElementLetter(element), ManaCell.costFont, brush, rectangle, stringFormat);
@@ -336,14 +331,11 @@ namespace Cells
             // HasDateRange adds the "(仮)" mark before the availability text.
             if (card.ScheduledDate != null)
             {
-                DateTime d;
                 if (card.HasDateRange)
                 {
-                    d = card.ScheduledDate.Value;
-                    return d.ToString("yyyy/MM/dd") + "(仮)から使用可能";
+                    return card.ScheduledDate.Value.ToString("yyyy/MM/dd") + "(仮)から使用可能";
                 }
-                DateTime dateTime = card.ScheduledDate.Value;
-                return dateTime.ToString("yyyy/MM/dd") + "から使用可能";
+                return card.ScheduledDate.Value.ToString("yyyy/MM/dd") + "から使用可能";
             }
             if (card.Restriction != null)
             {
