@@ -35,13 +35,13 @@ namespace Cells
             if (this.Cards.Length != 0)
             {
                 int power = this.Cards[0].Index;
-                // Both tests can hold only if 0x2710 <= 0x0fa0, which is false, so at most one
+                // Both tests can hold only if 10000 <= 4000, which is false, so at most one
                 // branch changes the style; a value in between keeps the default style.
-                if (power <= 0x0fa0)
+                if (power <= 4000)
                 {
                     this.Style.ForeColor = Color.Red;
                 }
-                if (0x2710 <= power)
+                if (10000 <= power)
                 {
                     // A new Font is made on every Refresh of a high value.
                     this.Style.Font = new Font(AppResources.SmallFont, FontStyle.Bold);
