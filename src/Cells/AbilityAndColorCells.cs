@@ -33,7 +33,7 @@ namespace Cells
 
 			// Each name is followed by its detail in parentheses only when the detail is not
 			// empty, and names are joined with "/".
-			return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Entry.Query + (a.Entry.Value.Length == 0 ? string.Empty : string.Format(" ( {0} )", a.Entry.Value)); })));
+			return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Query + (skill.Entry.Value.Length == 0 ? string.Empty : string.Format(" ( {0} )", skill.Entry.Value)); })));
 		}
 		/// <summary>
 		/// データベース保存値・ソート順
@@ -42,9 +42,9 @@ namespace Cells
 		{
 			// Long names are joined with "/", short names with no separator.
 			if (AppSettings.Instance.UseLongName)
-				return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Entry.Query; })));
+				return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Query; })));
 			else
-				return string.Join("",System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill a) { return a.Entry.Tag; })));
+				return string.Join("",System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Tag; })));
 		}
 		/// <summary>
 		/// 表示文字列設定
@@ -155,44 +155,44 @@ namespace Cells
 		/// <summary>
 		/// 描画
 		/// </summary>
-		public void PaintCell(System.Windows.Forms.DataGridViewCellPaintingEventArgs a)
+		public void PaintCell(System.Windows.Forms.DataGridViewCellPaintingEventArgs e)
 		{
-			if ((a.PaintParts & System.Windows.Forms.DataGridViewPaintParts.SelectionBackground) == System.Windows.Forms.DataGridViewPaintParts.SelectionBackground && (a.State & System.Windows.Forms.DataGridViewElementStates.Selected) == System.Windows.Forms.DataGridViewElementStates.Selected)
+			if ((e.PaintParts & System.Windows.Forms.DataGridViewPaintParts.SelectionBackground) == System.Windows.Forms.DataGridViewPaintParts.SelectionBackground && (e.State & System.Windows.Forms.DataGridViewElementStates.Selected) == System.Windows.Forms.DataGridViewElementStates.Selected)
 			{
-				a.Graphics.FillRectangle(new System.Drawing.SolidBrush(a.CellStyle.SelectionBackColor), a.CellBounds);
+				e.Graphics.FillRectangle(new System.Drawing.SolidBrush(e.CellStyle.SelectionBackColor), e.CellBounds);
 			}
 			else
 			{
 				// The whole cell is first filled with the last colour so that the pixels left over
 				// by the integer division at the right edge are not left unpainted.
-				a.Graphics.FillRectangle(Card.BrushFor(this.Colors[this.Colors.Length - 1]), a.CellBounds);
+				e.Graphics.FillRectangle(Card.BrushFor(this.Colors[this.Colors.Length - 1]), e.CellBounds);
 				// Each colour gets a solid band and each neighbouring pair gets a gradient band,
 				// so the width is split into Length*2-1 equal parts. For three colours and a
 				// 100-pixel cell that is 5 parts of 20 pixels: solid, gradient, solid, gradient,
 				// solid.
-				int num = a.CellBounds.Width / (this.Colors.Length * 2 - 1);
-				Card.Element2 ah = this.Colors[0];
-				System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(a.CellBounds.X, a.CellBounds.Y, num, a.CellBounds.Height);
-				a.Graphics.FillRectangle(Card.BrushFor(ah), rectangle);
-				rectangle.X += num;
+				int bandWidth = e.CellBounds.Width / (this.Colors.Length * 2 - 1);
+				Card.Element2 previous = this.Colors[0];
+				System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(e.CellBounds.X, e.CellBounds.Y, bandWidth, e.CellBounds.Height);
+				e.Graphics.FillRectangle(Card.BrushFor(previous), rectangle);
+				rectangle.X += bandWidth;
 				for(int i = 1; i < this.Colors.Length; i++)
 				{
-					Card.Element2 ah2 = this.Colors[i];
-					ManaCostCell.DrawGradient(a.Graphics, Card.ColorFor(ah), Card.ColorFor(ah2), rectangle);
-					rectangle.X += num;
-					a.Graphics.FillRectangle(Card.BrushFor(ah2), rectangle);
-					rectangle.X += num;
-					ah = ah2;
+					Card.Element2 color = this.Colors[i];
+					ManaCostCell.DrawGradient(e.Graphics, Card.ColorFor(previous), Card.ColorFor(color), rectangle);
+					rectangle.X += bandWidth;
+					e.Graphics.FillRectangle(Card.BrushFor(color), rectangle);
+					rectangle.X += bandWidth;
+					previous = color;
 				}
 			}
 			// Background is removed from the paint parts because the bands above already cover it;
 			// text, border and focus are still drawn by the grid.
-			System.Windows.Forms.DataGridViewPaintParts dgvpp = a.PaintParts & ~System.Windows.Forms.DataGridViewPaintParts.Background;
+			System.Windows.Forms.DataGridViewPaintParts paintParts = e.PaintParts & ~System.Windows.Forms.DataGridViewPaintParts.Background;
 			// 描画
-			a.Paint(a.ClipBounds, dgvpp);
+			e.Paint(e.ClipBounds, paintParts);
 			// Handled tells the grid to skip its own painting of this cell, which would otherwise
 			// draw over the bands.
-			a.Handled = true;
+			e.Handled = true;
 		}
 		/// <summary>
 		/// 独自描画するか
@@ -293,66 +293,66 @@ namespace Cells
 		/// <summary>
 		/// 描画
 		/// </summary>
-		public void PaintCell(System.Windows.Forms.DataGridViewCellPaintingEventArgs a)
+		public void PaintCell(System.Windows.Forms.DataGridViewCellPaintingEventArgs e)
 		{
-			Card ols = this.CardData;
+			Card card = this.CardData;
 
-			if ((a.PaintParts & System.Windows.Forms.DataGridViewPaintParts.SelectionBackground) == System.Windows.Forms.DataGridViewPaintParts.SelectionBackground && (a.State & System.Windows.Forms.DataGridViewElementStates.Selected) == System.Windows.Forms.DataGridViewElementStates.Selected)
+			if ((e.PaintParts & System.Windows.Forms.DataGridViewPaintParts.SelectionBackground) == System.Windows.Forms.DataGridViewPaintParts.SelectionBackground && (e.State & System.Windows.Forms.DataGridViewElementStates.Selected) == System.Windows.Forms.DataGridViewElementStates.Selected)
 			{
-				a.Graphics.FillRectangle(new System.Drawing.SolidBrush(a.CellStyle.SelectionBackColor), a.CellBounds);
+				e.Graphics.FillRectangle(new System.Drawing.SolidBrush(e.CellStyle.SelectionBackColor), e.CellBounds);
 			}
 			else if (this.CardData.Colors.Length == 2) {
 				// 共通色が二つのとき
-				var c1 = Card.ColorFor(ols.Colors[0]);
-				var c2 = Card.ColorFor(ols.Colors[1]);
+				var c1 = Card.ColorFor(card.Colors[0]);
+				var c2 = Card.ColorFor(card.Colors[1]);
 
 				// Two colours use three equal thirds: solid first colour, gradient, solid second
 				// colour. Any remainder of the width is left unfilled.
-				var width = a.CellBounds.Width / 3;
-				var rectangle = new System.Drawing.Rectangle(a.CellBounds.X, a.CellBounds.Y, width, a.CellBounds.Height);
-				a.Graphics.FillRectangle(Card.BrushFor(ols.Colors[0]), rectangle);
+				var width = e.CellBounds.Width / 3;
+				var rectangle = new System.Drawing.Rectangle(e.CellBounds.X, e.CellBounds.Y, width, e.CellBounds.Height);
+				e.Graphics.FillRectangle(Card.BrushFor(card.Colors[0]), rectangle);
 				rectangle.X += width;
-				DrawGradient(a.Graphics, c1, c2, rectangle);
+				DrawGradient(e.Graphics, c1, c2, rectangle);
 				rectangle.X += width;
-				a.Graphics.FillRectangle(Card.BrushFor(ols.Colors[1]), rectangle);
+				e.Graphics.FillRectangle(Card.BrushFor(card.Colors[1]), rectangle);
 			}
 			else
 			{
-				a.Graphics.FillRectangle(Card.BrushFor(ols.Colors[this.CardData.Colors.Length - 1]), a.CellBounds);
+				e.Graphics.FillRectangle(Card.BrushFor(card.Colors[this.CardData.Colors.Length - 1]), e.CellBounds);
 				// Same split as the multi-colour case: with four colours and a 70-pixel cell there
 				// are 7 parts of 10 pixels. A card with no colours would divide by minus one here
 				// and index past the array above.
-				int num = a.CellBounds.Width / (this.CardData.Colors.Length * 2 - 1);
-				Card.Element2 ah = ols.Colors[0];
-				System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(a.CellBounds.X, a.CellBounds.Y, num, a.CellBounds.Height);
-				a.Graphics.FillRectangle(Card.BrushFor(ah), rectangle);
-				rectangle.X += num;
+				int bandWidth = e.CellBounds.Width / (this.CardData.Colors.Length * 2 - 1);
+				Card.Element2 previous = card.Colors[0];
+				System.Drawing.Rectangle rectangle = new System.Drawing.Rectangle(e.CellBounds.X, e.CellBounds.Y, bandWidth, e.CellBounds.Height);
+				e.Graphics.FillRectangle(Card.BrushFor(previous), rectangle);
+				rectangle.X += bandWidth;
 				for (int i = 1; i < this.CardData.Colors.Length; i++)
 				{
-					Card.Element2 ah2 = ols.Colors[i];
-					DrawGradient(a.Graphics, Card.ColorFor(ah), Card.ColorFor(ah2), rectangle);
-					rectangle.X += num;
-					a.Graphics.FillRectangle(Card.BrushFor(ah2), rectangle);
-					rectangle.X += num;
-					ah = ah2;
+					Card.Element2 color = card.Colors[i];
+					DrawGradient(e.Graphics, Card.ColorFor(previous), Card.ColorFor(color), rectangle);
+					rectangle.X += bandWidth;
+					e.Graphics.FillRectangle(Card.BrushFor(color), rectangle);
+					rectangle.X += bandWidth;
+					previous = color;
 				}
 			}
-			System.Windows.Forms.DataGridViewPaintParts dgvpp = a.PaintParts & ~System.Windows.Forms.DataGridViewPaintParts.Background;
+			System.Windows.Forms.DataGridViewPaintParts paintParts = e.PaintParts & ~System.Windows.Forms.DataGridViewPaintParts.Background;
 			// 描画
-			a.Paint(a.ClipBounds, dgvpp);
-			a.Handled = true;
+			e.Paint(e.ClipBounds, paintParts);
+			e.Handled = true;
 		}
 		/// <summary>
 		/// タイルになる感じの２色表示を行う
 		/// </summary>
-		public static void DrawGradient(System.Drawing.Graphics a, System.Drawing.Color b, System.Drawing.Color c, System.Drawing.Rectangle d)
+		public static void DrawGradient(System.Drawing.Graphics graphics, System.Drawing.Color from, System.Drawing.Color to, System.Drawing.Rectangle bounds)
 		{
-			using (System.Drawing.Drawing2D.LinearGradientBrush linearGradientBrush = new System.Drawing.Drawing2D.LinearGradientBrush(d, b, c, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
+			using (System.Drawing.Drawing2D.LinearGradientBrush linearGradientBrush = new System.Drawing.Drawing2D.LinearGradientBrush(bounds, from, to, System.Drawing.Drawing2D.LinearGradientMode.Horizontal))
 			{
 				// TileFlipX mirrors the gradient if the brush is used past its rectangle, so a
 				// band that is wider than the brush does not restart with a hard edge.
 				linearGradientBrush.WrapMode = System.Drawing.Drawing2D.WrapMode.TileFlipX;
-				a.FillRectangle(linearGradientBrush, d);
+				graphics.FillRectangle(linearGradientBrush, bounds);
 			}
 		}
 		/// <summary>

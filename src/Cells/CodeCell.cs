@@ -79,10 +79,10 @@ namespace Cells {
 			System.Drawing.StringFormat fmt = new System.Drawing.StringFormat();
 			fmt.Alignment = System.Drawing.StringAlignment.Center;
 			fmt.LineAlignment = System.Drawing.StringAlignment.Center;
-			foreach (var ch in Attributes) {
-				e.Graphics.FillEllipse(global::Cards.Card.BrushFor(ch), rect);
+			foreach (var element in Attributes) {
+				e.Graphics.FillEllipse(global::Cards.Card.BrushFor(element), rect);
 				e.Graphics.DrawEllipse(System.Drawing.Pens.Black, rect);
-				e.Graphics.DrawString(global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { ch }), labelFont, System.Drawing.SystemBrushes.WindowText, rect, fmt);
+				e.Graphics.DrawString(global::Cards.Card.ElementsToText(new global::Cards.Card.Element2[] { element }), labelFont, System.Drawing.SystemBrushes.WindowText, rect, fmt);
 				// Each next circle starts size - 3 pixels to the right, so the circles sit 5
 				// pixels apart, as each is size - 8 wide.
 				rect.Offset(size - 3, 0);
@@ -145,7 +145,7 @@ namespace Cells {
 					return null;
 				}
 
-				return Array.Find(costs, delegate(global::Cards.Card.CostEntry z) { return z.Slot == Index + 1; });
+				return Array.Find(costs, delegate(global::Cards.Card.CostEntry entry) { return entry.Slot == Index + 1; });
 			}
 		}
 
@@ -166,12 +166,12 @@ namespace Cells {
 
 		public void Refresh() {
 			if (Entry != null && Entry.Value.Modifier != null) {
-				int x = Entry.Value.Modifier.Value;
+				int modifier = Entry.Value.Modifier.Value;
 				// Values of 4000 or less show in red; values of 10000 or more show in bold blue;
 				// values between keep the default style.
-				if (x <= 4000)
+				if (modifier <= 4000)
 					Style.ForeColor = System.Drawing.Color.Red;
-				if (10000 <= x) {
+				if (10000 <= modifier) {
 					Style.Font = new System.Drawing.Font(global::App.Settings.AppResources.SmallFont, System.Drawing.FontStyle.Bold);
 					Style.ForeColor = System.Drawing.Color.Blue;
 				}
