@@ -26,10 +26,10 @@ namespace Views
 		/// <summary>
 		/// 選択項目が変わったことを通知する
 		/// </summary>
-		/// <param name="a"></param>
-		private void OnChanged(System.EventArgs a)
+		/// <param name="e"></param>
+		private void OnChanged(System.EventArgs e)
 		{
-			if (this.Changed != null) this.Changed(this, a);
+			if (this.Changed != null) this.Changed(this, e);
 		}
 		/// <summary>
 		/// 能力値
@@ -50,17 +50,17 @@ namespace Views
 		/// <summary>
 		/// 初期化
 		/// </summary>
-		public void Handle(Deck a)
+		public void Handle(Deck deck)
 		{
 			// The flag stops SelectionChanged fired while rows are cleared and added from
 			// recomputing the selection again and again; the selection is worked out once at the
 			// end instead.
 			this.updating = true;
 			this._List.Rows.Clear();
-			foreach (DeckAnalysis.CardTally a2 in DeckAnalysis.TallyByCivilization(a))
+			foreach (DeckAnalysis.CardTally tally in DeckAnalysis.TallyByCivilization(deck))
 			{
-				int a3 = this._List.Rows.Add(new AbilityRow());
-				((AbilityRow)this._List.Rows[a3]).BindCard(a2);
+				int rowIndex = this._List.Rows.Add(new AbilityRow());
+				((AbilityRow)this._List.Rows[rowIndex]).BindCard(tally);
 			}
 
 			this.updating = false;
@@ -69,7 +69,7 @@ namespace Views
 		/// <summary>
 		/// 選択が変更された
 		/// </summary>
-		private void List_SelectionChanged(object a, System.EventArgs b)
+		private void List_SelectionChanged(object sender, System.EventArgs e)
 		{
 			if (this.updating) return;
 
@@ -82,12 +82,12 @@ namespace Views
 		{
 			// 選択状態の取得
 			System.Collections.Generic.List<Skill> list = new System.Collections.Generic.List<Skill>();
-			foreach (System.Windows.Forms.DataGridViewCell a in this._List.SelectedCells)
+			foreach (System.Windows.Forms.DataGridViewCell cell in this._List.SelectedCells)
 			{
 				// Selecting several cells in one row, or rows of the same kind, adds that skill
 				// only once, because Matches compares Entry and not the Skill object.
-				if (!list.Exists(new System.Predicate<Skill>(new SelectionFilter(((AbilityRow)a.OwningRow).Card).Matches)))
-					list.Add(((AbilityRow)a.OwningRow).Card);
+				if (!list.Exists(new System.Predicate<Skill>(new SelectionFilter(((AbilityRow)cell.OwningRow).Card).Matches)))
+					list.Add(((AbilityRow)cell.OwningRow).Card);
 			}
 			// An empty selection gives an empty array, never null, matching the start value set in
 			// the constructor.
@@ -99,12 +99,12 @@ namespace Views
 		/// <summary>
 		/// 後始末する
 		/// </summary>
-		protected override void Dispose(bool a)
+		protected override void Dispose(bool disposing)
 		{
-			if (a && this.components != null)
+			if (disposing && this.components != null)
                 this.components.Dispose();
 
-			base.Dispose(a);
+			base.Dispose(disposing);
 		}
 		/// <summary>
 		/// 画面部品の初期化
@@ -227,13 +227,13 @@ namespace Views
 			/// <summary>
 			/// 能力と枚数を指定してデータを設定する
 			/// </summary>
-			public void BindCard(DeckAnalysis.CardTally a)
+			public void BindCard(DeckAnalysis.CardTally tally)
 			{
-				this.Card = a.Source;
-				this.Cells[0].Value = a.Source.Entry.Query;
-				this.Cells[1].Value = a.Power;
+				this.Card = tally.Source;
+				this.Cells[0].Value = tally.Source.Entry.Query;
+				this.Cells[1].Value = tally.Power;
 				// A total of zero is shown as an empty cell instead of "0".
-				this.Cells[2].Value = a.Total == 0 ? (object)null : (object)a.Total;
+				this.Cells[2].Value = tally.Total == 0 ? (object)null : (object)tally.Total;
 			}
 		}
 
@@ -249,16 +249,16 @@ namespace Views
 			/// <summary>
 			/// 初期化
 			/// </summary>
-			public SelectionFilter(Skill a)
+			public SelectionFilter(Skill skill)
 			{
-				this.Card = a;
+				this.Card = skill;
 			}
 			/// <summary>
 			/// 同じ能力か
 			/// </summary>
-			public bool Matches(Skill a)
+			public bool Matches(Skill other)
 			{
-				return a.Entry == this.Card.Entry;
+				return other.Entry == this.Card.Entry;
 			}
 		}
 	}
