@@ -79,17 +79,17 @@ namespace CardBrowser
         {
             this.Notify(EventArgs.Empty);
             FilterToolStrip panel = (FilterToolStrip)sender;
-            if (panel.IsOpend)
+            if (panel.IsOpen)
             {
-                FilterToolStrip tmp = m_Panel;
+                FilterToolStrip previous = m_Panel;
                 // m_Panel is cleared first so that RemoveCondition, which returns when m_Panel is
                 // null, leaves the old strip's buttons and groups in place while its conditions
                 // are cleared.
                 m_Panel = null;
-                if (tmp != null)
+                if (previous != null)
                 {
-                    tmp.IsOpend = false;
-                    foreach (FilterItemButton button in tmp.GetConditionButtons())
+                    previous.IsOpen = false;
+                    foreach (FilterItemButton button in previous.GetConditionButtons())
                     {
                         button.condition.Clear();
                     }
@@ -135,22 +135,22 @@ namespace CardBrowser
                 m_Holder.Controls.Add(m_Panel);
             }
 
-            ColumnFilterGroup lastFilter = null;
+            ColumnFilterGroup group = null;
             foreach (ColumnFilterGroup filter in m_Panel.groups)
             {
                 if (filter.column == column)
                 {
-                    lastFilter = filter;
+                    group = filter;
                     break;
                 }
             }
-            if (lastFilter == null)
+            if (group == null)
             {
-                lastFilter = new ColumnFilterGroup(column);
-                m_Panel.AddGroup(lastFilter);
+                group = new ColumnFilterGroup(column);
+                m_Panel.AddGroup(group);
             }
             FilterItemButton button = new FilterItemButton(cond);
-            lastFilter.AddButton(m_Panel, button);
+            group.AddButton(m_Panel, button);
             // Mono's ToolStripPanel does not grow a strip as its items are added (Windows sizes it
             // to them), so the button would sit in the overflow: the strip takes its size itself.
             m_Panel.PerformLayout();
@@ -167,23 +167,23 @@ namespace CardBrowser
             {
                 return;
             }
-            ColumnFilterGroup lastFilter = null;
+            ColumnFilterGroup group = null;
             foreach (ColumnFilterGroup filter in m_Panel.groups)
             {
                 if (filter.column == column)
                 {
-                    lastFilter = filter;
+                    group = filter;
                     break;
                 }
             }
-            if (lastFilter == null)
+            if (group == null)
             {
                 return;
             }
-            lastFilter.RemoveButton(m_Panel,  cond);
-            if (!lastFilter.HasConditions)
+            group.RemoveButton(m_Panel,  cond);
+            if (!group.HasConditions)
             {
-                m_Panel.RemoveGroup(lastFilter);
+                m_Panel.RemoveGroup(group);
             }
             if (!m_Panel.HasGroups)
             {
@@ -199,17 +199,17 @@ namespace CardBrowser
         /// </summary>
         private void UpdateLayout()
         {
-            List<FilterToolStrip> visibleFilters = new List<FilterToolStrip>();
+            List<FilterToolStrip> strips = new List<FilterToolStrip>();
             for (int i = 0; i < m_Holder.Controls.Count; i++)
             {
                 FilterToolStrip panel = m_Holder.Controls[i] as FilterToolStrip;
                 if (panel != null)
                 {
-                    visibleFilters.Add(panel);
+                    strips.Add(panel);
                 }
             }
             List<FilterToolStrip> visiblePanels = new List<FilterToolStrip>();
-            foreach (FilterToolStrip panel in visibleFilters)
+            foreach (FilterToolStrip panel in strips)
             {
                 if (panel.NameFilterDisplayMode == m_NameFilterMode)
                 {
@@ -217,7 +217,7 @@ namespace CardBrowser
                 }
             }
             List<FilterToolStrip> invisiblePanels = new List<FilterToolStrip>();
-            foreach (FilterToolStrip panel in visibleFilters)
+            foreach (FilterToolStrip panel in strips)
             {
                 if (panel.NameFilterDisplayMode != m_NameFilterMode)
                 {
@@ -226,7 +226,7 @@ namespace CardBrowser
                     {
                         // Expanded = true records that this strip was the open one.
                         panel.Expanded = true;
-                        panel.IsOpend = false;
+                        panel.IsOpen = false;
                         panel.OnToggled(EventArgs.Empty);
                         m_Panel = null;
                     }
@@ -242,7 +242,7 @@ namespace CardBrowser
                 panel.Left = 0;
                 if (panel.Expanded)
                 {
-                    panel.IsOpend = true;
+                    panel.IsOpen = true;
                     // Expanded is consumed here; if several matching strips carry it, the last one
                     // becomes m_Panel.
                     panel.Expanded = false;
@@ -297,7 +297,7 @@ namespace CardBrowser
                 }
             }
             /// <summary>
-            /// Public so the manager can raise Changed itself after setting IsOpend or Expanded, as
+            /// Public so the manager can raise Changed itself after setting IsOpen or Expanded, as
             /// a click on the toggle button does.
             /// </summary>
             public void OnToggled(EventArgs e)
@@ -311,7 +311,7 @@ namespace CardBrowser
 
             public int baseItemCount;
             public List<ColumnFilterGroup> groups;
-            private ToolStripButton dispenseBtn;
+            private ToolStripButton toggleButton;
 
             private CardList.FilterGroup m_DisplayMode;
             public CardList.FilterGroup NameFilterDisplayMode
@@ -327,21 +327,21 @@ namespace CardBrowser
                 set { expanded = value; }
             }
 
-            private bool isOpend;
+            private bool isOpen;
             /// <summary>
             /// Setting this enables or disables every item in every group and swaps the toggle icon
             /// and tooltip. Setting the same value again does nothing.
             /// </summary>
-            public bool IsOpend
+            public bool IsOpen
             {
-                get { return isOpend; }
+                get { return isOpen; }
                 set
                 {
-                    if (isOpend == value)
+                    if (isOpen == value)
                     {
                         return;
                     }
-                    isOpend = value;
+                    isOpen = value;
                     foreach (ColumnFilterGroup group in groups)
                     {
                         foreach (ToolStripItem item in group.items)
@@ -351,13 +351,13 @@ namespace CardBrowser
                     }
                     if (value)
                     {
-                        dispenseBtn.Image = FilterIcons.Instance.GetIcon(FilterIcons.IconKind.Collapse);
-                        dispenseBtn.ToolTipText = "このフィルタ郡を無効にします。";
+                        toggleButton.Image = FilterIcons.Instance.GetIcon(FilterIcons.IconKind.Collapse);
+                        toggleButton.ToolTipText = "このフィルタ郡を無効にします。";
                     }
                     else
                     {
-                        dispenseBtn.Image = FilterIcons.Instance.GetIcon(FilterIcons.IconKind.Expand);
-                        dispenseBtn.ToolTipText = "このフィルタ郡を有効にします。";
+                        toggleButton.Image = FilterIcons.Instance.GetIcon(FilterIcons.IconKind.Expand);
+                        toggleButton.ToolTipText = "このフィルタ郡を有効にします。";
                     }
                 }
             }
@@ -368,8 +368,8 @@ namespace CardBrowser
             }
 
             /// <summary>
-            /// groups and dispenseBtn must exist before IsOpend is set, because the setter iterates
-            /// groups and updates dispenseBtn. The field starts false, so setting true here runs
+            /// groups and toggleButton must exist before IsOpen is set, because the setter iterates
+            /// groups and updates toggleButton. The field starts false, so setting true here runs
             /// the setter once.
             /// </summary>
             public FilterToolStrip(CardList.FilterGroup mode)
@@ -378,14 +378,14 @@ namespace CardBrowser
                 NameFilterDisplayMode = mode;
                 groups = new List<ColumnFilterGroup>();
                 this.GripStyle = ToolStripGripStyle.Hidden;
-                this.dispenseBtn = new ToolStripButton();
-                this.IsOpend = true;
-                this.dispenseBtn.Click += new EventHandler(button_Click);
-                this.Items.Add(dispenseBtn);
-                // Equals 1 here (only dispenseBtn), so groups are placed right after the toggle
+                this.toggleButton = new ToolStripButton();
+                this.IsOpen = true;
+                this.toggleButton.Click += new EventHandler(button_Click);
+                this.Items.Add(toggleButton);
+                // Equals 1 here (only toggleButton), so groups are placed right after the toggle
                 // button.
                 baseItemCount = this.Items.Count;
-                isOpend = true;
+                isOpen = true;
             }
             public FilterItemButton[] GetConditionButtons()
             {
@@ -410,11 +410,11 @@ namespace CardBrowser
             public void AddGroup(ColumnFilterGroup filter)
             {
                 groups.Add(filter);
-                int spliter = this.baseItemCount;
+                int index = this.baseItemCount;
                 foreach (ToolStripItem button in filter.items)
                 {
-                    Items.Insert(spliter, button);
-                    spliter++;
+                    Items.Insert(index, button);
+                    index++;
                 }
             }
 
@@ -429,7 +429,7 @@ namespace CardBrowser
 
             private void button_Click(object sender, EventArgs e)
             {
-                this.IsOpend = !this.IsOpend;
+                this.IsOpen = !this.IsOpen;
                 this.OnToggled(EventArgs.Empty);
             }
         }
@@ -449,13 +449,13 @@ namespace CardBrowser
                 get { return items.Count != 2; }
             }
 
-            public ColumnFilterGroup(DataGridViewColumn description)
+            public ColumnFilterGroup(DataGridViewColumn column)
             {
-                this.column = description;
+                this.column = column;
                 items = new List<ToolStripItem>();
                 // Uses only the header text before the first '\r'. For example, "Cost\r\n(total)"
                 // becomes "[Cost]".
-                header = new ToolStripLabel("[" + description.HeaderText.Split('\r')[0] + "]");
+                header = new ToolStripLabel("[" + column.HeaderText.Split('\r')[0] + "]");
                 items.Add(new ToolStripSeparator());
                 items.Add(header);
                 header.Font = new Font(header.Font, FontStyle.Bold);
@@ -467,8 +467,8 @@ namespace CardBrowser
             public void AddButton(FilterToolStrip panel, FilterItemButton button)
             {
                 items.Add(button);
-                int sp = panel.Items.IndexOf(header) + 1;
-                panel.Items.Insert(sp, button);
+                int index = panel.Items.IndexOf(header) + 1;
+                panel.Items.Insert(index, button);
             }
             public void RemoveButton(FilterToolStrip panel, FilterCondition cond)
             {
