@@ -477,7 +477,7 @@ namespace CardBrowser
                     {
                         // Matches by reference identity of the condition, not by any equality the
                         // condition type might define.
-                        return o is FilterItemButton && (object)((FilterItemButton)o).condition == (object)cond;
+                        return o is FilterItemButton && ((FilterItemButton)o).condition == cond;
                     });
                 if (item == null)
                 {
