@@ -25,20 +25,20 @@ namespace CardBrowser
             get { return filterCells; }
         }
 
-        private PropertyInfo m_Prop;
+        private PropertyInfo m_StateProperty;
 
-        private int m_Index;
+        private int m_Number;
         public int Number
         {
-            get { return m_Index; }
-            set { m_Index = value; }
+            get { return m_Number; }
+            set { m_Number = value; }
         }
 
-        private bool m_IsDummy = false;
+        private bool m_Initialized = false;
         public bool Initialized
         {
-            get { return m_IsDummy; }
-            set { m_IsDummy = value; }
+            get { return m_Initialized; }
+            set { m_Initialized = value; }
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace CardBrowser
 
             // Looked up once per bind; null if no non-public instance property with this name
             // exists.
-            m_Prop = GetProperty(typeof(DataGridViewElement), "StateInternal");
+            m_StateProperty = GetProperty(typeof(DataGridViewElement), "StateInternal");
         }
 
         /// <summary>
@@ -136,18 +136,18 @@ namespace CardBrowser
         {
             set
             {
-                DataGridViewElementStates dges;
+                DataGridViewElementStates state;
                 if (value)
                 {
-                    dges = State | DataGridViewElementStates.Visible;
+                    state = State | DataGridViewElementStates.Visible;
                 }
                 else
                 {
-                    dges = State & ~DataGridViewElementStates.Visible;
+                    state = State & ~DataGridViewElementStates.Visible;
                 }
-                if (m_Prop != null)
+                if (m_StateProperty != null)
                 {
-                    m_Prop.SetValue(this, dges, null);
+                    m_StateProperty.SetValue(this, state, null);
                 }
                 else
                 {
@@ -157,19 +157,19 @@ namespace CardBrowser
         }
 
         /// <summary>
-        /// Returns the first non-public instance property named prop, or null if there is none.
+        /// Returns the first non-public instance property named propertyName, or null if there is none.
         /// Members of other kinds with the same name are ignored.
         /// </summary>
-        private PropertyInfo GetProperty(Type type, string prop)
+        private PropertyInfo GetProperty(Type type, string propertyName)
         {
             const BindingFlags INSTANCE_MEMBER = BindingFlags.Instance | BindingFlags.NonPublic;
-            foreach (MemberInfo m in type.GetMembers(INSTANCE_MEMBER))
+            foreach (MemberInfo member in type.GetMembers(INSTANCE_MEMBER))
             {
-                if (m.Name == prop)
+                if (member.Name == propertyName)
                 {
-                    if (m.MemberType == MemberTypes.Property)
+                    if (member.MemberType == MemberTypes.Property)
                     {
-                        return (PropertyInfo)m;
+                        return (PropertyInfo)member;
                     }
                 }
             }
