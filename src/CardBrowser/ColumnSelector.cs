@@ -179,10 +179,8 @@ namespace CardBrowser {
         /// <param name="number"></param>
         public void RemoveColumn(int number)
         {
-            int found;
-            int i;
-            found = -1;
-            for (i = 0; i < columns.Count; ++i)
+            int found = -1;
+            for (int i = 0; i < columns.Count; ++i)
             {
                 if (columns[i].Number == number)
                 {
@@ -213,7 +211,7 @@ namespace CardBrowser {
                 if (columns.Count == 0)
                 {
                     // Clearing to null raises no IndexChanged.
-                    SelectIndex((int?)null);
+                    SelectIndex(null);
                 }
                 else if (found == 0)
                 {
