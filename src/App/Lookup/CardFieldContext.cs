@@ -14,8 +14,7 @@ namespace App.Lookup
 
     public override string Localize(string key)
     {
-      string text = key;
-      switch (text)
+      switch (key)
       {
         default:
           // An unknown key yields a visible marker with the key, so template typos appear in the
