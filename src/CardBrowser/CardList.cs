@@ -1236,16 +1236,16 @@ private void InitializeFilterButtons() {
 private void OnFilterButtonClick(object sender, EventArgs e) {
   // Before switching, the current button saves the row order, current cell and scroll position so
   // they come back when it is chosen again.
-  FilterButton item = this.filterButtons.Find(this.IsCurrentFilterButton);
+  FilterButton current = this.filterButtons.Find(this.IsCurrentFilterButton);
 
-  item.Columns = new List<RecordRow>();
+  current.SavedRows = new List<RecordRow>();
   foreach (RecordRow row in this._List.Rows) {
-    item.Columns.Add(row);
+    current.SavedRows.Add(row);
   }
 
-  item.CurrentRowIndex = this._List.CurrentCellAddress.Y;
-  item.CurrentColumnIndex = this._List.CurrentCellAddress.X;
-  item.FirstDisplayedRowIndex = this._List.FirstDisplayedScrollingRowIndex;
+  current.CurrentRowIndex = this._List.CurrentCellAddress.Y;
+  current.CurrentColumnIndex = this._List.CurrentCellAddress.X;
+  current.FirstDisplayedRowIndex = this._List.FirstDisplayedScrollingRowIndex;
 
   FilterButton button = (FilterButton)sender;
 
@@ -1268,10 +1268,10 @@ private void OnFilterButtonClick(object sender, EventArgs e) {
   try {
     // Each saved row is numbered by its saved position, and the button, acting as comparer, sorts
     // by that number to restore the order.
-    if (button.Columns != null) {
+    if (button.SavedRows != null) {
       int i = 0;
-      for (; i < button.Columns.Count; i++) {
-        button.Columns[i].Number = i;
+      for (; i < button.SavedRows.Count; i++) {
+        button.SavedRows[i].Number = i;
       }
       this._List.Sort(button);
     }
@@ -1294,25 +1294,25 @@ private void OnFilterButtonClick(object sender, EventArgs e) {
 /// </summary>
 private void ApplyColumnVisibility(List<DataGridViewColumn> hiddenColumns, FilterGroup filter) {
   foreach (DataGridViewColumn column in this._List.Columns) {
-    bool flag = true;
+    bool visible = true;
     UserSettings.CardSetting setting;
 
     if (AppServices.Settings.Columns.TryGetValue(column.HeaderText, out setting)) {
-      flag = setting.Selected;
+      visible = setting.Selected;
     }
 
     // A column in the button's hidden list is hidden regardless of settings; the others follow the
     // saved choice, shown by default.
-    column.Visible = hiddenColumns.Exists(c => c == column) ? false : flag;
+    column.Visible = hiddenColumns.Exists(c => c == column) ? false : visible;
   }
 
   // The strip's open state is read before and after NameFilterMode is set; filtering runs only
   // when neither read finds an open strip (an open strip filters through AllClear).
-  bool updating = this.filterStrip.HasFilter;
+  bool hadFilter = this.filterStrip.HasFilter;
 
   this.filterStrip.NameFilterMode = filter;
 
-  if (!updating && !this.filterStrip.HasFilter) {
+  if (!hadFilter && !this.filterStrip.HasFilter) {
     this.ApplyFilter(null, null);
   }
 }
@@ -2145,7 +2145,7 @@ private class FilterButton : ToolStripButton, System.Collections.IComparer {
 
   [System.ComponentModel.DefaultValue(null)]
   [System.ComponentModel.Browsable(false)]
-  public List<RecordRow> Columns { get; set; }
+  public List<RecordRow> SavedRows { get; set; }
 
   [System.ComponentModel.Browsable(false)]
   [System.ComponentModel.DefaultValue(null)]
