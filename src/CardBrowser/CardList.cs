@@ -1269,8 +1269,7 @@ private void OnFilterButtonClick(object sender, EventArgs e) {
     // Each saved row is numbered by its saved position, and the button, acting as comparer, sorts
     // by that number to restore the order.
     if (button.SavedRows != null) {
-      int i = 0;
-      for (; i < button.SavedRows.Count; i++) {
+      for (int i = 0; i < button.SavedRows.Count; i++) {
         button.SavedRows[i].Number = i;
       }
       this._List.Sort(button);
