@@ -13,7 +13,7 @@ namespace Cells {
 			return Value.ToString();
 		}
 
-		public object GetCategories() {
+		public object GetValue() {
 			return ((global::CardBrowser.CardGridRow)OwningRow).Card.FullName;
 		}
 
@@ -41,7 +41,7 @@ namespace Cells {
 			return null;
 		}
 
-		public object GetCategories() {
+		public object GetValue() {
 			// Returns null when there is no secondary colour, so all such rows fall in one filter
 			// category.
 			if (!Attributes.Any())
@@ -50,7 +50,7 @@ namespace Cells {
 		}
 
 		public void Reset() {
-			Value = GetCategories();
+			Value = GetValue();
 			Refresh();
 		}
 
@@ -106,12 +106,12 @@ namespace Cells {
 			return Info.Label;
 		}
 
-		public object GetCategories() {
+		public object GetValue() {
 			return Info.ShortName;
 		}
 
 		public void Reset() {
-			Value = GetCategories();
+			Value = GetValue();
 			ToolTipText = GetText();
 		}
 
@@ -153,14 +153,14 @@ namespace Cells {
 			return Convert.ToString(Value);
 		}
 
-		public object GetCategories() {
+		public object GetValue() {
 			if (Entry != null)
 				return Entry.Value.Modifier;
 			return null;
 		}
 
 		public void Reset() {
-			Value = GetCategories();
+			Value = GetValue();
 			Refresh();
 		}
 
