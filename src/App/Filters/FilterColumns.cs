@@ -230,12 +230,12 @@ namespace App.Filters
                 if (group.Count == 1)
                 {
                     item.Text = group[0].Name + " (" + group[0].Label + ")";
-                    item.cards = group;
+                    item.rarities = group;
                 }
                 else
                 {
                     item.Text = group[0].Note;
-                    item.cards = group;
+                    item.rarities = group;
                 }
                 items.Add(item);
             }
@@ -262,7 +262,7 @@ namespace App.Filters
         {
             public bool isComplement;
 
-            public List<RarityEntry> cards;
+            public List<RarityEntry> rarities;
 
             public override string Apply()
             {
@@ -280,7 +280,7 @@ namespace App.Filters
                 Card card = ((RecordRow)c.OwningRow).Card;
                 // Matching is by reference equality of RarityEntry, so the groups and card.Series
                 // must come from the same repository objects.
-                return this.cards.Exists(delegate(RarityEntry entry)
+                return this.rarities.Exists(delegate(RarityEntry entry)
                 {
                     return entry == card.Series;
                 });
@@ -486,7 +486,7 @@ namespace App.Filters
                 {
                     SystemFilterItem keyItem = new SystemFilterItem();
                     keyItem.Text = key.Key.Query;
-                    keyItem.printing = key;
+                    keyItem.sortKey = key;
                     groupItem.DropDownItems.Add(keyItem);
                 }
             }
@@ -533,7 +533,7 @@ namespace App.Filters
         {
             public ClauseGroup expansion;
 
-            public SortKey printing;
+            public SortKey sortKey;
 
             public override string Apply()
             {
@@ -541,9 +541,9 @@ namespace App.Filters
                 {
                     return this.expansion.Text + ":すべて";
                 }
-                if (this.printing != null)
+                if (this.sortKey != null)
                 {
-                    return this.printing.Key.Query;
+                    return this.sortKey.Key.Query;
                 }
                 return string.Empty;
             }
@@ -566,11 +566,11 @@ namespace App.Filters
                         });
                     });
                 }
-                if (this.printing != null)
+                if (this.sortKey != null)
                 {
                     return Array.Exists(cell.Note.Keys, delegate(SortKey key)
                     {
-                        return key == this.printing;
+                        return key == this.sortKey;
                     });
                 }
                 return false;
@@ -613,7 +613,7 @@ namespace App.Filters
                 {
                     RelatedFilterItem skillItem = new RelatedFilterItem();
                     skillItem.Text = skill.Entry.Query + ((skill.Entry.Value.Length == 0) ? string.Empty : (" ( " + skill.Entry.Value + " )"));
-                    skillItem.relatedCard = skill;
+                    skillItem.skill = skill;
                     elementItem.DropDownItems.Add(skillItem);
                     if (skill.HasValues)
                     {
@@ -621,13 +621,13 @@ namespace App.Filters
                         {
                             RelatedFilterItem variantItem = new RelatedFilterItem();
                             variantItem.Text = variant.Label;
-                            variantItem.relatedCard = variant;
+                            variantItem.skill = variant;
                             skillItem.DropDownItems.Add(variantItem);
                         }
                     }
                     RelatedFilterItem relatedItem = new RelatedFilterItem();
                     relatedItem.Text = skill.Entry.Query + ((skill.Entry.Value.Length == 0) ? string.Empty : (" ( " + skill.Entry.Value + " )"));
-                    relatedItem.relatedCard = skill;
+                    relatedItem.skill = skill;
                     relatedItem.relatedCards = skill.MatchingCards;
                     relatedElementItem.DropDownItems.Add(relatedItem);
                 }
@@ -662,7 +662,7 @@ namespace App.Filters
 
             public bool hasAbilities;
 
-            public Skill relatedCard;
+            public Skill skill;
 
             public override string Apply()
             {
@@ -671,14 +671,14 @@ namespace App.Filters
                     return "能力有";
                 }
                 // Related items are checked before plain skill items because they also set
-                // relatedCard.
+                // skill.
                 if (this.relatedCards != null)
                 {
-                    return this.relatedCard.Entry.Query + ":[関連]";
+                    return this.skill.Entry.Query + ":[関連]";
                 }
-                if (this.relatedCard != null)
+                if (this.skill != null)
                 {
-                    return this.relatedCard.Entry.Query;
+                    return this.skill.Entry.Query;
                 }
                 return "能力無";
             }
@@ -700,9 +700,9 @@ namespace App.Filters
                         return related == card;
                     });
                 }
-                if (this.relatedCard != null)
+                if (this.skill != null)
                 {
-                    return this.relatedCard.IsUsedBy(cell.Cards);
+                    return this.skill.IsUsedBy(cell.Cards);
                 }
                 return cell.Cards.Length == 0;
             }
