@@ -43,7 +43,7 @@ namespace App.Filters {
 			foreach (Cards.EffectEntry entry in global::App.Settings.CardRepository.Products.Items) {
 				FilterItem stepItem = new FilterItem();
 				stepItem.Text = entry.Info.Query.Length != 0 ? entry.Info.Query : entry.Info.Tag;
-				stepItem.Card = entry;
+				stepItem.Step = entry;
 				// The text before the first "/" of the tag is the group key; the appended "/"
 				// makes a tag without a slash give the whole tag.
 				string groupKey = (entry.Info.Tag + "/").Split('/')[0];
@@ -69,7 +69,7 @@ namespace App.Filters {
 				if (entry.RelatedCards.Length != 0) {
 					FilterItem relatedItem = new FilterItem();
 					relatedItem.Text = entry.Info.Query.Length != 0 ? entry.Info.Query : entry.Info.Tag;
-					relatedItem.Card = entry;
+					relatedItem.Step = entry;
 					relatedItem.RelatedCards = entry.RelatedCards;
 					// Padding with three spaces lets Substring take three characters even from a
 					// short query; a match files the related item under its side and skips the
@@ -155,7 +155,7 @@ namespace App.Filters {
 		}
 
 		protected class FilterItem : ColumnFilterMenu2.FilterMenuItem {
-			public global::Cards.EffectEntry Card;
+			public global::Cards.EffectEntry Step;
 			public global::Cards.Card[] RelatedCards;
 
 			public bool HasDescription;
@@ -185,12 +185,12 @@ namespace App.Filters {
 				else if (IsFlash)
 					return "フラッシュ";
 
-				// The related check comes before Card because related items set both fields.
+				// The related check comes before Step because related items set both fields.
 				if (RelatedCards != null)
-					return this.Card.Info.Query + ":[関連]";
+					return this.Step.Info.Query + ":[関連]";
 
-				if (Card != null)
-					return this.Card.Info.Query;
+				if (Step != null)
+					return this.Step.Info.Query;
 
 				return "記述無";
 			}
@@ -223,8 +223,8 @@ namespace App.Filters {
 					global::CardBrowser.RecordRow row = (global::CardBrowser.RecordRow)cell.OwningRow;
 					return Array.Exists(RelatedCards, delegate(global::Cards.Card z) { return z == row.Card; });
 				}
-				else if (Card != null) {
-					if (categoryCell.CardData != null && Array.Exists(categoryCell.CardData.Steps, delegate(global::Cards.EffectEntry step) { return step == Card; }))
+				else if (Step != null) {
+					if (categoryCell.CardData != null && Array.Exists(categoryCell.CardData.Steps, delegate(global::Cards.EffectEntry step) { return step == Step; }))
 						return true;
 					return false;
 				}
