@@ -303,7 +303,7 @@ namespace App.Filters {
         /// <summary>
         /// オートフィルタリングメニュー項目を削除に対して依頼。
         /// </summary>
-        protected void RebuildOnOpen(FilterMenuItem item)
+        protected void RemoveFilterItem(FilterMenuItem item)
         {
             // Keeps a back-reference so that Clear can add the item again later through
             // AddFilterItem.

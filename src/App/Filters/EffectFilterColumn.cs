@@ -140,10 +140,10 @@ namespace App.Filters {
 				SearchTextItem searchItem = new SearchTextItem(searchBox.Text);
 				searchItem.Text = "検索 [" + searchBox.Text + "] ";
 				AddFilterItem(searchItem);
-				// Unchecking a search item rebuilds the menu from it when it next opens.
+				// Unchecking a search item removes it from the menu.
 				searchItem.CheckedChanged += (object sender1, System.EventArgs e2) => {
 					if (!searchItem.Checked)
-						RebuildOnOpen(searchItem);
+						RemoveFilterItem(searchItem);
 				};
 				((ToolStripMenuItem)searchBox.OwnerItem).HideDropDown();
 				// PerformClick applies the new search at once, after the dropdown has been closed.

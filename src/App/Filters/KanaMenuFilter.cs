@@ -146,7 +146,7 @@ namespace App.Filters
 
         /// <summary>
         /// Enter turns the typed text into a new checked search item; unchecking it later asks the
-        /// base menu to rebuild when next opened.
+        /// base menu to remove it (RemoveFilterItem).
         /// </summary>
         private void OnSearchKeyPress(object sender, KeyPressEventArgs e)
         {
@@ -158,7 +158,7 @@ namespace App.Filters
                 searchItem.CheckedChanged += delegate (object source, EventArgs args) {
                     if (!searchItem.Checked)
                     {
-                        this.RebuildOnOpen(searchItem);
+                        this.RemoveFilterItem(searchItem);
                     }
                 };
                 this.searchBox.Text = string.Empty;
