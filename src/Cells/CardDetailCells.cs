@@ -208,8 +208,8 @@ namespace Cells
             e.Graphics.DrawImage(bitmap, e.CellBounds.Location);
             // Background and content are already in the bitmap, so the grid paints only the
             // remaining parts such as borders and focus, and Handled stops its default paint.
-            DataGridViewPaintParts dataGridViewPaintParts = ((e.PaintParts & (~DataGridViewPaintParts.Background)) & (~DataGridViewPaintParts.ContentForeground));
-            e.Paint(e.ClipBounds, dataGridViewPaintParts);
+            DataGridViewPaintParts paintParts = ((e.PaintParts & (~DataGridViewPaintParts.Background)) & (~DataGridViewPaintParts.ContentForeground));
+            e.Paint(e.ClipBounds, paintParts);
             e.Handled = true;
         }
 
