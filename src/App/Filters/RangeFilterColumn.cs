@@ -11,10 +11,8 @@ namespace App.Filters {
 		protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
 			RangeFilterItem lower = new RangeFilterItem();
 			lower.Text = "下限";
-			RangeFilterItem lowerMenu = lower;
 			RangeFilterItem upper = new RangeFilterItem();
 			upper.Text = "上限";
-			RangeFilterItem upperMenu = upper;
 
 			List<ColumnFilterMenu2.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenu2.FilterMenuItem>();
 			// Makes exact items 0 to 6; the lower-bound submenu skips 0 and the upper-bound
@@ -23,65 +21,62 @@ namespace App.Filters {
 				RangeFilterItem valueItem = new RangeFilterItem();
 				valueItem.Text = i.ToString();
 				valueItem.ExactValue = i;
-				RangeFilterItem exactItem = valueItem;
 				if (i != 0) {
-					lowerMenu.DropDownItems.Add(new RangeFilterItem() {
+					lower.DropDownItems.Add(new RangeFilterItem() {
 						Text = i.ToString(),
 						MinValue = i
 					});
 				}
 				if (i != 6) {
-					upperMenu.DropDownItems.Add(new RangeFilterItem() {
+					upper.DropDownItems.Add(new RangeFilterItem() {
 						Text = i.ToString(),
 						MaxValue = i
 					});
 				}
-				items.Add(exactItem);
+				items.Add(valueItem);
 			}
 			items.Add(new RangeFilterItem() { Text = "多色", IsMultiColor = true });
 
 			RangeFilterItem color = new RangeFilterItem();
 			color.Text = "色";
-			RangeFilterItem colorMenu = color;
-			items.Add(colorMenu);
+			items.Add(color);
 
-			foreach (Cards.Card.Element type in global::Cards.Card.AllElements()) {
+			foreach (Cards.Card.Element element in global::Cards.Card.AllElements()) {
 				RangeFilterItem elementItem = new RangeFilterItem();
-				elementItem.AttributeValue = type;
-				RangeFilterItem item = elementItem;
-				item.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element[] { type });
-				colorMenu.DropDownItems.Add(item);
+				elementItem.AttributeValue = element;
+				elementItem.Text = global::Cards.Card.ElementsToText(new global::Cards.Card.Element[] { element });
+				color.DropDownItems.Add(elementItem);
 			}
 
 			// The upper and lower submenus are added last, upper first, and only when they hold
 			// items.
-			if (upperMenu.DropDownItems.Count != 0)
-				items.Add(upperMenu);
+			if (upper.DropDownItems.Count != 0)
+				items.Add(upper);
 
-			if (lowerMenu.DropDownItems.Count != 0)
-				items.Add(lowerMenu);
+			if (lower.DropDownItems.Count != 0)
+				items.Add(lower);
 
 			return items;
 		}
 
-		public int Compare(object a, object b) {
-			global::CardBrowser.RecordRow x = (global::CardBrowser.RecordRow)a;
-			global::CardBrowser.RecordRow y = (global::CardBrowser.RecordRow)b;
+		public int Compare(object x, object y) {
+			global::CardBrowser.RecordRow rowX = (global::CardBrowser.RecordRow)x;
+			global::CardBrowser.RecordRow rowY = (global::CardBrowser.RecordRow)y;
 			// A row without a card compares equal to everything, so such rows keep no fixed place.
-			if (x.Card == null || y.Card == null)
+			if (rowX.Card == null || rowY.Card == null)
 				return 0;
 
 			// Colour amount weighs 1000 per unit, so it decides the order and Cost only breaks
 			// ties; for example amount 2 with cost 5 gives 2005 and sorts after amount 1 with cost
 			// 999, which gives 1999.
-			int cost1 = x.Card.ColorCost.Total * 1000 + x.Card.Cost;
-			int cost2 = y.Card.ColorCost.Total * 1000 + y.Card.Cost;
-			int c = cost1.CompareTo(cost2);
+			int cost1 = rowX.Card.ColorCost.Total * 1000 + rowX.Card.Cost;
+			int cost2 = rowY.Card.ColorCost.Total * 1000 + rowY.Card.Cost;
+			int result = cost1.CompareTo(cost2);
 
 			if (SortDirection == System.ComponentModel.ListSortDirection.Ascending) //昇順
-				return c;
+				return result;
 			else //降順
-				return -c;
+				return -result;
 		}
 
 		protected class RangeFilterItem : ColumnFilterMenu2.FilterMenuItem {
@@ -96,12 +91,10 @@ namespace App.Filters {
 					return "多色";
 
 				if (ExactValue.HasValue) {
-					int value = ExactValue.Value;
-					return value.ToString();
+					return ExactValue.Value.ToString();
 				}
 				else if (MinValue.HasValue) {
-					int min = MinValue.Value;
-					return min.ToString() + "以上";
+					return MinValue.Value.ToString() + "以上";
 				}
 				else if (MaxValue.HasValue) {
 					return MaxValue.Value.ToString() + "以下";
@@ -114,28 +107,28 @@ namespace App.Filters {
 			}
 
 			public override bool Matches(DataGridViewCell cell) {
-				global::Cards.Card.CardCost x = (global::Cards.Card.CardCost)cell.Value;
+				global::Cards.Card.CardCost cost = (global::Cards.Card.CardCost)cell.Value;
 				// A multi-colour item that does not match still goes on to the checks below; with
 				// none of those set, it ends at the null test.
 				if (IsMultiColor) {
-					if (1 < x.Elements.Length)
+					if (1 < cost.Elements.Length)
 						return true;
 				}
 				if (ExactValue.HasValue) {
-					return ExactValue.Equals(x.Total);
+					return ExactValue.Equals(cost.Total);
 				}
 				else if (MinValue.HasValue) {
 					// A null cell counts as amount 0 for the bound checks, so "at most n" always
 					// keeps it.
-					return MinValue.Value <= (cell.Value == null ? 0 : x.Total);
+					return MinValue.Value <= (cell.Value == null ? 0 : cost.Total);
 				}
 				else if (MaxValue.HasValue) {
-					return (cell.Value == null ? 0 : x.Total) <= MaxValue.Value;
+					return (cell.Value == null ? 0 : cost.Total) <= MaxValue.Value;
 				}
 				else if (AttributeValue.HasValue) {
 					// A colour only matches when the amount is non-zero, so a cost of 0 never
 					// counts as any colour.
-					return x.Total != 0 && Array.Exists(x.Elements, delegate(global::Cards.Card.Element z) { return z == AttributeValue.Value; });
+					return cost.Total != 0 && Array.Exists(cost.Elements, delegate(global::Cards.Card.Element element) { return element == AttributeValue.Value; });
 				}
 				// An item with no condition set matches only cells with no value.
 				return cell.Value == null;

@@ -83,9 +83,7 @@ namespace App.Filters
                 {
                     return "混色";
                 }
-                Card.Element[] array = new Card.Element[1];
-                array[0] = this.color;
-                return Card.ElementsToText(array);
+                return Card.ElementsToText(new Card.Element[] { this.color });
             }
 
             public override bool Matches(DataGridViewCell c)
@@ -132,32 +130,32 @@ namespace App.Filters
             {
                 sameValueComparer = new CellComparer(TextFilterColumn.HasSameValue);
             }
-            List<DataGridViewCell> list = this.GetCellsMatching(sameValueComparer);
-            List<FilterMenuItem> list2 = new List<FilterMenuItem>();
-            foreach (DataGridViewCell cell in list)
+            List<DataGridViewCell> cells = this.GetCellsMatching(sameValueComparer);
+            List<FilterMenuItem> items = new List<FilterMenuItem>();
+            foreach (DataGridViewCell cell in cells)
             {
-                TextFilterItem node = new TextFilterItem();
-                node.Text = (string)cell.Value;
-                node.text = (string)cell.Value;
+                TextFilterItem item = new TextFilterItem();
+                item.Text = (string)cell.Value;
+                item.text = (string)cell.Value;
                 // If more than one distinct blank value is found (null, empty or whitespace), each
                 // one inserts another pair at the top, so the blank entries repeat.
-                if (node.Text == null || node.Text.Trim().Length == 0)
+                if (item.Text == null || item.Text.Trim().Length == 0)
                 {
                     // The shown label is replaced, but text keeps the raw value. A whitespace-only
                     // item therefore still matches only that exact string, not every blank cell.
-                    node.Text = "<<空白>>";
-                    TextFilterItem node2 = new TextFilterItem();
-                    node2.Text = "<<空白以外>>";
-                    node2.isNonBlank = true;
-                    list2.Insert(0, node2);
-                    list2.Insert(1, node);
+                    item.Text = "<<空白>>";
+                    TextFilterItem nonBlankItem = new TextFilterItem();
+                    nonBlankItem.Text = "<<空白以外>>";
+                    nonBlankItem.isNonBlank = true;
+                    items.Insert(0, nonBlankItem);
+                    items.Insert(1, item);
                 }
                 else
                 {
-                    list2.Add(node);
+                    items.Add(item);
                 }
             }
-            return list2;
+            return items;
         }
 
         private static bool HasSameValue(DataGridViewCell left, DataGridViewCell right)
@@ -232,12 +230,12 @@ namespace App.Filters
                 if (group.Count == 1)
                 {
                     item.Text = group[0].Name + " (" + group[0].Label + ")";
-                    item.cards = group;
+                    item.rarities = group;
                 }
                 else
                 {
                     item.Text = group[0].Note;
-                    item.cards = group;
+                    item.rarities = group;
                 }
                 items.Add(item);
             }
@@ -264,7 +262,7 @@ namespace App.Filters
         {
             public bool isComplement;
 
-            public List<RarityEntry> cards;
+            public List<RarityEntry> rarities;
 
             public override string Apply()
             {
@@ -282,7 +280,7 @@ namespace App.Filters
                 Card card = ((RecordRow)c.OwningRow).Card;
                 // Matching is by reference equality of RarityEntry, so the groups and card.Rarity
                 // must come from the same repository objects.
-                return this.cards.Exists(delegate(RarityEntry entry)
+                return this.rarities.Exists(delegate(RarityEntry entry)
                 {
                     return entry == card.Rarity;
                 });
@@ -362,29 +360,29 @@ namespace App.Filters
             }
             Brave[] bravesX = rowX.Card.Braves;
             Brave[] bravesY = rowY.Card.Braves;
-            int num;
+            int result;
             // Cards with no records sort first; two such cards compare equal.
             if (bravesX.Length == 0)
             {
-                num = bravesY.Length == 0 ? 0 : -1;
+                result = bravesY.Length == 0 ? 0 : -1;
             }
             else if (bravesY.Length == 0)
             {
-                num = 1;
+                result = 1;
             }
             else if (bravesX[0].Items.Length != bravesY[0].Items.Length)
             {
-                num = bravesX[0].Items.Length.CompareTo(bravesY[0].Items.Length);
+                result = bravesX[0].Items.Length.CompareTo(bravesY[0].Items.Length);
             }
             else
             {
-                num = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
+                result = bravesX[0].Items[0].CompareTo(bravesY[0].Items[0]);
             }
             if (base.SortDirection == ListSortDirection.Ascending)
             {
-                return num;
+                return result;
             }
-            return -num;
+            return -result;
         }
 
         protected class SourceFilterItem : FilterMenuItem
@@ -488,7 +486,7 @@ namespace App.Filters
                 {
                     SystemFilterItem keyItem = new SystemFilterItem();
                     keyItem.Text = key.Key.Query;
-                    keyItem.printing = key;
+                    keyItem.sortKey = key;
                     groupItem.DropDownItems.Add(keyItem);
                 }
             }
@@ -505,37 +503,37 @@ namespace App.Filters
             }
             SummonCondition noteX = rowX.Card.SummonCondition;
             SummonCondition noteY = rowY.Card.SummonCondition;
-            int N;
+            int result;
             // Same ordering scheme as the source column, but on SummonCondition keys: cards
             // without a note sort first, and two such cards compare equal.
             if (noteX == null)
             {
-                N = noteY == null ? 0 : -1;
+                result = noteY == null ? 0 : -1;
             }
             else if (noteY == null)
             {
-                N = 1;
+                result = 1;
             }
             else if (noteX.Keys.Length != noteY.Keys.Length)
             {
-                N = noteX.Keys.Length.CompareTo(noteY.Keys.Length);
+                result = noteX.Keys.Length.CompareTo(noteY.Keys.Length);
             }
             else
             {
-                N = noteX.Keys[0].CompareTo(noteY.Keys[0]);
+                result = noteX.Keys[0].CompareTo(noteY.Keys[0]);
             }
             if (base.SortDirection == ListSortDirection.Ascending)
             {
-                return N;
+                return result;
             }
-            return -N;
+            return -result;
         }
 
         protected class SystemFilterItem : FilterMenuItem
         {
             public ClauseGroup expansion;
 
-            public SortKey printing;
+            public SortKey sortKey;
 
             public override string Apply()
             {
@@ -543,9 +541,9 @@ namespace App.Filters
                 {
                     return this.expansion.Text + ":すべて";
                 }
-                if (this.printing != null)
+                if (this.sortKey != null)
                 {
-                    return this.printing.Key.Query;
+                    return this.sortKey.Key.Query;
                 }
                 return string.Empty;
             }
@@ -568,11 +566,11 @@ namespace App.Filters
                         });
                     });
                 }
-                if (this.printing != null)
+                if (this.sortKey != null)
                 {
                     return Array.Exists(cell.Note.Keys, delegate(SortKey key)
                     {
-                        return key == this.printing;
+                        return key == this.sortKey;
                     });
                 }
                 return false;
@@ -615,7 +613,7 @@ namespace App.Filters
                 {
                     RelatedFilterItem skillItem = new RelatedFilterItem();
                     skillItem.Text = skill.Entry.Query + ((skill.Entry.Value.Length == 0) ? string.Empty : (" ( " + skill.Entry.Value + " )"));
-                    skillItem.relatedCard = skill;
+                    skillItem.skill = skill;
                     elementItem.DropDownItems.Add(skillItem);
                     if (skill.HasValues)
                     {
@@ -623,13 +621,13 @@ namespace App.Filters
                         {
                             RelatedFilterItem variantItem = new RelatedFilterItem();
                             variantItem.Text = variant.Label;
-                            variantItem.relatedCard = variant;
+                            variantItem.skill = variant;
                             skillItem.DropDownItems.Add(variantItem);
                         }
                     }
                     RelatedFilterItem relatedItem = new RelatedFilterItem();
                     relatedItem.Text = skill.Entry.Query + ((skill.Entry.Value.Length == 0) ? string.Empty : (" ( " + skill.Entry.Value + " )"));
-                    relatedItem.relatedCard = skill;
+                    relatedItem.skill = skill;
                     relatedItem.relatedCards = skill.MatchingCards;
                     relatedElementItem.DropDownItems.Add(relatedItem);
                 }
@@ -664,7 +662,7 @@ namespace App.Filters
 
             public bool hasAbilities;
 
-            public Skill relatedCard;
+            public Skill skill;
 
             public override string Apply()
             {
@@ -673,14 +671,14 @@ namespace App.Filters
                     return "能力有";
                 }
                 // Related items are checked before plain skill items because they also set
-                // relatedCard.
+                // skill.
                 if (this.relatedCards != null)
                 {
-                    return this.relatedCard.Entry.Query + ":[関連]";
+                    return this.skill.Entry.Query + ":[関連]";
                 }
-                if (this.relatedCard != null)
+                if (this.skill != null)
                 {
-                    return this.relatedCard.Entry.Query;
+                    return this.skill.Entry.Query;
                 }
                 return "能力無";
             }
@@ -702,9 +700,9 @@ namespace App.Filters
                         return related == card;
                     });
                 }
-                if (this.relatedCard != null)
+                if (this.skill != null)
                 {
-                    return this.relatedCard.IsUsedBy(cell.Cards);
+                    return this.skill.IsUsedBy(cell.Cards);
                 }
                 return cell.Cards.Length == 0;
             }
