@@ -110,8 +110,8 @@ namespace DeckBuilder.Tests
             // 28 / 8 summonable cards; 2 and 4 cards in play of 9 take 2/9 and 4/9 of the other cards' symbols.
             float[] average = Field<float[]>(Field<CostChart>(graphs, "_SummaryGraph"), "spiritCosts");
             Assert.Equal(new[] { "3.50", "3.14", "2.78" }, new[] { average[0], average[2], average[4] }.Select(cost => cost.ToString("0.00")));
-            CostChart2 bars = Field<CostChart2>(graphs, "_CostGraph");
-            Func<string, string> buckets = name => string.Join(" ", Field<List<CostChart2.CostEntry>[]>(bars, name)
+            CostCountChart bars = Field<CostCountChart>(graphs, "_CostGraph");
+            Func<string, string> buckets = name => string.Join(" ", Field<List<CostCountChart.CostEntry>[]>(bars, name)
                 .SelectMany((entries, cost) => entries.Select(entry => cost + Card.ElementsToText(entry.Cards) + entry.Quantity))
                 .OrderBy(text => text, StringComparer.Ordinal));
             Assert.Equal("2紫1 2緑1 3赤3 4緑2 7白1", buckets("list"));

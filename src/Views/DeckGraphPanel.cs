@@ -28,7 +28,7 @@ namespace Views
         private System.Windows.Forms.SplitContainer _SplitContainer;
         private Deck _Deck;
         private CostChart _SummaryGraph;
-        private CostChart2 _CostGraph;
+        private CostCountChart _CostGraph;
         private BackBuffer _SummaryGraphHost;
         private BackBuffer _CostGraphHost;
 
@@ -93,7 +93,7 @@ namespace Views
             InitializeComponent();
 
             _SummaryGraph = new CostChart(SummaryCostCount);
-            _CostGraph = new CostChart2(MaxCost);
+            _CostGraph = new CostCountChart(MaxCost);
 
 
             _SummaryGraphHost = new BackBuffer(_SplitContainer.Panel1);
@@ -188,13 +188,13 @@ namespace Views
             _CostGraphHost.Start();
         }
 
-        private List<CostChart2.CostEntry>[] BuildCostBuckets(List<Card.Element2> colors, params Card.CardType2[] types)
+        private List<CostCountChart.CostEntry>[] BuildCostBuckets(List<Card.Element2> colors, params Card.CardType2[] types)
         {
             // Every slot is filled up front, so the Sort below never meets a null list.
-            var buckets = new List<CostChart2.CostEntry>[MaxCost + 1];
+            var buckets = new List<CostCountChart.CostEntry>[MaxCost + 1];
             for (var i = 0; i <= MaxCost; i++)
             {
-                var newBucket = new List<CostChart2.CostEntry>();
+                var newBucket = new List<CostCountChart.CostEntry>();
                 buckets[i] = newBucket;
             }
 
@@ -206,10 +206,10 @@ namespace Views
                 if (MaxCost < deckCard.Card.Cost)
                     continue;
 
-                List<CostChart2.CostEntry> bucket;
+                List<CostCountChart.CostEntry> bucket;
                 if (!((bucket = buckets[deckCard.Card.Cost]) != null))
                 {
-                    bucket = new List<CostChart2.CostEntry>();
+                    bucket = new List<CostCountChart.CostEntry>();
                     buckets[deckCard.Card.Cost] = bucket;
                 }
 
@@ -220,7 +220,7 @@ namespace Views
                 var entry = bucket.Find(existing => existing.IsCompatibleWith(cardColors));
                 if (entry == null)
                 {
-                    entry = new CostChart2.CostEntry(cardColors);
+                    entry = new CostCountChart.CostEntry(cardColors);
                     entry.Quantity = deckCard.Quantity.Value;
                     bucket.Add(entry);
                 }
@@ -240,7 +240,7 @@ namespace Views
             return buckets;
         }
 
-        static int CompareByQuantityDescending(CostChart2.CostEntry x, CostChart2.CostEntry y)
+        static int CompareByQuantityDescending(CostCountChart.CostEntry x, CostCountChart.CostEntry y)
         {
             // y is compared to x so that the order is descending.
             return (y.Quantity).CompareTo(x.Quantity);

@@ -5,7 +5,7 @@ using Cards;
 
 namespace Charting
 {
-	class CostChart2
+	class CostCountChart
 	{
 		/// <summary>
 		/// コスト別マスのスピリット・ブレイヴ枚数
@@ -88,7 +88,7 @@ namespace Charting
 		/// 全コスト、0とX除くコスト数をセットする
 		/// </summary>
 		/// <param name="cost_size"></param>
-		public CostChart2( int cost_size )
+		public CostCountChart( int cost_size )
 		{
 			// There is one bucket per cost from 0 to cost_size inclusive, hence the +1.
 			list = new List<CostEntry>[cost_size + 1];
