@@ -16,7 +16,7 @@ namespace DeckBuilder.Tests
 {
     public class PrintTests
     {
-        // J11: 一覧表 印刷 A4縦 / A4横 build DeckPrinter2 for the selected deck (MainForm.CreatePortraitPrinter /
+        // J11: 一覧表 印刷 A4縦 / A4横 build DeckListPrinter for the selected deck (MainForm.CreatePortraitPrinter /
         // CreateLandscapePrinter). Mono leaves PrintableArea empty, the paper stands for it: the page starts at the 20-unit margin;
         // portrait lists the cards under the cost table (8 rows) and the summary (14 rows), at 20+30+136+15+238+15
         // = 454; landscape lists them at the top, at 20+17+23 = 60. The 名前 column starts 530 to the right.
@@ -26,7 +26,7 @@ namespace DeckBuilder.Tests
             Deck deck = SmallDeck();
             foreach (bool landscape in new[] { false, true })
             {
-                Bitmap[] pages = RenderPages(new DeckPrinter2(deck, "赤速攻", "メモ", landscape).Document);
+                Bitmap[] pages = RenderPages(new DeckListPrinter(deck, "赤速攻", "メモ", landscape).Document);
                 Assert.Single(pages);
                 int top = landscape ? 60 : 454;
                 Assert.True(ShowsText(pages[0], new Rectangle(550, top + 17, 170, 17), "炎竜兵ガルドラ"));
@@ -66,7 +66,7 @@ namespace DeckBuilder.Tests
         [Fact]
         public void SecondPreviewGetsTheFirstPreviewsSizeAndZoom()
         {
-            PrintDocument document = new DeckPrinter2(SmallDeck(), "赤速攻", "メモ", false).Document;
+            PrintDocument document = new DeckListPrinter(SmallDeck(), "赤速攻", "メモ", false).Document;
             PrintPreviewForm first = new PrintPreviewForm(document);
             first.ShowReport(AppServices.WindowStateStore, "DeckStatus");
             first.Show();
@@ -96,7 +96,7 @@ namespace DeckBuilder.Tests
         {
             DirectoryInfo output = new DirectoryInfo(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "PDF"));
             int before = output.Exists ? output.GetFiles("*.pdf").Length : 0;
-            PrintPreviewForm preview = new PrintPreviewForm(new DeckPrinter2(SmallDeck(), "赤速攻", "メモ", false).Document);
+            PrintPreviewForm preview = new PrintPreviewForm(new DeckListPrinter(SmallDeck(), "赤速攻", "メモ", false).Document);
             preview.Show();
             Timer accept = new Timer { Interval = 200, Enabled = true };
             accept.Tick += delegate

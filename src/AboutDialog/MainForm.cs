@@ -1456,12 +1456,12 @@ namespace AboutDialog {
 
 		// 一覧表 A4縦
 		private PrintDocumentBase CreatePortraitPrinter( Deck Deck ) {
-			return new DeckPrinter2( Deck, this._Title.Text, this._Memo.Text, false );
+			return new DeckListPrinter( Deck, this._Title.Text, this._Memo.Text, false );
 		}
 
 		// 一覧表 A4横
 		private PrintDocumentBase CreateLandscapePrinter( Deck Deck ) {
-			return new DeckPrinter2( Deck, this._Title.Text, this._Memo.Text, true );
+			return new DeckListPrinter( Deck, this._Title.Text, this._Memo.Text, true );
 		}
 
 		// 検索結果

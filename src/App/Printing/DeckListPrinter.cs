@@ -9,7 +9,7 @@ namespace App.Printing
 	using System.Drawing.Printing;
 	using System.Linq;
 
-	internal class DeckPrinter2 : PrintDocumentBase
+	internal class DeckListPrinter : PrintDocumentBase
 	{
 		private const int RowHeight = 17;
 
@@ -31,7 +31,7 @@ namespace App.Printing
 
 		private static Font fixedFont;
 
-		public DeckPrinter2(Deck deck, string title, string memo, bool landscape) : base(deck, title, memo)
+		public DeckListPrinter(Deck deck, string title, string memo, bool landscape) : base(deck, title, memo)
 		{
 			this.Document.PrintPage += this.OnPrintPage;
 			this.Document.BeginPrint += this.OnBeginPrint;
@@ -129,7 +129,7 @@ namespace App.Printing
 		{
 			PrintStyle titleStyle = new PrintStyle
 			{
-				Font = DeckPrinter2.headerFont,
+				Font = DeckListPrinter.headerFont,
 				HasBorder = true,
 				BorderWidth = 1f,
 				Bounds = new Rectangle(bounds.X, bounds.Y, 95, 17),
@@ -139,7 +139,7 @@ namespace App.Printing
 			titleStyle.Draw(g);
 			PrintStyle dateStyle = new PrintStyle
 			{
-				Font = DeckPrinter2.headerFont,
+				Font = DeckListPrinter.headerFont,
 				HasBorder = false,
 				Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, 17),
 				Format = rightFormat,
@@ -153,7 +153,7 @@ namespace App.Printing
 			};
 			PrintStyle bodyStyle = new PrintStyle
 			{
-				Font = DeckPrinter2.bodyFont,
+				Font = DeckListPrinter.bodyFont,
 				HasBorder = true,
 				BorderWidth = 1f,
 				Bounds = new Rectangle(bounds.X, bounds.Y + 17, bounds.Width, bounds.Height - 17),
@@ -168,9 +168,9 @@ namespace App.Printing
 		private Rectangle DrawAbilityTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec("能力", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
-			columns.Add(new ColumnSpec("関連", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("能力", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("関連", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.CardTally[] tallies = DeckAnalysis.TallyByCivilization(this.Deck);
 			for (int index = 0; index < 10; index++)
@@ -196,9 +196,9 @@ namespace App.Printing
 		private Rectangle DrawTribeTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec("系統", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
-			columns.Add(new ColumnSpec("関連", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("系統", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("関連", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.ResourceTally[] tallies = DeckAnalysis.TallyByResource(this.Deck);
 			for (int index = 0; index < 10; index++)
@@ -224,9 +224,9 @@ namespace App.Printing
 		private Rectangle DrawSummaryTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec("項目", DeckPrinter2.headerFont, 150, DeckPrinter2.bodyFont, leftFormat));
-			columns.Add(new ColumnSpec("データ", DeckPrinter2.headerFont, 60, DeckPrinter2.bodyFont, rightFormat));
-			columns.Add(new ColumnSpec("比率", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("項目", DeckListPrinter.headerFont, 150, DeckListPrinter.bodyFont, leftFormat));
+			columns.Add(new ColumnSpec("データ", DeckListPrinter.headerFont, 60, DeckListPrinter.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("比率", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.ReportColumn[] reportColumns = DeckAnalysis.BuildReportColumns();
 			List<string> row;
@@ -247,21 +247,21 @@ namespace App.Printing
 		private Rectangle DrawCostTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec(string.Empty, DeckPrinter2.headerFont, 55, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("赤", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("紫", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("緑", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("白", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("黄", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("青", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("混色", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("比率", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec(string.Empty, DeckListPrinter.headerFont, 55, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("赤", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("紫", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("緑", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("白", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("黄", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("青", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("混色", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("比率", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
 			object[,] table = DeckAnalysis.BuildCostTable(this.Deck);
 			List<string> rowLabels = new List<string>();
 			List<string> typeLabels = rowLabels;
 			Card.CardType2[] cardTypes = Card.CardTypeOrder();
-			typeLabels.AddRange(Array.ConvertAll(cardTypes, DeckPrinter2.GetCardTypeName));
+			typeLabels.AddRange(Array.ConvertAll(cardTypes, DeckListPrinter.GetCardTypeName));
 			rowLabels.Add("枚数");
 			rowLabels.Add("比率");
 			List<List<string>> rows = new List<List<string>>();
@@ -283,19 +283,19 @@ namespace App.Printing
 			List<ColumnSpec> columns = new List<ColumnSpec>();
 			StringFormat levelFormat = rightFormat;
 			levelFormat.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
-			columns.Add(new ColumnSpec("コード", DeckPrinter2.headerFont, 55, DeckPrinter2.fixedFont, centerFormat));
-			columns.Add(new ColumnSpec("色", DeckPrinter2.headerFont, 35, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("タイプ", DeckPrinter2.headerFont, 50, DeckPrinter2.narrowFont, centerFormat));
-			columns.Add(new ColumnSpec("系統", DeckPrinter2.headerFont, 60, DeckPrinter2.narrowFont, centerFormat));
-			columns.Add(new ColumnSpec("Lv1", DeckPrinter2.headerFont, 55, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("Lv2", DeckPrinter2.headerFont, 55, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("Lv3", DeckPrinter2.headerFont, 60, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("Lv4", DeckPrinter2.headerFont, 60, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("能力", DeckPrinter2.headerFont, 60, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("コスト", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, centerFormat));
-			columns.Add(new ColumnSpec("名前", DeckPrinter2.headerFont, 170, DeckPrinter2.bodyFont, leftFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.smallFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			Queue<DeckCard> queue = (this.pendingCards != null) ? this.pendingCards : new Queue<DeckCard>(this.Deck.DeckCards.FindAll(DeckPrinter2.HasCount));
+			columns.Add(new ColumnSpec("コード", DeckListPrinter.headerFont, 55, DeckListPrinter.fixedFont, centerFormat));
+			columns.Add(new ColumnSpec("色", DeckListPrinter.headerFont, 35, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("タイプ", DeckListPrinter.headerFont, 50, DeckListPrinter.narrowFont, centerFormat));
+			columns.Add(new ColumnSpec("系統", DeckListPrinter.headerFont, 60, DeckListPrinter.narrowFont, centerFormat));
+			columns.Add(new ColumnSpec("Lv1", DeckListPrinter.headerFont, 55, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("Lv2", DeckListPrinter.headerFont, 55, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("Lv3", DeckListPrinter.headerFont, 60, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("Lv4", DeckListPrinter.headerFont, 60, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("能力", DeckListPrinter.headerFont, 60, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("コスト", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, centerFormat));
+			columns.Add(new ColumnSpec("名前", DeckListPrinter.headerFont, 170, DeckListPrinter.bodyFont, leftFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.smallFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			Queue<DeckCard> queue = (this.pendingCards != null) ? this.pendingCards : new Queue<DeckCard>(this.Deck.DeckCards.FindAll(DeckListPrinter.HasCount));
 			Rectangle drawn = this.DrawCardRows(g, bounds, columns, queue, minRows);
 			if (queue.Count != 0)
 			{
@@ -327,7 +327,7 @@ namespace App.Printing
 					{
 						string skillSeparator = "/";
 						Skill[] skills = deckCard.Card.ComponentCards;
-						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckPrinter2.GetSkillLabel));
+						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckListPrinter.GetSkillLabel));
 					}
 					else if (cardType == Card.CardType2.Magic)
 					{
@@ -347,7 +347,7 @@ namespace App.Printing
 					List<string> tribeCells = cells;
 					string tribeSeparator = "/";
 					CardRecord3[] tribes = deckCard.Card.Tribes;
-					tribeCells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckPrinter2.GetTribeKeyword)));
+					tribeCells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckListPrinter.GetTribeKeyword)));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 1));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 2));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 3));
@@ -431,7 +431,7 @@ namespace App.Printing
 			return new Rectangle(origin.X, origin.Y, totalWidth, totalHeight);
 		}
 
-		static DeckPrinter2()
+		static DeckListPrinter()
 		{
 			headerFont = new Font("ＭＳ Ｐゴシック", 7f);
 			smallFont = new Font("ＭＳ Ｐゴシック", 5f);
