@@ -114,8 +114,8 @@ namespace DeckBuilder.Tests
             Func<string, string> buckets = name => string.Join(" ", Field<List<CostCountChart.CostEntry>[]>(bars, name)
                 .SelectMany((entries, cost) => entries.Select(entry => cost + Card.ElementsToText(entry.Cards) + entry.Quantity))
                 .OrderBy(text => text, StringComparer.Ordinal));
-            Assert.Equal("2紫1 2緑1 3赤3 4緑2 7白1", buckets("list"));
-            Assert.Equal("4白1", buckets("list_sub"));
+            Assert.Equal("2紫1 2緑1 3赤3 4緑2 7白1", buckets("spirit_list"));
+            Assert.Equal("4白1", buckets("nexus_list"));
 
             ManualResetEvent drawn = new ManualResetEvent(false);
             BackBuffer host = Field<BackBuffer>(graphs, "_CostGraphHost");

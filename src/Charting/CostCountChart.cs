@@ -69,18 +69,18 @@ namespace Charting
 			}
 		}
 
-		private List<CostEntry>[] list = null;
-		private List<CostEntry>[] list_sub = null;
-		private int max_count;
-		private int max_count_2;
+		private List<CostEntry>[] spirit_list = null;
+		private List<CostEntry>[] nexus_list = null;
+		private int spirit_max_count;
+		private int nexus_max_count;
 
 		private Pen LinePen = new Pen( Color.LightGray, 0.5f );
 		private Pen DashPen = new Pen( Color.LightGray, 0.5f ) { DashStyle = System.Drawing.Drawing2D.DashStyle.Dash };
 		private Pen NumPen = new Pen( Color.Black, 0.5f );
 		private Font text_font = new Font( "ＭＳ ゴシック", 8 );
 
-		private Brush SpiritBrush = Brushes.Red;
-		private Brush BraceBrush = Brushes.Blue;
+		private Brush NexusBrush = Brushes.Red;
+		private Brush SpiritBrush = Brushes.Blue;
 
 		private object lock_object = new object();
 
@@ -91,13 +91,13 @@ namespace Charting
 		public CostCountChart( int cost_size )
 		{
 			// There is one bucket per cost from 0 to cost_size inclusive, hence the +1.
-			list = new List<CostEntry>[cost_size + 1];
-			list_sub = new List<CostEntry>[cost_size + 1];
+			spirit_list = new List<CostEntry>[cost_size + 1];
+			nexus_list = new List<CostEntry>[cost_size + 1];
 
 			for ( int i = 0; i < cost_size + 1; i++ )
 			{
-				list[i] = new List<CostEntry>();
-				list_sub[i] = new List<CostEntry>();
+				spirit_list[i] = new List<CostEntry>();
+				nexus_list[i] = new List<CostEntry>();
 			}
 		}
 
@@ -109,13 +109,13 @@ namespace Charting
 		{
 			lock ( lock_object )
 			{
-				list = data1;
-				list_sub = data2;
+				spirit_list = data1;
+				nexus_list = data2;
 
-				max_count = 0;
-				Array.ForEach( data1, _ => AddForMaxCount( _ ) );
-				max_count_2 = 0;
-				Array.ForEach( data2, _ => AddForMaxCount2( _ ) );
+				spirit_max_count = 0;
+				Array.ForEach( data1, _ => AddForSpiritMaxCount( _ ) );
+				nexus_max_count = 0;
+				Array.ForEach( data2, _ => AddForNexusMaxCount( _ ) );
 			}
 		}
 
@@ -130,7 +130,7 @@ namespace Charting
 
 				// With nothing in the upper chart, the chart stays blank. This also keeps the
 				// divisions below away from zero.
-				if ( max_count == 0 )
+				if ( spirit_max_count == 0 )
 				{
 					return;
 				}
@@ -142,34 +142,34 @@ namespace Charting
 				r.Height = r.Height - 43;
 
 				// Integer division happens before the multiply. For example, with a height of 300
-				// and maxima 10 and 5: 300/15 = 20, giving abs = 200 and 20 pixels per card. Any
+				// and maxima 10 and 5: 300/15 = 20, giving upper_height = 200 and 20 pixels per card. Any
 				// remainder is left unused at the bottom.
-				float abs = r.Height / ( max_count + max_count_2 ) * max_count;
-				float height = abs / max_count;
+				float upper_height = r.Height / ( spirit_max_count + nexus_max_count ) * spirit_max_count;
+				float height = upper_height / spirit_max_count;
 
-				RectangleF r2 = new RectangleF( r.X, r.Top, r.Width, abs );
+				RectangleF r2 = new RectangleF( r.X, r.Top, r.Width, upper_height );
 
 				//headertext
 				DrawHeaderString( grap, r );
 
 				//罫線描画
-				DrawFrame( grap, r2, max_count, true, height );
+				DrawFrame( grap, r2, spirit_max_count, true, height );
 
 				//そしてコストバー描画
-				DrawFill( grap, r2, list, BraceBrush, max_count, height );
+				DrawFill( grap, r2, spirit_list, SpiritBrush, spirit_max_count, height );
 
 
-				// Mirrors about the line at r.Top + abs. A point at y maps to 2(r.Top + abs) − y,
+				// Mirrors about the line at r.Top + upper_height. A point at y maps to 2(r.Top + upper_height) − y,
 				// so the second chart reuses the same drawing code but grows downward from the
 				// shared baseline.
 				grap.ScaleTransform( 1, -1 );
-				grap.TranslateTransform( 0, -( r.Top + abs ) * 2 );
+				grap.TranslateTransform( 0, -( r.Top + upper_height ) * 2 );
 
 				//罫線描画
-				DrawFrame( grap, r2, max_count_2, false, height );
+				DrawFrame( grap, r2, nexus_max_count, false, height );
 
 				//そしてコストバー描画
-				DrawFill( grap, r2, list_sub, SpiritBrush, max_count_2, height );
+				DrawFill( grap, r2, nexus_list, NexusBrush, nexus_max_count, height );
 
 				grap.ResetTransform();
 				DrawFooterString( grap, r2 );
@@ -232,7 +232,7 @@ namespace Charting
 						for ( int j = 1; j < item.Cards.Length; j++ )
 						{
 							var next_col = item.Cards[j];
-							this.DrawLinerGrad( grap, Card.ColorFor( col_1 ), Card.ColorFor( next_col ), rect_1 );
+							this.DrawLinearGradient( grap, Card.ColorFor( col_1 ), Card.ColorFor( next_col ), rect_1 );
 
 							rect_1.X += width2;
 
@@ -255,7 +255,7 @@ namespace Charting
 		/// <param name="cl_1"></param>
 		/// <param name="cl_2"></param>
 		/// <param name="rect"></param>
-		private void DrawLinerGrad( Graphics grap, Color cl_1, Color cl_2, RectangleF rect )
+		private void DrawLinearGradient( Graphics grap, Color cl_1, Color cl_2, RectangleF rect )
 		{
 			using ( var brush = new System.Drawing.Drawing2D.LinearGradientBrush( rect, cl_1, cl_2, System.Drawing.Drawing2D.LinearGradientMode.Horizontal ) )
 			{
@@ -304,11 +304,11 @@ namespace Charting
 
 			grap.DrawLine( LinePen, rect.Left, rect.Bottom, rect.Right, rect.Bottom );
 
-			// Footer columns follow list's length, which assumes list_sub has the same number of
+			// Footer columns follow spirit_list's length, which assumes nexus_list has the same number of
 			// cost buckets.
-			var w = rect.Width / list.Length;
+			var w = rect.Width / spirit_list.Length;
 
-			for ( int i = 0; i < list.Length; i++ )
+			for ( int i = 0; i < spirit_list.Length; i++ )
 			{
 				float offset_x2 = w / 2 + w * i + rect.Left;
 				string cost_num = i.ToString();
@@ -348,24 +348,24 @@ namespace Charting
 		/// 最大値設定用
 		/// </summary>
 		/// <param name="list"></param>
-		private void AddForMaxCount( List<CostEntry> list )
+		private void AddForSpiritMaxCount( List<CostEntry> list )
 		{
 			Int32 count = 0;
 			list.ForEach( _ => count += _.Quantity );
 
-			max_count = Math.Max( max_count, count );
+			spirit_max_count = Math.Max( spirit_max_count, count );
 		}
 
 		/// <summary>
 		/// 最大値設定用2
 		/// </summary>
 		/// <param name="list"></param>
-		private void AddForMaxCount2( List<CostEntry> list )
+		private void AddForNexusMaxCount( List<CostEntry> list )
 		{
 			Int32 count = 0;
 			list.ForEach( _ => count += _.Quantity );
 
-			max_count_2 = Math.Max( max_count_2, count );
+			nexus_max_count = Math.Max( nexus_max_count, count );
 		}
 	}
 }
