@@ -112,7 +112,7 @@ namespace DeckBuilder.Tests
             Assert.Equal(new[] { "3.50", "3.14", "2.78" }, new[] { average[0], average[2], average[4] }.Select(cost => cost.ToString("0.00")));
             CostCountChart bars = Field<CostCountChart>(graphs, "_CostGraph");
             Func<string, string> buckets = name => string.Join(" ", Field<List<CostCountChart.CostEntry>[]>(bars, name)
-                .SelectMany((entries, cost) => entries.Select(entry => cost + Card.ElementsToText(entry.Cards) + entry.Quantity))
+                .SelectMany((entries, cost) => entries.Select(entry => cost + Card.ElementsToText(entry.Colors) + entry.Quantity))
                 .OrderBy(text => text, StringComparer.Ordinal));
             Assert.Equal("2紫1 2緑1 3赤3 4緑2 7白1", buckets("spirit_list"));
             Assert.Equal("4白1", buckets("nexus_list"));

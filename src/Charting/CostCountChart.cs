@@ -18,14 +18,14 @@ namespace Charting
 			/// </summary>
 			public int Quantity = 0;
 
-			private Card.Element2[] cards;
+			private Card.Element2[] colors;
 			/// <summary>
 			/// スピリット・ブレイヴのリスト
 			/// コスト計算の都合上多色対応
 			/// </summary>
-			public Card.Element2[] Cards {
-				get { return cards; }
-				private set { cards = value; }
+			public Card.Element2[] Colors {
+				get { return colors; }
+				private set { colors = value; }
 			}
 
 
@@ -45,7 +45,7 @@ namespace Charting
 					}
 				}
 
-				this.Cards = colorList.ToArray();
+				this.Colors = colorList.ToArray();
 			}
 
 			/// <summary>
@@ -54,12 +54,12 @@ namespace Charting
 			/// </summary>
 			public bool IsCompatibleWith( Card.Element2[] colors )
 			{
-				if ( Array.Exists( Cards, _ => Array.Exists( colors, _2 => _2 == _ )==false )== true )
+				if ( Array.Exists( Colors, _ => Array.Exists( colors, _2 => _2 == _ )==false )== true )
 				{
 					return false;
 				}
 
-				if ( Array.Exists( colors, _ => Array.Exists( Cards, _2 => _2 == _ )==false )== true )
+				if ( Array.Exists( colors, _ => Array.Exists( Colors, _2 => _2 == _ )==false )== true )
 				{
 					return false;
 				}
@@ -207,31 +207,31 @@ namespace Charting
 					top -= height * item.Quantity;
 					RectangleF rect = new RectangleF( l, top, r - l, height * item.Quantity );
 
-					if ( item.Cards.Length == 1 )
+					if ( item.Colors.Length == 1 )
 					{
-						grap.FillRectangle( Card.BrushFor( item.Cards[0] ), rect );
+						grap.FillRectangle( Card.BrushFor( item.Colors[0] ), rect );
 					}
 					else if ( rect.Width != 0 && rect.Height != 0 )
 					{
 						// The whole bar is first filled with the last colour, so any rounding gap
 						// at the right edge shows a real colour.
-						grap.FillRectangle( Card.BrushFor( item.Cards[item.Cards.Length - 1] ), rect );
+						grap.FillRectangle( Card.BrushFor( item.Colors[item.Colors.Length - 1] ), rect );
 
 						// n colours need n solid stripes and n−1 blends between them. For example,
 						// 3 colours give 5 stripes of a fifth of the width each.
-						float width2 = rect.Width / ( item.Cards.Length * 2 - 1 );
+						float width2 = rect.Width / ( item.Colors.Length * 2 - 1 );
 
 						//まずは最初
-						var col_1 = item.Cards[0];
+						var col_1 = item.Colors[0];
 						RectangleF rect_1 = new RectangleF( rect.X, rect.Y, width2, rect.Height );
 
 						grap.FillRectangle( Card.BrushFor( col_1 ), rect_1 );
 						rect_1.X += width2;
 
 						//残り色を描画
-						for ( int j = 1; j < item.Cards.Length; j++ )
+						for ( int j = 1; j < item.Colors.Length; j++ )
 						{
-							var next_col = item.Cards[j];
+							var next_col = item.Colors[j];
 							this.DrawLinearGradient( grap, Card.ColorFor( col_1 ), Card.ColorFor( next_col ), rect_1 );
 
 							rect_1.X += width2;
