@@ -16,10 +16,10 @@ namespace Charting
         private Font labelFont = new Font("ＭＳ ゴシック", 8f);
         private Brush nexusBrush = Brushes.Red;
         private Brush spiritBrush = Brushes.Blue;
-        private Brush extraBrush = Brushes.Green;
+        private Brush magicBrush = Brushes.Green;
         private float[] spiritCosts;
         private float[] nexusCosts;
-        private float[] extraCosts;
+        private float[] magicCosts;
         /// <summary>
         /// SetSeries and DrawChart share this lock, so a draw never sees a mix of old and new
         /// arrays.
@@ -31,20 +31,20 @@ namespace Charting
             // The length sets the number of x-axis points, labelled 0 to length-1 by DrawGrid.
             this.spiritCosts = new float[length];
             this.nexusCosts = new float[length];
-            this.extraCosts = new float[length];
+            this.magicCosts = new float[length];
         }
 
         /// <summary>
         /// Stores the given arrays as they are. DrawGrid takes its x-axis point count from
         /// spiritCosts.
         /// </summary>
-        public void SetSeries(float[] spiritCosts, float[] nexusCosts, float[] extraCosts)
+        public void SetSeries(float[] spiritCosts, float[] nexusCosts, float[] magicCosts)
         {
             lock (this.syncRoot)
             {
                 this.spiritCosts = spiritCosts;
                 this.nexusCosts = nexusCosts;
-                this.extraCosts = extraCosts;
+                this.magicCosts = magicCosts;
             }
         }
 
@@ -101,45 +101,45 @@ namespace Charting
             }
         }
 
-        private void DrawGrid(Graphics a, Rectangle b)
+        private void DrawGrid(Graphics graphics, Rectangle bounds)
         {
             for (int i = 0; i < this.spiritCosts.Length; i++)
             {
-                float x = (float)(b.Width * i / (this.spiritCosts.Length - 1) + b.Left);
-                a.DrawLine(this.gridPen, x, b.Top, x, b.Bottom);
+                float x = (float)(bounds.Width * i / (this.spiritCosts.Length - 1) + bounds.Left);
+                graphics.DrawLine(this.gridPen, x, bounds.Top, x, bounds.Bottom);
                 string text = i.ToString();
-                SizeF sizeF = a.MeasureString(text, this.labelFont);
-                a.DrawString(text, this.labelFont, Brushes.Black, x - sizeF.Width / 2f, b.Bottom + 2);
+                SizeF sizeF = graphics.MeasureString(text, this.labelFont);
+                graphics.DrawString(text, this.labelFont, Brushes.Black, x - sizeF.Width / 2f, bounds.Bottom + 2);
             }
             // Seven horizontal lines mark costs 0 to 6, which matches the /6 scale in DrawSeries.
             for (int j = 0; j <= 6; j++)
             {
-                float y = b.Height - (b.Height * j) / 6 + b.Top;
-                a.DrawLine(this.gridPen, b.Left, y, b.Right, y);
+                float y = bounds.Height - (bounds.Height * j) / 6 + bounds.Top;
+                graphics.DrawLine(this.gridPen, bounds.Left, y, bounds.Right, y);
                 string label = j.ToString();
-                SizeF labelSize = a.MeasureString(label, this.labelFont);
-                a.DrawString(label, this.labelFont, Brushes.Black, b.Left - labelSize.Width, y - labelSize.Height / 2f);
+                SizeF labelSize = graphics.MeasureString(label, this.labelFont);
+                graphics.DrawString(label, this.labelFont, Brushes.Black, bounds.Left - labelSize.Width, y - labelSize.Height / 2f);
             }
-            a.DrawLine(this.gridPen, b.Left, b.Top, b.Left, b.Bottom);
-            a.DrawLine(this.gridPen, b.Left, b.Bottom, b.Right, b.Bottom);
+            graphics.DrawLine(this.gridPen, bounds.Left, bounds.Top, bounds.Left, bounds.Bottom);
+            graphics.DrawLine(this.gridPen, bounds.Left, bounds.Bottom, bounds.Right, bounds.Bottom);
             StringFormat format = new StringFormat
             {
                 Alignment = StringAlignment.Center,
                 LineAlignment = StringAlignment.Center
             };
-            StringFormat format2 = new StringFormat
+            StringFormat verticalFormat = new StringFormat
             {
                 Alignment = StringAlignment.Center,
                 LineAlignment = StringAlignment.Center,
                 FormatFlags = StringFormatFlags.DirectionVertical
             };
             string s = "展開枚数別平均召喚コスト";
-            SizeF textSize = a.MeasureString(s, this.labelFont);
-            a.DrawString(
+            SizeF textSize = graphics.MeasureString(s, this.labelFont);
+            graphics.DrawString(
                 s,
                 this.labelFont,
                 Brushes.Black,
-                new RectangleF(30 + b.Left, 2f, textSize.Width, textSize.Height),
+                new RectangleF(30 + bounds.Left, 2f, textSize.Width, textSize.Height),
                 format);
 
             // Each legend entry starts 10 px after the end of the previous text, so the entries
@@ -147,45 +147,45 @@ namespace Charting
             float offset = textSize.Width + 10f;
 
             s = "●スピリット/ブレイヴ";
-            textSize = a.MeasureString(s, this.labelFont);
-            a.DrawString(
+            textSize = graphics.MeasureString(s, this.labelFont);
+            graphics.DrawString(
                 s,
                 this.labelFont,
                 this.spiritBrush,
-                new RectangleF(30f + offset + b.Left, 2f, textSize.Width, textSize.Height),
+                new RectangleF(30f + offset + bounds.Left, 2f, textSize.Width, textSize.Height),
                 format);
 
             offset += textSize.Width + 10f;
 
             s = "●ネクサス";
-            textSize = a.MeasureString(s, this.labelFont);
-            a.DrawString(
+            textSize = graphics.MeasureString(s, this.labelFont);
+            graphics.DrawString(
                 s,
                 this.labelFont,
                 this.nexusBrush,
-                new RectangleF(30f + offset + b.Left, 2f, textSize.Width, textSize.Height),
+                new RectangleF(30f + offset + bounds.Left, 2f, textSize.Width, textSize.Height),
                 format);
 
             s = "フィールド展開枚数";
-            textSize = a.MeasureString(s, this.labelFont);
-            a.DrawString(
+            textSize = graphics.MeasureString(s, this.labelFont);
+            graphics.DrawString(
                 s,
                 this.labelFont,
                 Brushes.Black,
-                new RectangleF(((b.Width / 2) - (textSize.Width / 2f)) + b.Left, b.Bottom + 12, textSize.Width, textSize.Height),
+                new RectangleF(((bounds.Width / 2) - (textSize.Width / 2f)) + bounds.Left, bounds.Bottom + 12, textSize.Width, textSize.Height),
                 format);
 
             s = "平均召喚コスト";
             // The zero-width rectangle with vertical direction centres the axis title down the
             // left margin.
-            a.DrawString(
+            graphics.DrawString(
                 s,
                 this.labelFont,
                 Brushes.Black,
-                new RectangleF(b.Left - 20, b.Top, 0f, b.Height),
-                format2);
+                new RectangleF(bounds.Left - 20, bounds.Top, 0f, bounds.Height),
+                verticalFormat);
             format.Dispose();
-            format2.Dispose();
+            verticalFormat.Dispose();
         }
     }
 }
