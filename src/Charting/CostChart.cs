@@ -84,7 +84,7 @@ namespace Charting
                 // cost 6 to the top. With a height of 136, a cost of 3 lands 68 px down.
                 PointF point = new PointF(
                     (float)bounds.Width * i / (values.Length - 1),
-                    bounds.Height - (bounds.Height * values[i]) / 6f);
+                    bounds.Height - (bounds.Height * values[i]) / MaxCostLevel);
                 point.X += bounds.Left;
                 point.Y += bounds.Top;
                 list.Add(point);
@@ -112,9 +112,9 @@ namespace Charting
                 graphics.DrawString(text, this.labelFont, Brushes.Black, x - sizeF.Width / 2f, bounds.Bottom + 2);
             }
             // Seven horizontal lines mark costs 0 to 6, which matches the /6 scale in DrawSeries.
-            for (int j = 0; j <= 6; j++)
+            for (int j = 0; j <= MaxCostLevel; j++)
             {
-                float y = bounds.Height - (bounds.Height * j) / 6 + bounds.Top;
+                float y = bounds.Height - (bounds.Height * j) / MaxCostLevel + bounds.Top;
                 graphics.DrawLine(this.gridPen, bounds.Left, y, bounds.Right, y);
                 string label = j.ToString();
                 SizeF labelSize = graphics.MeasureString(label, this.labelFont);
