@@ -218,7 +218,7 @@ namespace DeckBuilder.Tests
             int row = Array.IndexOf(Titles(grid, Field<DataGridViewColumn>(groups, "nameColumn").Index), "炎竜兵ガルドラ");
             grid[Field<DataGridViewColumn>(groups, "groupAColumn").Index, row].Value = true;
 
-            object series = Field<object>(Field<GraphRenderer>(Field<ProbabilityGraphControl>(form, "_ProbabilityGraph"), "_graph"), "_adraw");
+            object series = Field<object>(Field<GraphRenderer>(Field<ProbabilityGraphControl>(form, "_ProbabilityGraph"), "_graph"), "_current");
             int[] counts = new[] { "DeckSize", "GroupACount", "GroupBCount", "GroupCCount" }.Select(name => (int)series.GetType().GetField(name).GetValue(series)).ToArray();
             Assert.Equal(new[] { 10, 3, 0, 0 }, counts);
             Assert.Equal(1 - 35 / 210.0, HypergeometricProbability.ComputeProbability(counts[0], 4, counts[1], 0, 0), 10);

@@ -38,18 +38,18 @@ namespace Charting {
         /// <summary>
         /// ドロー確率グラフドロー用データ。
         /// </summary>
-        GraphSeries _adraw;
+        GraphSeries _current;
         /// <summary>
         /// Saved series are drawn under the current one in silver, in the order they were added.
         /// </summary>
-        List<GraphSeries> _alhistory;
+        List<GraphSeries> _history;
 
         Pen _graphpenLine = new Pen(Color.LightGray, 0.5F);
         Pen _graphpenDraw = new Pen(Color.Black, 2);
         Pen _graphpenHist = new Pen(Color.Silver, 2);
         Pen _graphpenOver = new Pen(Color.Red, 0.5F);
         Font _graphfont = new Font("ＭＳ ゴシック", 8);
-        Font _graphfont2 = new Font("ＭＳ ゴシック", 8, FontStyle.Bold);
+        Font _graphfontBold = new Font("ＭＳ ゴシック", 8, FontStyle.Bold);
 
         public DrawGroup Mode {
             get;
@@ -87,7 +87,7 @@ namespace Charting {
         }
 
         public GraphRenderer() {
-            this._alhistory = new List<GraphSeries>();
+            this._history = new List<GraphSeries>();
         }
 
         /// <summary>
@@ -99,7 +99,7 @@ namespace Charting {
             d.GroupACount = groupACount;
             d.GroupBCount = groupBCount;
             d.GroupCCount = groupCCount;
-            this._adraw = d;
+            this._current = d;
         }
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace Charting {
             // The check is by reference, so pressing save twice without a refresh does not add the
             // same curve twice.
             lock (this._lock) {
-                if (this._alhistory.Exists(first => first == this._adraw) == false) {
-                    this._alhistory.Add(this._adraw);
+                if (this._history.Exists(first => first == this._current) == false) {
+                    this._history.Add(this._current);
                 }
             }
         }
@@ -120,7 +120,7 @@ namespace Charting {
         /// </summary>
         public void ClearSavedSeries() {
             lock (this._lock) {
-                this._alhistory.Clear();
+                this._history.Clear();
             }
         }
 
@@ -148,13 +148,13 @@ namespace Charting {
                 //  描画
                 this.DrawBackground(gr, rec);
 
-                foreach (GraphSeries data in this._alhistory) {
+                foreach (GraphSeries data in this._history) {
                     this.DrawSeries(gr, rec, data, this._graphpenHist, false);
                 }
 
-                // This throws if no series has been set yet, because _adraw is only assigned in
+                // This throws if no series has been set yet, because _current is only assigned in
                 // SetCurrentSeries.
-                this.DrawSeries(gr, rec, this._adraw, this._graphpenDraw, true);
+                this.DrawSeries(gr, rec, this._current, this._graphpenDraw, true);
             }
         }
 
@@ -165,27 +165,27 @@ namespace Charting {
         /// <param name="rec"></param>
         /// <param name="data"></param>
         /// <param name="pen"></param>
-        /// <param name="bOver"></param>
-        private void DrawSeries(Graphics gr, Rectangle rec, GraphSeries data, Pen pen, bool bOver) {
+        /// <param name="drawMarkers"></param>
+        private void DrawSeries(Graphics gr, Rectangle rec, GraphSeries data, Pen pen, bool drawMarkers) {
             if (data.IsActive == false) {
                 return;
             }
 
-            SeriesProbability d;
+            SeriesProbability probability;
             switch (this.Mode) {
                 case DrawGroup.GroupA:
                     // The lambdas read the captured data, not the series parameter. Groups B and C
                     // are passed as 0 for a single-group curve.
-                    d = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupACount, 0, 0);
+                    probability = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupACount, 0, 0);
                     break;
                 case DrawGroup.GroupB:
-                    d = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupBCount, 0, 0);
+                    probability = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupBCount, 0, 0);
                     break;
                 case DrawGroup.GroupC:
-                    d = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupCCount, 0, 0);
+                    probability = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupCCount, 0, 0);
                     break;
                 case DrawGroup.AllGroups:
-                    d = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupACount, data.GroupBCount, data.GroupCCount);
+                    probability = (series, count) => HypergeometricProbability.ComputeProbability(data.DeckSize, count, data.GroupACount, data.GroupBCount, data.GroupCCount);
                     break;
                 default: {
                     return;
@@ -193,15 +193,15 @@ namespace Charting {
             }
 
             //  データを取る
-            List<DataPoint> oklist = new List<DataPoint>();
+            List<DataPoint> markers = new List<DataPoint>();
             // These are the percent levels the current curve is marked at: 33.3, 50 and 80.
-            oklist.Add(new DataPoint(33.3f));
-            oklist.Add(new DataPoint(50));
-            oklist.Add(new DataPoint(80));
+            markers.Add(new DataPoint(33.3f));
+            markers.Add(new DataPoint(50));
+            markers.Add(new DataPoint(80));
 
             List<PointF> drawpoints = new List<PointF>();
             for (int count = _mincount; count <= _maxcount; count++) {
-                double val = d.Invoke(data, count) * 100;
+                double val = probability.Invoke(data, count) * 100;
                 // Points whose probability is NaN are dropped, so the line simply joins the
                 // neighboring points.
                 if (double.IsNaN(val)) {
@@ -217,7 +217,7 @@ namespace Charting {
 
                 drawpoints.Add(point);
 
-                foreach (DataPoint marker in oklist.FindAll(c => (c.Position == null))) {
+                foreach (DataPoint marker in markers.FindAll(c => (c.Position == null))) {
                     // Each marker is placed on the first draw count whose value is strictly above
                     // its target, and it is never moved again.
                     if (marker.TargetPercent < val) {
@@ -236,17 +236,17 @@ namespace Charting {
             }
 
             // Markers are drawn only for the current series, never for the saved ones.
-            if (bOver) {
-                foreach (DataPoint list in oklist.FindAll(list => (list.Position != null))) {
+            if (drawMarkers) {
+                foreach (DataPoint marker in markers.FindAll(marker => (marker.Position != null))) {
                     //  指系統表示＆値描画
-                    gr.DrawLine(this._graphpenOver, rec.Left, list.Position.Value.Y, list.Position.Value.X, list.Position.Value.Y);
-                    gr.DrawLine(this._graphpenOver, list.Position.Value.X, (rec.Height + rec.Top), list.Position.Value.X, list.Position.Value.Y);
+                    gr.DrawLine(this._graphpenOver, rec.Left, marker.Position.Value.Y, marker.Position.Value.X, marker.Position.Value.Y);
+                    gr.DrawLine(this._graphpenOver, marker.Position.Value.X, (rec.Height + rec.Top), marker.Position.Value.X, marker.Position.Value.Y);
 
-                    string s = list.ReachedPercent.ToString("0.0") + "%";
+                    string s = marker.ReachedPercent.ToString("0.0") + "%";
                     // The label is measured in the regular font but drawn in bold, so it ends a
                     // little past the axis line.
                     SizeF size = gr.MeasureString(s, this._graphfont);
-                    gr.DrawString(s, this._graphfont2, Brushes.Red, (float)(rec.Left - size.Width), (float)(list.Position.Value.Y - (size.Height / 2)));
+                    gr.DrawString(s, this._graphfontBold, Brushes.Red, (float)(rec.Left - size.Width), (float)(marker.Position.Value.Y - (size.Height / 2)));
                 }
             }
         }
