@@ -51,18 +51,18 @@ namespace App.Printing
 
 		protected void DrawHeader(Graphics graphics, Rectangle bounds)
 		{
-			string v_01 = "デッキタイトル";
+			string label = "デッキタイトル";
 			// The header is a 20-unit-high strip: a 100-wide label cell followed by a 500-wide
 			// title cell, so it spans 600 units from bounds.X.
-			var v_02titlerect = new RectangleF(bounds.X, bounds.Y, 100, 20);
-			graphics.DrawString(v_01, smallFont, Brushes.Black, v_02titlerect, centerFormat);
-			var v_03namerect = new RectangleF(bounds.X + 100, bounds.Y, 100 + 400, 20);
-			graphics.DrawString(DeckTitle, titleFont, Brushes.Black, v_03namerect, leftFormat);
-			var v_04 = new Pen(Color.Black) { Width = 1 };
+			var labelBounds = new RectangleF(bounds.X, bounds.Y, 100, 20);
+			graphics.DrawString(label, smallFont, Brushes.Black, labelBounds, centerFormat);
+			var titleBounds = new RectangleF(bounds.X + 100, bounds.Y, 100 + 400, 20);
+			graphics.DrawString(DeckTitle, titleFont, Brushes.Black, titleBounds, leftFormat);
+			var pen = new Pen(Color.Black) { Width = 1 };
 			// The underline runs from the label's bottom-left to the title's bottom-right, along y
 			// = bounds.Y + 20.
-			graphics.DrawLine(v_04, v_02titlerect.X, v_02titlerect.Bottom, v_03namerect.Right, v_03namerect.Bottom);
-			v_04.Dispose();
+			graphics.DrawLine(pen, labelBounds.X, labelBounds.Bottom, titleBounds.Right, titleBounds.Bottom);
+			pen.Dispose();
 		}
 
 		/// <summary>
@@ -71,20 +71,19 @@ namespace App.Printing
 		/// </summary>
 		protected void DrawFooter(Graphics graphics, Rectangle bounds)
 		{
-			var v_01verason = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
+			var version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
 			// Only major, minor and build are shown, so the revision number is never printed.
-			var v_01verastr = string.Format("Version {0}.{1}.{2}", v_01verason.Major, v_01verason.Minor, v_01verason.Build);
-			PrintStyle v_02vapos;
-			v_02vapos = new PrintStyle()
+			var versionText = string.Format("Version {0}.{1}.{2}", version.Major, version.Minor, version.Build);
+			PrintStyle style = new PrintStyle()
 			{
 				Font = smallFont,
 				HasBorder = false,
 				Bounds = bounds,
 				Format = leftFormat,
-				Text = string.Format("{0} {1}", global::App.Settings.AppResources.AppTitle, v_01verastr),
+				Text = string.Format("{0} {1}", global::App.Settings.AppResources.AppTitle, versionText),
 			};
-			v_02vapos.Draw(graphics);
-			v_02vapos = new PrintStyle()
+			style.Draw(graphics);
+			style = new PrintStyle()
 			{
 				Font = smallFont,
 				HasBorder = false,
@@ -92,7 +91,7 @@ namespace App.Printing
 				Format = rightFormat,
 				Text = global::App.Settings.CardRepository.Names.GetPage(global::App.Furigana.UrlCatalog.PageKind.HomePage),
 			};
-			v_02vapos.Draw(graphics);
+			style.Draw(graphics);
 		}
 	}
 }
