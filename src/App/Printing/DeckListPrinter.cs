@@ -177,17 +177,15 @@ namespace App.Printing
 			{
 				if (index < tallies.Length)
 				{
-					List<string> row;
 					List<string> cells = new List<string>();
 					cells.Add(tallies[index].Source.Entry.Query);
 					cells.Add(tallies[index].Power.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
-					row = cells;
-					rows.Add(row);
+					rows.Add(cells);
 				}
 				else
 				{
-					rows.Add((List<string>)null);
+					rows.Add(null);
 				}
 			}
 			return this.DrawTable(g, bounds.Location, columns, rows, 17);
@@ -205,17 +203,15 @@ namespace App.Printing
 			{
 				if (index < tallies.Length)
 				{
-					List<string> row;
 					List<string> cells = new List<string>();
 					cells.Add(tallies[index].Record.Keyword);
 					cells.Add(tallies[index].Score.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
-					row = cells;
-					rows.Add(row);
+					rows.Add(cells);
 				}
 				else
 				{
-					rows.Add((List<string>)null);
+					rows.Add(null);
 				}
 			}
 			return this.DrawTable(g, bounds.Location, columns, rows, 17);
@@ -229,17 +225,14 @@ namespace App.Printing
 			columns.Add(new ColumnSpec("比率", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.ReportColumn[] reportColumns = DeckAnalysis.BuildReportColumns();
-			List<string> row;
-			DeckAnalysis.ReportColumn[] items = reportColumns;
-			for (int i = 0; i < items.Length; i++)
+			for (int i = 0; i < reportColumns.Length; i++)
 			{
-				DeckAnalysis.ReportColumn item = items[i];
+				DeckAnalysis.ReportColumn item = reportColumns[i];
 				List<string> cells = new List<string>();
 				cells.Add(item.Label);
 				cells.Add(item.Formatter(this.Deck));
 				cells.Add(item.FallbackFormatter(this.Deck));
-				row = cells;
-				rows.Add(row);
+				rows.Add(cells);
 			}
 			return this.DrawTable(g, bounds.Location, columns, rows, 17);
 		}
@@ -259,9 +252,8 @@ namespace App.Printing
 			columns.Add(new ColumnSpec("比率", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
 			object[,] table = DeckAnalysis.BuildCostTable(this.Deck);
 			List<string> rowLabels = new List<string>();
-			List<string> typeLabels = rowLabels;
 			Card.CardType2[] cardTypes = Card.CardTypeOrder();
-			typeLabels.AddRange(Array.ConvertAll(cardTypes, DeckListPrinter.GetCardTypeName));
+			rowLabels.AddRange(Array.ConvertAll(cardTypes, DeckListPrinter.GetCardTypeName));
 			rowLabels.Add("枚数");
 			rowLabels.Add("比率");
 			List<List<string>> rows = new List<List<string>>();
@@ -321,8 +313,7 @@ namespace App.Printing
 				{
 					DeckCard deckCard = queue.Dequeue();
 					string abilityText = string.Empty;
-					Card.CardType2 cardType;
-					cardType = deckCard.Card.CardType;
+					Card.CardType2 cardType = deckCard.Card.CardType;
 					if (cardType == Card.CardType2.Spirit)
 					{
 						string skillSeparator = "/";
@@ -344,10 +335,9 @@ namespace App.Printing
 					cells.Add(deckCard.Card.ShortName.PadRight(8));
 					cells.Add(Card.ElementsToText(deckCard.Card.Colors));
 					cells.Add(Card.CardTypeName(deckCard.Card.CardType));
-					List<string> tribeCells = cells;
 					string tribeSeparator = "/";
 					CardRecord3[] tribes = deckCard.Card.Tribes;
-					tribeCells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckListPrinter.GetTribeKeyword)));
+					cells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckListPrinter.GetTribeKeyword)));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 1));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 2));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 3));
@@ -385,9 +375,8 @@ namespace App.Printing
 					Format = centerFormat,
 					Text = column.HeaderText
 				};
-				PrintStyle headerStyle = header;
-				headerStyle.Bounds = cursor.Advance(column.ColumnWidth, rowHeight);
-				headerStyle.Draw(g);
+				header.Bounds = cursor.Advance(column.ColumnWidth, rowHeight);
+				header.Draw(g);
 			}
 			cursor.PopX();
 			cursor.Y += rowHeight;
@@ -410,9 +399,8 @@ namespace App.Printing
 					{
 						Text = text
 					};
-					PrintStyle cellStyle = cell;
-					cellStyle.Bounds = cursor.Advance(columns[i].ColumnWidth, rowHeight);
-					cellStyle.Draw(g);
+					cell.Bounds = cursor.Advance(columns[i].ColumnWidth, rowHeight);
+					cell.Draw(g);
 				}
 				cursor.PopX();
 				cursor.Y += rowHeight;
@@ -421,8 +409,7 @@ namespace App.Printing
 			int totalHeight = (rows.Count + 1) * rowHeight;
 			columns.ForEach(spec => totalWidth += spec.ColumnWidth);
 			Rectangle frame = new Rectangle(origin.X, origin.Y, totalWidth, rowHeight);
-			Pen pen;
-			pen = new Pen(Color.Black);
+			Pen pen = new Pen(Color.Black);
 			pen.Width = 1f;
 			g.DrawRectangle(pen, frame);
 			frame.Height = (rows.Count + 1) * rowHeight;
