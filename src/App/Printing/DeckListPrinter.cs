@@ -107,7 +107,7 @@ namespace App.Printing
 			this.DrawHeader(g, bounds);
 			bounds.Y += 17 + 23;
 			bounds.Height = 697;
-			Rectangle listBounds = this.DrawCardList(g, bounds, 40);
+			Rectangle listBounds = this.DrawCardList(g, bounds, LandscapeRowCount);
 			if (this.isFirstPage)
 			{
 				bounds.X += listBounds.Width + spacing;
@@ -132,7 +132,7 @@ namespace App.Printing
 				Font = DeckListPrinter.headerFont,
 				HasBorder = true,
 				BorderWidth = 1f,
-				Bounds = new Rectangle(bounds.X, bounds.Y, 95, 17),
+				Bounds = new Rectangle(bounds.X, bounds.Y, 95, RowHeight),
 				Format = centerFormat,
 				Text = "メモ"
 			};
@@ -141,7 +141,7 @@ namespace App.Printing
 			{
 				Font = DeckListPrinter.headerFont,
 				HasBorder = false,
-				Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, 17),
+				Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, RowHeight),
 				Format = rightFormat,
 				Text = DateTime.Now.ToString("yyyy/MM/dd")
 			};
@@ -156,7 +156,7 @@ namespace App.Printing
 				Font = DeckListPrinter.bodyFont,
 				HasBorder = true,
 				BorderWidth = 1f,
-				Bounds = new Rectangle(bounds.X, bounds.Y + 17, bounds.Width, bounds.Height - 17),
+				Bounds = new Rectangle(bounds.X, bounds.Y + RowHeight, bounds.Width, bounds.Height - RowHeight),
 				Format = format,
 				Text = this.Memo,
 				Padding = new Margins(5, 5, 5, 5)
@@ -188,7 +188,7 @@ namespace App.Printing
 					rows.Add(null);
 				}
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawTribeTable(Graphics g, Rectangle bounds)
@@ -214,7 +214,7 @@ namespace App.Printing
 					rows.Add(null);
 				}
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawSummaryTable(Graphics g, Rectangle bounds)
@@ -234,7 +234,7 @@ namespace App.Printing
 				cells.Add(item.FallbackFormatter(this.Deck));
 				rows.Add(cells);
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawCostTable(Graphics g, Rectangle bounds)
@@ -267,7 +267,7 @@ namespace App.Printing
 				}
 				rows.Add(cells);
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawCardList(Graphics g, Rectangle bounds, int minRows)
@@ -304,7 +304,7 @@ namespace App.Printing
 
 		private Rectangle DrawCardRows(Graphics g, Rectangle bounds, List<ColumnSpec> columns, Queue<DeckCard> queue, int minRows)
 		{
-			int usedHeight = 17;
+			int usedHeight = RowHeight;
 			List<List<string>> rows = new List<List<string>>();
 			for (int index = 0; index < minRows || queue.Count != 0; index++)
 			{
@@ -353,13 +353,13 @@ namespace App.Printing
 					row = null;
 				}
 				rows.Add(row);
-				usedHeight += 17;
-				if (bounds.Height < usedHeight + 17)
+				usedHeight += RowHeight;
+				if (bounds.Height < usedHeight + RowHeight)
 				{
 					break;
 				}
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawTable(Graphics g, Point origin, List<ColumnSpec> columns, List<List<string>> rows, int rowHeight)
