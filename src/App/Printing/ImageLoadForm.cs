@@ -68,15 +68,14 @@ namespace App.Printing
         /// Work starts once the dialog is shown, so Limits must be set before showing; cards with
         /// null or zero count are skipped.
         /// </summary>
-        private void OnShown(object a, EventArgs b)
+        private void OnShown(object sender, EventArgs e)
         {
             this.pendingCards = new List<Card>();
-            foreach (DeckCard g in this.Limits)
+            foreach (DeckCard deckCard in this.Limits)
             {
-                int? nullable = g.Quantity;
-                if (nullable.HasValue && (0 < g.Quantity.Value))
+                if (deckCard.Quantity.HasValue && (0 < deckCard.Quantity.Value))
                 {
-                    this.pendingCards.Add(g.Card);
+                    this.pendingCards.Add(deckCard.Card);
                 }
             }
             this.progressBar.Minimum = 0;
@@ -87,21 +86,21 @@ namespace App.Printing
             this.LoadImages();
         }
 
-        protected override void Dispose(bool a)
+        protected override void Dispose(bool disposing)
         {
-            if (a && (this.components != null))
+            if (disposing && (this.components != null))
             {
                 this.components.Dispose();
             }
-            base.Dispose(a);
+            base.Dispose(disposing);
         }
 
-        private void OnCancelClick(object a, EventArgs b)
+        private void OnCancelClick(object sender, EventArgs e)
         {
             base.Close();
         }
 
-        private void OnImageLoaded(object a, EventArgs b)
+        private void OnImageLoaded(object sender, EventArgs e)
         {
             this.LoadImages();
         }
@@ -115,24 +114,24 @@ namespace App.Printing
         {
             while (this.pendingCards.Count != 0)
             {
-                Card key = this.pendingCards[0];
-                int num = AppServices.Cards.GetImageIndex(key);
+                Card card = this.pendingCards[0];
+                int imageIndex = AppServices.Cards.GetImageIndex(card);
                 while (true)
                 {
-                    Image image = AppServices.Cards.Load(key, (num == 0) ? 0 : (num + 1));
+                    Image image = AppServices.Cards.Load(card, (imageIndex == 0) ? 0 : (imageIndex + 1));
                     if (image != null)
                     {
-                        this.LoadedImages[key] = image;
+                        this.LoadedImages[card] = image;
                         this.pendingCards.RemoveAt(0);
                         this.progressBar.Value = this.LoadedImages.Count;
                         this.progressBar.Refresh();
                         break;
                     }
-                    if (num == 0)
+                    if (imageIndex == 0)
                     {
                         return;
                     }
-                    num = 0;
+                    imageIndex = 0;
                 }
             }
             // Reached only once every card has loaded; a cancelled close leaves IsComplete false.
@@ -143,7 +142,7 @@ namespace App.Printing
             }
         }
 
-        private void OnFormClosed(object a, FormClosedEventArgs b)
+        private void OnFormClosed(object sender, FormClosedEventArgs e)
         {
             // Unsubscribing matters because the service outlives this dialog and would keep
             // calling a closed form.
