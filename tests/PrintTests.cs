@@ -43,7 +43,7 @@ namespace DeckBuilder.Tests
         {
             Deck deck = SmallDeck();
             ImageLoadForm load = new ImageLoadForm();
-            load.Limits = deck;
+            load.Deck = deck;
             load.Show();
             DateTime end = DateTime.Now.AddSeconds(20);
             while (load.Visible && DateTime.Now < end)

@@ -372,7 +372,7 @@ namespace AboutDialog {
 				deck => new DeckPrinter( deck, this._Title.Text, this._Memo.Text, LoadForm.LoadedImages ),
 				deck => {
 					// Printing goes on only when the image form reports IsComplete.
-					LoadForm.Limits = deck;
+					LoadForm.Deck = deck;
 					LoadForm.ShowDialog( this );
 					return LoadForm.IsComplete;
 				} );

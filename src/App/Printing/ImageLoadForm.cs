@@ -21,7 +21,7 @@ namespace App.Printing
         private List<Card> pendingCards;
         private Dictionary<Card, Image> loadedImages;
         private bool isComplete;
-        private Deck limits;
+        private Deck deck;
 
         public ImageLoadForm()
         {
@@ -65,13 +65,13 @@ namespace App.Printing
         }
 
         /// <summary>
-        /// Work starts once the dialog is shown, so Limits must be set before showing; cards with
+        /// Work starts once the dialog is shown, so Deck must be set before showing; cards with
         /// null or zero count are skipped.
         /// </summary>
         private void OnShown(object sender, EventArgs e)
         {
             this.pendingCards = new List<Card>();
-            foreach (DeckCard deckCard in this.Limits)
+            foreach (DeckCard deckCard in this.Deck)
             {
                 if (deckCard.Quantity.HasValue && (0 < deckCard.Quantity.Value))
                 {
@@ -173,15 +173,15 @@ namespace App.Printing
             }
         }
 
-        public Deck Limits
+        public Deck Deck
         {
             get
             {
-                return this.limits;
+                return this.deck;
             }
             set
             {
-                this.limits = value;
+                this.deck = value;
             }
         }
     }
