@@ -164,18 +164,16 @@ namespace Printing {
             public void Draw(Graphics g) {
                 Pen pen;
                 if(this.HasBorder) {
-                    Pen value =new Pen(this.BorderColor);
-                    value.Width=this.BorderWidth;
-                    pen=value;
+                    pen =new Pen(this.BorderColor);
+                    pen.Width=this.BorderWidth;
                     g.DrawRectangle(pen, this.Bounds);
                 }
-                Pen pen1;
+                Pen underlinePen;
                 if(this.HasUnderline) {
-                    Pen value =new Pen(this.BorderColor);
-                    value.Width=this.BorderWidth;
-                    pen1=value;
+                    underlinePen =new Pen(this.BorderColor);
+                    underlinePen.Width=this.BorderWidth;
                     // The underline runs along Bounds.Bottom, using the border colour and width.
-                    g.DrawLine(pen1, this.Bounds.X, this.Bounds.Bottom, this.Bounds.Right, this.Bounds.Bottom);
+                    g.DrawLine(underlinePen, this.Bounds.X, this.Bounds.Bottom, this.Bounds.Right, this.Bounds.Bottom);
                 }
                 // Padding shrinks the text area inside Bounds; if padding is larger than the
                 // bounds the width or height goes negative.
