@@ -158,15 +158,15 @@ namespace Views
 
         private void RefreshGraphs()
         {
-            var _SummaryGraphValues = new int[SummaryCostCount];
+            var costs = new int[SummaryCostCount];
             // Indexes 0 to 9 are passed as the cost argument of DeckAnalysis.AverageCost. A null
             // average is drawn as 0.
             for (int i = 0; i < SummaryCostCount; i++)
-                _SummaryGraphValues[i] = i;
+                costs[i] = i;
 
-            var unitCosts = Array.ConvertAll(_SummaryGraphValues, new Converter<int, float>(this.AverageUnitCost));
-            var nexusCosts = Array.ConvertAll(_SummaryGraphValues, new Converter<int, float>(this.AverageNexusCost));
-            var magicCosts = Array.ConvertAll(_SummaryGraphValues, new Converter<int, float>(this.AverageMagicCost));
+            var unitCosts = Array.ConvertAll(costs, new Converter<int, float>(this.AverageUnitCost));
+            var nexusCosts = Array.ConvertAll(costs, new Converter<int, float>(this.AverageNexusCost));
+            var magicCosts = Array.ConvertAll(costs, new Converter<int, float>(this.AverageMagicCost));
             _SummaryGraph.SetSeries(unitCosts, nexusCosts, magicCosts);
 
             {
@@ -194,8 +194,7 @@ namespace Views
             var buckets = new List<CostCountChart.CostEntry>[MaxCost + 1];
             for (var i = 0; i <= MaxCost; i++)
             {
-                var newBucket = new List<CostCountChart.CostEntry>();
-                buckets[i] = newBucket;
+                buckets[i] = new List<CostCountChart.CostEntry>();
             }
 
             // Cards of other types are left out, as are cards with no quantity or a quantity of 0.
@@ -207,7 +206,7 @@ namespace Views
                     continue;
 
                 List<CostCountChart.CostEntry> bucket;
-                if (!((bucket = buckets[deckCard.Card.Cost]) != null))
+                if ((bucket = buckets[deckCard.Card.Cost]) == null)
                 {
                     bucket = new List<CostCountChart.CostEntry>();
                     buckets[deckCard.Card.Cost] = bucket;
