@@ -220,7 +220,7 @@ namespace Views {
             // returns. If any group is left null, the Exists calls below throw.
             this.OnGraphDataChanged(e);
 
-            int max = 0;
+            int deckSize = 0;
             int groupA = 0;
             int groupB = 0;
             int groupC = 0;
@@ -231,22 +231,22 @@ namespace Views {
                     continue;
                 }
 
-                int cou = deckCard.Quantity.Value;
-                if (cou == 0) {
+                int quantity = deckCard.Quantity.Value;
+                if (quantity == 0) {
                     continue;
                 }
 
-                max += cou;
+                deckSize += quantity;
                 // A card can sit in several groups, so its copies may add to more than one count.
                 // Matching is by reference.
-                groupA += (e.GroupA.Exists(card => card == deckCard.Card)) ? cou : 0;
-                groupB += (e.GroupB.Exists(card => card == deckCard.Card)) ? cou : 0;
-                groupC += (e.GroupC.Exists(card => card == deckCard.Card)) ? cou : 0;
+                groupA += (e.GroupA.Exists(card => card == deckCard.Card)) ? quantity : 0;
+                groupB += (e.GroupB.Exists(card => card == deckCard.Card)) ? quantity : 0;
+                groupC += (e.GroupC.Exists(card => card == deckCard.Card)) ? quantity : 0;
             }
 
             // The current series is replaced before the buffer is invalidated, so the next frame
             // draws the new counts.
-            this._graph.SetCurrentSeries(max, groupA, groupB, groupC);
+            this._graph.SetCurrentSeries(deckSize, groupA, groupB, groupC);
             this._buffer.Invalidate();
             // Start returns at once after the first call, so calling it on every refresh is
             // harmless.
