@@ -21,22 +21,22 @@ namespace Views
             // row indexes are the totals.
             _List.Rows.Add(Card.CardTypeOrder().Length + 2);
             int i = 0;
-            foreach (var c in Card.CardTypeOrder())
+            foreach (var cardType in Card.CardTypeOrder())
             {
-                _List.Rows[i++].HeaderCell.Value = Card.CardTypeName(c);
+                _List.Rows[i++].HeaderCell.Value = Card.CardTypeName(cardType);
             }
             {
-                int row_target = i++;
+                int countRow = i++;
                 {
-                    int row_total = i++;
-                    _List.Rows[row_target].HeaderCell.Value = "枚数";
-                    _List.Rows[row_total].HeaderCell.Value = "比率";
+                    int ratioRow = i++;
+                    _List.Rows[countRow].HeaderCell.Value = "枚数";
+                    _List.Rows[ratioRow].HeaderCell.Value = "比率";
                     // Columns 7 and 8 are the count and ratio columns, in the order passed to
                     // AddRange. Reordering the columns changes which ones are shaded.
                     _List.Columns[7].DefaultCellStyle.BackColor = SystemColors.Control;
                     _List.Columns[8].DefaultCellStyle.BackColor = SystemColors.Control;
-                    _List.Rows[row_target].DefaultCellStyle.BackColor = SystemColors.Control;
-                    _List.Rows[row_total].DefaultCellStyle.BackColor = SystemColors.Control;
+                    _List.Rows[countRow].DefaultCellStyle.BackColor = SystemColors.Control;
+                    _List.Rows[ratioRow].DefaultCellStyle.BackColor = SystemColors.Control;
                     // Only the nine columns passed to AddRange are in the grid, so Columns.Count -
                     // 1 is the ratio column and Rows.Count - 1 is the ratio row. The three cells
                     // where a ratio meets a count or a ratio are darkened. The count-by-count cell
