@@ -631,25 +631,25 @@ namespace Views
 			bool genealogyFlag = ((FlaggedTabPage)genealogyStatus.Parent).IsFlagged;
 
 			//	定義書き換え
-			foreach(DataGridViewRow bu in listGrid.Rows)
+			foreach(DataGridViewRow row in listGrid.Rows)
 			{
 				//	能力
-				var cell = (CardNameCell)bu.Cells[abilityColumn.Index];
+				var abilityCell = (CardNameCell)row.Cells[abilityColumn.Index];
 				// Ability matches compare Base, so distinct abilities sharing a
 				// Base also match. Setting Style to null drops the red, and
 				// DataGridViewCell.Style builds a fresh style on the next read.
-				if(abilityFlag && Array.Exists(abilityStatus.SelectedCards, a => Array.Exists(cell.Cards, b => b.Base == a.Base)))
-					cell.Style.ForeColor = Color.Red;
+				if(abilityFlag && Array.Exists(abilityStatus.SelectedCards, a => Array.Exists(abilityCell.Cards, b => b.Base == a.Base)))
+					abilityCell.Style.ForeColor = Color.Red;
 				else
-					cell.Style = null;
+					abilityCell.Style = null;
 
 				//	系統
-				var cell2 = (RelatedCardsCell)bu.Cells[genealogyColumn.Index];
+				var genealogyCell = (RelatedCardsCell)row.Cells[genealogyColumn.Index];
 				// Lineages are compared with ==, unlike abilities, which compare Base.
-				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(cell2.Cards, b => b == a)))
-					cell2.Style.ForeColor = Color.Red;
+				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(genealogyCell.Cards, b => b == a)))
+					genealogyCell.Style.ForeColor = Color.Red;
 				else
-					cell2.Style = null;
+					genealogyCell.Style = null;
 			}
 		}
 
@@ -732,21 +732,21 @@ namespace Views
 
 			//	同名カードのセルを関連付け
 			//	0枚ならグレー
-			foreach(DataGridViewRow _row in listGrid.Rows)
+			foreach(DataGridViewRow row in listGrid.Rows)
 			{
 				//	セルを取得
-				var _cell = (BoundTextCell)_row.Cells[countColumn.Index];
+				var countCell = (BoundTextCell)row.Cells[countColumn.Index];
 				// This runs only after every row exists, so each same-name card can be found.
 				// Cards with no row in the grid, such as ones whose count is null, map to null and
 				// are dropped on the next line.
-				_cell.relatedCells = Array.ConvertAll(_cell.DataSource.Card.SameNameCards, FindCellForCard);
-				_cell.relatedCells = Array.FindAll(_cell.relatedCells, IsPresent);
-				if(_cell.relatedCells.Length > 0)
-					_cell.RefreshFromSource();
+				countCell.relatedCells = Array.ConvertAll(countCell.DataSource.Card.SameNameCards, FindCellForCard);
+				countCell.relatedCells = Array.FindAll(countCell.relatedCells, IsPresent);
+				if(countCell.relatedCells.Length > 0)
+					countCell.RefreshFromSource();
 
 				//	0枚ならグレー
-				if(_cell.DataSource.Quantity == null || _cell.DataSource.Quantity == 0)
-					_row.DefaultCellStyle.BackColor = Color.LightGray;
+				if(countCell.DataSource.Quantity == null || countCell.DataSource.Quantity == 0)
+					row.DefaultCellStyle.BackColor = Color.LightGray;
 			}
 
 			//	スキャン中フラグオフ
@@ -814,13 +814,13 @@ namespace Views
 			if(e.ColumnIndex == countColumn.Index && e.RowIndex != -1)
 			{
 				//	セルを取得
-				BoundTextCell _cell = (BoundTextCell)listGrid[e.ColumnIndex, e.RowIndex];
+				BoundTextCell countCell = (BoundTextCell)listGrid[e.ColumnIndex, e.RowIndex];
 				// The value is pushed first, because the grey check below reads the count from the
 				// DeckCard.
-				_cell.PushValueToSource();
+				countCell.PushValueToSource();
 
 				//	0枚ならグレー、それ以外ならクリア
-				if(_cell.DataSource.Quantity == null || _cell.DataSource.Quantity == 0)
+				if(countCell.DataSource.Quantity == null || countCell.DataSource.Quantity == 0)
 					listGrid.Rows[e.RowIndex].DefaultCellStyle.BackColor = Color.LightGray;
 				else
 					listGrid.Rows[e.RowIndex].DefaultCellStyle = null;
@@ -878,14 +878,14 @@ namespace Views
 			if((bool)cell.EditedFormattedValue)
 			{
 				//	既にリストに登録されているならバイパス
-				if(!group.Exists(A_0 => A_0 == row.DeckCard.Card))
+				if(!group.Exists(groupCard => groupCard == row.DeckCard.Card))
 					group.Add(row.DeckCard.Card);
 			}
 			//	チェックがオフなら
 			else
 			{
 				//	すべて削除(入らないはず複数あるはず)
-				while(group.Exists(A_0 => A_0 == row.DeckCard.Card))
+				while(group.Exists(groupCard => groupCard == row.DeckCard.Card))
 					group.Remove(row.DeckCard.Card);
 			}
 
@@ -951,7 +951,7 @@ namespace Views
 			else
 			{
 				//	テーブル作成
-				List<List<string>> _list = new List<List<string>>();
+				List<List<string>> rows = new List<List<string>>();
 
 				//	最後の改行はカット
 				if(text.EndsWith("\r\n", StringComparison.Ordinal))
@@ -961,12 +961,12 @@ namespace Views
 				foreach(var line in text.Split(new string[] { "\r\n" }, StringSplitOptions.None))
 				{
 					//	行を作成
-					List<string> _list2 = new List<string>();
+					List<string> values = new List<string>();
 					// Only CRLF splits rows and only tabs split columns. After the trailing CRLF
 					// is cut, "2\t3\r\n1\r\n" gives the rows ["2","3"] and ["1"].
 					foreach(var value in line.Split('\t'))
-						_list2.Add(value);
-					_list.Add(_list2);
+						values.Add(value);
+					rows.Add(values);
 				}
 
 				//	先頭位置
@@ -989,7 +989,7 @@ namespace Views
 				int rowIndex = top;
 				// Each pasted line takes the next visible row, so hidden rows are skipped. Lines
 				// past the last row are dropped.
-				foreach(var rowValues in _list)
+				foreach(var rowValues in rows)
 				{
 					//	表示されている行まで進める
 					while(rowIndex < listGrid.RowCount && !
