@@ -92,22 +92,22 @@ namespace Views {
 		public void RefreshHighlights() {
 			// Red marking applies only while the parent FlaggedTabPage is flagged. Each status
 			// control must sit directly on such a page, or this cast throws.
-			bool	IgnoreAbility	= ((FlaggedTabPage)this._AbilityStatus.Parent).IsFlagged;
-			bool	IgnoreGenealogy	= ((FlaggedTabPage)this._GenealogyStatus.Parent).IsFlagged;
+			bool	abilityFlagged	= ((FlaggedTabPage)this._AbilityStatus.Parent).IsFlagged;
+			bool	genealogyFlagged	= ((FlaggedTabPage)this._GenealogyStatus.Parent).IsFlagged;
 			foreach(DataGridViewRow Row in _List.Rows) {
-				CardNameCell	abilt	= (CardNameCell)Row.Cells[this._ColumnAbility.Index];
-				if(IgnoreAbility && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilt.Cards, y=>x.Base == y.Base))) {
-					abilt.Style.ForeColor	= Color.Red;
+				CardNameCell	abilityCell	= (CardNameCell)Row.Cells[this._ColumnAbility.Index];
+				if(abilityFlagged && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilityCell.Cards, y=>x.Base == y.Base))) {
+					abilityCell.Style.ForeColor	= Color.Red;
 				} else {
 					// Clearing the style, rather than resetting ForeColor, also drops any other
 					// per-cell style set on the cell.
-					abilt.Style	= null;
+					abilityCell.Style	= null;
 				}
-				RelatedCardsCell	genealogy	= (RelatedCardsCell)Row.Cells[this._ColumnGenealogy.Index];
-				if(IgnoreGenealogy && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogy.Cards, y=>x == y))) {
-					genealogy.Style.ForeColor	= Color.Red;
+				RelatedCardsCell	genealogyCell	= (RelatedCardsCell)Row.Cells[this._ColumnGenealogy.Index];
+				if(genealogyFlagged && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogyCell.Cards, y=>x == y))) {
+					genealogyCell.Style.ForeColor	= Color.Red;
 				} else {
-					genealogy.Style	= null;
+					genealogyCell.Style	= null;
 				}
 			}
 		}
@@ -119,36 +119,36 @@ namespace Views {
 			// While this flag is set, CellValueChanged returns early, so filling the cells does
 			// not push values back into the deck cards.
 			this.ResettingList		= true;
-			List<DeckCard>	allcardl;
+			List<DeckCard>	deckCards;
 			if(this._Deck == null) {
-				allcardl	= new List<DeckCard>();
+				deckCards	= new List<DeckCard>();
 			} else {
 				// Only deck cards with a count value are listed. A null deck gives an empty list
 				// and just clears the rows.
-				allcardl	= this._Deck.DeckCards.FindAll(x=>x.Quantity.HasValue);
+				deckCards	= this._Deck.DeckCards.FindAll(x=>x.Quantity.HasValue);
 			}
 			this._List.Rows.Clear();
-			foreach(DeckCard card in allcardl) {
+			foreach(DeckCard card in deckCards) {
 				// Cells are filled by position, so the order of these steps must match the column
 				// order given to Columns.AddRange. The ICellState cells are reset, not assigned.
 				int	column	= 0;
-				int	row	= this._List.Rows.Add(new CardRow());
-				CardRow	obj		= (CardRow)this._List.Rows[row];
-				obj.DeckCard	= card;
-				((ICellState)obj.Cells[column++]).Reset();
-				obj.Cells[column++].Value	= Card.CardTypeName(card.Card.CardType);
-				((ICellState)obj.Cells[column++]).Reset();
-				obj.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 1);
-				obj.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 2);
-				obj.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 3);
-				obj.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 4);
-				((ICellState)obj.Cells[column++]).Reset();
-				obj.Cells[column++].Value	= (card.Card.Effect == null? "○" : "");
+				int	rowIndex	= this._List.Rows.Add(new CardRow());
+				CardRow	cardRow		= (CardRow)this._List.Rows[rowIndex];
+				cardRow.DeckCard	= card;
+				((ICellState)cardRow.Cells[column++]).Reset();
+				cardRow.Cells[column++].Value	= Card.CardTypeName(card.Card.CardType);
+				((ICellState)cardRow.Cells[column++]).Reset();
+				cardRow.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 1);
+				cardRow.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 2);
+				cardRow.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 3);
+				cardRow.Cells[column++].Value	= Card.FormatCostLabel(card.Card, 4);
+				((ICellState)cardRow.Cells[column++]).Reset();
+				cardRow.Cells[column++].Value	= (card.Card.Effect == null? "○" : "");
 				// Cost is padded to two characters with the colour cost in brackets, e.g. cost 3
 				// with colour cost 1 gives " 3(1)".
-				obj.Cells[column++].Value	= string.Format("{0}({1})", card.Card.Cost.ToString().PadLeft(2), card.Card.ColorCost.Total.ToString());
-				((ICellState)obj.Cells[column++]).Reset();
-				((BoundTextCell)obj.Cells[column++]).DataSource	= card;
+				cardRow.Cells[column++].Value	= string.Format("{0}({1})", card.Card.Cost.ToString().PadLeft(2), card.Card.ColorCost.Total.ToString());
+				((ICellState)cardRow.Cells[column++]).Reset();
+				((BoundTextCell)cardRow.Cells[column++]).DataSource	= card;
 			}
 			// Second pass runs after every row exists, because FindCountCell can only find count
 			// cells of same-name cards once all rows have been added.
@@ -277,20 +277,20 @@ namespace Views {
 					// The grid is pasted from the top-left selected cell. With nothing selected
 					// both stay at Int32.MaxValue, so every bounds check fails and nothing is
 					// written.
-					int	_zeroRow	= Int32.MaxValue;
-					int	_zeroColumn	= Int32.MaxValue;
+					int	topRow	= Int32.MaxValue;
+					int	leftColumn	= Int32.MaxValue;
 					foreach(DataGridViewCell cell in this._List.SelectedCells) {
-						_zeroRow	= Math.Min(_zeroRow,	cell.RowIndex);
-						_zeroColumn	= Math.Min(_zeroColumn,	cell.ColumnIndex);
+						topRow	= Math.Min(topRow,	cell.RowIndex);
+						leftColumn	= Math.Min(leftColumn,	cell.ColumnIndex);
 					}
-					int	rowIndex	= _zeroRow;
+					int	rowIndex	= topRow;
 					foreach(List<string> row in cells) {
 						// Hidden rows are skipped, so each pasted line lands on the next visible
 						// row.
 						for(; rowIndex < this._List.RowCount; rowIndex++) {
 							if(this._List.Rows[rowIndex].Visible)	break;
 						}
-						int	cellIndex	= _zeroColumn;
+						int	cellIndex	= leftColumn;
 						foreach(string cell in row) {
 							// Values past the last column or row are skipped rather than wrapped.
 							switch(cellIndex != 0 && cellIndex < this._List.ColumnCount && rowIndex < this._List.RowCount && this._List[cellIndex, rowIndex].ReadOnly == false && Int32.TryParse(cell, out num)) {
@@ -638,10 +638,10 @@ namespace Views {
 		/// Matches by Card reference and returns the first matching row, or null when no row holds
 		/// that card.
 		/// </summary>
-		private BoundTextCell FindCountCell(Card x) {
+		private BoundTextCell FindCountCell(Card card) {
 			foreach(DataGridViewRow row in _List.Rows) {
-				CardRow r	= row as CardRow;
-				if(r != null && r.DeckCard.Card == x) {
+				CardRow cardRow	= row as CardRow;
+				if(cardRow != null && cardRow.DeckCard.Card == card) {
 					return	(BoundTextCell)row.Cells[this._ColumnCardCount.Index];
 				}
 			}
