@@ -197,7 +197,7 @@ namespace DeckBuilder.Tests
             MainForm form = Open();
             DeckStatus deck = ShowPage<DeckStatus>(form, "_MainTab", "構築デッキ情報");
             Clipboard.SetText("1\r\n2");
-            typeof(DeckStatus).GetMethod("DoPast", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(deck, null);
+            typeof(DeckStatus).GetMethod("PasteFromClipboard", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(deck, null);
             Assert.Equal(0, Field<DataGridView>(deck, "_List").Rows.Count);
 
             HtmlCodePanel html = ShowPage<HtmlCodePanel>(form, "_StatusTab1", "デッキHTML");

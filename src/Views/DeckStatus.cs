@@ -81,11 +81,11 @@ namespace Views {
 		}
 		public void Bind(AbilityStatusControl ability, GenealogyStatusView genealogy) {
 			this._AbilityStatus	= ability;
-			this._AbilityStatus.Changed	+= (EventHandler) delegate(object sender, EventArgs e) {
+			this._AbilityStatus.Changed	+= delegate(object sender, EventArgs e) {
 				RefreshHighlights();
 			};
 			this._GenealogyStatus	= genealogy;
-			this._GenealogyStatus.Changed	+= (EventHandler) delegate(object sender, EventArgs e) {
+			this._GenealogyStatus.Changed	+= delegate(object sender, EventArgs e) {
 				RefreshHighlights();
 			};
 		}
@@ -235,10 +235,10 @@ namespace Views {
 				}
 			}
 			if(e.KeyData == (Keys.Control | Keys.V)) {
-				this.DoPast();
+				this.PasteFromClipboard();
 			}
 		}
-		private void DoPast() {
+		private void PasteFromClipboard() {
 			if(!Clipboard.ContainsText())	return;
 			string	text	= Clipboard.GetText();
 			int		num;
