@@ -70,9 +70,9 @@ namespace Views {
 			CreateColumn(this._list);
 			CreateRow(this._list);
 			if(this._CheckComplate.Checked) {
-				CreateValue(this._list, this.HasEnoughCopies, GetNumber);
+				CreateValue(this._list, this.HasEnoughCopies, GetCompletionText);
 			} else {
-				CreateValue(this._list, AnyCopy, GetMitakuhon);
+				CreateValue(this._list, AnyCopy, GetMatchCountText);
 			}
 		}
 
@@ -85,22 +85,22 @@ namespace Views {
 			}
 		}
 
-		static string GetNumber(ReserveCell value) {
+		static string GetCompletionText(ReserveCell value) {
 			value.Style.Font = (value.OwnedCount == value.TotalCount ? ComplateFont : NormalFont);
 			value.Style.ForeColor = (value.OwnedCount == value.TotalCount ? ComplateForeColor : NormalForeColor);
 			if(value.TotalCount == 0) { return string.Empty; }
 			return (value.OwnedCount * 100 / value.TotalCount).ToString() + "%";
 		}
 
-		static string GetMitakuhon(ReserveCell value) {
+		static string GetMatchCountText(ReserveCell value) {
 			if(value.TotalCount == 0) { return string.Empty; }
 			return value.MatchCount.ToString();
 		}
 
 		void CreateColumn(DataGridView list) {
-			Color[] cs = new[] { BackAltColor0, BackAltColor1 };
+			Color[] back_colors = new[] { BackAltColor0, BackAltColor1 };
 
-			int cell_tenbai = 0;
+			int color_index = 0;
 			foreach(ColumnGroup data in this._DataList) {
 				if(this._RowHeaderList.SelectedItem == data) { continue; }
 				foreach(ColumnDefinition column in data.Columns) {
@@ -108,9 +108,9 @@ namespace Views {
 					var column_ctrl = list.Columns[index];
 					column_ctrl.SortMode = DataGridViewColumnSortMode.NotSortable;
 					column_ctrl.Width = data.Width;
-					column_ctrl.DefaultCellStyle.BackColor = cs[cell_tenbai];
+					column_ctrl.DefaultCellStyle.BackColor = back_colors[color_index];
 				}
-				cell_tenbai = 1 - cell_tenbai;
+				color_index = 1 - color_index;
 			}
 			{
 				{
@@ -152,7 +152,7 @@ namespace Views {
 			{
 				{
 					{
-						var cs = new List<ColumnDefinition>() {
+						var color_columns = new List<ColumnDefinition>() {
 							new ColumnDefinition() { Name="赤", Filter=IsRed },
 							new ColumnDefinition() { Name="紫", Filter=IsPurple },
 							new ColumnDefinition() { Name="緑", Filter=IsGreen },
@@ -162,7 +162,7 @@ namespace Views {
 							new ColumnDefinition() { Name="混色", Filter=IsMixed },
 						};
 						data_list.Add(
-							new ColumnGroup() { Name = "カード色", Columns = cs.ToArray(), Width = 40 }
+							new ColumnGroup() { Name = "カード色", Columns = color_columns.ToArray(), Width = 40 }
 						);
 					}
 
