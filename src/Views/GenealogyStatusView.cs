@@ -53,11 +53,9 @@ namespace Views
             this._List.AllowUserToResizeColumns = false;
             this._List.AllowUserToResizeRows = false;
             this._List.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            DataGridViewColumnCollection columns = this._List.Columns;
-            DataGridViewColumn[] newColumns = new DataGridViewColumn[] {
+            this._List.Columns.AddRange(new DataGridViewColumn[] {
                 this.Column1, this.Column2, this.Column3
-             };
-            columns.AddRange(newColumns);
+             });
             this._List.Dock = DockStyle.Fill;
             this._List.Location = new Point(0, 0);
             this._List.Name = "_List";
@@ -216,7 +214,7 @@ namespace Views
 
             public bool Matches(CardRecord3 record)
             {
-                return (object) record == (object) this.Card;
+                return record == this.Card;
             }
         }
     }
