@@ -174,10 +174,10 @@ namespace Views
             foreach (DataGridViewCell cell in this._List.SelectedCells)
             {
                 CardMatcher matcher = new CardMatcher();
-                matcher.Card = ((CardRow) cell.OwningRow).Card;
+                matcher.Record = ((CardRow) cell.OwningRow).Record;
                 if (list.Exists(new Predicate<CardRecord3>(matcher.Matches)) == false)
                 {
-                    list.Add(matcher.Card);
+                    list.Add(matcher.Record);
                 }
             }
             this.SelectedRecords = list.ToArray();
@@ -185,23 +185,23 @@ namespace Views
         }
         private class CardRow : DataGridViewRow
         {
-            private CardRecord3 card;
+            private CardRecord3 record;
 
-            public CardRecord3 Card
+            public CardRecord3 Record
             {
                 get
                 {
-                    return this.card;
+                    return this.record;
                 }
                 private set
                 {
-                    this.card = value;
+                    this.record = value;
                 }
             }
 
             public void Bind(DeckAnalysis.ResourceTally tally)
             {
-                Card = tally.Record;
+                Record = tally.Record;
                 base.Cells[0].Value = tally.Record.Keyword;
                 base.Cells[1].Value = tally.Score;
                 // A zero total shows as an empty cell instead of 0.
@@ -210,11 +210,11 @@ namespace Views
         }
         private sealed class CardMatcher
         {
-            public CardRecord3 Card;
+            public CardRecord3 Record;
 
             public bool Matches(CardRecord3 record)
             {
-                return record == this.Card;
+                return record == this.Record;
             }
         }
     }
