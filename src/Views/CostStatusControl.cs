@@ -40,8 +40,8 @@ namespace Views
 			// Rows.Add with a row instance inserts that instance, so casting the row at the
 			// returned index yields the same CostStatusRow and its fields stay reachable for
 			// refresh.
-			int row = grid.Rows.Add (new CostStatusRow ());
-			statusRow = (CostStatusRow) grid.Rows [row];
+			int rowIndex = grid.Rows.Add (new CostStatusRow ());
+			statusRow = (CostStatusRow) grid.Rows [rowIndex];
 			rows.Add (statusRow);
 			// Label and formatters are stored on the row and only copied into cells on the first
 			// Refresh, so cells stay empty until Handle is called.
@@ -188,15 +188,15 @@ namespace Views
 			{
 				// Cell 0 is the label, cell 1 the data text and cell 2 the rate text, matching the
 				// column order set in InitializeComponent.
-				this.Cells [0].Value = (object) itemText;
+				this.Cells [0].Value = itemText;
 				this.RefreshValues (deck);
 			}
 
 			private void RefreshValues (Deck deck)
 			{
 				// Both formatters are called on every refresh; a null formatter would throw here.
-				this.Cells [1].Value = (object) dataConverter (deck);
-				this.Cells [2].Value = (object) rateConverter (deck);
+				this.Cells [1].Value = dataConverter (deck);
+				this.Cells [2].Value = rateConverter (deck);
 			}
 		}
 	}
