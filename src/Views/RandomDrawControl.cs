@@ -335,7 +335,6 @@ namespace Views
             headerPanel.PerformLayout();
             ((ISupportInitialize)(this.grid)).EndInit();
             this.ResumeLayout(false);
-            return;
         }
 
         /// <summary>
