@@ -83,7 +83,7 @@ namespace Combinatorics {
         // When draws exceed the non-target count, a target card is certain, so the miss chance is
         // 0. Drawing exactly the non-target count misses with chance 1/C(N,K).
         if (drawCount <= deckSize - targetCount) {
-          this.Probability = ((double)RangeProducts.RangeProduct((((deckSize - targetCount) - drawCount) + 1), (deckSize - targetCount))) / ((double)RangeProducts.RangeProduct(((deckSize - drawCount) + 1), deckSize));
+          this.Probability = RangeProducts.RangeProduct((((deckSize - targetCount) - drawCount) + 1), (deckSize - targetCount)) / RangeProducts.RangeProduct(((deckSize - drawCount) + 1), deckSize);
         }
         else {
           this.Probability = 0;
