@@ -246,7 +246,7 @@ namespace Charting {
                     // The label is measured in the regular font but drawn in bold, so it ends a
                     // little past the axis line.
                     SizeF size = gr.MeasureString(s, this._graphfont);
-                    gr.DrawString(s, this._graphfontBold, Brushes.Red, (float)(rec.Left - size.Width), (float)(marker.Position.Value.Y - (size.Height / 2)));
+                    gr.DrawString(s, this._graphfontBold, Brushes.Red, rec.Left - size.Width, marker.Position.Value.Y - (size.Height / 2));
                 }
             }
         }
@@ -265,7 +265,7 @@ namespace Charting {
 
                 string s = value.ToString();
                 SizeF size = gr.MeasureString(s, this._graphfont);
-                gr.DrawString(s, this._graphfont, Brushes.Black, (float)(x - (size.Width / 2)), (float)(rec.Bottom + 2));
+                gr.DrawString(s, this._graphfont, Brushes.Black, x - (size.Width / 2), (float)(rec.Bottom + 2));
             }
 
             for (int value = 0; value <= 100; value++) {
@@ -276,7 +276,7 @@ namespace Charting {
 
                     string s = value.ToString() + "%";
                     SizeF size = gr.MeasureString(s, this._graphfont);
-                    gr.DrawString(s, this._graphfont, Brushes.Black, (float)(rec.Left - size.Width), (float)(y - (size.Height / 2)));
+                    gr.DrawString(s, this._graphfont, Brushes.Black, rec.Left - size.Width, y - (size.Height / 2));
                 } else if ((value % 5) == 0) {
                     gr.DrawLine(this._graphpenLine, rec.Left, y, rec.Right, y);
                 }
@@ -300,7 +300,7 @@ namespace Charting {
 
             s2 = "ドロー枚数";
             size2 = gr.MeasureString(s2, this._graphfont);
-            gr.DrawString(s2, this._graphfont, Brushes.Black, new RectangleF((float)((rec.Width / 2) - (size2.Width / 2) + rec.Left), rec.Bottom + 12, size2.Width, size2.Height), sf);
+            gr.DrawString(s2, this._graphfont, Brushes.Black, new RectangleF((rec.Width / 2) - (size2.Width / 2) + rec.Left, rec.Bottom + 12, size2.Width, size2.Height), sf);
 
             s2 = "ドロー確率";
             // A zero-width rectangle with the vertical flag makes the y-axis caption run down the
