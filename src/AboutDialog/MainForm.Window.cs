@@ -19,7 +19,7 @@ namespace AboutDialog {
 			// 表示タブの接続
 			this._DeckStatus.Bind( this._AbilityStatus, this._GenealogyStatus );
 			this._DrawStatus.SetDataSources( this._AbilityStatus, this._GenealogyStatus );
-			this._DrawStatus.SetSelector( this._ProbabilityGraph );
+			this._DrawStatus.SetGraph( this._ProbabilityGraph );
 			this._MainTab.Host = this._ColumnSelector;
 			this._Version.UpdateCards();
 			this._KanaEnable.Checked = AppSettings.Instance.KanaEnabled;

@@ -598,7 +598,7 @@ namespace Views
 		/// グラフ連携
 		/// </summary>
 		/// <param name="control">グラフコンポーネント</param>
-		public void SetSelector(ProbabilityGraphControl control)
+		public void SetGraph(ProbabilityGraphControl control)
 		{
 			graph = control;
 			// The graph asks for the groups through this event, and OnGraphDataRequested fills
@@ -872,7 +872,7 @@ namespace Views
 		private void UpdateGroup(List<Card> group, DataGridViewCell cell)
 		{
 			// EditedFormattedValue is read below so the pending check state counts. graph must
-			// already be set by SetSelector, since every toggle refreshes it.
+			// already be set by SetGraph, since every toggle refreshes it.
 			CardRow row = (CardRow)cell.OwningRow;
 			//	チェックがオンなら
 			if((bool)cell.EditedFormattedValue)
