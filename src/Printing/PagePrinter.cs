@@ -40,41 +40,41 @@ namespace Printing {
         /// </summary>
         protected void DrawPageBackground(Graphics g, Rectangle bounds) {
             RectangleF printableArea = this.Document.DefaultPageSettings.PrintableArea;
-            RectangleF rectangleF;
+            RectangleF area;
             // PrintableArea is given in portrait orientation, so X/Y and Width/Height are swapped
             // for landscape pages.
             if (this.Document.DefaultPageSettings.Landscape) {
-                rectangleF = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
+                area = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
             } else {
-                rectangleF = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
+                area = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
             }
             g.FillRectangle(Brushes.LightGray, bounds);
-            g.FillRectangle(Brushes.White, rectangleF);
+            g.FillRectangle(Brushes.White, area);
         }
         protected RectangleF GetPrintableArea(bool keepOffset) {
             RectangleF printableArea = this.Document.DefaultPageSettings.PrintableArea;
             // Mono never fills PrintableArea; the whole paper stands for it there.
             if (printableArea.IsEmpty)
                 printableArea = new RectangleF(0f, 0f, this.Document.DefaultPageSettings.PaperSize.Width, this.Document.DefaultPageSettings.PaperSize.Height);
-            RectangleF rectangleF;
+            RectangleF area;
             if (this.Document.DefaultPageSettings.Landscape) {
-                rectangleF = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
+                area = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
             } else {
-                rectangleF = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
+                area = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
             }
             // Without the offset the area starts at 0,0, for graphics whose origin is already at
             // the printable corner.
             if(!keepOffset) {
-                rectangleF.X=0f;
-                rectangleF.Y=0f;
+                area.X=0f;
+                area.Y=0f;
             }
-            return rectangleF;
+            return area;
         }
         protected Rectangle GetPrintableBounds(bool keepOffset) {
-            RectangleF rectangleF = this.GetPrintableArea(keepOffset);
+            RectangleF area = this.GetPrintableArea(keepOffset);
             // Casting truncates fractions, so the bounds can be up to one unit smaller than the
             // float area.
-            return new Rectangle((int)rectangleF.X, (int)rectangleF.Y, (int)rectangleF.Width, (int)rectangleF.Height);
+            return new Rectangle((int)area.X, (int)area.Y, (int)area.Width, (int)area.Height);
         }
 
         /// <summary>
