@@ -110,12 +110,12 @@ namespace DeckBuilder.Tests
             // 28 / 8 summonable cards; 2 and 4 cards in play of 9 take 2/9 and 4/9 of the other cards' symbols.
             float[] average = Field<float[]>(Field<CostChart>(graphs, "_SummaryGraph"), "spiritCosts");
             Assert.Equal(new[] { "3.50", "3.14", "2.78" }, new[] { average[0], average[2], average[4] }.Select(cost => cost.ToString("0.00")));
-            CostChart2 bars = Field<CostChart2>(graphs, "_CostGraph");
-            Func<string, string> buckets = name => string.Join(" ", Field<List<CostChart2.CostEntry>[]>(bars, name)
-                .SelectMany((entries, cost) => entries.Select(entry => cost + Card.ElementsToText(entry.Cards) + entry.Quantity))
+            CostCountChart bars = Field<CostCountChart>(graphs, "_CostGraph");
+            Func<string, string> buckets = name => string.Join(" ", Field<List<CostCountChart.CostEntry>[]>(bars, name)
+                .SelectMany((entries, cost) => entries.Select(entry => cost + Card.ElementsToText(entry.Colors) + entry.Quantity))
                 .OrderBy(text => text, StringComparer.Ordinal));
-            Assert.Equal("2紫1 2緑1 3赤3 4緑2 7白1", buckets("list"));
-            Assert.Equal("4白1", buckets("list_sub"));
+            Assert.Equal("2紫1 2緑1 3赤3 4緑2 7白1", buckets("spirit_list"));
+            Assert.Equal("4白1", buckets("nexus_list"));
 
             ManualResetEvent drawn = new ManualResetEvent(false);
             BackBuffer host = Field<BackBuffer>(graphs, "_CostGraphHost");
@@ -197,7 +197,7 @@ namespace DeckBuilder.Tests
             MainForm form = Open();
             DeckStatus deck = ShowPage<DeckStatus>(form, "_MainTab", "構築デッキ情報");
             Clipboard.SetText("1\r\n2");
-            typeof(DeckStatus).GetMethod("DoPast", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(deck, null);
+            typeof(DeckStatus).GetMethod("PasteFromClipboard", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(deck, null);
             Assert.Equal(0, Field<DataGridView>(deck, "_List").Rows.Count);
 
             HtmlCodePanel html = ShowPage<HtmlCodePanel>(form, "_StatusTab1", "デッキHTML");
@@ -218,7 +218,7 @@ namespace DeckBuilder.Tests
             int row = Array.IndexOf(Titles(grid, Field<DataGridViewColumn>(groups, "nameColumn").Index), "炎竜兵ガルドラ");
             grid[Field<DataGridViewColumn>(groups, "groupAColumn").Index, row].Value = true;
 
-            object series = Field<object>(Field<GraphRenderer>(Field<ProbabilityGraphControl>(form, "_ProbabilityGraph"), "_graph"), "_adraw");
+            object series = Field<object>(Field<GraphRenderer>(Field<ProbabilityGraphControl>(form, "_ProbabilityGraph"), "_graph"), "_current");
             int[] counts = new[] { "DeckSize", "GroupACount", "GroupBCount", "GroupCCount" }.Select(name => (int)series.GetType().GetField(name).GetValue(series)).ToArray();
             Assert.Equal(new[] { 10, 3, 0, 0 }, counts);
             Assert.Equal(1 - 35 / 210.0, HypergeometricProbability.ComputeProbability(counts[0], 4, counts[1], 0, 0), 10);

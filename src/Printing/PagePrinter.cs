@@ -40,41 +40,41 @@ namespace Printing {
         /// </summary>
         protected void DrawPageBackground(Graphics g, Rectangle bounds) {
             RectangleF printableArea = this.Document.DefaultPageSettings.PrintableArea;
-            RectangleF rectangleF;
+            RectangleF area;
             // PrintableArea is given in portrait orientation, so X/Y and Width/Height are swapped
             // for landscape pages.
             if (this.Document.DefaultPageSettings.Landscape) {
-                rectangleF = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
+                area = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
             } else {
-                rectangleF = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
+                area = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
             }
             g.FillRectangle(Brushes.LightGray, bounds);
-            g.FillRectangle(Brushes.White, rectangleF);
+            g.FillRectangle(Brushes.White, area);
         }
         protected RectangleF GetPrintableArea(bool keepOffset) {
             RectangleF printableArea = this.Document.DefaultPageSettings.PrintableArea;
             // Mono never fills PrintableArea; the whole paper stands for it there.
             if (printableArea.IsEmpty)
                 printableArea = new RectangleF(0f, 0f, this.Document.DefaultPageSettings.PaperSize.Width, this.Document.DefaultPageSettings.PaperSize.Height);
-            RectangleF rectangleF;
+            RectangleF area;
             if (this.Document.DefaultPageSettings.Landscape) {
-                rectangleF = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
+                area = new RectangleF(printableArea.Y, printableArea.X, printableArea.Height, printableArea.Width);
             } else {
-                rectangleF = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
+                area = new RectangleF(printableArea.X, printableArea.Y, printableArea.Width, printableArea.Height);
             }
             // Without the offset the area starts at 0,0, for graphics whose origin is already at
             // the printable corner.
             if(!keepOffset) {
-                rectangleF.X=0f;
-                rectangleF.Y=0f;
+                area.X=0f;
+                area.Y=0f;
             }
-            return rectangleF;
+            return area;
         }
         protected Rectangle GetPrintableBounds(bool keepOffset) {
-            RectangleF rectangleF = this.GetPrintableArea(keepOffset);
+            RectangleF area = this.GetPrintableArea(keepOffset);
             // Casting truncates fractions, so the bounds can be up to one unit smaller than the
             // float area.
-            return new Rectangle((int)rectangleF.X, (int)rectangleF.Y, (int)rectangleF.Width, (int)rectangleF.Height);
+            return new Rectangle((int)area.X, (int)area.Y, (int)area.Width, (int)area.Height);
         }
 
         /// <summary>
@@ -164,18 +164,16 @@ namespace Printing {
             public void Draw(Graphics g) {
                 Pen pen;
                 if(this.HasBorder) {
-                    Pen value =new Pen(this.BorderColor);
-                    value.Width=this.BorderWidth;
-                    pen=value;
+                    pen =new Pen(this.BorderColor);
+                    pen.Width=this.BorderWidth;
                     g.DrawRectangle(pen, this.Bounds);
                 }
-                Pen pen1;
+                Pen underlinePen;
                 if(this.HasUnderline) {
-                    Pen value =new Pen(this.BorderColor);
-                    value.Width=this.BorderWidth;
-                    pen1=value;
+                    underlinePen =new Pen(this.BorderColor);
+                    underlinePen.Width=this.BorderWidth;
                     // The underline runs along Bounds.Bottom, using the border colour and width.
-                    g.DrawLine(pen1, this.Bounds.X, this.Bounds.Bottom, this.Bounds.Right, this.Bounds.Bottom);
+                    g.DrawLine(underlinePen, this.Bounds.X, this.Bounds.Bottom, this.Bounds.Right, this.Bounds.Bottom);
                 }
                 // Padding shrinks the text area inside Bounds; if padding is larger than the
                 // bounds the width or height goes negative.

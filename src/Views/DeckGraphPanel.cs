@@ -28,7 +28,7 @@ namespace Views
         private System.Windows.Forms.SplitContainer _SplitContainer;
         private Deck _Deck;
         private CostChart _SummaryGraph;
-        private CostChart2 _CostGraph;
+        private CostCountChart _CostGraph;
         private BackBuffer _SummaryGraphHost;
         private BackBuffer _CostGraphHost;
 
@@ -93,7 +93,7 @@ namespace Views
             InitializeComponent();
 
             _SummaryGraph = new CostChart(SummaryCostCount);
-            _CostGraph = new CostChart2(MaxCost);
+            _CostGraph = new CostCountChart(MaxCost);
 
 
             _SummaryGraphHost = new BackBuffer(_SplitContainer.Panel1);
@@ -158,15 +158,15 @@ namespace Views
 
         private void RefreshGraphs()
         {
-            var _SummaryGraphValues = new int[SummaryCostCount];
+            var costs = new int[SummaryCostCount];
             // Indexes 0 to 9 are passed as the cost argument of DeckAnalysis.AverageCost. A null
             // average is drawn as 0.
             for (int i = 0; i < SummaryCostCount; i++)
-                _SummaryGraphValues[i] = i;
+                costs[i] = i;
 
-            var unitCosts = Array.ConvertAll(_SummaryGraphValues, new Converter<int, float>(this.AverageUnitCost));
-            var nexusCosts = Array.ConvertAll(_SummaryGraphValues, new Converter<int, float>(this.AverageNexusCost));
-            var magicCosts = Array.ConvertAll(_SummaryGraphValues, new Converter<int, float>(this.AverageMagicCost));
+            var unitCosts = Array.ConvertAll(costs, new Converter<int, float>(this.AverageUnitCost));
+            var nexusCosts = Array.ConvertAll(costs, new Converter<int, float>(this.AverageNexusCost));
+            var magicCosts = Array.ConvertAll(costs, new Converter<int, float>(this.AverageMagicCost));
             _SummaryGraph.SetSeries(unitCosts, nexusCosts, magicCosts);
 
             {
@@ -188,14 +188,13 @@ namespace Views
             _CostGraphHost.Start();
         }
 
-        private List<CostChart2.CostEntry>[] BuildCostBuckets(List<Card.Element> colors, params Card.CardKind[] types)
+        private List<CostCountChart.CostEntry>[] BuildCostBuckets(List<Card.Element> colors, params Card.CardKind[] types)
         {
             // Every slot is filled up front, so the Sort below never meets a null list.
-            var buckets = new List<CostChart2.CostEntry>[MaxCost + 1];
+            var buckets = new List<CostCountChart.CostEntry>[MaxCost + 1];
             for (var i = 0; i <= MaxCost; i++)
             {
-                var newBucket = new List<CostChart2.CostEntry>();
-                buckets[i] = newBucket;
+                buckets[i] = new List<CostCountChart.CostEntry>();
             }
 
             // Cards of other types are left out, as are cards with no quantity or a quantity of 0.
@@ -206,10 +205,10 @@ namespace Views
                 if (MaxCost < deckCard.Card.Cost)
                     continue;
 
-                List<CostChart2.CostEntry> bucket;
-                if (!((bucket = buckets[deckCard.Card.Cost]) != null))
+                List<CostCountChart.CostEntry> bucket;
+                if ((bucket = buckets[deckCard.Card.Cost]) == null)
                 {
-                    bucket = new List<CostChart2.CostEntry>();
+                    bucket = new List<CostCountChart.CostEntry>();
                     buckets[deckCard.Card.Cost] = bucket;
                 }
 
@@ -220,7 +219,7 @@ namespace Views
                 var entry = bucket.Find(existing => existing.IsCompatibleWith(cardColors));
                 if (entry == null)
                 {
-                    entry = new CostChart2.CostEntry(cardColors);
+                    entry = new CostCountChart.CostEntry(cardColors);
                     entry.Quantity = deckCard.Quantity.Value;
                     bucket.Add(entry);
                 }
@@ -240,7 +239,7 @@ namespace Views
             return buckets;
         }
 
-        static int CompareByQuantityDescending(CostChart2.CostEntry x, CostChart2.CostEntry y)
+        static int CompareByQuantityDescending(CostCountChart.CostEntry x, CostCountChart.CostEntry y)
         {
             // y is compared to x so that the order is descending.
             return (y.Quantity).CompareTo(x.Quantity);

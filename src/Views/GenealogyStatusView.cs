@@ -53,11 +53,9 @@ namespace Views
             this._List.AllowUserToResizeColumns = false;
             this._List.AllowUserToResizeRows = false;
             this._List.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
-            DataGridViewColumnCollection columns = this._List.Columns;
-            DataGridViewColumn[] newColumns = new DataGridViewColumn[] {
+            this._List.Columns.AddRange(new DataGridViewColumn[] {
                 this.Column1, this.Column2, this.Column3
-             };
-            columns.AddRange(newColumns);
+             });
             this._List.Dock = DockStyle.Fill;
             this._List.Location = new Point(0, 0);
             this._List.Name = "_List";
@@ -176,10 +174,10 @@ namespace Views
             foreach (DataGridViewCell cell in this._List.SelectedCells)
             {
                 CardMatcher matcher = new CardMatcher();
-                matcher.Card = ((CardRow) cell.OwningRow).Card;
+                matcher.Record = ((CardRow) cell.OwningRow).Record;
                 if (list.Exists(new Predicate<Tribe>(matcher.Matches)) == false)
                 {
-                    list.Add(matcher.Card);
+                    list.Add(matcher.Record);
                 }
             }
             this.SelectedRecords = list.ToArray();
@@ -187,23 +185,23 @@ namespace Views
         }
         private class CardRow : DataGridViewRow
         {
-            private Tribe card;
+            private Tribe record;
 
-            public Tribe Card
+            public Tribe Record
             {
                 get
                 {
-                    return this.card;
+                    return this.record;
                 }
                 private set
                 {
-                    this.card = value;
+                    this.record = value;
                 }
             }
 
             public void Bind(DeckAnalysis.ResourceTally tally)
             {
-                Card = tally.Record;
+                Record = tally.Record;
                 base.Cells[0].Value = tally.Record.Keyword;
                 base.Cells[1].Value = tally.Score;
                 // A zero total shows as an empty cell instead of 0.
@@ -212,11 +210,11 @@ namespace Views
         }
         private sealed class CardMatcher
         {
-            public Tribe Card;
+            public Tribe Record;
 
             public bool Matches(Tribe record)
             {
-                return (object) record == (object) this.Card;
+                return record == this.Record;
             }
         }
     }

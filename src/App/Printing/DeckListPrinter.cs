@@ -9,7 +9,7 @@ namespace App.Printing
 	using System.Drawing.Printing;
 	using System.Linq;
 
-	internal class DeckPrinter2 : PrintDocumentBase
+	internal class DeckListPrinter : PrintDocumentBase
 	{
 		private const int RowHeight = 17;
 
@@ -31,7 +31,7 @@ namespace App.Printing
 
 		private static Font fixedFont;
 
-		public DeckPrinter2(Deck deck, string title, string memo, bool landscape) : base(deck, title, memo)
+		public DeckListPrinter(Deck deck, string title, string memo, bool landscape) : base(deck, title, memo)
 		{
 			this.Document.PrintPage += this.OnPrintPage;
 			this.Document.BeginPrint += this.OnBeginPrint;
@@ -107,7 +107,7 @@ namespace App.Printing
 			this.DrawHeader(g, bounds);
 			bounds.Y += 17 + 23;
 			bounds.Height = 697;
-			Rectangle listBounds = this.DrawCardList(g, bounds, 40);
+			Rectangle listBounds = this.DrawCardList(g, bounds, LandscapeRowCount);
 			if (this.isFirstPage)
 			{
 				bounds.X += listBounds.Width + spacing;
@@ -129,19 +129,19 @@ namespace App.Printing
 		{
 			PrintStyle titleStyle = new PrintStyle
 			{
-				Font = DeckPrinter2.headerFont,
+				Font = DeckListPrinter.headerFont,
 				HasBorder = true,
 				BorderWidth = 1f,
-				Bounds = new Rectangle(bounds.X, bounds.Y, 95, 17),
+				Bounds = new Rectangle(bounds.X, bounds.Y, 95, RowHeight),
 				Format = centerFormat,
 				Text = "メモ"
 			};
 			titleStyle.Draw(g);
 			PrintStyle dateStyle = new PrintStyle
 			{
-				Font = DeckPrinter2.headerFont,
+				Font = DeckListPrinter.headerFont,
 				HasBorder = false,
-				Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, 17),
+				Bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width, RowHeight),
 				Format = rightFormat,
 				Text = DateTime.Now.ToString("yyyy/MM/dd")
 			};
@@ -153,10 +153,10 @@ namespace App.Printing
 			};
 			PrintStyle bodyStyle = new PrintStyle
 			{
-				Font = DeckPrinter2.bodyFont,
+				Font = DeckListPrinter.bodyFont,
 				HasBorder = true,
 				BorderWidth = 1f,
-				Bounds = new Rectangle(bounds.X, bounds.Y + 17, bounds.Width, bounds.Height - 17),
+				Bounds = new Rectangle(bounds.X, bounds.Y + RowHeight, bounds.Width, bounds.Height - RowHeight),
 				Format = format,
 				Text = this.Memo,
 				Padding = new Margins(5, 5, 5, 5)
@@ -168,100 +168,92 @@ namespace App.Printing
 		private Rectangle DrawAbilityTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec("能力", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
-			columns.Add(new ColumnSpec("関連", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("能力", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("関連", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.CardTally[] tallies = DeckAnalysis.TallyByCivilization(this.Deck);
 			for (int index = 0; index < 10; index++)
 			{
 				if (index < tallies.Length)
 				{
-					List<string> row;
 					List<string> cells = new List<string>();
 					cells.Add(tallies[index].Source.Entry.Query);
 					cells.Add(tallies[index].Power.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
-					row = cells;
-					rows.Add(row);
+					rows.Add(cells);
 				}
 				else
 				{
-					rows.Add((List<string>)null);
+					rows.Add(null);
 				}
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawTribeTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec("系統", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
-			columns.Add(new ColumnSpec("関連", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("系統", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("関連", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.ResourceTally[] tallies = DeckAnalysis.TallyByResource(this.Deck);
 			for (int index = 0; index < 10; index++)
 			{
 				if (index < tallies.Length)
 				{
-					List<string> row;
 					List<string> cells = new List<string>();
 					cells.Add(tallies[index].Record.Keyword);
 					cells.Add(tallies[index].Score.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
-					row = cells;
-					rows.Add(row);
+					rows.Add(cells);
 				}
 				else
 				{
-					rows.Add((List<string>)null);
+					rows.Add(null);
 				}
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawSummaryTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec("項目", DeckPrinter2.headerFont, 150, DeckPrinter2.bodyFont, leftFormat));
-			columns.Add(new ColumnSpec("データ", DeckPrinter2.headerFont, 60, DeckPrinter2.bodyFont, rightFormat));
-			columns.Add(new ColumnSpec("比率", DeckPrinter2.headerFont, 40, DeckPrinter2.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("項目", DeckListPrinter.headerFont, 150, DeckListPrinter.bodyFont, leftFormat));
+			columns.Add(new ColumnSpec("データ", DeckListPrinter.headerFont, 60, DeckListPrinter.bodyFont, rightFormat));
+			columns.Add(new ColumnSpec("比率", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
 			DeckAnalysis.ReportColumn[] reportColumns = DeckAnalysis.BuildReportColumns();
-			List<string> row;
-			DeckAnalysis.ReportColumn[] items = reportColumns;
-			for (int i = 0; i < items.Length; i++)
+			for (int i = 0; i < reportColumns.Length; i++)
 			{
-				DeckAnalysis.ReportColumn item = items[i];
+				DeckAnalysis.ReportColumn item = reportColumns[i];
 				List<string> cells = new List<string>();
 				cells.Add(item.Label);
 				cells.Add(item.Formatter(this.Deck));
 				cells.Add(item.FallbackFormatter(this.Deck));
-				row = cells;
-				rows.Add(row);
+				rows.Add(cells);
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawCostTable(Graphics g, Rectangle bounds)
 		{
 			List<ColumnSpec> columns = new List<ColumnSpec>();
-			columns.Add(new ColumnSpec(string.Empty, DeckPrinter2.headerFont, 55, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("赤", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("紫", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("緑", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("白", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("黄", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("青", DeckPrinter2.headerFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("混色", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, rightFormat));
-			columns.Add(new ColumnSpec("比率", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec(string.Empty, DeckListPrinter.headerFont, 55, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("赤", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("紫", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("緑", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("白", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("黄", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("青", DeckListPrinter.headerFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("混色", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
+			columns.Add(new ColumnSpec("比率", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, rightFormat));
 			object[,] table = DeckAnalysis.BuildCostTable(this.Deck);
 			List<string> rowLabels = new List<string>();
-			List<string> typeLabels = rowLabels;
 			Card.CardKind[] cardTypes = Card.CardTypeOrder();
-			typeLabels.AddRange(Array.ConvertAll(cardTypes, DeckPrinter2.GetCardTypeName));
+			rowLabels.AddRange(Array.ConvertAll(cardTypes, DeckListPrinter.GetCardTypeName));
 			rowLabels.Add("枚数");
 			rowLabels.Add("比率");
 			List<List<string>> rows = new List<List<string>>();
@@ -275,7 +267,7 @@ namespace App.Printing
 				}
 				rows.Add(cells);
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawCardList(Graphics g, Rectangle bounds, int minRows)
@@ -283,19 +275,19 @@ namespace App.Printing
 			List<ColumnSpec> columns = new List<ColumnSpec>();
 			StringFormat levelFormat = rightFormat;
 			levelFormat.FormatFlags = StringFormatFlags.MeasureTrailingSpaces;
-			columns.Add(new ColumnSpec("コード", DeckPrinter2.headerFont, 55, DeckPrinter2.fixedFont, centerFormat));
-			columns.Add(new ColumnSpec("色", DeckPrinter2.headerFont, 35, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("タイプ", DeckPrinter2.headerFont, 50, DeckPrinter2.narrowFont, centerFormat));
-			columns.Add(new ColumnSpec("系統", DeckPrinter2.headerFont, 60, DeckPrinter2.narrowFont, centerFormat));
-			columns.Add(new ColumnSpec("Lv1", DeckPrinter2.headerFont, 55, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("Lv2", DeckPrinter2.headerFont, 55, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("Lv3", DeckPrinter2.headerFont, 60, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("Lv4", DeckPrinter2.headerFont, 60, DeckPrinter2.fixedFont, levelFormat));
-			columns.Add(new ColumnSpec("能力", DeckPrinter2.headerFont, 60, DeckPrinter2.bodyFont, centerFormat));
-			columns.Add(new ColumnSpec("コスト", DeckPrinter2.headerFont, 40, DeckPrinter2.fixedFont, centerFormat));
-			columns.Add(new ColumnSpec("名前", DeckPrinter2.headerFont, 170, DeckPrinter2.bodyFont, leftFormat));
-			columns.Add(new ColumnSpec("枚数", DeckPrinter2.smallFont, 30, DeckPrinter2.fixedFont, rightFormat));
-			Queue<DeckCard> queue = (this.pendingCards != null) ? this.pendingCards : new Queue<DeckCard>(this.Deck.DeckCards.FindAll(DeckPrinter2.HasCount));
+			columns.Add(new ColumnSpec("コード", DeckListPrinter.headerFont, 55, DeckListPrinter.fixedFont, centerFormat));
+			columns.Add(new ColumnSpec("色", DeckListPrinter.headerFont, 35, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("タイプ", DeckListPrinter.headerFont, 50, DeckListPrinter.narrowFont, centerFormat));
+			columns.Add(new ColumnSpec("系統", DeckListPrinter.headerFont, 60, DeckListPrinter.narrowFont, centerFormat));
+			columns.Add(new ColumnSpec("Lv1", DeckListPrinter.headerFont, 55, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("Lv2", DeckListPrinter.headerFont, 55, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("Lv3", DeckListPrinter.headerFont, 60, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("Lv4", DeckListPrinter.headerFont, 60, DeckListPrinter.fixedFont, levelFormat));
+			columns.Add(new ColumnSpec("能力", DeckListPrinter.headerFont, 60, DeckListPrinter.bodyFont, centerFormat));
+			columns.Add(new ColumnSpec("コスト", DeckListPrinter.headerFont, 40, DeckListPrinter.fixedFont, centerFormat));
+			columns.Add(new ColumnSpec("名前", DeckListPrinter.headerFont, 170, DeckListPrinter.bodyFont, leftFormat));
+			columns.Add(new ColumnSpec("枚数", DeckListPrinter.smallFont, 30, DeckListPrinter.fixedFont, rightFormat));
+			Queue<DeckCard> queue = (this.pendingCards != null) ? this.pendingCards : new Queue<DeckCard>(this.Deck.DeckCards.FindAll(DeckListPrinter.HasCount));
 			Rectangle drawn = this.DrawCardRows(g, bounds, columns, queue, minRows);
 			if (queue.Count != 0)
 			{
@@ -312,7 +304,7 @@ namespace App.Printing
 
 		private Rectangle DrawCardRows(Graphics g, Rectangle bounds, List<ColumnSpec> columns, Queue<DeckCard> queue, int minRows)
 		{
-			int usedHeight = 17;
+			int usedHeight = RowHeight;
 			List<List<string>> rows = new List<List<string>>();
 			for (int index = 0; index < minRows || queue.Count != 0; index++)
 			{
@@ -321,13 +313,12 @@ namespace App.Printing
 				{
 					DeckCard deckCard = queue.Dequeue();
 					string abilityText = string.Empty;
-					Card.CardKind cardType;
-					cardType = deckCard.Card.CardType;
+					Card.CardKind cardType = deckCard.Card.CardType;
 					if (cardType == Card.CardKind.Spirit)
 					{
 						string skillSeparator = "/";
 						Skill[] skills = deckCard.Card.Skills;
-						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckPrinter2.GetSkillLabel));
+						abilityText = string.Join(skillSeparator, Array.ConvertAll(skills, DeckListPrinter.GetSkillLabel));
 					}
 					else if (cardType == Card.CardKind.Magic)
 					{
@@ -344,10 +335,9 @@ namespace App.Printing
 					cells.Add(deckCard.Card.ShortName.PadRight(8));
 					cells.Add(Card.ElementsToText(deckCard.Card.Colors));
 					cells.Add(Card.CardTypeName(deckCard.Card.CardType));
-					List<string> tribeCells = cells;
 					string tribeSeparator = "/";
 					Tribe[] tribes = deckCard.Card.Tribes;
-					tribeCells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckPrinter2.GetTribeKeyword)));
+					cells.Add(string.Join(tribeSeparator, Array.ConvertAll(tribes, DeckListPrinter.GetTribeKeyword)));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 1));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 2));
 					cells.Add(Card.FormatCostLabel(deckCard.Card, 3));
@@ -363,13 +353,13 @@ namespace App.Printing
 					row = null;
 				}
 				rows.Add(row);
-				usedHeight += 17;
-				if (bounds.Height < usedHeight + 17)
+				usedHeight += RowHeight;
+				if (bounds.Height < usedHeight + RowHeight)
 				{
 					break;
 				}
 			}
-			return this.DrawTable(g, bounds.Location, columns, rows, 17);
+			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
 		}
 
 		private Rectangle DrawTable(Graphics g, Point origin, List<ColumnSpec> columns, List<List<string>> rows, int rowHeight)
@@ -385,9 +375,8 @@ namespace App.Printing
 					Format = centerFormat,
 					Text = column.HeaderText
 				};
-				PrintStyle headerStyle = header;
-				headerStyle.Bounds = cursor.Advance(column.ColumnWidth, rowHeight);
-				headerStyle.Draw(g);
+				header.Bounds = cursor.Advance(column.ColumnWidth, rowHeight);
+				header.Draw(g);
 			}
 			cursor.PopX();
 			cursor.Y += rowHeight;
@@ -410,9 +399,8 @@ namespace App.Printing
 					{
 						Text = text
 					};
-					PrintStyle cellStyle = cell;
-					cellStyle.Bounds = cursor.Advance(columns[i].ColumnWidth, rowHeight);
-					cellStyle.Draw(g);
+					cell.Bounds = cursor.Advance(columns[i].ColumnWidth, rowHeight);
+					cell.Draw(g);
 				}
 				cursor.PopX();
 				cursor.Y += rowHeight;
@@ -421,8 +409,7 @@ namespace App.Printing
 			int totalHeight = (rows.Count + 1) * rowHeight;
 			columns.ForEach(spec => totalWidth += spec.ColumnWidth);
 			Rectangle frame = new Rectangle(origin.X, origin.Y, totalWidth, rowHeight);
-			Pen pen;
-			pen = new Pen(Color.Black);
+			Pen pen = new Pen(Color.Black);
 			pen.Width = 1f;
 			g.DrawRectangle(pen, frame);
 			frame.Height = (rows.Count + 1) * rowHeight;
@@ -431,7 +418,7 @@ namespace App.Printing
 			return new Rectangle(origin.X, origin.Y, totalWidth, totalHeight);
 		}
 
-		static DeckPrinter2()
+		static DeckListPrinter()
 		{
 			headerFont = new Font("ＭＳ Ｐゴシック", 7f);
 			smallFont = new Font("ＭＳ Ｐゴシック", 5f);
