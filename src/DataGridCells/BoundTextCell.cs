@@ -35,7 +35,7 @@ namespace DataGridCells {
                 // Runs before the subscription, so dataSource must be non-null here; a null value
                 // throws.
                 UpdateHighlight();
-                dataSource.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
+                dataSource.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnQuantityChanged);
             }
         }
 
@@ -107,7 +107,7 @@ namespace DataGridCells {
         }
         //-------------------------------------
 
-        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
+        private void OnQuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             UpdateHighlight();
         }

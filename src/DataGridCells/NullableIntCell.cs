@@ -47,7 +47,7 @@ namespace DataGridCells
             }
         }
 
-        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
+        private void OnQuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.UpdateValue();
         }
@@ -64,11 +64,11 @@ namespace DataGridCells
             {
                 if (this.deckCard != null)
                 {
-                    this.deckCard.QuantityChanged -= new DeckCard.QuantityChangedHandler(this.OnCostChanged);
+                    this.deckCard.QuantityChanged -= new DeckCard.QuantityChangedHandler(this.OnQuantityChanged);
                 }
                 this.deckCard = value;
                 this.UpdateValue();
-                this.deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
+                this.deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnQuantityChanged);
             }
         }
     }

@@ -22,7 +22,7 @@ namespace DataGridCells
             this.Limit.Quantity = ((base.Value != null) && ((bool) base.Value)) ? new int?(1) : null;
         }
 
-        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
+        private void OnQuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.UpdateValue();
         }
@@ -53,7 +53,7 @@ namespace DataGridCells
             {
                 this.deckCard = value;
                 this.UpdateValue();
-                this.deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
+                this.deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnQuantityChanged);
             }
         }
     }

@@ -119,7 +119,7 @@ namespace Views
                 {
                     // A new delegate for the same method and target compares equal, so this
                     // removes the handler added below.
-                    deckCard.QuantityChanged -= new DeckCard.QuantityChangedHandler(this.OnCostChanged);
+                    deckCard.QuantityChanged -= new DeckCard.QuantityChangedHandler(this.OnQuantityChanged);
                 }
             }
 
@@ -131,11 +131,11 @@ namespace Views
 
             foreach (var deckCard in _Deck)
             {
-                deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnCostChanged);
+                deckCard.QuantityChanged += new DeckCard.QuantityChangedHandler(this.OnQuantityChanged);
             }
         }
 
-        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
+        private void OnQuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.RefreshGraphs();
         }

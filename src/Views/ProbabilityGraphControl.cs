@@ -266,7 +266,7 @@ namespace Views {
             // deck would still trigger refreshes.
             if (this._deck != null) {
                 foreach (DeckCard deckCard in this._deck) {
-                    deckCard.QuantityChanged -= this.deckCard_CostChanged;
+                    deckCard.QuantityChanged -= this.deckCard_QuantityChanged;
                 }
             }
 
@@ -276,11 +276,11 @@ namespace Views {
             this.RefreshGraph();
 
             foreach (DeckCard deckCard in this._deck) {
-                deckCard.QuantityChanged += this.deckCard_CostChanged;
+                deckCard.QuantityChanged += this.deckCard_QuantityChanged;
             }
         }
 
-        private void deckCard_CostChanged(object sender, DeckCard.QuantityChangedEventArgs e) {
+        private void deckCard_QuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e) {
             this.RefreshGraph();
         }
 

@@ -92,7 +92,7 @@ namespace App.Favorites
         /// <summary>
         /// Any cost change marks the favorites as needing a save and raises Changed.
         /// </summary>
-        private void OnCostChanged(object sender, DeckCard.QuantityChangedEventArgs e)
+        private void OnQuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
             this.OnChanged(EventArgs.Empty);
 
@@ -113,7 +113,7 @@ namespace App.Favorites
             file.LoadIfExists();
             this.Store = file.Decks.Length != 0 ? file.Decks[0] : new Deck();
             foreach (var item in this.Store)
-                item.QuantityChanged += this.OnCostChanged;
+                item.QuantityChanged += this.OnQuantityChanged;
         }
 
         #endregion
