@@ -18,7 +18,7 @@ namespace CardBrowser
         public interface FilterCondition
         {
             void Clear();
-            string Apply();
+            string GetCaption();
         }
 
         public event EventHandler Changed;
@@ -498,7 +498,7 @@ namespace CardBrowser
             {
                 this.condition = cond;
                 this.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
-                this.Text = condition.Apply();
+                this.Text = condition.GetCaption();
                 this.Click += new EventHandler(DescriptionButton_Click);
                 this.Image = FilterIcons.Instance.GetIcon(FilterIcons.IconKind.Plain);
                 this.ToolTipText = "この条件を解除します";

@@ -52,7 +52,7 @@ namespace App.Filters
 			public bool IsNonBlank;
 			public CardEntry Record;
 
-			public override string Apply()
+			public override string GetCaption()
 			{
 				if( IsNonBlank )
 				{

@@ -121,7 +121,7 @@ namespace App.Filters
             /// This returns the filter label shown for the chosen item; related-card filters get a
             /// ":[関連]" suffix.
             /// </summary>
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (IsMultiple)
                     return "複数";

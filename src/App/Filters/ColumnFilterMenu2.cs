@@ -528,7 +528,7 @@ namespace App.Filters {
 
             public abstract bool Matches(DataGridViewCell cell);
 
-            public abstract string Apply();
+            public abstract string GetCaption();
 
             public void Clear()
             {

@@ -248,7 +248,7 @@ namespace App.Filters
 			/// <summary>
 			/// 文字列取得
 			/// </summary>
-			public override string Apply()
+			public override string GetCaption()
 			{
 				return this.Text;
 			}

@@ -166,7 +166,7 @@ namespace App.Filters {
 			public bool IsMain;
 			public bool IsFlash;
 
-			public override string Apply() {
+			public override string GetCaption() {
 				// The flags are checked in this order, and the first one set decides both the
 				// label and the match.
 				if (HasDescription)
@@ -251,7 +251,7 @@ namespace App.Filters {
 				this.searchText = searchText;
 			}
 
-			public override string Apply() {
+			public override string GetCaption() {
 				return "効果検索 [" + this.searchText + "]";
 			}
 

@@ -77,7 +77,7 @@ namespace App.Filters
 
             public Card.Element color;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (this.isMixed)
                 {
@@ -173,7 +173,7 @@ namespace App.Filters
 
             public string text;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (this.isNonBlank)
                 {
@@ -264,7 +264,7 @@ namespace App.Filters
 
             public List<RarityEntry> rarities;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 return this.Text;
             }
@@ -393,7 +393,7 @@ namespace App.Filters
 
             public Tribe sourceFilter;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (this.setFilter != null)
                 {
@@ -535,7 +535,7 @@ namespace App.Filters
 
             public SortKey sortKey;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (this.expansion != null)
                 {
@@ -664,7 +664,7 @@ namespace App.Filters
 
             public Skill skill;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (this.hasAbilities)
                 {

@@ -214,7 +214,7 @@ namespace App.Filters
             /// Filter caption joins names with "・"; related-card items add ":[関連]" so the two kinds
             /// stay distinguishable.
             /// </summary>
-            public override string Apply()
+            public override string GetCaption()
             {
                 if (this.targetCards == null)
                 {
@@ -278,7 +278,7 @@ namespace App.Filters
                 this.keyword = keyword;
             }
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 return ("あいまい検索 [" + this.keyword + "]");
             }

@@ -86,7 +86,7 @@ namespace App.Filters {
 			public int? MaxValue;
 			public bool IsMultiColor;
 
-			public override string Apply() {
+			public override string GetCaption() {
 				if (IsMultiColor)
 					return "多色";
 

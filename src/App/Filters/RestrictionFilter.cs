@@ -73,7 +73,7 @@ namespace App.Filters
             public bool isUnreleased;
             public int? limitValue = null;
 
-            public override string Apply()
+            public override string GetCaption()
             {
                 return this.Text;
             }

@@ -112,7 +112,7 @@ namespace App.Filters {
             /// Returns the label text for the active choice; checks run in the same priority order
             /// as Matches.
             /// </summary>
-            public override string Apply() {
+            public override string GetCaption() {
                 if(this.IsNonBlank)
                     return "空白以外";
 
