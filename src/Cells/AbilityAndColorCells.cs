@@ -14,7 +14,7 @@ namespace Cells
 		/// <summary>
 		/// 自身の生成パラメータ(除去)
 		/// </summary>
-		public Skill[] Cards
+		public Skill[] Skills
 		{
 			get
 			{
@@ -26,14 +26,14 @@ namespace Cells
 		/// </summary>
 		public string GetText()
 		{
-			if (this.Cards == null || this.Cards.Length == 0)
+			if (this.Skills == null || this.Skills.Length == 0)
 			{
 				return null;
 			}
 
 			// Each name is followed by its detail in parentheses only when the detail is not
 			// empty, and names are joined with "/".
-			return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Query + (skill.Entry.Value.Length == 0 ? string.Empty : string.Format(" ( {0} )", skill.Entry.Value)); })));
+			return string.Join("/", System.Array.ConvertAll(this.Skills, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Query + (skill.Entry.Value.Length == 0 ? string.Empty : string.Format(" ( {0} )", skill.Entry.Value)); })));
 		}
 		/// <summary>
 		/// データベース保存値・ソート順
@@ -42,9 +42,9 @@ namespace Cells
 		{
 			// Long names are joined with "/", short names with no separator.
 			if (AppSettings.Instance.UseLongName)
-				return string.Join("/", System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Query; })));
+				return string.Join("/", System.Array.ConvertAll(this.Skills, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Query; })));
 			else
-				return string.Join("",System.Array.ConvertAll(this.Cards, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Tag; })));
+				return string.Join("",System.Array.ConvertAll(this.Skills, new System.Converter<Skill, string>(delegate (Skill skill) { return skill.Entry.Tag; })));
 		}
 		/// <summary>
 		/// 表示文字列設定
@@ -53,7 +53,7 @@ namespace Cells
 		{
 			// Value is set again on the next line, so when there are no cards it ends up null
 			// through GetText.
-			if (this.Cards == null || this.Cards.Length == 0)
+			if (this.Skills == null || this.Skills.Length == 0)
 			{
 				// カードが選択されていないなら消す。
 				this.Value = null;

@@ -32,9 +32,9 @@ namespace Cells
         {
             // With no records the style is left untouched, so any color set by an earlier Reset
             // stays.
-            if (this.Cards.Length != 0)
+            if (this.Braves.Length != 0)
             {
-                int power = this.Cards[0].Index;
+                int power = this.Braves[0].Index;
                 // Both tests can hold only if 10000 <= 4000, which is false, so at most one
                 // branch changes the style; a value in between keeps the default style.
                 if (power <= 4000)
@@ -52,14 +52,14 @@ namespace Cells
 
         public object GetValue()
         {
-            if (this.Cards.Length != 0)
+            if (this.Braves.Length != 0)
             {
-                return this.Cards[0].Index;
+                return this.Braves[0].Index;
             }
             return null;
         }
 
-        public Brave[] Cards
+        public Brave[] Braves
         {
             get
             {
@@ -69,7 +69,7 @@ namespace Cells
     }
 
     /// <summary>
-    /// Shows the grouped form of the row card's Braves; the source filter reads Cards from this
+    /// Shows the grouped form of the row card's Braves; the source filter reads Braves from this
     /// cell directly.
     /// </summary>
     internal class CardListCell : DataGridViewTextBoxCell, ICellState
@@ -92,10 +92,10 @@ namespace Cells
         {
             // Value is whatever Brave.Groups builds from the array, so sorting and text
             // filters see that result, not the raw records.
-            return Brave.Groups(this.Cards);
+            return Brave.Groups(this.Braves);
         }
 
-        public Brave[] Cards
+        public Brave[] Braves
         {
             get
             {

@@ -96,7 +96,7 @@ namespace Views {
 			bool	genealogyFlagged	= ((FlaggedTabPage)this._GenealogyStatus.Parent).IsFlagged;
 			foreach(DataGridViewRow Row in _List.Rows) {
 				CardNameCell	abilityCell	= (CardNameCell)Row.Cells[this._ColumnAbility.Index];
-				if(abilityFlagged && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilityCell.Cards, y=>x.Base == y.Base))) {
+				if(abilityFlagged && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilityCell.Skills, y=>x.Base == y.Base))) {
 					abilityCell.Style.ForeColor	= Color.Red;
 				} else {
 					// Clearing the style, rather than resetting ForeColor, also drops any other
@@ -104,7 +104,7 @@ namespace Views {
 					abilityCell.Style	= null;
 				}
 				RelatedCardsCell	genealogyCell	= (RelatedCardsCell)Row.Cells[this._ColumnGenealogy.Index];
-				if(genealogyFlagged && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogyCell.Cards, y=>x == y))) {
+				if(genealogyFlagged && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogyCell.Tribes, y=>x == y))) {
 					genealogyCell.Style.ForeColor	= Color.Red;
 				} else {
 					genealogyCell.Style	= null;

@@ -638,7 +638,7 @@ namespace Views
 				// Ability matches compare Base, so distinct abilities sharing a
 				// Base also match. Setting Style to null drops the red, and
 				// DataGridViewCell.Style builds a fresh style on the next read.
-				if(abilityFlag && Array.Exists(abilityStatus.SelectedCards, a => Array.Exists(abilityCell.Cards, b => b.Base == a.Base)))
+				if(abilityFlag && Array.Exists(abilityStatus.SelectedCards, a => Array.Exists(abilityCell.Skills, b => b.Base == a.Base)))
 					abilityCell.Style.ForeColor = Color.Red;
 				else
 					abilityCell.Style = null;
@@ -646,7 +646,7 @@ namespace Views
 				//	系統
 				var genealogyCell = (RelatedCardsCell)row.Cells[genealogyColumn.Index];
 				// Lineages are compared with ==, unlike abilities, which compare Base.
-				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(genealogyCell.Cards, b => b == a)))
+				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(genealogyCell.Tribes, b => b == a)))
 					genealogyCell.Style.ForeColor = Color.Red;
 				else
 					genealogyCell.Style = null;

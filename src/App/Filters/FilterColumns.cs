@@ -415,13 +415,13 @@ namespace App.Filters
                 // Assumes this filter sits on a column of CardListCell; any other cell type throws
                 // InvalidCastException.
                 CardListCell cell = (CardListCell)c;
-                if (cell.Cards == null)
+                if (cell.Braves == null)
                 {
                     return false;
                 }
                 // Only the first record is ever examined: each filter branch returns on the first
                 // iteration.
-                foreach (Brave record in cell.Cards)
+                foreach (Brave record in cell.Braves)
                 {
                     if (this.setFilter != null)
                     {
@@ -685,12 +685,12 @@ namespace App.Filters
 
             public override bool Matches(DataGridViewCell c)
             {
-                // Assumes a CardNameCell column; Cards must be non-null because Length is read
+                // Assumes a CardNameCell column; Skills must be non-null because Length is read
                 // without a check.
                 CardNameCell cell = (CardNameCell)c;
                 if (this.hasAbilities)
                 {
-                    return cell.Cards.Length != 0;
+                    return cell.Skills.Length != 0;
                 }
                 if (this.relatedCards != null)
                 {
@@ -702,9 +702,9 @@ namespace App.Filters
                 }
                 if (this.skill != null)
                 {
-                    return this.skill.IsUsedBy(cell.Cards);
+                    return this.skill.IsUsedBy(cell.Skills);
                 }
-                return cell.Cards.Length == 0;
+                return cell.Skills.Length == 0;
             }
         }
     }
