@@ -1746,7 +1746,7 @@ private void OnListCellPainting(object sender, DataGridViewCellPaintingEventArgs
   if (e.RowIndex < 0) {
     return;
   }
-  foreach (FilterCheckCell cell in ((RecordRow)_List.Rows[e.RowIndex]).Conditions) {
+  foreach (ICustomPaintedCell cell in ((RecordRow)_List.Rows[e.RowIndex]).Conditions) {
     if (cell.ColumnIndex == e.ColumnIndex) {
       cell.PaintCell(e);
     }
@@ -2122,7 +2122,7 @@ public class PlaceholderRow : RecordRow {
   public PlaceholderRow() {
     // The placeholder has no filter cells and is marked initialized so the painting and timer
     // passes never reset it.
-    filterCells = new FilterCheckCell[0];
+    filterCells = new ICustomPaintedCell[0];
     this.Initialized = true;
   }
 }

@@ -19,8 +19,8 @@ namespace CardBrowser
             get { return m_Card; }
         }
 
-        protected FilterCheckCell[] filterCells;
-        public FilterCheckCell[] Conditions
+        protected ICustomPaintedCell[] filterCells;
+        public ICustomPaintedCell[] Conditions
         {
             get { return filterCells; }
         }
@@ -84,14 +84,14 @@ namespace CardBrowser
             index++;
 
             // Collects only the check cells marked as search targets; Conditions exposes this set.
-            List<FilterCheckCell> list = new List<FilterCheckCell>();
+            List<ICustomPaintedCell> list = new List<ICustomPaintedCell>();
             foreach (object obj in Cells)
             {
-                if (obj is FilterCheckCell)
+                if (obj is ICustomPaintedCell)
                 {
-                    if (((FilterCheckCell)obj).IsCustomPainted)
+                    if (((ICustomPaintedCell)obj).IsCustomPainted)
                     {
-                        list.Add((FilterCheckCell)obj);
+                        list.Add((ICustomPaintedCell)obj);
                     }
                 }
             }

@@ -75,7 +75,7 @@ namespace Cells
 	/// <summary>
 	/// 色
 	/// </summary>
-	class ManaBarCell : System.Windows.Forms.DataGridViewTextBoxCell, FilterCheckCell, ICellState
+	class ManaBarCell : System.Windows.Forms.DataGridViewTextBoxCell, ICustomPaintedCell, ICellState
 	{
 		/// <summary>
 		/// 自身の生成パラメータ(除去)
@@ -224,7 +224,7 @@ namespace Cells
 	/// <summary>
 	/// 共通色
 	/// </summary>
-	class ManaCostCell : System.Windows.Forms.DataGridViewTextBoxCell, FilterCheckCell, ICellState
+	class ManaCostCell : System.Windows.Forms.DataGridViewTextBoxCell, ICustomPaintedCell, ICellState
 	{
 		/// <summary>
 		/// 自身の生成パラメータ(除去)

@@ -108,7 +108,7 @@ namespace Cells
     /// Paints the color cost as a strip of six icon slots and caches bitmaps by cost pattern and
     /// selection state.
     /// </summary>
-    internal class ManaCell : DataGridViewTextBoxCell, FilterCheckCell, ICellState
+    internal class ManaCell : DataGridViewTextBoxCell, ICustomPaintedCell, ICellState
     {
         /// <summary>
         /// Caches are static and shared by every cost cell; each bitmap is sized from the first

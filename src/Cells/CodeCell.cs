@@ -30,7 +30,7 @@ namespace Cells {
 		}
 	}
 
-	class AttributeCell : System.Windows.Forms.DataGridViewTextBoxCell, FilterCheckCell, ICellState {
+	class AttributeCell : System.Windows.Forms.DataGridViewTextBoxCell, ICustomPaintedCell, ICellState {
 		public Cards.Card.Element[] Attributes {
 			get {
 				return ((global::CardBrowser.CardGridRow)OwningRow).Card.SecondaryColors;

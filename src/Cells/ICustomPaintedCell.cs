@@ -5,7 +5,7 @@ namespace Cells
 	/// <summary>
 	/// Cell that paints itself (colour bands, icons) in the grid's CellPainting event.
 	/// </summary>
-	internal interface FilterCheckCell
+	internal interface ICustomPaintedCell
 	{
 		int ColumnIndex { get; }
 

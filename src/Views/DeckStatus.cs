@@ -177,7 +177,7 @@ namespace Views {
 		private void _List_CellPainting(object sender, DataGridViewCellPaintingEventArgs e) {
 			// Header cells have negative indexes and are left to default painting.
 			if(e.RowIndex < 0 || e.ColumnIndex < 0)	return;
-			FilterCheckCell	cell	= this._List[e.ColumnIndex, e.RowIndex] as FilterCheckCell;
+			ICustomPaintedCell	cell	= this._List[e.ColumnIndex, e.RowIndex] as ICustomPaintedCell;
 			if(cell != null && cell.IsCustomPainted) {
 				cell.PaintCell(e);
 			}

@@ -766,9 +766,9 @@ namespace Views
 			//	自身が指定されているとき以外は処理無用
 			if(e.RowIndex < 0 || e.ColumnIndex < 0)
 				return;
-			// Only FilterCheckCell cells with IsCustomPainted are painted here. All others keep the
+			// Only ICustomPaintedCell cells with IsCustomPainted are painted here. All others keep the
 			// grid's default painting.
-			FilterCheckCell dataGridViewCustomCell = listGrid[e.ColumnIndex, e.RowIndex] as FilterCheckCell;
+			ICustomPaintedCell dataGridViewCustomCell = listGrid[e.ColumnIndex, e.RowIndex] as ICustomPaintedCell;
 
 			//	指定のセルがペイント処理が必要なセルならペイント処理
 			if(dataGridViewCustomCell != null && dataGridViewCustomCell.IsCustomPainted == true)

@@ -138,7 +138,7 @@ namespace Views
             if (e.RowIndex < 0 || e.ColumnIndex < 0)  {
                 return;
             }
-            if (this.grid[e.ColumnIndex, e.RowIndex] is FilterCheckCell cell && cell.IsCustomPainted)  {
+            if (this.grid[e.ColumnIndex, e.RowIndex] is ICustomPaintedCell cell && cell.IsCustomPainted)  {
                 cell.PaintCell(e);
             }
         }
