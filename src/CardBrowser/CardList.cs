@@ -1746,7 +1746,7 @@ private void OnListCellPainting(object sender, DataGridViewCellPaintingEventArgs
   if (e.RowIndex < 0) {
     return;
   }
-  foreach (ICustomPaintedCell cell in ((RecordRow)_List.Rows[e.RowIndex]).Conditions) {
+  foreach (ICustomPaintedCell cell in ((RecordRow)_List.Rows[e.RowIndex]).PaintedCells) {
     if (cell.ColumnIndex == e.ColumnIndex) {
       cell.PaintCell(e);
     }
@@ -2120,9 +2120,9 @@ private bool IsSelectedColumn(CopyCountColumn column) {
 
 public class PlaceholderRow : RecordRow {
   public PlaceholderRow() {
-    // The placeholder has no filter cells and is marked initialized so the painting and timer
+    // The placeholder has no painted cells and is marked initialized so the painting and timer
     // passes never reset it.
-    filterCells = new ICustomPaintedCell[0];
+    paintedCells = new ICustomPaintedCell[0];
     this.Initialized = true;
   }
 }

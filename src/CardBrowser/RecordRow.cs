@@ -19,10 +19,10 @@ namespace CardBrowser
             get { return m_Card; }
         }
 
-        protected ICustomPaintedCell[] filterCells;
-        public ICustomPaintedCell[] Conditions
+        protected ICustomPaintedCell[] paintedCells;
+        public ICustomPaintedCell[] PaintedCells
         {
-            get { return filterCells; }
+            get { return paintedCells; }
         }
 
         private PropertyInfo m_StateProperty;
@@ -83,7 +83,7 @@ namespace CardBrowser
             index++;
             index++;
 
-            // Collects only the check cells marked as search targets; Conditions exposes this set.
+            // Collects only the cells marked as custom painted; PaintedCells exposes this set.
             List<ICustomPaintedCell> list = new List<ICustomPaintedCell>();
             foreach (object obj in Cells)
             {
@@ -106,7 +106,7 @@ namespace CardBrowser
                     }
                 }
             }
-            filterCells = list.ToArray();
+            paintedCells = list.ToArray();
 
             // Looked up once per bind; null if no non-public instance property with this name
             // exists.
