@@ -1090,7 +1090,7 @@ public CardList() {
   _ColumnCore4.CellTemplate = new StatusCell();
   _ColumnCore5.CellTemplate = new StatusCell();
   _ColumnCore6.CellTemplate = new StatusCell();
-  _ColumnAbility.CellTemplate = new CardNameCell();
+  _ColumnAbility.CellTemplate = new AbilityCell();
   _ColumnKoukaStep.CellTemplate = new CategoryCell();
   _ColumnReduce.CellTemplate = new ManaCell();
   _ColumnName.CellTemplate = new ManaCostCell();

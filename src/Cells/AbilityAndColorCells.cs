@@ -9,7 +9,7 @@ namespace Cells
 	/// <summary>
 	/// 能力変化
 	/// </summary>
-	class CardNameCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState
+	class AbilityCell : System.Windows.Forms.DataGridViewTextBoxCell, ICellState
 	{
 		/// <summary>
 		/// 自身の生成パラメータ(除去)

@@ -74,7 +74,7 @@ namespace Views {
 			this.InitializeComponent();
 			this._ColumnColorCord.CellTemplate	= new ManaBarCell();
 			this._ColumnGenealogy.CellTemplate	= new RelatedCardsCell();
-			this._ColumnAbility.CellTemplate	= new CardNameCell();
+			this._ColumnAbility.CellTemplate	= new AbilityCell();
 			this._ColumnCardCount.CellTemplate	= new BoundTextCell();
 			this._ColumnName1.CellTemplate		= new ManaCostCell();
 			this.ResettingList	= false;
@@ -95,7 +95,7 @@ namespace Views {
 			bool	abilityFlagged	= ((FlaggedTabPage)this._AbilityStatus.Parent).IsFlagged;
 			bool	genealogyFlagged	= ((FlaggedTabPage)this._GenealogyStatus.Parent).IsFlagged;
 			foreach(DataGridViewRow Row in _List.Rows) {
-				CardNameCell	abilityCell	= (CardNameCell)Row.Cells[this._ColumnAbility.Index];
+				AbilityCell	abilityCell	= (AbilityCell)Row.Cells[this._ColumnAbility.Index];
 				if(abilityFlagged && Array.Exists(this._AbilityStatus.SelectedCards, x=>Array.Exists(abilityCell.Skills, y=>x.Base == y.Base))) {
 					abilityCell.Style.ForeColor	= Color.Red;
 				} else {

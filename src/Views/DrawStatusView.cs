@@ -575,10 +575,10 @@ namespace Views
 			//	カスタムセル設定
 			colorColumn.CellTemplate = new ManaBarCell();
 			// Templates are set before any row exists, since added rows take their cells from
-			// them. The casts to BoundTextCell, CardNameCell, RelatedCardsCell and
+			// them. The casts to BoundTextCell, AbilityCell, RelatedCardsCell and
 			// HighlightCheckBoxCell elsewhere rely on these templates.
 			genealogyColumn.CellTemplate = new RelatedCardsCell();
-			abilityColumn.CellTemplate = new CardNameCell();
+			abilityColumn.CellTemplate = new AbilityCell();
 			countColumn.CellTemplate = new BoundTextCell();
 			nameColumn.CellTemplate = new ManaCostCell();
 			groupAColumn.CellTemplate = new HighlightCheckBoxCell();
@@ -634,7 +634,7 @@ namespace Views
 			foreach(DataGridViewRow row in listGrid.Rows)
 			{
 				//	能力
-				var abilityCell = (CardNameCell)row.Cells[abilityColumn.Index];
+				var abilityCell = (AbilityCell)row.Cells[abilityColumn.Index];
 				// Ability matches compare Base, so distinct abilities sharing a
 				// Base also match. Setting Style to null drops the red, and
 				// DataGridViewCell.Style builds a fresh style on the next read.

@@ -685,9 +685,9 @@ namespace App.Filters
 
             public override bool Matches(DataGridViewCell c)
             {
-                // Assumes a CardNameCell column; Skills must be non-null because Length is read
+                // Assumes a AbilityCell column; Skills must be non-null because Length is read
                 // without a check.
-                CardNameCell cell = (CardNameCell)c;
+                AbilityCell cell = (AbilityCell)c;
                 if (this.hasAbilities)
                 {
                     return cell.Skills.Length != 0;
