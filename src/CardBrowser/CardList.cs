@@ -1093,7 +1093,7 @@ public CardList() {
   _ColumnAbility.CellTemplate = new AbilityCell();
   _ColumnKoukaStep.CellTemplate = new CategoryCell();
   _ColumnReduce.CellTemplate = new ManaCell();
-  _ColumnName.CellTemplate = new ManaCostCell();
+  _ColumnName.CellTemplate = new NameCell();
   _ColumnLimit.CellTemplate = new RestrictionCell();
   if (AppSettings.Instance.UseLongName) {
     _ColumnAbility.Width = 70;

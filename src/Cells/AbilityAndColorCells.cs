@@ -178,7 +178,7 @@ namespace Cells
 				for(int i = 1; i < this.Colors.Length; i++)
 				{
 					Card.Element color = this.Colors[i];
-					ManaCostCell.DrawGradient(e.Graphics, Card.ColorFor(previous), Card.ColorFor(color), rectangle);
+					NameCell.DrawGradient(e.Graphics, Card.ColorFor(previous), Card.ColorFor(color), rectangle);
 					rectangle.X += bandWidth;
 					e.Graphics.FillRectangle(Card.BrushFor(color), rectangle);
 					rectangle.X += bandWidth;
@@ -224,7 +224,7 @@ namespace Cells
 	/// <summary>
 	/// 共通色
 	/// </summary>
-	class ManaCostCell : System.Windows.Forms.DataGridViewTextBoxCell, ICustomPaintedCell, ICellState
+	class NameCell : System.Windows.Forms.DataGridViewTextBoxCell, ICustomPaintedCell, ICellState
 	{
 		/// <summary>
 		/// 自身の生成パラメータ(除去)

@@ -76,7 +76,7 @@ namespace Views {
 			this._ColumnGenealogy.CellTemplate	= new RelatedCardsCell();
 			this._ColumnAbility.CellTemplate	= new AbilityCell();
 			this._ColumnCardCount.CellTemplate	= new BoundTextCell();
-			this._ColumnName1.CellTemplate		= new ManaCostCell();
+			this._ColumnName1.CellTemplate		= new NameCell();
 			this.ResettingList	= false;
 		}
 		public void Bind(AbilityStatusControl ability, GenealogyStatusView genealogy) {

@@ -580,7 +580,7 @@ namespace Views
 			genealogyColumn.CellTemplate = new RelatedCardsCell();
 			abilityColumn.CellTemplate = new AbilityCell();
 			countColumn.CellTemplate = new BoundTextCell();
-			nameColumn.CellTemplate = new ManaCostCell();
+			nameColumn.CellTemplate = new NameCell();
 			groupAColumn.CellTemplate = new HighlightCheckBoxCell();
 			groupBColumn.CellTemplate = new HighlightCheckBoxCell();
 			groupCColumn.CellTemplate = new HighlightCheckBoxCell();
