@@ -1554,7 +1554,7 @@ public void LoadCards() {
   RegisterFilterMenu(new TextFilterColumn(_ColumnCardType));
   RegisterFilterMenu(new TextFilterColumn(_ColumnRarity));
   RegisterFilterMenu(new SetFilterColumn(_ColumnRarity));
-  RegisterFilterMenu(new ColumnFilterMenu(_ColumnGenealogy));
+  RegisterFilterMenu(new TribeFilterMenu(_ColumnGenealogy));
   RegisterFilterMenu(new ValueRangeFilter(_ColumnCore1));
   RegisterFilterMenu(new ValueRangeFilter(_ColumnCore2));
   RegisterFilterMenu(new ValueRangeFilter(_ColumnCore3));

@@ -5,15 +5,15 @@ using System.Windows.Forms;
 
 namespace App.Filters
 {
-    class ColumnFilterMenu : ColumnFilterMenu2
+    class TribeFilterMenu : ColumnFilterMenu2
     {
         #region コンストラクタ //
 
-        public ColumnFilterMenu(DataGridViewColumn column) : base(column, false)
+        public TribeFilterMenu(DataGridViewColumn column) : base(column, false)
         {
         }
 
-        public ColumnFilterMenu(DataGridViewColumn column, bool rebuild) : base(column, rebuild)
+        public TribeFilterMenu(DataGridViewColumn column, bool rebuild) : base(column, rebuild)
         {
         }
 
