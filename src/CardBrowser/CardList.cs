@@ -1362,7 +1362,7 @@ public void RefreshColumnMenus() {
   // Filtering is held off while every menu is cleared, then runs once instead of once per menu.
   filterSuspended = true;
   foreach (DataGridViewColumn column in _List.Columns) {
-    ColumnFilterMenu2 menu = column.ContextMenuStrip as ColumnFilterMenu2;
+    ColumnFilterMenuBase menu = column.ContextMenuStrip as ColumnFilterMenuBase;
     if (menu != null) {
       menu.UncheckAll();
     }
@@ -1632,7 +1632,7 @@ private void BindFavorites() {
   suppressCellEvents = false;
 }
 
-private void RegisterFilterMenu(ColumnFilterMenu2 menu) {
+private void RegisterFilterMenu(ColumnFilterMenuBase menu) {
   menu.FilterChanged += ApplyFilter;
   menu.Column.ContextMenuStrip = menu;
   menu.FilterChecked += OnFilterChecked;
@@ -1685,7 +1685,7 @@ private void ApplyFilter(object sender, EventArgs e) {
         show = false;
       } else {
         foreach (DataGridViewColumn column in _List.Columns) {
-          ColumnFilterMenu2 menu = column.ContextMenuStrip as ColumnFilterMenu2;
+          ColumnFilterMenuBase menu = column.ContextMenuStrip as ColumnFilterMenuBase;
           if (menu != null && !menu.PassesFilter(row)) {
             show = false;
           }
@@ -1781,7 +1781,7 @@ private void OnListCellValueChanged(object sender, DataGridViewCellEventArgs e) 
   // Edits to a count column write back to its deck, mark its filter menu for rebuild and update
   // that column's total.
   if (_List.Columns[e.ColumnIndex] is CopyCountColumn && e.RowIndex != -1) {
-    ((ColumnFilterMenu2)((CopyCountColumn)_List.Columns[e.ColumnIndex]).ContextMenuStrip).RebuildRequired = true;
+    ((ColumnFilterMenuBase)((CopyCountColumn)_List.Columns[e.ColumnIndex]).ContextMenuStrip).RebuildRequired = true;
     ((BoundTextCell)_List[e.ColumnIndex, e.RowIndex]).PushValueToSource();
     UpdateColumnTotal(e.ColumnIndex);
     IsChanged = true;
@@ -1826,7 +1826,7 @@ private void OnListColumnHeaderMouseClick(object sender, DataGridViewCellMouseEv
   if (_List.Columns[e.ColumnIndex].SortMode != DataGridViewColumnSortMode.Programmatic) {
     return;
   }
-  ((ColumnFilterMenu2)_List.Columns[e.ColumnIndex].ContextMenuStrip).ToggleSort();
+  ((ColumnFilterMenuBase)_List.Columns[e.ColumnIndex].ContextMenuStrip).ToggleSort();
 }
 
 /// <summary>
@@ -2106,12 +2106,12 @@ private void OnRefreshTimerElapsed(object sender, System.Timers.ElapsedEventArgs
   }
 }
 
-private void OnFilterChecked(object sender, ColumnFilterMenu2.FilterCheckedEventArgs e) {
-  this.filterStrip.AddCondition(e.Item, ((ColumnFilterMenu2)sender).Column);
+private void OnFilterChecked(object sender, ColumnFilterMenuBase.FilterCheckedEventArgs e) {
+  this.filterStrip.AddCondition(e.Item, ((ColumnFilterMenuBase)sender).Column);
 }
 
-private void OnFilterUnchecked(object sender, ColumnFilterMenu2.FilterUncheckedEventArgs e) {
-  this.filterStrip.RemoveCondition(e.Item, ((ColumnFilterMenu2)sender).Column);
+private void OnFilterUnchecked(object sender, ColumnFilterMenuBase.FilterUncheckedEventArgs e) {
+  this.filterStrip.RemoveCondition(e.Item, ((ColumnFilterMenuBase)sender).Column);
 }
 
 private bool IsSelectedColumn(CopyCountColumn column) {

@@ -10,7 +10,7 @@ namespace App.Filters
 	/// <summary>
 	/// カード種別で絞り込むフィルタ
 	/// </summary>
-	internal class ColumnFilter : ColumnFilterMenu2
+	internal class ColumnFilter : ColumnFilterMenuBase
 	{
 		public ColumnFilter( DataGridViewColumn column ) : base( column, false )
 		{

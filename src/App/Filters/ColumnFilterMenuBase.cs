@@ -11,7 +11,7 @@ namespace App.Filters {
     using DataGridCells;
 
 
-    internal abstract partial class ColumnFilterMenu2 : ContextMenuStrip
+    internal abstract partial class ColumnFilterMenuBase : ContextMenuStrip
     {
         public delegate void FilterCheckedHandler(object sender, FilterCheckedEventArgs e);
 
@@ -111,7 +111,7 @@ namespace App.Filters {
         /// Both branches add a dummy item so the menu has something to open; the real items are
         /// built on the first Opening.
         /// </summary>
-        public ColumnFilterMenu2(DataGridViewColumn column, bool rebuild)
+        public ColumnFilterMenuBase(DataGridViewColumn column, bool rebuild)
         {
             this.column = column;
             Opening += new CancelEventHandler(this.Menu_Opening);
@@ -524,7 +524,7 @@ namespace App.Filters {
         /// </summary>
         protected abstract class FilterMenuItem : ToolStripMenuItem, FilterStripManager.FilterCondition
         {
-            private ColumnFilterMenu2 owner;
+            private ColumnFilterMenuBase owner;
 
             public abstract bool Matches(DataGridViewCell cell);
 
@@ -545,7 +545,7 @@ namespace App.Filters {
             }
 
 
-            public ColumnFilterMenu2 Owner
+            public ColumnFilterMenuBase Owner
             {
                 get
                 {

@@ -7,7 +7,7 @@ namespace App.Filters
 	/// <summary>
 	/// 比較クラス
 	/// </summary>
-	class ColumnSorter : ColumnFilterMenu2, System.Collections.IComparer
+	class ColumnSorter : ColumnFilterMenuBase, System.Collections.IComparer
 	{
 		/// <summary>
 		/// 初期化
@@ -29,9 +29,9 @@ namespace App.Filters
 		/// <summary>
 		/// 追加の絞り込み項目を作る
 		/// </summary>
-		protected override System.Collections.Generic.List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems()
+		protected override System.Collections.Generic.List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems()
 		{
-			System.Collections.Generic.List<ColumnFilterMenu2.FilterMenuItem> items = new System.Collections.Generic.List<ColumnFilterMenu2.FilterMenuItem>();
+			System.Collections.Generic.List<ColumnFilterMenuBase.FilterMenuItem> items = new System.Collections.Generic.List<ColumnFilterMenuBase.FilterMenuItem>();
 
 			// コードによる分類
 			FilterMenuItem codeItem = new FilterMenuItem();
@@ -230,7 +230,7 @@ namespace App.Filters
 		/// <summary>
 		/// ToolStripItem の拡張クラス
 		/// </summary>
-		protected class FilterMenuItem : ColumnFilterMenu2.FilterMenuItem
+		protected class FilterMenuItem : ColumnFilterMenuBase.FilterMenuItem
 		{
 			/// <summary>
             /// プロモ以外を一括で表現できる特別なフラグ

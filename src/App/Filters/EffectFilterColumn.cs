@@ -6,7 +6,7 @@ namespace App.Filters {
 	/// <summary>
 	/// 効果タイミング
 	/// </summary>
-	class EffectFilterColumn : ColumnFilterMenu2 {
+	class EffectFilterColumn : ColumnFilterMenuBase {
 		public EffectFilterColumn(System.Windows.Forms.DataGridViewColumn column)
 			: base(column, false) {
 		}
@@ -15,7 +15,7 @@ namespace App.Filters {
 			: base(column, rebuild) {
 		}
 
-		protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
+		protected override List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems() {
 			#region メニューの作成
 			FilterItem related = new FilterItem();
 			related.Text = "関連カード";
@@ -36,7 +36,7 @@ namespace App.Filters {
 			FilterItem thisCardRelated = new FilterItem();
 			thisCardRelated.Text = "このカード";
 
-			List<ColumnFilterMenu2.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenu2.FilterMenuItem>();
+			List<ColumnFilterMenuBase.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenuBase.FilterMenuItem>();
 			items.Add(new FilterItem() { Text = "メイン", IsMain = true });
 			items.Add(new FilterItem() { Text = "フラッシュ", IsFlash = true });
 
@@ -154,7 +154,7 @@ namespace App.Filters {
 			#endregion
 		}
 
-		protected class FilterItem : ColumnFilterMenu2.FilterMenuItem {
+		protected class FilterItem : ColumnFilterMenuBase.FilterMenuItem {
 			public global::Cards.EffectEntry Step;
 			public global::Cards.Card[] RelatedCards;
 
@@ -237,7 +237,7 @@ namespace App.Filters {
 		/// <summary>
 		/// フリーワード検索
 		/// </summary>
-		protected class SearchTextItem : ColumnFilterMenu2.FilterMenuItem {
+		protected class SearchTextItem : ColumnFilterMenuBase.FilterMenuItem {
 			global::Cards.Card[] cards;
 			string searchText;
 

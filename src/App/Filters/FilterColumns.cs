@@ -14,7 +14,7 @@ namespace App.Filters
     /// <summary>
     /// Filter menu for single colors plus a mixed entry, which also sorts rows by color.
     /// </summary>
-    internal class ColorFilterColumn : ColumnFilterMenu2, IComparer
+    internal class ColorFilterColumn : ColumnFilterMenuBase, IComparer
     {
         public ColorFilterColumn(DataGridViewColumn column) : base(column, false)
         {
@@ -107,7 +107,7 @@ namespace App.Filters
         }
     }
 
-    internal class TextFilterColumn : ColumnFilterMenu2
+    internal class TextFilterColumn : ColumnFilterMenuBase
     {
         private static CellComparer sameValueComparer;
 
@@ -203,7 +203,7 @@ namespace App.Filters
         }
     }
 
-    internal class SetFilterColumn : ColumnFilterMenu2, IComparer
+    internal class SetFilterColumn : ColumnFilterMenuBase, IComparer
     {
         public SetFilterColumn(DataGridViewColumn column) : base(column, false)
         {
@@ -288,7 +288,7 @@ namespace App.Filters
         }
     }
 
-    internal class SourceFilterColumn : ColumnFilterMenu2, IComparer
+    internal class SourceFilterColumn : ColumnFilterMenuBase, IComparer
     {
         public SourceFilterColumn(DataGridViewColumn column) : base(column, false)
         {
@@ -457,7 +457,7 @@ namespace App.Filters
         }
     }
 
-    internal class SystemFilterColumn : ColumnFilterMenu2, IComparer
+    internal class SystemFilterColumn : ColumnFilterMenuBase, IComparer
     {
         public SystemFilterColumn(DataGridViewColumn column) : base(column, false)
         {
@@ -578,7 +578,7 @@ namespace App.Filters
         }
     }
 
-    internal class RelatedFilterColumn : ColumnFilterMenu2
+    internal class RelatedFilterColumn : ColumnFilterMenuBase
     {
         public RelatedFilterColumn(DataGridViewColumn column) : base(column, false)
         {

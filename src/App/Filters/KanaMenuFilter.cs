@@ -12,7 +12,7 @@ namespace App.Filters
     /// Column filter menu for the card-name column: kana-initial groups, related-card groups, and
     /// typed fuzzy searches.
     /// </summary>
-    internal class KanaMenuFilter : ColumnFilterMenu2
+    internal class KanaMenuFilter : ColumnFilterMenuBase
     {
         private ToolStripTextBox searchBox;
 
@@ -27,9 +27,9 @@ namespace App.Filters
         /// a "関連カード" submenu whose items match by card identity. Only initials that yield at least
         /// one group get a menu, so empty rows never show.
         /// </summary>
-        protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems()
+        protected override List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems()
         {
-            List<ColumnFilterMenu2.FilterMenuItem> items = new List<ColumnFilterMenu2.FilterMenuItem>();
+            List<ColumnFilterMenuBase.FilterMenuItem> items = new List<ColumnFilterMenuBase.FilterMenuItem>();
             FilterItem relatedRoot = new FilterItem();
             relatedRoot.Text = "関連カード";
             // Each string lists every character (plain, voiced, half-voiced, hiragana and
@@ -120,7 +120,7 @@ namespace App.Filters
         /// Per-card entry offered only for cards that have related cards; null means no item for
         /// this card.
         /// </summary>
-        protected override ColumnFilterMenu2.FilterMenuItem CreateFilterItem(Card card)
+        protected override ColumnFilterMenuBase.FilterMenuItem CreateFilterItem(Card card)
         {
             if (card.RelatedCards.Length == 0)
             {
@@ -205,7 +205,7 @@ namespace App.Filters
             }) && (group.Cards.Length != 0);
         }
 
-        protected class FilterItem : ColumnFilterMenu2.FilterMenuItem
+        protected class FilterItem : ColumnFilterMenuBase.FilterMenuItem
         {
             public Card[] targetCards;
             public string[] names;
@@ -262,7 +262,7 @@ namespace App.Filters
         /// Search results are resolved once at construction; later changes to the card set are not
         /// reflected.
         /// </summary>
-        protected class FuzzySearchItem : ColumnFilterMenu2.FilterMenuItem
+        protected class FuzzySearchItem : ColumnFilterMenuBase.FilterMenuItem
         {
             private Card[] cards;
             private string keyword;

@@ -3,18 +3,18 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace App.Filters {
-	class RangeFilterColumn : ColumnFilterMenu2, System.Collections.IComparer {
+	class RangeFilterColumn : ColumnFilterMenuBase, System.Collections.IComparer {
 		public RangeFilterColumn(System.Windows.Forms.DataGridViewColumn column)
 			: base(column, false) {
 		}
 
-		protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
+		protected override List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems() {
 			RangeFilterItem lower = new RangeFilterItem();
 			lower.Text = "下限";
 			RangeFilterItem upper = new RangeFilterItem();
 			upper.Text = "上限";
 
-			List<ColumnFilterMenu2.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenu2.FilterMenuItem>();
+			List<ColumnFilterMenuBase.FilterMenuItem> items = new List<global::App.Filters.ColumnFilterMenuBase.FilterMenuItem>();
 			// Makes exact items 0 to 6; the lower-bound submenu skips 0 and the upper-bound
 			// submenu skips 6, because "at least 0" and "at most 6" would not narrow the list.
 			for (int i = 0; i <= 6; i++) {
@@ -79,7 +79,7 @@ namespace App.Filters {
 				return -result;
 		}
 
-		protected class RangeFilterItem : ColumnFilterMenu2.FilterMenuItem {
+		protected class RangeFilterItem : ColumnFilterMenuBase.FilterMenuItem {
 			public int? ExactValue;
 			public global::Cards.Card.Element? AttributeValue;
 			public int? MinValue;

@@ -10,7 +10,7 @@ namespace App.Filters
     /// <summary>
     /// Filter and sort for the restriction column; its comparer orders rows by restriction level.
     /// </summary>
-    internal class RestrictionFilter : ColumnFilterMenu2, IComparer
+    internal class RestrictionFilter : ColumnFilterMenuBase, IComparer
     {
         public RestrictionFilter(DataGridViewColumn column) : base(column, false)
         {
@@ -20,9 +20,9 @@ namespace App.Filters
         {
         }
 
-        protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems()
+        protected override List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems()
         {
-            List<ColumnFilterMenu2.FilterMenuItem> list = new List<ColumnFilterMenu2.FilterMenuItem>();
+            List<ColumnFilterMenuBase.FilterMenuItem> list = new List<ColumnFilterMenuBase.FilterMenuItem>();
             // "制限なし" and "未発売" both carry a null limit; isUnreleased is what tells them apart in
             // Matches.
             RestrictionItem none = new RestrictionItem();
@@ -68,7 +68,7 @@ namespace App.Filters
             return 0;
         }
 
-        protected class RestrictionItem : ColumnFilterMenu2.FilterMenuItem
+        protected class RestrictionItem : ColumnFilterMenuBase.FilterMenuItem
         {
             public bool isUnreleased;
             public int? limitValue = null;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 namespace App.Filters
 {
-    class TribeFilterMenu : ColumnFilterMenu2
+    class TribeFilterMenu : ColumnFilterMenuBase
     {
         #region コンストラクタ //
 
@@ -20,13 +20,13 @@ namespace App.Filters
         #endregion
         #region 作成 //
 
-        protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems()
+        protected override List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems()
         {
             FilterMenuItem relatedRoot;
             string[] kanaRows;
             FilterMenuItem rowItem;
 
-            List<ColumnFilterMenu2.FilterMenuItem> result = new List<ColumnFilterMenu2.FilterMenuItem>();
+            List<ColumnFilterMenuBase.FilterMenuItem> result = new List<ColumnFilterMenuBase.FilterMenuItem>();
 
             relatedRoot = new FilterMenuItem { Text = "関連カード" };
 
@@ -97,7 +97,7 @@ namespace App.Filters
         #endregion
         #region 子クラス //
 
-        protected class FilterMenuItem : ColumnFilterMenu2.FilterMenuItem
+        protected class FilterMenuItem : ColumnFilterMenuBase.FilterMenuItem
         {
             #region プロパティ //
 

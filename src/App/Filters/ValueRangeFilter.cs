@@ -7,16 +7,16 @@ namespace App.Filters {
     /// Filter menu for an integer column that offers one item per distinct value, a blank/non-blank
     /// pair and 下限/上限 submenus that combine into a range.
     /// </summary>
-    class ValueRangeFilter: ColumnFilterMenu2 {
+    class ValueRangeFilter: ColumnFilterMenuBase {
         public ValueRangeFilter(DataGridViewColumn column): base(column, false) {
         }
         public ValueRangeFilter(DataGridViewColumn column, bool option): base(column, option) {
         }
 
-        protected override List<ColumnFilterMenu2.FilterMenuItem> CreateExtraItems() {
+        protected override List<ColumnFilterMenuBase.FilterMenuItem> CreateExtraItems() {
             // One cell per distinct value, compared with HaveSameValue, so duplicate values
             // produce a single menu item.
-            List<DataGridViewCell> cells = this.GetCellsMatching(new ColumnFilterMenu2.CellComparer(ValueRangeFilter.HaveSameValue));
+            List<DataGridViewCell> cells = this.GetCellsMatching(new ColumnFilterMenuBase.CellComparer(ValueRangeFilter.HaveSameValue));
 
             // The sort also orders the loop and the first/last checks.
             cells.Sort(new Comparison<DataGridViewCell>(CompareByValue));
@@ -25,7 +25,7 @@ namespace App.Filters {
             lowerMenu.Text = "下限";
             FilterItem upperMenu = new FilterItem();
             upperMenu.Text = "上限";
-            List<ColumnFilterMenu2.FilterMenuItem> items=new List<ColumnFilterMenu2.FilterMenuItem>();
+            List<ColumnFilterMenuBase.FilterMenuItem> items=new List<ColumnFilterMenuBase.FilterMenuItem>();
             foreach (DataGridViewCell cell in cells) {
                 FilterItem item = new FilterItem();
                 item.Text = (cell.Value != null ? cell.Value.ToString() : string.Empty);
@@ -101,7 +101,7 @@ namespace App.Filters {
             return firstValue.CompareTo(secondValue);
         }
 
-        protected class FilterItem: ColumnFilterMenu2.FilterMenuItem {
+        protected class FilterItem: ColumnFilterMenuBase.FilterMenuItem {
             public bool IsNonBlank;
             public Nullable<int> ExactValue;
             public Nullable<int> MinValue;
