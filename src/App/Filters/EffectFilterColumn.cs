@@ -221,7 +221,7 @@ namespace App.Filters {
 					// Matches by card identity in the list found for the entry, not by the effect
 					// of the row.
 					global::CardBrowser.RecordRow row = (global::CardBrowser.RecordRow)cell.OwningRow;
-					return Array.Exists(RelatedCards, delegate(global::Cards.Card z) { return z == row.Card; });
+					return Array.Exists(RelatedCards, delegate(global::Cards.Card related) { return related == row.Card; });
 				}
 				else if (Step != null) {
 					if (categoryCell.CardData != null && Array.Exists(categoryCell.CardData.Steps, delegate(global::Cards.EffectEntry step) { return step == Step; }))
