@@ -149,8 +149,8 @@ namespace Views
             this._List.Rows.Clear();
             foreach (DeckAnalysis.ResourceTally tally in DeckAnalysis.TallyByResource(deck))
             {
-                int index = this._List.Rows.Add(new CardRow());
-                CardRow row = (CardRow) this._List.Rows[index];
+                int index = this._List.Rows.Add(new TribeRow());
+                TribeRow row = (TribeRow) this._List.Rows[index];
                 row.Bind(tally);
             }
             this.isUpdating = false;
@@ -173,48 +173,48 @@ namespace Views
             // record once.
             foreach (DataGridViewCell cell in this._List.SelectedCells)
             {
-                CardMatcher matcher = new CardMatcher();
-                matcher.Record = ((CardRow) cell.OwningRow).Record;
+                TribeMatcher matcher = new TribeMatcher();
+                matcher.Tribe = ((TribeRow) cell.OwningRow).Tribe;
                 if (list.Exists(new Predicate<Tribe>(matcher.Matches)) == false)
                 {
-                    list.Add(matcher.Record);
+                    list.Add(matcher.Tribe);
                 }
             }
             this.SelectedRecords = list.ToArray();
             this.OnChanged(EventArgs.Empty);
         }
-        private class CardRow : DataGridViewRow
+        private class TribeRow : DataGridViewRow
         {
-            private Tribe record;
+            private Tribe tribe;
 
-            public Tribe Record
+            public Tribe Tribe
             {
                 get
                 {
-                    return this.record;
+                    return this.tribe;
                 }
                 private set
                 {
-                    this.record = value;
+                    this.tribe = value;
                 }
             }
 
             public void Bind(DeckAnalysis.ResourceTally tally)
             {
-                Record = tally.Record;
+                Tribe = tally.Record;
                 base.Cells[0].Value = tally.Record.Keyword;
                 base.Cells[1].Value = tally.Score;
                 // A zero total shows as an empty cell instead of 0.
                 base.Cells[2].Value = (tally.Total == 0) ? null : ((object) tally.Total);
             }
         }
-        private sealed class CardMatcher
+        private sealed class TribeMatcher
         {
-            public Tribe Record;
+            public Tribe Tribe;
 
-            public bool Matches(Tribe record)
+            public bool Matches(Tribe tribe)
             {
-                return record == this.Record;
+                return tribe == this.Tribe;
             }
         }
     }
