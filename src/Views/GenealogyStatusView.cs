@@ -22,7 +22,7 @@ namespace Views
         private DataGridViewTextBoxColumn Column2;
         private DataGridViewTextBoxColumn Column3;
         private bool isUpdating;
-        private Tribe[] selectedRecords;
+        private Tribe[] selectedTribes;
 
         protected override void Dispose(bool disposing)
         {
@@ -123,22 +123,22 @@ namespace Views
             }
         }
 
-        public Tribe[] SelectedRecords
+        public Tribe[] SelectedTribes
         {
             get
             {
-                return this.selectedRecords;
+                return this.selectedTribes;
             }
             private set
             {
-                this.selectedRecords = value;
+                this.selectedTribes = value;
             }
         }
 
         public GenealogyStatusView()
         {
             this.InitializeComponent();
-            this.SelectedRecords = new Tribe[0];
+            this.SelectedTribes = new Tribe[0];
         }
 
         public void Handle(Deck deck)
@@ -180,7 +180,7 @@ namespace Views
                     list.Add(matcher.Tribe);
                 }
             }
-            this.SelectedRecords = list.ToArray();
+            this.SelectedTribes = list.ToArray();
             this.OnChanged(EventArgs.Empty);
         }
         private class TribeRow : DataGridViewRow
