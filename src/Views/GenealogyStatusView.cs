@@ -18,9 +18,9 @@ namespace Views
         private DataGridView _List;
         private DataGridViewTextBoxColumn dataGridViewTextBoxColumn1;
         private DataGridViewTextBoxColumn dataGridViewTextBoxColumn2;
-        private DataGridViewTextBoxColumn Column1;
-        private DataGridViewTextBoxColumn Column2;
-        private DataGridViewTextBoxColumn Column3;
+        private DataGridViewTextBoxColumn tribeColumn;
+        private DataGridViewTextBoxColumn countColumn;
+        private DataGridViewTextBoxColumn relatedColumn;
         private bool isUpdating;
         private Tribe[] selectedTribes;
 
@@ -41,9 +41,9 @@ namespace Views
             DataGridViewCellStyle dataGridViewCellStyle4 = new DataGridViewCellStyle();
             DataGridViewCellStyle dataGridViewCellStyle5 = new DataGridViewCellStyle();
             this._List = new DataGridView();
-            this.Column1 = new DataGridViewTextBoxColumn();
-            this.Column2 = new DataGridViewTextBoxColumn();
-            this.Column3 = new DataGridViewTextBoxColumn();
+            this.tribeColumn = new DataGridViewTextBoxColumn();
+            this.countColumn = new DataGridViewTextBoxColumn();
+            this.relatedColumn = new DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn1 = new DataGridViewTextBoxColumn();
             this.dataGridViewTextBoxColumn2 = new DataGridViewTextBoxColumn();
             ((ISupportInitialize) this._List).BeginInit();
@@ -54,7 +54,7 @@ namespace Views
             this._List.AllowUserToResizeRows = false;
             this._List.ColumnHeadersHeightSizeMode = DataGridViewColumnHeadersHeightSizeMode.AutoSize;
             this._List.Columns.AddRange(new DataGridViewColumn[] {
-                this.Column1, this.Column2, this.Column3
+                this.tribeColumn, this.countColumn, this.relatedColumn
              });
             this._List.Dock = DockStyle.Fill;
             this._List.Location = new Point(0, 0);
@@ -65,29 +65,29 @@ namespace Views
             this._List.TabIndex = 0;
             this._List.SelectionChanged += new EventHandler(this.OnListSelectionChanged);
             dataGridViewCellStyle1.Alignment = DataGridViewContentAlignment.MiddleCenter;
-            this.Column1.DefaultCellStyle = dataGridViewCellStyle1;
-            this.Column1.Frozen = true;
-            this.Column1.HeaderText = "系統";
-            this.Column1.Name = "Column1";
-            this.Column1.ReadOnly = true;
-            this.Column1.SortMode = DataGridViewColumnSortMode.NotSortable;
-            this.Column1.Width = 40;
+            this.tribeColumn.DefaultCellStyle = dataGridViewCellStyle1;
+            this.tribeColumn.Frozen = true;
+            this.tribeColumn.HeaderText = "系統";
+            this.tribeColumn.Name = "Column1";
+            this.tribeColumn.ReadOnly = true;
+            this.tribeColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.tribeColumn.Width = 40;
             dataGridViewCellStyle2.Alignment = DataGridViewContentAlignment.MiddleRight;
-            this.Column2.DefaultCellStyle = dataGridViewCellStyle2;
-            this.Column2.Frozen = true;
-            this.Column2.HeaderText = "枚数";
-            this.Column2.Name = "Column2";
-            this.Column2.ReadOnly = true;
-            this.Column2.SortMode = DataGridViewColumnSortMode.NotSortable;
-            this.Column2.Width = 40;
+            this.countColumn.DefaultCellStyle = dataGridViewCellStyle2;
+            this.countColumn.Frozen = true;
+            this.countColumn.HeaderText = "枚数";
+            this.countColumn.Name = "Column2";
+            this.countColumn.ReadOnly = true;
+            this.countColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.countColumn.Width = 40;
             dataGridViewCellStyle3.Alignment = DataGridViewContentAlignment.MiddleRight;
-            this.Column3.DefaultCellStyle = dataGridViewCellStyle3;
-            this.Column3.Frozen = true;
-            this.Column3.HeaderText = "関連";
-            this.Column3.Name = "Column3";
-            this.Column3.ReadOnly = true;
-            this.Column3.SortMode = DataGridViewColumnSortMode.NotSortable;
-            this.Column3.Width = 40;
+            this.relatedColumn.DefaultCellStyle = dataGridViewCellStyle3;
+            this.relatedColumn.Frozen = true;
+            this.relatedColumn.HeaderText = "関連";
+            this.relatedColumn.Name = "Column3";
+            this.relatedColumn.ReadOnly = true;
+            this.relatedColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
+            this.relatedColumn.Width = 40;
             dataGridViewCellStyle4.Alignment = DataGridViewContentAlignment.MiddleCenter;
             this.dataGridViewTextBoxColumn1.DefaultCellStyle = dataGridViewCellStyle4;
             this.dataGridViewTextBoxColumn1.Frozen = true;
