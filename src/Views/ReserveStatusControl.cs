@@ -15,17 +15,17 @@ namespace Views {
 		private DataGridView _list;
 		private Label label1;
 		private ComboBox _RowHeaderList;
-		private CheckBox _CheckComplate;
-		private NumericUpDown _ComplateCount;
+		private CheckBox _CheckComplete;
+		private NumericUpDown _CompleteCount;
 		private Label label2;
 		private CheckBox _NoPromotionCard;
 		private CheckBox _NoLimitCard;
 		private CheckBox _NoReleaseCard;
 
 		static Font NormalFont = new Font("ＭＳ ゴシック", 9);
-		static Font ComplateFont = new Font("ＭＳ ゴシック", 9, FontStyle.Bold);
+		static Font CompleteFont = new Font("ＭＳ ゴシック", 9, FontStyle.Bold);
 		static Color NormalForeColor = SystemColors.WindowText;
-		static Color ComplateForeColor = Color.Red;
+		static Color CompleteForeColor = Color.Red;
 
 		static Color BackAltColor = Color.LightGray;
 
@@ -69,7 +69,7 @@ namespace Views {
 			this._list.Columns.Clear();
 			CreateColumn(this._list);
 			CreateRow(this._list);
-			if(this._CheckComplate.Checked) {
+			if(this._CheckComplete.Checked) {
 				CreateValue(this._list, this.HasEnoughCopies, GetCompletionText);
 			} else {
 				CreateValue(this._list, AnyCopy, GetMatchCountText);
@@ -86,8 +86,8 @@ namespace Views {
 		}
 
 		static string GetCompletionText(ReserveCell value) {
-			value.Style.Font = (value.OwnedCount == value.TotalCount ? ComplateFont : NormalFont);
-			value.Style.ForeColor = (value.OwnedCount == value.TotalCount ? ComplateForeColor : NormalForeColor);
+			value.Style.Font = (value.OwnedCount == value.TotalCount ? CompleteFont : NormalFont);
+			value.Style.ForeColor = (value.OwnedCount == value.TotalCount ? CompleteForeColor : NormalForeColor);
 			if(value.TotalCount == 0) { return string.Empty; }
 			return (value.OwnedCount * 100 / value.TotalCount).ToString() + "%";
 		}
@@ -188,15 +188,15 @@ namespace Views {
 			this._list = new System.Windows.Forms.DataGridView();
 			this.label1 = new System.Windows.Forms.Label();
 			this._RowHeaderList = new System.Windows.Forms.ComboBox();
-			this._CheckComplate = new System.Windows.Forms.CheckBox();
-			this._ComplateCount = new System.Windows.Forms.NumericUpDown();
+			this._CheckComplete = new System.Windows.Forms.CheckBox();
+			this._CompleteCount = new System.Windows.Forms.NumericUpDown();
 			this.label2 = new System.Windows.Forms.Label();
 			this._NoPromotionCard = new System.Windows.Forms.CheckBox();
 			this._NoLimitCard = new System.Windows.Forms.CheckBox();
 			this._NoReleaseCard = new System.Windows.Forms.CheckBox();
 			
 			((System.ComponentModel.ISupportInitialize)(this._list)).BeginInit();
-			((System.ComponentModel.ISupportInitialize)(this._ComplateCount)).BeginInit();
+			((System.ComponentModel.ISupportInitialize)(this._CompleteCount)).BeginInit();
 			this.SuspendLayout();
 			// 
 			// _list
@@ -235,35 +235,35 @@ namespace Views {
 			this._RowHeaderList.TabIndex = 13;
 			this._RowHeaderList.SelectedIndexChanged += _RowHeaderList_SelectedIndexChanged;
 			// 
-			// _CheckComplate
+			// _CheckComplete
 			// 
-			this._CheckComplate.AutoSize = true;
-			this._CheckComplate.Location = new System.Drawing.Point(221, 15);
-			this._CheckComplate.Name = "_CheckComplate";
-			this._CheckComplate.Size = new System.Drawing.Size(75, 16);
-			this._CheckComplate.TabIndex = 14;
-			this._CheckComplate.Text = "コンプリート";
-			this._CheckComplate.UseVisualStyleBackColor = true;
-			this._CheckComplate.CheckedChanged += _RowHeaderList_SelectedIndexChanged;
+			this._CheckComplete.AutoSize = true;
+			this._CheckComplete.Location = new System.Drawing.Point(221, 15);
+			this._CheckComplete.Name = "_CheckComplate";
+			this._CheckComplete.Size = new System.Drawing.Size(75, 16);
+			this._CheckComplete.TabIndex = 14;
+			this._CheckComplete.Text = "コンプリート";
+			this._CheckComplete.UseVisualStyleBackColor = true;
+			this._CheckComplete.CheckedChanged += _RowHeaderList_SelectedIndexChanged;
 			// 
-			// _ComplateCount
+			// _CompleteCount
 			// 
-			this._ComplateCount.Location = new System.Drawing.Point(302, 14);
-			this._ComplateCount.Minimum = new decimal(new int[] {
+			this._CompleteCount.Location = new System.Drawing.Point(302, 14);
+			this._CompleteCount.Minimum = new decimal(new int[] {
 			1,
 			0,
 			0,
 			0});
-			this._ComplateCount.Name = "_ComplateCount";
-			this._ComplateCount.Size = new System.Drawing.Size(65, 19);
-			this._ComplateCount.TabIndex = 15;
-			this._ComplateCount.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-			this._ComplateCount.Value = new decimal(new int[] {
+			this._CompleteCount.Name = "_ComplateCount";
+			this._CompleteCount.Size = new System.Drawing.Size(65, 19);
+			this._CompleteCount.TabIndex = 15;
+			this._CompleteCount.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
+			this._CompleteCount.Value = new decimal(new int[] {
 			3,
 			0,
 			0,
 			0});
-			this._ComplateCount.ValueChanged += _RowHeaderList_SelectedIndexChanged;
+			this._CompleteCount.ValueChanged += _RowHeaderList_SelectedIndexChanged;
 			// 
 			// label2
 			// 
@@ -319,22 +319,22 @@ namespace Views {
 			this.Controls.Add(this._NoLimitCard);
 			this.Controls.Add(this._NoPromotionCard);
 			this.Controls.Add(this.label2);
-			this.Controls.Add(this._ComplateCount);
-			this.Controls.Add(this._CheckComplate);
+			this.Controls.Add(this._CompleteCount);
+			this.Controls.Add(this._CheckComplete);
 			this.Controls.Add(this._RowHeaderList);
 			this.Controls.Add(this.label1);
 			this.Controls.Add(this._list);
 			this.Name = "ReserveStatus";
 			this.Size = new System.Drawing.Size(902, 417);
 			((System.ComponentModel.ISupportInitialize)(this._list)).EndInit();
-			((System.ComponentModel.ISupportInitialize)(this._ComplateCount)).EndInit();
+			((System.ComponentModel.ISupportInitialize)(this._CompleteCount)).EndInit();
 			this.ResumeLayout(false);
 			this.PerformLayout();
 
 		}
 
 		bool HasEnoughCopies(DeckCard owned) {
-			return owned.Quantity.HasValue ? this._ComplateCount.Value <= owned.Quantity.Value : false;
+			return owned.Quantity.HasValue ? this._CompleteCount.Value <= owned.Quantity.Value : false;
 		}
 
 		static bool AnyCopy(DeckCard owned) {
