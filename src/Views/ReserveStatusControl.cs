@@ -85,16 +85,16 @@ namespace Views {
 			}
 		}
 
-		static string GetCompletionText(ReserveCell value) {
-			value.Style.Font = (value.OwnedCount == value.TotalCount ? CompleteFont : NormalFont);
-			value.Style.ForeColor = (value.OwnedCount == value.TotalCount ? CompleteForeColor : NormalForeColor);
-			if(value.TotalCount == 0) { return string.Empty; }
-			return (value.OwnedCount * 100 / value.TotalCount).ToString() + "%";
+		static string GetCompletionText(ReserveCell cell) {
+			cell.Style.Font = (cell.OwnedCount == cell.TotalCount ? CompleteFont : NormalFont);
+			cell.Style.ForeColor = (cell.OwnedCount == cell.TotalCount ? CompleteForeColor : NormalForeColor);
+			if(cell.TotalCount == 0) { return string.Empty; }
+			return (cell.OwnedCount * 100 / cell.TotalCount).ToString() + "%";
 		}
 
-		static string GetMatchCountText(ReserveCell value) {
-			if(value.TotalCount == 0) { return string.Empty; }
-			return value.MatchCount.ToString();
+		static string GetMatchCountText(ReserveCell cell) {
+			if(cell.TotalCount == 0) { return string.Empty; }
+			return cell.MatchCount.ToString();
 		}
 
 		void CreateColumn(DataGridView list) {
