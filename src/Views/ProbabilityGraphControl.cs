@@ -17,7 +17,7 @@ namespace Views {
 
         private IContainer components;
 
-        private Panel _Panel1;
+        private Panel _GraphPanel;
         private RadioButton _GraphSelect1;
         private RadioButton _GraphSelect2;
         private RadioButton _GraphSelect3;
@@ -51,25 +51,25 @@ namespace Views {
             this._GraphSelect1 = new System.Windows.Forms.RadioButton();
             this._GraphSelect3 = new System.Windows.Forms.RadioButton();
             this._GraphSelect2 = new System.Windows.Forms.RadioButton();
-            this._Panel1 = new System.Windows.Forms.Panel();
+            this._GraphPanel = new System.Windows.Forms.Panel();
             this._ClearGraphData = new System.Windows.Forms.Button();
-            System.Windows.Forms.Panel panel8 = new System.Windows.Forms.Panel();
-            panel8.SuspendLayout();
+            System.Windows.Forms.Panel headerPanel = new System.Windows.Forms.Panel();
+            headerPanel.SuspendLayout();
             this.SuspendLayout();
             // 
-            // panel8
+            // headerPanel
             // 
-            panel8.Controls.Add(this._ClearGraphData);
-            panel8.Controls.Add(this._SaveGraphData);
-            panel8.Controls.Add(this._GraphSelect4);
-            panel8.Controls.Add(this._GraphSelect1);
-            panel8.Controls.Add(this._GraphSelect3);
-            panel8.Controls.Add(this._GraphSelect2);
-            panel8.Dock = System.Windows.Forms.DockStyle.Top;
-            panel8.Location = new System.Drawing.Point(0, 0);
-            panel8.Name = "panel8";
-            panel8.Size = new System.Drawing.Size(610, 97);
-            panel8.TabIndex = 21;
+            headerPanel.Controls.Add(this._ClearGraphData);
+            headerPanel.Controls.Add(this._SaveGraphData);
+            headerPanel.Controls.Add(this._GraphSelect4);
+            headerPanel.Controls.Add(this._GraphSelect1);
+            headerPanel.Controls.Add(this._GraphSelect3);
+            headerPanel.Controls.Add(this._GraphSelect2);
+            headerPanel.Dock = System.Windows.Forms.DockStyle.Top;
+            headerPanel.Location = new System.Drawing.Point(0, 0);
+            headerPanel.Name = "panel8";
+            headerPanel.Size = new System.Drawing.Size(610, 97);
+            headerPanel.TabIndex = 21;
             // 
             // _SaveGraphData
             // 
@@ -131,15 +131,15 @@ namespace Views {
             this._GraphSelect2.UseVisualStyleBackColor = true;
             this._GraphSelect2.CheckedChanged += new System.EventHandler(this._GraphSelect2_CheckedChanged);
             // 
-            // _Panel1
+            // _GraphPanel
             // 
-            this._Panel1.BackColor = System.Drawing.Color.White;
-            this._Panel1.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
-            this._Panel1.Dock = System.Windows.Forms.DockStyle.Fill;
-            this._Panel1.Location = new System.Drawing.Point(0, 97);
-            this._Panel1.Name = "_Panel1";
-            this._Panel1.Size = new System.Drawing.Size(610, 194);
-            this._Panel1.TabIndex = 0;
+            this._GraphPanel.BackColor = System.Drawing.Color.White;
+            this._GraphPanel.BorderStyle = System.Windows.Forms.BorderStyle.Fixed3D;
+            this._GraphPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+            this._GraphPanel.Location = new System.Drawing.Point(0, 97);
+            this._GraphPanel.Name = "_Panel1";
+            this._GraphPanel.Size = new System.Drawing.Size(610, 194);
+            this._GraphPanel.TabIndex = 0;
             // 
             // _ClearGraphData
             // 
@@ -156,12 +156,12 @@ namespace Views {
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-            this.Controls.Add(this._Panel1);
-            this.Controls.Add(panel8);
+            this.Controls.Add(this._GraphPanel);
+            this.Controls.Add(headerPanel);
             this.Name = "ProbabilityGraph";
             this.Size = new System.Drawing.Size(610, 291);
-            panel8.ResumeLayout(false);
-            panel8.PerformLayout();
+            headerPanel.ResumeLayout(false);
+            headerPanel.PerformLayout();
             this.ResumeLayout(false);
 
         }
@@ -201,7 +201,7 @@ namespace Views {
             this.InitializeComponent();
 
             this._graph = new GraphRenderer();
-            this._buffer = new BackBuffer(this._Panel1);
+            this._buffer = new BackBuffer(this._GraphPanel);
             this._buffer.FrameReady += new BackBuffer.FrameReadyHandler(this.OnFrameReady);
         }
 
