@@ -105,17 +105,17 @@ namespace Charting
 		/// The maxima are recomputed under the same lock Paint uses, so a paint never sees new
 		/// buckets with stale scales.
 		/// </summary>
-		public void SetBuckets( List<CostEntry>[] data1, List<CostEntry>[] data2 )
+		public void SetBuckets( List<CostEntry>[] spirit_buckets, List<CostEntry>[] nexus_buckets )
 		{
 			lock ( lock_object )
 			{
-				spirit_list = data1;
-				nexus_list = data2;
+				spirit_list = spirit_buckets;
+				nexus_list = nexus_buckets;
 
 				spirit_max_count = 0;
-				Array.ForEach( data1, _ => AddForSpiritMaxCount( _ ) );
+				Array.ForEach( spirit_buckets, _ => AddForSpiritMaxCount( _ ) );
 				nexus_max_count = 0;
-				Array.ForEach( data2, _ => AddForNexusMaxCount( _ ) );
+				Array.ForEach( nexus_buckets, _ => AddForNexusMaxCount( _ ) );
 			}
 		}
 
@@ -182,21 +182,21 @@ namespace Charting
 		/// </summary>
 		/// <param name="grap"></param>
 		/// <param name="frame"></param>
-		/// <param name="ary"></param>
-		private void DrawFill( Graphics grap, RectangleF frame, List<CostEntry>[] ary, Brush brush, int max_count, float height )
+		/// <param name="buckets"></param>
+		private void DrawFill( Graphics grap, RectangleF frame, List<CostEntry>[] buckets, Brush brush, int max_count, float height )
 		{
-			float cost_width = frame.Width / ary.Length;
+			float cost_width = frame.Width / buckets.Length;
 
-			for ( int i = 0; i < ary.Length; i++ )
+			for ( int i = 0; i < buckets.Length; i++ )
 			{
-				var class_ary = ary[i].ToArray();
+				var entries = buckets[i].ToArray();
 
 				// Each bar keeps 10% of its column width as a gap on either side.
 				float l = cost_width * i + frame.Left + ( cost_width * 0.1f );
 				float r = l + ( cost_width - ( cost_width * 0.2f ) );
 				float top = frame.Bottom;
 
-				foreach ( var item in class_ary )
+				foreach ( var item in entries )
 				{
 					if ( item.Quantity == 0 )
 					{
