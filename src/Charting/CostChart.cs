@@ -105,7 +105,7 @@ namespace Charting
         {
             for (int i = 0; i < this.spiritCosts.Length; i++)
             {
-                float x = (float)(bounds.Width * i / (this.spiritCosts.Length - 1) + bounds.Left);
+                float x = bounds.Width * i / (this.spiritCosts.Length - 1) + bounds.Left;
                 graphics.DrawLine(this.gridPen, x, bounds.Top, x, bounds.Bottom);
                 string text = i.ToString();
                 SizeF sizeF = graphics.MeasureString(text, this.labelFont);

@@ -211,7 +211,7 @@ namespace Charting {
                 // Integer division happens before the conversion to float, so x is truncated. Draw
                 // count 4 maps to the first slot: with a width of 550 it is 550*1/27, which is 20,
                 // plus the left edge. Count 30 reaches the right edge.
-                float x = (float)((rec.Width * (count - _mincount + 1) / (_maxcount - _mincount + 1)) + rec.Left);
+                float x = (rec.Width * (count - _mincount + 1) / (_maxcount - _mincount + 1)) + rec.Left;
                 float y = (float)(rec.Height - (rec.Height * val / 100) + rec.Top);
                 PointF point = new PointF(x, y);
 
@@ -260,16 +260,16 @@ namespace Charting {
             for (int value = _mincount; value <= _maxcount; value++) {
                 // This uses the same x mapping as DrawSeries, so each gridline lines up with the
                 // curve's point for that count.
-                float x = (float)((rec.Width * (value - _mincount + 1) / (_maxcount - _mincount + 1)) + rec.Left);
+                float x = (rec.Width * (value - _mincount + 1) / (_maxcount - _mincount + 1)) + rec.Left;
                 gr.DrawLine(this._graphpenLine, x, rec.Top, x, rec.Bottom);
 
                 string s = value.ToString();
                 SizeF size = gr.MeasureString(s, this._graphfont);
-                gr.DrawString(s, this._graphfont, Brushes.Black, x - (size.Width / 2), (float)(rec.Bottom + 2));
+                gr.DrawString(s, this._graphfont, Brushes.Black, x - (size.Width / 2), rec.Bottom + 2);
             }
 
             for (int value = 0; value <= 100; value++) {
-                float y = (float)(rec.Height - (rec.Height * value / 100) + rec.Top);
+                float y = rec.Height - (rec.Height * value / 100) + rec.Top;
                 // A gridline is drawn every 5%, and only the multiples of 10% get a label.
                 if ((value % 10) == 0) {
                     gr.DrawLine(this._graphpenLine, rec.Left, y, rec.Right, y);
@@ -296,7 +296,7 @@ namespace Charting {
 
             string s2 = "ドロー確率計算";
             SizeF size2 = gr.MeasureString(s2, this._graphfont);
-            gr.DrawString(s2, this._graphfont, Brushes.Black, new RectangleF((float)(30 + rec.Left), 2, size2.Width, size2.Height), sf);
+            gr.DrawString(s2, this._graphfont, Brushes.Black, new RectangleF(30 + rec.Left, 2, size2.Width, size2.Height), sf);
 
             s2 = "ドロー枚数";
             size2 = gr.MeasureString(s2, this._graphfont);
@@ -305,7 +305,7 @@ namespace Charting {
             s2 = "ドロー確率";
             // A zero-width rectangle with the vertical flag makes the y-axis caption run down the
             // left side.
-            gr.DrawString(s2, this._graphfont, Brushes.Black, new RectangleF((float)(rec.Left - 40), rec.Top, 0, rec.Height), sf2);
+            gr.DrawString(s2, this._graphfont, Brushes.Black, new RectangleF(rec.Left - 40, rec.Top, 0, rec.Height), sf2);
         }
         #endregion
 
