@@ -94,12 +94,12 @@ namespace Charting {
         /// 現在のデータを設定します。
         /// </summary>
         public void SetCurrentSeries(int deckSize, int groupACount, int groupBCount, int groupCCount) {
-            GraphSeries d = new GraphSeries();
-            d.DeckSize = deckSize;
-            d.GroupACount = groupACount;
-            d.GroupBCount = groupBCount;
-            d.GroupCCount = groupCCount;
-            this._current = d;
+            GraphSeries series = new GraphSeries();
+            series.DeckSize = deckSize;
+            series.GroupACount = groupACount;
+            series.GroupBCount = groupBCount;
+            series.GroupCCount = groupCCount;
+            this._current = series;
         }
 
         /// <summary>
