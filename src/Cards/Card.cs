@@ -74,8 +74,8 @@ namespace Cards
         public readonly Brave[] Braves;
         public readonly SummonCondition SummonCondition;
         public List<CardProduct.CardPrinting> Copies;
-        public string Notes;
-        public string Flavor;
+        public string FlavorText;
+        public string EnglishName;
         public DateTime? ScheduledDate;
         public bool HasDateRange;
         private string baseCardName;
@@ -362,7 +362,7 @@ namespace Cards
         }
         public Card(string line, CardEffectTable effectTable, TribeTable tribeTable, BraveTable braveTable, SummonConditionTable summonTable, RestrictionTable restrictionTable)
         {
-            this.Notes = string.Empty;
+            this.FlavorText = string.Empty;
             this.Copies = new List<CardProduct.CardPrinting>();
             string[] fields = line.Split(new[] { '\t' });
             // Records with fewer than 27 fields return early with every readonly field unset:

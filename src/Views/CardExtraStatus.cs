@@ -91,18 +91,18 @@ namespace Views
             }
 
             // 英語表記
-            if (card.Flavor != "-")
+            if (card.EnglishName != "-")
             {
                 SetTitle("英語表記：");
-                SetString(card.Flavor);
+                SetString(card.EnglishName);
             }
 
             // フレーバ
-            if (card.Notes != null)
+            if (card.FlavorText != null)
             {
                 SetTitle("フレーバー：");
-                // Notes are split on CRLF only, so LF-only text stays on one line.
-                string[] lines = card.Notes.Split(new string[] { "\r\n" }, StringSplitOptions.None);
+                // Flavor text is split on CRLF only, so LF-only text stays on one line.
+                string[] lines = card.FlavorText.Split(new string[] { "\r\n" }, StringSplitOptions.None);
                 for (int i = 0; i < lines.Length; i++)
                 {
                     // A line starting with "(" counts as an annotation only at the start of a

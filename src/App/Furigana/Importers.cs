@@ -33,11 +33,11 @@ namespace App.Furigana
 				Card card = CardRepository.Cards.Items.Find( c => c.FullName == columns[0] );
 				if( card != null )
 				{
-					card.Notes = Uri.UnescapeDataString( columns[1] );
+					card.FlavorText = Uri.UnescapeDataString( columns[1] );
 					// A "-" after unescaping means the card has no text, stored as null.
-					if( card.Notes == "-" )
+					if( card.FlavorText == "-" )
 					{
-						card.Notes = null;
+						card.FlavorText = null;
 					}
 				}
 			}
@@ -69,7 +69,7 @@ namespace App.Furigana
 				Card card = CardRepository.Cards.Items.Find( c => c.FullName == columns[0] );
 				if( card != null )
 				{
-					card.Flavor = Uri.UnescapeDataString( columns[1] );
+					card.EnglishName = Uri.UnescapeDataString( columns[1] );
 				}
 			}
 			return true;

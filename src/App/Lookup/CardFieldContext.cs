@@ -37,12 +37,12 @@ namespace App.Lookup
           return Card.ElementsToText(this.Card.Colors);
         case "cardtype":
           return Card.CardTypeName(this.Card.CardType);
-        // The "englishname" key reads Flavor and "flavor" reads Notes; templates depend on these
+        // The "englishname" key reads EnglishName and "flavor" reads FlavorText; templates depend on these
         // exact pairings.
         case "englishname":
-          return this.Card.Flavor;
+          return this.Card.EnglishName;
         case "flavor":
-          return this.Card.Notes;
+          return this.Card.FlavorText;
         case "imageurl":
           ImageSource.ImageQueue queue = CardRepository.ImageSources.CreateQueue(this.Card);
           // Gives empty text when the image queue has no entries left.
