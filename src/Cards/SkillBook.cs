@@ -120,7 +120,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.AssaultParser>();
                         break;
                     case "招雷":
-                        skill = new Abilities.TypedAbilityList<AbilityText.CardMatcher>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.CostAndGenealogyParser>();
                         break;
                     case "転召":
                         skill = new Abilities.TypedAbilityList<AbilityText.TransferSummonText>();
@@ -212,7 +212,7 @@ namespace Cards
                     result.SetName("強襲", "襲");
                     break;
                 case "招雷":
-                    result = ((Abilities.TypedAbilityList<AbilityText.CardMatcher>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.CostAndGenealogyParser>)skill).FromText(text);
                     break;
                 case "転召":
                     result = ((Abilities.TypedAbilityList<AbilityText.TransferSummonText>)skill).FromText(text);

@@ -9,10 +9,10 @@ using Cards;
 namespace AbilityText
 {
     /// <summary>【招雷】の条件を表すフィルター。</summary>
-    class CardMatcher : RuleBase<CardMatcher.FilterItem>
+    class CostAndGenealogyParser : RuleBase<CostAndGenealogyParser.FilterItem>
     {
         /// <summary>【招雷】の条件を表すフィルター。</summary>
-        public CardMatcher()
+        public CostAndGenealogyParser()
         {
         }
 
@@ -100,7 +100,7 @@ namespace AbilityText
         /// <summary>同じ条件のフィルターを新しく作成する。</summary>
         protected override Skill Resolve()
         {
-            return new CardMatcher();
+            return new CostAndGenealogyParser();
         }
 
         private static Regex GenealogyPattern = new Regex("【招雷：(?<Genealogy>[^】]+)】");
