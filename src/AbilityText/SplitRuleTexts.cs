@@ -6,20 +6,20 @@ namespace AbilityText
 	/// <summary>
 	/// 【分身】
 	/// </summary>
-	internal class DecoyCountText : SplitRule
+	internal class CloneText : SplitRule
 	{
 		/// <summary>
 		/// Each split rule only supplies its keyword pattern; reading the count group is left to
 		/// SplitRule.
 		/// </summary>
-		public DecoyCountText()
+		public CloneText()
 		{
 			pattern = TextPattern;
 		}
 
 		protected override Skill Resolve()
 		{
-			return new DecoyCountText();
+			return new CloneText();
 		}
 
 		/// <summary>

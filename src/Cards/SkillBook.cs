@@ -81,7 +81,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.StormText>();
                         break;
                     case "分身":
-                        skill = new Abilities.TypedAbilityList<AbilityText.DecoyCountText>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.CloneText>();
                         break;
                     case "旋風":
                         skill = new Abilities.TypedAbilityList<AbilityText.WhirlwindText>();
@@ -170,7 +170,7 @@ namespace Cards
                     result = ((Abilities.TypedAbilityList<AbilityText.StormText>)skill).FromText(text);
                     break;
                 case "分身":
-                    result = ((Abilities.TypedAbilityList<AbilityText.DecoyCountText>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.CloneText>)skill).FromText(text);
                     break;
                 case "旋風":
                     result = ((Abilities.TypedAbilityList<AbilityText.WhirlwindText>)skill).FromText(text);
