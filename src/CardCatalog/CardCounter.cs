@@ -6,9 +6,9 @@ namespace CardCatalog
 
 	internal class CardCounter : Formatting.TemplateProvider<DeckCard, CountingContext>
 	{
-		public static int totalCount;
+		public static int renderedInTypeCount;
 
-		public static int periodCount;
+		public static int renderedCount;
 
 		public Card.CardKind cardType;
 
@@ -46,8 +46,8 @@ namespace CardCatalog
 
 		protected override void RenderItem()
 		{
-			totalCount++;
-			periodCount++;
+			renderedInTypeCount++;
+			renderedCount++;
 			base.RenderItem();
 		}
 

@@ -31,7 +31,7 @@ namespace CardCatalog
 
 		protected override void RenderItem()
 		{
-			CardCounter.totalCount = 0;
+			CardCounter.renderedInTypeCount = 0;
 			base.RenderItem();
 		}
 	}

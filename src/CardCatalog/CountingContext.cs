@@ -20,11 +20,11 @@ namespace CardCatalog
 
 		public override bool IsLoaded()
 		{
-			if (this.CardCount != 0 && CardCounter.periodCount % this.CardCount == 0)
+			if (this.CardCount != 0 && CardCounter.renderedCount % this.CardCount == 0)
 			{
 				return true;
 			}
-			return this.CardTypeCount != 0 && CardCounter.totalCount % this.CardTypeCount == 0;
+			return this.CardTypeCount != 0 && CardCounter.renderedInTypeCount % this.CardTypeCount == 0;
 		}
 	}
 }

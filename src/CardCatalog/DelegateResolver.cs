@@ -19,7 +19,7 @@ namespace CardCatalog
 			this.text = System.IO.File.ReadAllText(path, App.Settings.AppResources.ShiftJis);
 			this.context = new CountingContext { deck = deck };
 			this.children.Clear();
-			CardCounter.periodCount = 0;
+			CardCounter.renderedCount = 0;
 			this.AddSections(this.text);
 			return this.Render();
 		}
