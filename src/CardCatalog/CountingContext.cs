@@ -18,7 +18,7 @@ namespace CardCatalog
 			return "<不明なパラメータ:" + key + ">";
 		}
 
-		public override bool IsLoaded()
+		public override bool IsAtBreak()
 		{
 			if (this.CardCount != 0 && CardCounter.renderedCount % this.CardCount == 0)
 			{

@@ -8,7 +8,7 @@ namespace Formatting {
     public int CardCount;
     public int CardTypeCount;
     public abstract string Localize(string text);
-    public abstract bool IsLoaded();
+    public abstract bool IsAtBreak();
     public void LoadColorNames(string text) {
       // Each line is "color,name"; blank lines and lines without a comma are skipped. A later line
       // for the same colour overwrites the earlier one.

@@ -26,9 +26,9 @@ namespace Formatting
     public string Render()
     {
       string text;
-      // When the context reports not loaded, the whole template renders as empty text instead of
+      // When the context reports no break point, the whole template renders as empty text instead of
       // leaving placeholders.
-      if (this.context.IsLoaded())
+      if (this.context.IsAtBreak())
       {
         text = keyPattern.Replace(this.Template, new MatchEvaluator(this.ReplaceKey));
       }

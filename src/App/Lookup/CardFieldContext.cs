@@ -50,7 +50,7 @@ namespace App.Lookup
       }
     }
 
-    public override bool IsLoaded()
+    public override bool IsAtBreak()
     {
       // Always false, so a TemplateText bound to this context always renders empty.
       return false;
