@@ -17,18 +17,18 @@ namespace Abilities2
 
         ///<summary>コンストラクタ</summary>
         ///<param name="query">検索ワード</param>
-        public ReadingResolver(string query, bool centerDotOption, bool cardTypeCharOption)
-            : this(query, centerDotOption, cardTypeCharOption, true, 0.5f, false)
+        public ReadingResolver(string query, bool skipCardTypeCheck, bool acceptShortMatch)
+            : this(query, skipCardTypeCheck, acceptShortMatch, true, 0.5f, false)
         { }
-        public ReadingResolver(string query, bool centerDotOption, bool cardTypeCharOption, bool checkCount)
-            : this(query, centerDotOption, cardTypeCharOption, checkCount, 0.5f, false)
+        public ReadingResolver(string query, bool skipCardTypeCheck, bool acceptShortMatch, bool checkCount)
+            : this(query, skipCardTypeCheck, acceptShortMatch, checkCount, 0.5f, false)
         { }
 
         ///<summary>コンストラクタ</summary>
         ///<param name="query">検索ワード</param>
         ///<param name="checkCount">枚数判定を行うか</param>
         ///<param name="codeSortRate">一致率の閾値 [0.1,1.0]</param>
-        public ReadingResolver(string query, bool centerDotOption, bool cardTypeCharOption, bool checkCount, float codeSortRate, bool codeSortLabel)
+        public ReadingResolver(string query, bool skipCardTypeCheck, bool acceptShortMatch, bool checkCount, float codeSortRate, bool codeSortLabel)
         {
             // The rate is clamped to [0.1, 1.0] so a zero or negative value cannot admit every
             // candidate and a value above 1 cannot reject all but the top hit.
@@ -36,8 +36,8 @@ namespace Abilities2
             m_codeSortRate = System.Math.Max(0.1f, m_codeSortRate);
             m_codeSortRate = System.Math.Min(1f, m_codeSortRate);
             m_codeSortLabel = codeSortLabel;
-            m_centerDotOption = centerDotOption;
-            m_cardTypeCharOption = cardTypeCharOption;
+            m_skipCardTypeCheck = skipCardTypeCheck;
+            m_acceptShortMatch = acceptShortMatch;
             // Trimming and kana conversion happen before matching so the candidates and count
             // detection both see the same normalized query.
             this.Query = query.Trim();
@@ -161,7 +161,7 @@ namespace Abilities2
         /// <param name="card">判定対象のカード</param>
         Candidate CreateCandidate(global::Cards.Card card)
         {
-            return new Candidate(card, this.Query, m_centerDotOption, m_cardTypeCharOption, m_codeSortLabel);
+            return new Candidate(card, this.Query, m_skipCardTypeCheck, m_acceptShortMatch, m_codeSortLabel);
         }
 
         static bool HasCard(Candidate candidate)
@@ -210,7 +210,7 @@ namespace Abilities2
             public global::Cards.Card Card  { get; private set; }
             public bool IsMatch  { get; private set; }
 
-            internal Candidate(global::Cards.Card card, string query, bool centerDotOption, bool cardTypeCharOption, bool codeSortLabel)
+            internal Candidate(global::Cards.Card card, string query, bool skipCardTypeCheck, bool acceptShortMatch, bool codeSortLabel)
             {
                 this.Card = card;
                 int hits = 0;
@@ -227,7 +227,7 @@ namespace Abilities2
                 this.Matched = System.Math.Max(this.Matched, matched);
                 // Unless disabled, a query that mostly consists of a card-type word is treated as
                 // not matching this card by zeroing its hits.
-                if (!centerDotOption)
+                if (!skipCardTypeCheck)
                 {
                     foreach (global::Cards.Card.CardKind cardType in global::Cards.Card.CardTypeOrder())
                     {
@@ -258,12 +258,12 @@ namespace Abilities2
                     this.IsMatch = true;
                     return;
                 }
-                if (cardTypeCharOption && this.Matched == 2 && this.Streak == 2)
+                if (acceptShortMatch && this.Matched == 2 && this.Streak == 2)
                 {
                     this.IsMatch = true;
                     return;
                 }
-                if (cardTypeCharOption && this.Streak == 1 && this.Matched == 1)
+                if (acceptShortMatch && this.Streak == 1 && this.Matched == 1)
                 {
                     this.IsMatch = true;
                     return;
@@ -352,8 +352,8 @@ namespace Abilities2
 
 
 
-        private bool m_cardTypeCharOption;
-        private bool m_centerDotOption;
+        private bool m_acceptShortMatch;
+        private bool m_skipCardTypeCheck;
         private float m_codeSortRate;//重複分を追加する閾値
 		private bool  m_codeSortLabel;
     }
