@@ -61,7 +61,7 @@ namespace DeckBuilder.Tests
 
                     Assert.Equal(new[] { "更新開始", "ファイルバージョン確認", "レアリティ 更新中", "ファイルを更新しました" }, messages);
                     Assert.Equal("ファイルを更新しました", StartTests.Field<Label>(panel, "updateMessageLabel").Text);
-                    Assert.True(updater.NeedsRetry);
+                    Assert.True(updater.Completed);
                     Assert.Equal(1, updater.UpdatedCount);
                     Assert.Equal("レアリティ 2024080101", File.ReadAllLines(Path.Combine(master, "rarity.txt"), AppResources.ShiftJis)[0]);
                     Assert.Equal((int)new FileInfo(Path.Combine(master, "rarity.txt")).Length, StartTests.Field<ProgressBar>(panel, "progressBar").Maximum);
@@ -113,7 +113,7 @@ namespace DeckBuilder.Tests
             }, null, null);
         }
 
-        // An unreachable version list ends the update with 更新失敗 and NeedsRetry off (the tab then shows no
+        // An unreachable version list ends the update with 更新失敗 and Completed off (the tab then shows no
         // result dialog) and writes nothing.
         [Fact]
         public void UnreachableVersionListEndsTheUpdateWithFailure()
@@ -127,7 +127,7 @@ namespace DeckBuilder.Tests
                 AppUpdater updater = new AppUpdater();
 
                 updater.Update((Action<string>)Delegate.CreateDelegate(typeof(Action<string>), panel, "ShowMessage"), false);
-                Assert.False(updater.NeedsRetry);
+                Assert.False(updater.Completed);
                 Assert.Equal(0, updater.UpdatedCount);
                 Assert.Equal("更新失敗", StartTests.Field<Label>(panel, "updateMessageLabel").Text);
                 Assert.False(File.Exists(Path.Combine(AppPaths.UserDirectory, "settings.xml")));

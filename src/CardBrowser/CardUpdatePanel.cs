@@ -286,9 +286,9 @@ namespace CardBrowser
         this.newVersionLabel.Visible = true;
       }
 
-      // The result dialogs appear only when NeedsRetry is set; otherwise only the status label and
+      // The result dialogs appear only when Completed is set; otherwise only the status label and
       // new-version text change.
-      if (updater.NeedsRetry)
+      if (updater.Completed)
       {
         if (updater.UpdatedCount != 0)
         {

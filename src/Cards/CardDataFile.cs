@@ -66,7 +66,7 @@ namespace Cards {
           }
           updated = true;
           updater = new Net.AppUpdater();
-          // After the update the loop repeats only if NeedsRetry is true. If it is false the
+          // After the update the loop repeats only if Completed is true. If it is false the
           // outdated file is given up on and null is returned.
           updater.UpdateFiles(null, new String[] { this.FilePath });
         }
@@ -76,7 +76,7 @@ namespace Cards {
           }
           break;
         }
-      } while (updater.NeedsRetry);
+      } while (updater.Completed);
       return null;
     }
   }

@@ -7,16 +7,16 @@ using App.Settings;
  
 namespace Net {
   partial class AppUpdater {
-    private bool needsRetry;
+    private bool completed;
     private int updatedCount;
     private bool isRunning;
     private bool hasNewVersion;
     private string newVersion;
     private string statusMessage;
     private HttpDownloader.ProgressCallback onProgress;
-    public bool NeedsRetry {
-      get { return this.needsRetry; }
-      private set { this.needsRetry = value; }
+    public bool Completed {
+      get { return this.completed; }
+      private set { this.completed = value; }
     }
     public int UpdatedCount {
       get { return this.updatedCount; }
@@ -43,11 +43,11 @@ namespace Net {
       set { this.onProgress = value; }
     }
     /// <summary>
-    /// NeedsRetry is cleared before each run. Each status text yielded is passed to callback when
+    /// Completed is cleared before each run. Each status text yielded is passed to callback when
     /// one is given.
     /// </summary>
     public void Update(System.Action<string> callback, bool force) {
-      this.NeedsRetry = false;
+      this.Completed = false;
       foreach (string text in EnumerateUpdates(force, null)) {
         if (callback != null) {
           callback(text);
@@ -55,7 +55,7 @@ namespace Net {
       }
     }
     public void UpdateFiles(System.Action<string> callback, params String[] files) {
-      this.NeedsRetry = false;
+      this.Completed = false;
       foreach (string text in EnumerateUpdates(false, files)) {
         if (callback != null) {
           callback(text);
@@ -177,7 +177,7 @@ namespace Net {
         AppSettings.Instance.ClearTextCache = true;
         AppSettings.Instance.Save();
       }
-      this.NeedsRetry = true;
+      this.Completed = true;
     }
 
     private class FileEntry {

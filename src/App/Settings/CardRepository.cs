@@ -232,8 +232,8 @@ namespace App.Settings
             updater.UpdateFiles(new Action<string>(updateForm.SetMessage), names);
             updateForm.Close();
 
-            // Returns NeedsRetry as it stands, so true here follows that flag, not plain success.
-            return updater.NeedsRetry;
+            // Returns Completed as it stands, so true here follows that flag, not plain success.
+            return updater.Completed;
         }
 
         /// <summary>
@@ -269,8 +269,8 @@ namespace App.Settings
             updater.Update(new Action<string>(updateForm.SetMessage), true);
             updateForm.Close();
 
-            // A false NeedsRetry ends the update with false.
-            if (!updater.NeedsRetry)
+            // A false Completed ends the update with false.
+            if (!updater.Completed)
             {
                 return false;
             }
