@@ -435,7 +435,7 @@ namespace Cards
             // aligned.
             index += 12;
             // The effect is looked up before Skills is built because ToSkill passes
-            // this.Effect to FindSkill. Moving this line below that call would hand FindSkill a
+            // this.Effect to GetSkill. Moving this line below that call would hand GetSkill a
             // null effect.
             this.Effect = effectTable.Effects.Find(this.IsOwnEffect);
             string[] skillNames = fields[index++].Split(new[] {
