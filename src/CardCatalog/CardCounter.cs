@@ -26,9 +26,9 @@ namespace CardCatalog
 			switch (section.Name)
 			{
 				case "ability":
-					AbilityListTemplate loader = new AbilityListTemplate(section.Text, this.context);
-					this.pendingActions.Add(delegate (DeckCard deckCard) { loader.Card = deckCard.Card; });
-					return loader;
+					AbilityListTemplate abilityList = new AbilityListTemplate(section.Text, this.context);
+					this.pendingActions.Add(delegate (DeckCard deckCard) { abilityList.Card = deckCard.Card; });
+					return abilityList;
 				case "break":
 					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.context);
 			}
