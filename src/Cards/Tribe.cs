@@ -74,20 +74,20 @@ namespace Cards
                 return false;
 
             //④種類
-            var transfers = from i in card.Skills
-                            let j = i as TransferSummonText
-                            where j != null
-                            where j.ContainsCard(this)
-                            select j;
+            var transfers = from skill in card.Skills
+                            let rule = skill as TransferSummonText
+                            where rule != null
+                            where rule.ContainsCard(this)
+                            select rule;
             if (transfers.Any())
                 return true;
 
             //⑤詳細
-            var undeads = from i in card.Skills
-                          let j = i as UndeadAbility
-                          where j != null
-                          where j.ContainsCard(this)
-                          select j;
+            var undeads = from skill in card.Skills
+                          let rule = skill as UndeadAbility
+                          where rule != null
+                          where rule.ContainsCard(this)
+                          select rule;
             if (undeads.Any())
                 return true;
 
