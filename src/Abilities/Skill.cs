@@ -7,13 +7,13 @@ namespace Abilities
     // 各アビリティ
     abstract class Skill
     {
-        private static int sharedCount;
+        private static int createdCount;
 
         #region パターン配列を生成していた変数群
 
         // テキストから生成されるパターン配列やその数量
         private Cards.Card[] matchingCards;
-        private int count;
+        private int creationOrder;
 
         private bool hasValues;
         public bool HasValues
@@ -46,11 +46,11 @@ namespace Abilities
         #endregion
 
 
-        // 参照カウント取得
-        public int Count
+        // 生成順の番号取得
+        public int CreationOrder
         {
-            get { return count; }
-            private set { count = value; }
+            get { return creationOrder; }
+            private set { creationOrder = value; }
         }
 
         private global::App.Favorites.LookupEntry entry;
@@ -151,7 +151,7 @@ namespace Abilities
         // 生成順の番号を振る
         protected Skill()
         {
-            this.Count = sharedCount++;
+            this.CreationOrder = createdCount++;
         }
 
         // 名前とマークを設定

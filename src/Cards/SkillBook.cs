@@ -27,7 +27,7 @@ namespace Cards
         // アビリティをソート
         public void SortSkills()
         {
-            // Orders by Element first and then by Count, so skills of one colour stay together.
+            // Orders by Element first and then by CreationOrder, so skills of one colour stay together.
             this.Skills.Sort(CompareSkills);
         }
 
@@ -249,12 +249,12 @@ namespace Cards
         // ソート
         private static int CompareSkills(Abilities.Skill a, Abilities.Skill b)
         {
-            // Skills of different colours are ordered by colour alone, and Count only breaks ties
+            // Skills of different colours are ordered by colour alone, and CreationOrder only breaks ties
             // inside one colour.
             if (a.Element != b.Element)
                 return a.Element.CompareTo(b.Element);
 
-            return a.Count.CompareTo(b.Count);
+            return a.CreationOrder.CompareTo(b.CreationOrder);
         }
     }
 
