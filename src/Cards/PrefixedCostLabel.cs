@@ -6,13 +6,13 @@ namespace Cards {
     /// </summary>
     class PrefixedCostLabel : ILabeled {
         private string _name;
-        private string _cond;
+        private string _label;
 
         public PrefixedCostLabel(string value) {
-            // Name has "コスト" removed for matching, while the untouched input stays in _cond for
+            // Name has "コスト" removed for matching, while the untouched input stays in _label for
             // display.
             this._name = value.Replace("コスト", string.Empty);
-            this._cond = value;
+            this._label = value;
         }
 
         #region I検索項目 メンバ
@@ -21,7 +21,7 @@ namespace Cards {
         /// 項目の名称を取得します
         /// </summary>
         public string Label {
-            get { return this._cond; }
+            get { return this._label; }
         }
 
         public string Name {
