@@ -16,14 +16,14 @@ namespace AbilityText
         {
         }
 
-        /// <summary>指定したカードが条件に含まれるか判定する。</summary>
-        /// <param name="card">判定するカード</param>
+        /// <summary>指定した系統が条件に含まれるか判定する。</summary>
+        /// <param name="tribe">判定する系統</param>
         /// <returns>条件に含まれれば真。</returns>
-        public bool ContainsCard(Tribe card)
+        public bool ContainsTribe(Tribe tribe)
         {
             // Only card conditions count here. Cost conditions, whether from a list or a range,
             // never make this true.
-            return Array.FindAll(Items, item => item is CardItem).ToList().Exists(item => ((CardItem)item).Card == card);
+            return Array.FindAll(Items, item => item is CardItem).ToList().Exists(item => ((CardItem)item).Card == tribe);
         }
 
         private static System.Text.RegularExpressions.Regex CostPattern = new System.Text.RegularExpressions.Regex("【招雷：コスト(?<cost>[^】]+)】");

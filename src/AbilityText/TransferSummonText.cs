@@ -19,11 +19,11 @@ namespace AbilityText
 		/// Only card-based entries can match; cost-based entries are filtered out first. The test
 		/// is reference equality on the record.
 		/// </summary>
-		public bool ContainsCard( Tribe record )
+		public bool ContainsTribe( Tribe tribe )
 		{
 			foreach( TransferEntry entry in Array.FindAll( Items, item => item is CardEntry ) )
 			{
-				if( ( (CardEntry)entry ).Card == record )
+				if( ( (CardEntry)entry ).Card == tribe )
 				{
 					return true;
 				}

@@ -16,9 +16,9 @@ namespace AbilityText {
 		public UndeadAbility() {
 		}
 
-		public bool ContainsCard(Tribe card) {
+		public bool ContainsTribe(Tribe tribe) {
 			foreach(UndeadAbility.CardEntry entry in Array.FindAll<UndeadAbility.UndeadEntry>(this.Items, new Predicate<UndeadAbility.UndeadEntry>(UndeadAbility.IsCardEntry))) {
-				if(entry.Card==card)
+				if(entry.Card==tribe)
 					return true;
 			}
 			return false;

@@ -77,7 +77,7 @@ namespace Cards
             var transfers = from skill in card.Skills
                             let rule = skill as TransferSummonText
                             where rule != null
-                            where rule.ContainsCard(this)
+                            where rule.ContainsTribe(this)
                             select rule;
             if (transfers.Any())
                 return true;
@@ -86,7 +86,7 @@ namespace Cards
             var undeads = from skill in card.Skills
                           let rule = skill as UndeadAbility
                           where rule != null
-                          where rule.ContainsCard(this)
+                          where rule.ContainsTribe(this)
                           select rule;
             if (undeads.Any())
                 return true;
