@@ -21,9 +21,9 @@ namespace AbilityText
         /// <returns>条件に含まれれば真。</returns>
         public bool ContainsTribe(Tribe tribe)
         {
-            // Only card conditions count here. Cost conditions, whether from a list or a range,
+            // Only genealogy conditions count here. Cost conditions, whether from a list or a range,
             // never make this true.
-            return Array.FindAll(Items, item => item is CardItem).ToList().Exists(item => ((CardItem)item).Card == tribe);
+            return Array.FindAll(Items, item => item is GenealogyItem).ToList().Exists(item => ((GenealogyItem)item).Tribe == tribe);
         }
 
         private static System.Text.RegularExpressions.Regex CostPattern = new System.Text.RegularExpressions.Regex("【招雷：コスト(?<cost>[^】]+)】");
@@ -86,7 +86,7 @@ namespace AbilityText
                     foreach (string name in genealogy.Split('/'))
                     {
                         record = System.Linq.Enumerable.FirstOrDefault(CardRepository.Tribes.Tribes, r => r.Keyword == name);
-                        if(record != null) items.Add(new CardItem(){ Card=record });
+                        if(record != null) items.Add(new GenealogyItem(){ Tribe=record });
                     }
                     return items.ToArray();
                 }
@@ -133,26 +133,26 @@ namespace AbilityText
             }
         }
 
-        /// <summary>カードの条件。</summary>
-        class CardItem : FilterItem
+        /// <summary>系統の条件。</summary>
+        class GenealogyItem : FilterItem
         {
-            public Tribe Card;
-            /// <summary>カードの条件。</summary>
-            public CardItem(): base(2) { }
+            public Tribe Tribe;
+            /// <summary>系統の条件。</summary>
+            public GenealogyItem(): base(2) { }
 
             /// <summary>処理順序を比較する。</summary>
             /// <param name="other">比較する条件。</param>
             /// <returns>比較結果。</returns>
             public override int CompareKind(OrderedItem other)
             {
-                // other must be a CardItem. Card is never null for items built in ToEffect.
-                return Card.Keyword.CompareTo(((CardItem)other).Card.Keyword);
+                // other must be a GenealogyItem. Tribe is never null for items built in ToEffect.
+                return Tribe.Keyword.CompareTo(((GenealogyItem)other).Tribe.Keyword);
             }
 
             /// <summary>条件の文字列表現。</summary>
             public override string Format
             {
-                get { return string.Format("{0}", Card.Keyword); }
+                get { return string.Format("{0}", Tribe.Keyword); }
             }
         }
     }

@@ -16,14 +16,14 @@ namespace AbilityText
 		}
 
 		/// <summary>
-		/// Only card-based entries can match; cost-based entries are filtered out first. The test
+		/// Only genealogy-based entries can match; cost-based entries are filtered out first. The test
 		/// is reference equality on the record.
 		/// </summary>
 		public bool ContainsTribe( Tribe tribe )
 		{
-			foreach( TransferEntry entry in Array.FindAll( Items, item => item is CardEntry ) )
+			foreach( TransferEntry entry in Array.FindAll( Items, item => item is GenealogyEntry ) )
 			{
-				if( ( (CardEntry)entry ).Card == tribe )
+				if( ( (GenealogyEntry)entry ).Tribe == tribe )
 				{
 					return true;
 				}
@@ -76,10 +76,10 @@ namespace AbilityText
 					Tribe record = CardRepository.Tribes.Tribes.Find( r => r.Keyword == genealogy );
 					if( record != null )
 					{
-						CardEntry cardEntry = new CardEntry();
-						cardEntry.Card = record;
-						cardEntry.Area = match.Groups["area"].Value;
-						return cardEntry;
+						GenealogyEntry genealogyEntry = new GenealogyEntry();
+						genealogyEntry.Tribe = record;
+						genealogyEntry.Area = match.Groups["area"].Value;
+						return genealogyEntry;
 					}
 				}
 			}
@@ -135,22 +135,22 @@ namespace AbilityText
 			}
 		}
 
-		private class CardEntry : TransferEntry
+		private class GenealogyEntry : TransferEntry
 		{
-			public Tribe Card;
+			public Tribe Tribe;
 
-			public CardEntry() : base( 2 )
+			public GenealogyEntry() : base( 2 )
 			{
 			}
 
 			public override int CompareKind( OrderedItem other )
 			{
-				CardEntry entry = (CardEntry)other;
+				GenealogyEntry entry = (GenealogyEntry)other;
 				// Different record objects are ordered by Keyword; two records with the same
 				// keyword then fall through to the area comparison.
-				if( Card != entry.Card )
+				if( Tribe != entry.Tribe )
 				{
-					return Card.Keyword.CompareTo( entry.Card.Keyword );
+					return Tribe.Keyword.CompareTo( entry.Tribe.Keyword );
 				}
 				return Area.CompareTo( entry.Area );
 			}
@@ -159,7 +159,7 @@ namespace AbilityText
 			{
 				get
 				{
-					return string.Format( "{0}/{1}", Card.Keyword.ToString(), Area );
+					return string.Format( "{0}/{1}", Tribe.Keyword.ToString(), Area );
 				}
 			}
 		}

@@ -7,7 +7,7 @@ using App.Settings;
 
 namespace AbilityText {
 	/// <summary>
-	/// Parses 【不死：…】 labels into either cost entries or entries for named cards.
+	/// Parses 【不死：…】 labels into either cost entries or entries for named genealogies.
 	/// </summary>
 	class UndeadAbility: RuleBase<UndeadAbility.UndeadEntry> {
 		private static Regex costPattern=new Regex("【不死：コスト(?<cost>[^】]+)】");
@@ -17,8 +17,8 @@ namespace AbilityText {
 		}
 
 		public bool ContainsTribe(Tribe tribe) {
-			foreach(UndeadAbility.CardEntry entry in Array.FindAll<UndeadAbility.UndeadEntry>(this.Items, new Predicate<UndeadAbility.UndeadEntry>(UndeadAbility.IsCardEntry))) {
-				if(entry.Card==tribe)
+			foreach(UndeadAbility.GenealogyEntry entry in Array.FindAll<UndeadAbility.UndeadEntry>(this.Items, new Predicate<UndeadAbility.UndeadEntry>(UndeadAbility.IsGenealogyEntry))) {
+				if(entry.Tribe==tribe)
 					return true;
 			}
 			return false;
@@ -58,9 +58,9 @@ namespace AbilityText {
 							// Names with no matching keyword in the repository add no entry.
 							Tribe record=CardRepository.Tribes.Tribes.Find(new Predicate<Tribe>(matcher.MatchesName));
 							if(record!=null) {
-								UndeadAbility.CardEntry cardEntry=new UndeadAbility.CardEntry();
-								cardEntry.Card=record;
-								entries.Add(cardEntry);
+								UndeadAbility.GenealogyEntry genealogyEntry=new UndeadAbility.GenealogyEntry();
+								genealogyEntry.Tribe=record;
+								entries.Add(genealogyEntry);
 							}
 
 						}
@@ -75,12 +75,12 @@ namespace AbilityText {
 			return new UndeadAbility();
 		}
 
-		private static bool IsCardEntry(UndeadAbility.UndeadEntry entry) {
-			return entry is UndeadAbility.CardEntry;
+		private static bool IsGenealogyEntry(UndeadAbility.UndeadEntry entry) {
+			return entry is UndeadAbility.GenealogyEntry;
 		}
 
         /// <summary>
-        /// The kind passed to OrderedItem separates cost entries (1) from card entries (2).
+        /// The kind passed to OrderedItem separates cost entries (1) from genealogy entries (2).
         /// </summary>
         internal abstract class UndeadEntry : OrderedItem {
             public UndeadEntry(int kind) : base(kind) { }
@@ -99,15 +99,15 @@ namespace AbilityText {
                 }
             }
         }
-        private class CardEntry : UndeadAbility.UndeadEntry {
-            public Tribe Card;
-            public CardEntry() : base(2) { }
+        private class GenealogyEntry : UndeadAbility.UndeadEntry {
+            public Tribe Tribe;
+            public GenealogyEntry() : base(2) { }
             public override int CompareKind(OrderedItem other) {
-                return this.Card.Keyword.CompareTo(((UndeadAbility.CardEntry)other).Card.Keyword);
+                return this.Tribe.Keyword.CompareTo(((UndeadAbility.GenealogyEntry)other).Tribe.Keyword);
             }
             public override string Format {
                 get {
-                    return String.Format("{0}", this.Card.Keyword.ToString());
+                    return String.Format("{0}", this.Tribe.Keyword.ToString());
                 }
             }
         }
