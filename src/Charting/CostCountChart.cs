@@ -20,7 +20,7 @@ namespace Charting
 
 			private Card.Element[] colors;
 			/// <summary>
-			/// スピリット・ブレイヴのリスト
+			/// スピリット・ブレイヴの色のリスト
 			/// コスト計算の都合上多色対応
 			/// </summary>
 			public Card.Element[] Colors {
