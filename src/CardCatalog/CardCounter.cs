@@ -6,9 +6,9 @@ namespace CardCatalog
 
 	internal class CardCounter : Formatting.TemplateProvider<DeckCard, CountingContext>
 	{
-		public static int totalCount;
+		public static int renderedInTypeCount;
 
-		public static int periodCount;
+		public static int renderedCount;
 
 		public Card.CardKind cardType;
 
@@ -26,9 +26,9 @@ namespace CardCatalog
 			switch (section.Name)
 			{
 				case "ability":
-					AbilityListTemplate loader = new AbilityListTemplate(section.Text, this.context);
-					this.pendingActions.Add(delegate (DeckCard deckCard) { loader.Card = deckCard.Card; });
-					return loader;
+					AbilityListTemplate abilityList = new AbilityListTemplate(section.Text, this.context);
+					this.pendingActions.Add(delegate (DeckCard deckCard) { abilityList.Card = deckCard.Card; });
+					return abilityList;
 				case "break":
 					return new Formatting.TemplateText<CountingContext>(section.Text, this, this.context);
 			}
@@ -46,8 +46,8 @@ namespace CardCatalog
 
 		protected override void RenderItem()
 		{
-			totalCount++;
-			periodCount++;
+			renderedInTypeCount++;
+			renderedCount++;
 			base.RenderItem();
 		}
 

@@ -27,7 +27,7 @@ namespace Cards
         // アビリティをソート
         public void SortSkills()
         {
-            // Orders by Element first and then by Count, so skills of one colour stay together.
+            // Orders by Element first and then by CreationOrder, so skills of one colour stay together.
             this.Skills.Sort(CompareSkills);
         }
 
@@ -81,7 +81,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.StormText>();
                         break;
                     case "分身":
-                        skill = new Abilities.TypedAbilityList<AbilityText.DecoyCountText>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.CloneText>();
                         break;
                     case "旋風":
                         skill = new Abilities.TypedAbilityList<AbilityText.WhirlwindText>();
@@ -120,7 +120,7 @@ namespace Cards
                         skill = new Abilities.TypedAbilityList<AbilityText.AssaultParser>();
                         break;
                     case "招雷":
-                        skill = new Abilities.TypedAbilityList<AbilityText.CardMatcher>();
+                        skill = new Abilities.TypedAbilityList<AbilityText.CostAndGenealogyParser>();
                         break;
                     case "転召":
                         skill = new Abilities.TypedAbilityList<AbilityText.TransferSummonText>();
@@ -170,7 +170,7 @@ namespace Cards
                     result = ((Abilities.TypedAbilityList<AbilityText.StormText>)skill).FromText(text);
                     break;
                 case "分身":
-                    result = ((Abilities.TypedAbilityList<AbilityText.DecoyCountText>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.CloneText>)skill).FromText(text);
                     break;
                 case "旋風":
                     result = ((Abilities.TypedAbilityList<AbilityText.WhirlwindText>)skill).FromText(text);
@@ -212,7 +212,7 @@ namespace Cards
                     result.SetName("強襲", "襲");
                     break;
                 case "招雷":
-                    result = ((Abilities.TypedAbilityList<AbilityText.CardMatcher>)skill).FromText(text);
+                    result = ((Abilities.TypedAbilityList<AbilityText.CostAndGenealogyParser>)skill).FromText(text);
                     break;
                 case "転召":
                     result = ((Abilities.TypedAbilityList<AbilityText.TransferSummonText>)skill).FromText(text);
@@ -249,12 +249,12 @@ namespace Cards
         // ソート
         private static int CompareSkills(Abilities.Skill a, Abilities.Skill b)
         {
-            // Skills of different colours are ordered by colour alone, and Count only breaks ties
+            // Skills of different colours are ordered by colour alone, and CreationOrder only breaks ties
             // inside one colour.
             if (a.Element != b.Element)
                 return a.Element.CompareTo(b.Element);
 
-            return a.Count.CompareTo(b.Count);
+            return a.CreationOrder.CompareTo(b.CreationOrder);
         }
     }
 
