@@ -132,7 +132,7 @@ namespace App.Favorites
                                 predicate = newPredicate;
                             }
                             // Find returns null when a set has no entry for this card, and reading
-                            // Count on it would throw, so every set is assumed to hold an entry
+                            // Quantity on it would throw, so every set is assumed to hold an entry
                             // for every card.
                             DeckCard found = source.Find(
                                 predicate);
@@ -195,7 +195,7 @@ namespace App.Favorites
                 }
                 this.isUpdating = true;
                 matcher.target = (DeckCard) sender;
-                // SetIndex picks the per-set deck, so it must lie within the CardSets range; the
+                // HighestRarity picks the per-set deck, so it must lie within the CardSets range; the
                 // matching card must exist in that deck.
                 DeckCard card = this.owner.CardSets[matcher.target.Card.HighestRarity].Find(
                     new Predicate<DeckCard>(matcher.SameRef));

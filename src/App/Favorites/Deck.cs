@@ -83,7 +83,7 @@ namespace App.Favorites
                 this.Add(new DeckCard(card));
 
             DeckCards = new List<DeckCard>();
-            // DeckCards uses the same entries reordered by DisplayOrder, which must hold one valid
+            // DeckCards uses the same entries reordered by Cards.Orders, which must hold one valid
             // index per card.
             for (int i = 0; i < this.Count; i++)
                 DeckCards.Add(this[CardRepository.Cards.Orders[i]]);
