@@ -121,20 +121,18 @@ namespace App.Favorites
                     {
                         if (set != null)
                         {
-                            Deck source = set;
                             // The predicate is created once and reused; it reads matcher.target,
                             // which changes on every pass, so every search still matches the
                             // current card.
                             if (predicate == null)
                             {
-                                Predicate<DeckCard> newPredicate = new Predicate<DeckCard>(
+                                predicate = new Predicate<DeckCard>(
                                     matcher.SameRef);
-                                predicate = newPredicate;
                             }
                             // Find returns null when a set has no entry for this card, and reading
                             // Quantity on it would throw, so every set is assumed to hold an entry
                             // for every card.
-                            DeckCard found = source.Find(
+                            DeckCard found = set.Find(
                                 predicate);
                             int? count = found.Quantity;
                             total += (!count.HasValue ? 0 : count.GetValueOrDefault());
