@@ -133,7 +133,7 @@ namespace DeckBuilder.Tests
             }, Reserve, null);
         }
 
-        // CreateColorDeck sums a set-only card's counts (BS02-004 is only in ブロック2) and leaves the
+        // CreateSetOnlyDeck sums a set-only card's counts (BS02-004 is only in ブロック2) and leaves the
         // set decks and the owned count as they were.
         [Fact]
         public void SetDeckSumKeepsTheOwnedCounts()
@@ -141,7 +141,7 @@ namespace DeckBuilder.Tests
             StartTests.InFreshProgram(() =>
             {
                 AppServices.Initialize();
-                Deck deck = (Deck)Call(CardInventory.Instance, "CreateColorDeck", 2);
+                Deck deck = (Deck)Call(CardInventory.Instance, "CreateSetOnlyDeck", 2);
                 Assert.Equal(1, Entry(deck, "BS02-004").Quantity);
                 Assert.Equal(1, Entry(CardInventory.Instance.CardSets[2], "BS02-004").Quantity);
                 Assert.Equal(1, Entry(CardInventory.Instance.OwnedCards, "BS02-004").Quantity);

@@ -78,11 +78,11 @@ namespace App.Favorites
         }
 
         /// <summary>
-        /// Builds a deck of the cards whose color flags have only the given index set. Each kept
+        /// Builds a deck of the cards whose set flags have only the given index on. Each kept
         /// card's count becomes the sum of its counts across all non-null sets, or null when that
         /// sum is zero.
         /// </summary>
-        private Deck CreateColorDeck(int color)
+        private Deck CreateSetOnlyDeck(int setIndex)
         {
             Deck deck = new Deck();
             using (
@@ -97,16 +97,16 @@ namespace App.Favorites
                 {
                     matcher.target = enumerator.Current;
                     bool skip = false;
-                    // A card is skipped if the flag at the given color is off or any other flag is
-                    // on, so cards with more than one color never qualify.
+                    // A card is skipped if the flag at the given set is off or any other flag is
+                    // on, so cards in more than one set never qualify.
                     for (int index = 0; index < matcher.target.Card.OwnedRarities.Length; index++)
                     {
-                        if (index == color && !matcher.target.Card.OwnedRarities[index])
+                        if (index == setIndex && !matcher.target.Card.OwnedRarities[index])
                         {
                             skip = true;
                             break;
                         }
-                        if (index != color && matcher.target.Card.OwnedRarities[index])
+                        if (index != setIndex && matcher.target.Card.OwnedRarities[index])
                         {
                             skip = true;
                             break;
