@@ -218,8 +218,8 @@ namespace App.Settings
         /// </summary>
         public static bool RunCardImport()
         {
-            MasterFileKind[] attributes = AppPaths.AllMasterFileKinds();
-            string[] names = Array.ConvertAll(attributes, attribute => AppPaths.GetMasterFileName(attribute));
+            MasterFileKind[] kinds = AppPaths.AllMasterFileKinds();
+            string[] names = Array.ConvertAll(kinds, kind => AppPaths.GetMasterFileName(kind));
 
             var updateForm = new UpdateForm();
             var updater = new AppUpdater();
@@ -239,7 +239,7 @@ namespace App.Settings
         /// <summary>
         /// カード情報更新
         /// </summary>
-        public static bool UpdateCardData(string folder, bool confirm)
+        public static bool UpdateCardData(string filePath, bool confirm)
         {
             if (confirm)
             {
@@ -276,7 +276,7 @@ namespace App.Settings
             }
 
             // File.Exists tests for a file, so a path to a folder returns false here.
-            if (!File.Exists(folder))
+            if (!File.Exists(filePath))
             {
                 return false;
             }
