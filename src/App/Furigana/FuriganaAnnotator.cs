@@ -90,23 +90,23 @@ namespace App.Furigana
                     + new string('$', entry.Surface.Length)
                     + masked.Substring(index + entry.Surface.Length);
 
-                // Length is computed as index + Offset - TrailingLength. Example: index 3, Offset
-                // 1, TrailingLength 1 gives Start 4 and Length 3.
+                // KanjiStart is computed as index + Offset - KanjiLength. Example: index 3, Offset
+                // 1, KanjiLength 1 gives KanjiEnd 4 and KanjiStart 3.
                 result.Add(new AnnotationRange
                 {
-                    Start = index + entry.Offset,
+                    KanjiEnd = index + entry.Offset,
                     Ruby = entry.Remainder,
-                    Length = (index + entry.Offset
-                        - entry.TrailingLength)
+                    KanjiStart = (index + entry.Offset
+                        - entry.KanjiLength)
                 });
             }
 
-            // Sorted by Start in descending order, so a caller inserting ruby text works from the
+            // Sorted by KanjiEnd in descending order, so a caller inserting ruby text works from the
             // end and earlier positions do not move.
             result.Sort(
                 delegate (AnnotationRange a, AnnotationRange b)
                 {
-                    return b.Start.CompareTo(a.Start);
+                    return b.KanjiEnd.CompareTo(a.KanjiEnd);
                 }
             );
 
@@ -183,7 +183,7 @@ namespace App.Furigana
                 Reading;
             public readonly int Level,
                 Offset,
-                TrailingLength;
+                KanjiLength;
             public readonly string Remainder;
 
             public KanaEntry(string line)
@@ -241,19 +241,19 @@ namespace App.Furigana
                         this.Remainder.Length - 1);
                 }
 
-                // After this, Offset is the index just past the kanji part, and TrailingLength is
-                // that part's length. For "読み" that gives Offset 1 and TrailingLength 1.
+                // After this, Offset is the index just past the kanji part, and KanjiLength is
+                // that part's length. For "読み" that gives Offset 1 and KanjiLength 1.
                 Offset += kanjiPart.Length;
 
-                this.TrailingLength = kanjiPart.Length;
+                this.KanjiLength = kanjiPart.Length;
             } // end of method
         }
 
         public class AnnotationRange
         {
-            public int Start;
+            public int KanjiEnd;
             public string Ruby;
-            public int Length;
+            public int KanjiStart;
         }
 
         #endregion
