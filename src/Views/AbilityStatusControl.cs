@@ -57,7 +57,7 @@ namespace Views
 			// end instead.
 			this.updating = true;
 			this._List.Rows.Clear();
-			foreach (DeckAnalysis.CardTally tally in DeckAnalysis.TallyByCivilization(deck))
+			foreach (DeckAnalysis.SkillTally tally in DeckAnalysis.TallyBySkill(deck))
 			{
 				int rowIndex = this._List.Rows.Add(new AbilityRow());
 				((AbilityRow)this._List.Rows[rowIndex]).BindCard(tally);
@@ -227,11 +227,11 @@ namespace Views
 			/// <summary>
 			/// 能力と枚数を指定してデータを設定する
 			/// </summary>
-			public void BindCard(DeckAnalysis.CardTally tally)
+			public void BindCard(DeckAnalysis.SkillTally tally)
 			{
 				this.Card = tally.Source;
 				this.Cells[0].Value = tally.Source.Entry.Query;
-				this.Cells[1].Value = tally.Power;
+				this.Cells[1].Value = tally.Count;
 				// A total of zero is shown as an empty cell instead of "0".
 				this.Cells[2].Value = tally.Total == 0 ? (object)null : (object)tally.Total;
 			}

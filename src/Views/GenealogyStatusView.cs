@@ -147,7 +147,7 @@ namespace Views
             // at the end, so Changed fires once per rebuild.
             this.isUpdating = true;
             this._List.Rows.Clear();
-            foreach (DeckAnalysis.ResourceTally tally in DeckAnalysis.TallyByResource(deck))
+            foreach (DeckAnalysis.TribeTally tally in DeckAnalysis.TallyByTribe(deck))
             {
                 int index = this._List.Rows.Add(new CardRow());
                 CardRow row = (CardRow) this._List.Rows[index];
@@ -199,11 +199,11 @@ namespace Views
                 }
             }
 
-            public void Bind(DeckAnalysis.ResourceTally tally)
+            public void Bind(DeckAnalysis.TribeTally tally)
             {
                 Record = tally.Record;
                 base.Cells[0].Value = tally.Record.Keyword;
-                base.Cells[1].Value = tally.Score;
+                base.Cells[1].Value = tally.Count;
                 // A zero total shows as an empty cell instead of 0.
                 base.Cells[2].Value = (tally.Total == 0) ? null : ((object) tally.Total);
             }

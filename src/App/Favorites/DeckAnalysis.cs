@@ -9,21 +9,21 @@ namespace App.Favorites
     class DeckAnalysis
     {
         #region 継承別属性
-        public class CardTally
+        public class SkillTally
         {
             public Skill Source;
-            public int Power;
+            public int Count;
             public int Total;
         }
         /// <summary>
         /// Returns an empty array for a null deck, never null.
         /// </summary>
-        public static CardTally[] TallyByCivilization(Deck deck)
+        public static SkillTally[] TallyBySkill(Deck deck)
         {
-            if (deck == null) return new CardTally[0];
-            var tallies = new List<CardTally>();
+            if (deck == null) return new SkillTally[0];
+            var tallies = new List<SkillTally>();
 
-            // Only cards with a non-zero quantity and a Skills list count; Power sums the
+            // Only cards with a non-zero quantity and a Skills list count; Count sums the
             // quantity once per matching component, so a card listing the same Base twice adds its
             // quantity twice.
             foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 && i.Card.Skills != null))
@@ -33,13 +33,13 @@ namespace App.Favorites
                     // sharing one Base fold into a single tally.
                     var tally = tallies.Find(t => t.Source.Base == skill.Base);
                     if (tally == null)
-                        tallies.Add(new CardTally { Source = skill.Base, Power = entry.Quantity.Value });
+                        tallies.Add(new SkillTally { Source = skill.Base, Count = entry.Quantity.Value });
                     else
-                        tally.Power += entry.Quantity.Value;
+                        tally.Count += entry.Quantity.Value;
                 }
 
             // Total is a second pass: the quantity of every deck card that appears in the Base's
-            // card list, whether or not it was counted in Power.
+            // card list, whether or not it was counted in Count.
             foreach (var tally in tallies)
                 foreach (var entry in from i in deck
                                       where i.Quantity.HasValue && i.Quantity.Value != 0
@@ -47,27 +47,27 @@ namespace App.Favorites
                                       select i)
                     tally.Total += entry.Quantity.Value;
 
-            // Sorted by Power, highest first; List.Sort is unstable, so equal Power values may
+            // Sorted by Count, highest first; List.Sort is unstable, so equal Count values may
             // come out in any order.
-            tallies.Sort((x, y) => y.Power.CompareTo(x.Power));
+            tallies.Sort((x, y) => y.Count.CompareTo(x.Count));
 
             return tallies.ToArray();
         }
         #endregion
 
         #region 種類別属性
-        public class ResourceTally
+        public class TribeTally
         {
             public Tribe Record;
-            public int Score;
+            public int Count;
             public int Total;
         }
-        public static ResourceTally[] TallyByResource(Deck deck)
+        public static TribeTally[] TallyByTribe(Deck deck)
         {
-            if (deck == null) return new ResourceTally[0];
-            var tallies = new List<ResourceTally>();
+            if (deck == null) return new TribeTally[0];
+            var tallies = new List<TribeTally>();
 
-            // Only Spirit, Brave and Ultimate cards contribute their tribes to Score.
+            // Only Spirit, Brave and Ultimate cards contribute their tribes to Count.
             foreach (var entry in deck.FindAll(i => i.Quantity.HasValue && i.Quantity != 0 &&
                 (i.Card.CardType == Card.CardKind.Spirit || i.Card.CardType == Card.CardKind.Brave || i.Card.CardType == Card.CardKind.Ultimate)))
                 foreach (var record in entry.Card.Tribes)
@@ -76,9 +76,9 @@ namespace App.Favorites
                     // separate tallies.
                     var tally = tallies.Find(t => t.Record == record);
                     if (tally == null)
-                        tallies.Add(new ResourceTally { Record = record, Score = entry.Quantity.Value });
+                        tallies.Add(new TribeTally { Record = record, Count = entry.Quantity.Value });
                     else
-                        tally.Score += entry.Quantity.Value;
+                        tally.Count += entry.Quantity.Value;
                 }
 
             // Total counts every deck card listed in MatchingCards, which may include cards of any
@@ -90,8 +90,8 @@ namespace App.Favorites
                                       select i)
                     tally.Total += entry.Quantity.Value;
 
-            // Sorted by Score, highest first.
-            tallies.Sort((x, y) => y.Score.CompareTo(x.Score));
+            // Sorted by Count, highest first.
+            tallies.Sort((x, y) => y.Count.CompareTo(x.Count));
 
             return tallies.ToArray();
         }

@@ -172,14 +172,14 @@ namespace App.Printing
 			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			columns.Add(new ColumnSpec("関連", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
-			DeckAnalysis.CardTally[] tallies = DeckAnalysis.TallyByCivilization(this.Deck);
+			DeckAnalysis.SkillTally[] tallies = DeckAnalysis.TallyBySkill(this.Deck);
 			for (int index = 0; index < 10; index++)
 			{
 				if (index < tallies.Length)
 				{
 					List<string> cells = new List<string>();
 					cells.Add(tallies[index].Source.Entry.Query);
-					cells.Add(tallies[index].Power.ToString());
+					cells.Add(tallies[index].Count.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
 					rows.Add(cells);
 				}
@@ -198,14 +198,14 @@ namespace App.Printing
 			columns.Add(new ColumnSpec("枚数", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			columns.Add(new ColumnSpec("関連", DeckListPrinter.headerFont, 40, DeckListPrinter.bodyFont, rightFormat));
 			List<List<string>> rows = new List<List<string>>();
-			DeckAnalysis.ResourceTally[] tallies = DeckAnalysis.TallyByResource(this.Deck);
+			DeckAnalysis.TribeTally[] tallies = DeckAnalysis.TallyByTribe(this.Deck);
 			for (int index = 0; index < 10; index++)
 			{
 				if (index < tallies.Length)
 				{
 					List<string> cells = new List<string>();
 					cells.Add(tallies[index].Record.Keyword);
-					cells.Add(tallies[index].Score.ToString());
+					cells.Add(tallies[index].Count.ToString());
 					cells.Add((tallies[index].Total == 0) ? string.Empty : tallies[index].Total.ToString());
 					rows.Add(cells);
 				}
