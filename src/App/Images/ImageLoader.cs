@@ -243,14 +243,14 @@ namespace App.Images
         private static string ToCardSetPath(ImageSource.ImageQueue queue, string fileName)
         {
             string name = queue.Card.FullName;
-            string text = string.Empty;
+            string setFolder = string.Empty;
             // The set folder is the part of the full name before the first hyphen; a name without
             // a hyphen uses the image folder itself.
             if (name.Contains("-"))
             {
-                text = name.Substring(0, name.IndexOf('-'));
+                setFolder = name.Substring(0, name.IndexOf('-'));
             }
-            string path = Path.Combine(global::App.Settings.AppPaths.ImageCacheDirectory, text);
+            string path = Path.Combine(global::App.Settings.AppPaths.ImageCacheDirectory, setFolder);
             if ( !Directory.Exists(path) )
             {
                 try
