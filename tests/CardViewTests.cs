@@ -185,7 +185,7 @@ namespace DeckBuilder.Tests
             Assert.Contains("第1回改訂  制限カード<1>  (2020/03/01)", contents.Text);
         }
 
-        // J4 (5): ImagePanel asks AppServices.Cards (ImageLoader) for the image; the loader waits 500 ms,
+        // J4 (5): ImagePanel asks AppServices.CardImages (ImageLoader) for the image; the loader waits 500 ms,
         // downloads it through the imageurl.txt rule into imagecache/<set>/ and raises Changed, the panel
         // takes it, and hovering over the shrunk picture opens CardImageWindow with it.
         [Fact]
@@ -201,7 +201,7 @@ namespace DeckBuilder.Tests
             {
                 bool changed = false;
                 panel.SetSource(card);
-                AppServices.Cards.Changed += (sender, e) => changed = true;
+                AppServices.CardImages.Changed += (sender, e) => changed = true;
                 Pump(() => changed);
                 Assert.True(File.Exists(Path.Combine(AppPaths.ImageCacheDirectory, "BS01", "BS01-002.png")));
 

@@ -7,7 +7,7 @@ using App.Settings;
 namespace App.Images
 {
     /// <summary>
-    /// Collects a card's images one at a time from AppServices.Cards and draws the selected one
+    /// Collects a card's images one at a time from AppServices.CardImages and draws the selected one
     /// scaled to fit. Hovering over a shrunk image opens it full size.
     /// </summary>
     class ImagePanel : Panel
@@ -71,7 +71,7 @@ namespace App.Images
             {
                 // The stored image choice is restored here. If it is out of range, Redraw resets
                 // it to 0.
-                imageIndex = AppServices.Cards.GetImageIndex(currentCard);
+                imageIndex = AppServices.CardImages.GetImageIndex(currentCard);
             }
             // データが収集されている配列をクリア
             images.Clear();
@@ -82,7 +82,7 @@ namespace App.Images
         private void LoadNextImage()
         {
 
-            ObservableSource source = AppServices.Cards;
+            ObservableSource source = AppServices.CardImages;
             // The handler is re-subscribed only when a different source is returned, so it is
             // never attached twice.
             if (provider != null)
@@ -231,7 +231,7 @@ namespace App.Images
 
             // The chosen index is stored back so the same image is selected the next time this
             // card is shown.
-            AppServices.Cards.SetImageIndex(currentCard, imageIndex);
+            AppServices.CardImages.SetImageIndex(currentCard, imageIndex);
 
             
         }

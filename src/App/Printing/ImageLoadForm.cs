@@ -82,7 +82,7 @@ namespace App.Printing
             this.progressBar.Maximum = this.pendingCards.Count;
             // Subscribes before the first attempt, so an image arriving mid-pass still triggers
             // another pass.
-            AppServices.Cards.Changed += new EventHandler(this.OnImageLoaded);
+            AppServices.CardImages.Changed += new EventHandler(this.OnImageLoaded);
             this.LoadImages();
         }
 
@@ -115,10 +115,10 @@ namespace App.Printing
             while (this.pendingCards.Count != 0)
             {
                 Card card = this.pendingCards[0];
-                int imageIndex = AppServices.Cards.GetImageIndex(card);
+                int imageIndex = AppServices.CardImages.GetImageIndex(card);
                 while (true)
                 {
-                    Image image = AppServices.Cards.Load(card, (imageIndex == 0) ? 0 : (imageIndex + 1));
+                    Image image = AppServices.CardImages.Load(card, (imageIndex == 0) ? 0 : (imageIndex + 1));
                     if (image != null)
                     {
                         this.LoadedImages[card] = image;
@@ -146,7 +146,7 @@ namespace App.Printing
         {
             // Unsubscribing matters because the service outlives this dialog and would keep
             // calling a closed form.
-            AppServices.Cards.Changed -= new EventHandler(this.OnImageLoaded);
+            AppServices.CardImages.Changed -= new EventHandler(this.OnImageLoaded);
         }
 
         public Dictionary<Card, Image> LoadedImages

@@ -35,7 +35,7 @@ namespace App.Settings
         /// <summary>
         /// カード画像
         /// </summary>
-        public static ImageLoader Cards;
+        public static ImageLoader CardImages;
 
         /// <summary>
         /// 経過表示（無ければnull）
@@ -51,7 +51,7 @@ namespace App.Settings
             StateStore.AddEntryProvider<ControlEntryProvider>();
             WindowStateStore = StateStore;
             Settings = new UserSettings(StateStore);
-            Cards = new ImageLoader();
+            CardImages = new ImageLoader();
         }
     }
 }
