@@ -47,7 +47,7 @@ namespace Views
 			// Refresh, so cells stay empty until Handle is called.
 			statusRow.itemText = column.Label;
 			statusRow.dataConverter = column.Formatter;
-			statusRow.rateConverter = column.FallbackFormatter;
+			statusRow.rateConverter = column.RatioFormatter;
 		}
 
 		/// <summary>

@@ -103,7 +103,7 @@ namespace App.Favorites
             public readonly string Label;
             private readonly Predicate<DeckCard> filter;
             public readonly Converter<Deck, string> Formatter;
-            public readonly Converter<Deck, string> FallbackFormatter;
+            public readonly Converter<Deck, string> RatioFormatter;
 
             /// <summary>
             /// A filter column shows a count and a percentage of summonable cards.
@@ -113,16 +113,16 @@ namespace App.Favorites
                 Label = label;
                 this.filter = filter;
                 Formatter = this.FormatCount;
-                FallbackFormatter = this.FormatRatio;
+                RatioFormatter = this.FormatRatio;
             }
             /// <summary>
-            /// A formatter column has no second value; its FallbackFormatter always yields null.
+            /// A formatter column has no second value; its RatioFormatter always yields null.
             /// </summary>
             public ReportColumn(string label, Converter<Deck, string> formatter)
             {
                 Label = label;
                 Formatter = formatter;
-                FallbackFormatter = FormatNothing;
+                RatioFormatter = FormatNothing;
             }
 
             private string FormatCount(Deck deck)

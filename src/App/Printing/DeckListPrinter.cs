@@ -231,7 +231,7 @@ namespace App.Printing
 				List<string> cells = new List<string>();
 				cells.Add(item.Label);
 				cells.Add(item.Formatter(this.Deck));
-				cells.Add(item.FallbackFormatter(this.Deck));
+				cells.Add(item.RatioFormatter(this.Deck));
 				rows.Add(cells);
 			}
 			return this.DrawTable(g, bounds.Location, columns, rows, RowHeight);
