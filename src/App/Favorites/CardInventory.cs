@@ -78,11 +78,11 @@ namespace App.Favorites
         }
 
         /// <summary>
-        /// Builds a deck of the cards whose color flags have only the given index set. Each kept
+        /// Builds a deck of the cards whose set flags have only the given index on. Each kept
         /// card's count becomes the sum of its counts across all non-null sets, or null when that
         /// sum is zero.
         /// </summary>
-        private Deck CreateColorDeck(int color)
+        private Deck CreateSetOnlyDeck(int setIndex)
         {
             Deck deck = new Deck();
             using (
@@ -97,16 +97,16 @@ namespace App.Favorites
                 {
                     matcher.target = enumerator.Current;
                     bool skip = false;
-                    // A card is skipped if the flag at the given color is off or any other flag is
-                    // on, so cards with more than one color never qualify.
+                    // A card is skipped if the flag at the given set is off or any other flag is
+                    // on, so cards in more than one set never qualify.
                     for (int index = 0; index < matcher.target.Card.OwnedRarities.Length; index++)
                     {
-                        if (index == color && !matcher.target.Card.OwnedRarities[index])
+                        if (index == setIndex && !matcher.target.Card.OwnedRarities[index])
                         {
                             skip = true;
                             break;
                         }
-                        if (index != color && matcher.target.Card.OwnedRarities[index])
+                        if (index != setIndex && matcher.target.Card.OwnedRarities[index])
                         {
                             skip = true;
                             break;
@@ -121,20 +121,18 @@ namespace App.Favorites
                     {
                         if (set != null)
                         {
-                            Deck source = set;
                             // The predicate is created once and reused; it reads matcher.target,
                             // which changes on every pass, so every search still matches the
                             // current card.
                             if (predicate == null)
                             {
-                                Predicate<DeckCard> newPredicate = new Predicate<DeckCard>(
+                                predicate = new Predicate<DeckCard>(
                                     matcher.SameRef);
-                                predicate = newPredicate;
                             }
                             // Find returns null when a set has no entry for this card, and reading
-                            // Count on it would throw, so every set is assumed to hold an entry
+                            // Quantity on it would throw, so every set is assumed to hold an entry
                             // for every card.
-                            DeckCard found = source.Find(
+                            DeckCard found = set.Find(
                                 predicate);
                             int? count = found.Quantity;
                             total += (!count.HasValue ? 0 : count.GetValueOrDefault());
@@ -195,7 +193,7 @@ namespace App.Favorites
                 }
                 this.isUpdating = true;
                 matcher.target = (DeckCard) sender;
-                // SetIndex picks the per-set deck, so it must lie within the CardSets range; the
+                // HighestRarity picks the per-set deck, so it must lie within the CardSets range; the
                 // matching card must exist in that deck.
                 DeckCard card = this.owner.CardSets[matcher.target.Card.HighestRarity].Find(
                     new Predicate<DeckCard>(matcher.SameRef));
