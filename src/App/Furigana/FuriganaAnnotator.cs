@@ -123,7 +123,7 @@ namespace App.Furigana
         public void SetMinLevel(int minLevel)
         {
             // Keeps the entries whose Level is at least the chosen grade. Grade 0 ("すべて") keeps
-            // every entry with a non-negative level. Card entries get level 7, so they pass every
+            // every entry with a non-negative level. Tribe entries get level 7, so they pass every
             // grade from 0 to 6.
             this.readings = userReadings.FindAll(entry => minLevel <= entry.Level);
         }
@@ -146,15 +146,15 @@ namespace App.Furigana
 
             this.LoadUserEntries(lines);               // 手動流し込み情報
 
-            foreach (global::Cards.Tribe card in
+            foreach (global::Cards.Tribe tribe in
                 global::App.Settings.CardRepository.Tribes.Tribes)
             {
-                // Cards whose keyword already equals its reading need no ruby and are skipped.
-                if (card.Keyword == card.Reading)
+                // Tribes whose keyword already equals its reading need no ruby and are skipped.
+                if (tribe.Keyword == tribe.Reading)
                     continue;
 
-                KanaEntry entry = new KanaEntry(card.Keyword
-                    + "\t" + card.Reading + "\t7");
+                KanaEntry entry = new KanaEntry(tribe.Keyword
+                    + "\t" + tribe.Reading + "\t7");
 
                 userReadings.Add(entry);
             }
