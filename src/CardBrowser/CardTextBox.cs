@@ -678,11 +678,11 @@ namespace CardBrowser
 			{
 				foreach (var range in annotations)
 				{
-					this.SelectionStart = start + range.Length;
-					this.SelectionLength = (range.Start - range.Length);
+					this.SelectionStart = start + range.KanjiStart;
+					this.SelectionLength = (range.KanjiEnd - range.KanjiStart);
 					this.SelectionColor = Color.Silver;
 
-					this.SelectionStart = start + range.Start;
+					this.SelectionStart = start + range.KanjiEnd;
 					this.SelectionLength = 0;
 					this.SelectionFont = this.fontSet.NoteFont;
 					this.SelectionColor = Color.Red;

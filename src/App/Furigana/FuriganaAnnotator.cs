@@ -90,23 +90,23 @@ namespace App.Furigana
                     + new string('$', entry.Surface.Length)
                     + masked.Substring(index + entry.Surface.Length);
 
-                // Length is computed as index + Offset - TrailingLength. Example: index 3, Offset
-                // 1, TrailingLength 1 gives Start 4 and Length 3.
+                // KanjiStart is computed as index + Offset - TrailingLength. Example: index 3, Offset
+                // 1, TrailingLength 1 gives KanjiEnd 4 and KanjiStart 3.
                 result.Add(new AnnotationRange
                 {
-                    Start = index + entry.Offset,
+                    KanjiEnd = index + entry.Offset,
                     Ruby = entry.Remainder,
-                    Length = (index + entry.Offset
+                    KanjiStart = (index + entry.Offset
                         - entry.TrailingLength)
                 });
             }
 
-            // Sorted by Start in descending order, so a caller inserting ruby text works from the
+            // Sorted by KanjiEnd in descending order, so a caller inserting ruby text works from the
             // end and earlier positions do not move.
             result.Sort(
                 delegate (AnnotationRange a, AnnotationRange b)
                 {
-                    return b.Start.CompareTo(a.Start);
+                    return b.KanjiEnd.CompareTo(a.KanjiEnd);
                 }
             );
 
@@ -251,9 +251,9 @@ namespace App.Furigana
 
         public class AnnotationRange
         {
-            public int Start;
+            public int KanjiEnd;
             public string Ruby;
-            public int Length;
+            public int KanjiStart;
         }
 
         #endregion
