@@ -90,14 +90,14 @@ namespace App.Furigana
                     + new string('$', entry.Surface.Length)
                     + masked.Substring(index + entry.Surface.Length);
 
-                // KanjiStart is computed as index + Offset - TrailingLength. Example: index 3, Offset
-                // 1, TrailingLength 1 gives KanjiEnd 4 and KanjiStart 3.
+                // KanjiStart is computed as index + Offset - KanjiLength. Example: index 3, Offset
+                // 1, KanjiLength 1 gives KanjiEnd 4 and KanjiStart 3.
                 result.Add(new AnnotationRange
                 {
                     KanjiEnd = index + entry.Offset,
                     Ruby = entry.Remainder,
                     KanjiStart = (index + entry.Offset
-                        - entry.TrailingLength)
+                        - entry.KanjiLength)
                 });
             }
 
@@ -183,7 +183,7 @@ namespace App.Furigana
                 Reading;
             public readonly int Level,
                 Offset,
-                TrailingLength;
+                KanjiLength;
             public readonly string Remainder;
 
             public KanaEntry(string line)
@@ -241,11 +241,11 @@ namespace App.Furigana
                         this.Remainder.Length - 1);
                 }
 
-                // After this, Offset is the index just past the kanji part, and TrailingLength is
-                // that part's length. For "読み" that gives Offset 1 and TrailingLength 1.
+                // After this, Offset is the index just past the kanji part, and KanjiLength is
+                // that part's length. For "読み" that gives Offset 1 and KanjiLength 1.
                 Offset += kanjiPart.Length;
 
-                this.TrailingLength = kanjiPart.Length;
+                this.KanjiLength = kanjiPart.Length;
             } // end of method
         }
 
