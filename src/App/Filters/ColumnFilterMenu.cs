@@ -48,35 +48,35 @@ namespace App.Filters
             {
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                // Cards are placed under a kana row by the first character of Reading, which
-                // is the reading. A card whose Reading is empty would throw on Substring here.
-                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
+                // Tribes are placed under a kana row by the first character of Reading. A tribe
+                // whose Reading is empty would throw on Substring here.
+                foreach (global::Cards.Tribe tribe in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
                     record => prefix.Contains(record.Reading.Substring(0, 1))))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
                     {
-                        Text = card.Keyword + " ( " + card.Reading + " )",
-                        Card = card
+                        Text = tribe.Keyword + " ( " + tribe.Reading + " )",
+                        Tribe = tribe
                     });
                 }
-                // Rows with no cards are left out, so no empty submenus appear.
+                // Rows with no tribes are left out, so no empty submenus appear.
                 if (rowItem.DropDownItems.Count != 0)
                     result.Add(rowItem);
 
-                // A second, separate row item is built for the 関連カード submenu. It lists only cards
+                // A second, separate row item is built for the 関連カード submenu. It lists only tribes
                 // that have matching cards, and sets Tags so that Matches tests the row's own
                 // card.
                 rowItem = new FilterMenuItem { Text = prefix.Substring(0, 1) };
 
-                foreach (global::Cards.Tribe card in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
+                foreach (global::Cards.Tribe tribe in global::App.Settings.CardRepository.Tribes.Tribes.FindAll(
                     record => prefix.Contains(record.Reading.Substring(0, 1))
                         && record.MatchingCards.Length != 0))
                 {
                     rowItem.DropDownItems.Add(new FilterMenuItem
                     {
-                        Text = card.Keyword + " ( " + card.Reading + " )",
-                        Card = card,
-                        Tags = card.MatchingCards
+                        Text = tribe.Keyword + " ( " + tribe.Reading + " )",
+                        Tribe = tribe,
+                        Tags = tribe.MatchingCards
                     });
                 }
                 if (rowItem.DropDownItems.Count != 0)
@@ -110,9 +110,9 @@ namespace App.Filters
             /// </summary>
             public bool IsMultiple;
             /// <summary>
-            /// 対象カード
+            /// 対象系統
             /// </summary>
-            public global::Cards.Tribe Card;
+            public global::Cards.Tribe Tribe;
 
             #endregion
             #region オーバーライド メソッド //
@@ -126,8 +126,8 @@ namespace App.Filters
                 if (IsMultiple)
                     return "複数";
                 if (Tags == null)
-                    return Card.Keyword;
-                return Card.Keyword + ":[関連]";
+                    return Tribe.Keyword;
+                return Tribe.Keyword + ":[関連]";
             }
 
             public override bool Matches(DataGridViewCell cell)
@@ -150,7 +150,7 @@ namespace App.Filters
                     {
                         // This compares references, so the cell must hold the same Tribe
                         // instances that the repository gives out.
-                        if (related == Card)
+                        if (related == Tribe)
                             return true;
                     }
                     return false;
