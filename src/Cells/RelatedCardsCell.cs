@@ -10,7 +10,7 @@ namespace Cells
     {
         #region プロパティ //
 
-        public global::Cards.Tribe[] Cards
+        public global::Cards.Tribe[] Tribes
         {
             get
             {
@@ -28,20 +28,20 @@ namespace Cells
         /// </summary>
         public string GetText()
         {
-            if (this.Cards == null || Cards.Length == 0)
+            if (this.Tribes == null || Tribes.Length == 0)
                 return null;
             return Value + string.Format(" ( {0} )",
                 string.Join("・",
                     Array.ConvertAll<global::Cards.Tribe, string>(
-                        this.Cards,
-                        card => card.Reading)));
+                        this.Tribes,
+                        tribe => tribe.Reading)));
         }
         public Object GetCellValue()
         {
             return string.Join("・",
                 Array.ConvertAll<global::Cards.Tribe, string>(
-                    this.Cards,
-                    card => card.Keyword));
+                    this.Tribes,
+                    tribe => tribe.Keyword));
         }
 
         #endregion
@@ -50,7 +50,7 @@ namespace Cells
 
         public void Reset()
         {
-            if (this.Cards == null || this.Cards.Length == 0)
+            if (this.Tribes == null || this.Tribes.Length == 0)
             {
                 Value = null;
             }

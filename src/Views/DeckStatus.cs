@@ -104,7 +104,7 @@ namespace Views {
 					abilityCell.Style	= null;
 				}
 				RelatedCardsCell	genealogyCell	= (RelatedCardsCell)Row.Cells[this._ColumnGenealogy.Index];
-				if(genealogyFlagged && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogyCell.Cards, y=>x == y))) {
+				if(genealogyFlagged && Array.Exists(this._GenealogyStatus.SelectedRecords, x=>Array.Exists(genealogyCell.Tribes, y=>x == y))) {
 					genealogyCell.Style.ForeColor	= Color.Red;
 				} else {
 					genealogyCell.Style	= null;

@@ -646,7 +646,7 @@ namespace Views
 				//	系統
 				var genealogyCell = (RelatedCardsCell)row.Cells[genealogyColumn.Index];
 				// Lineages are compared with ==, unlike abilities, which compare Base.
-				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(genealogyCell.Cards, b => b == a)))
+				if(genealogyFlag && Array.Exists(genealogyStatus.SelectedRecords, a => Array.Exists(genealogyCell.Tribes, b => b == a)))
 					genealogyCell.Style.ForeColor = Color.Red;
 				else
 					genealogyCell.Style = null;

@@ -143,10 +143,10 @@ namespace App.Filters
 
                     // Only the 複数系統 item sets IsMultiple, so only it matches rows that have two or
                     // more tribes.
-                    if (IsMultiple && 2 <= relatedCell.Cards.Length)
+                    if (IsMultiple && 2 <= relatedCell.Tribes.Length)
                         return true;
 
-                    foreach (var related in relatedCell.Cards)
+                    foreach (var related in relatedCell.Tribes)
                     {
                         // This compares references, so the cell must hold the same Tribe
                         // instances that the repository gives out.
