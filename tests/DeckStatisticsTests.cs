@@ -45,7 +45,7 @@ namespace DeckBuilder.Tests
             MainForm form = new MainForm();
             foreach (string tabs in new[] { "_MainTab", "_StatusTab1", "_StatusTab2" })
             {
-                _ = Field<SettingsTabControl>(form, tabs).Handle;
+                _ = Field<DeckTabControl>(form, tabs).Handle;
             }
             foreach (Deck deck in decks)
             {
@@ -56,7 +56,7 @@ namespace DeckBuilder.Tests
 
         private static T ShowPage<T>(MainForm form, string tabs, string page) where T : Control
         {
-            SettingsTabControl control = Field<SettingsTabControl>(form, tabs);
+            DeckTabControl control = Field<DeckTabControl>(form, tabs);
             control.SelectedTab = control.TabPages.Cast<TabPage>().Single(tab => tab.Text == page);
             return Find<T>(control.SelectedTab);
         }

@@ -36,10 +36,10 @@ namespace AboutDialog {
 		private CardUpdatePanel _Version;
 		private ExternalLinkLabel _CardLink2;
 		private DeckStatus _DeckStatus;
-		private SettingsTabControl _StatusTab2;
-		private SettingsTabControl _StatusTab1;
+		private DeckTabControl _StatusTab2;
+		private DeckTabControl _StatusTab1;
 		private HtmlCodePanel _HtmlStatus;
-		private SettingsTabControl _MainTab;
+		private DeckTabControl _MainTab;
 		private ColumnSelector _ColumnSelector;
 		private Button _Copy;
 		private ExternalLinkLabel _CardLink3;
@@ -502,12 +502,12 @@ namespace AboutDialog {
 			this._Save = new System.Windows.Forms.Button();
 			this._Title = new System.Windows.Forms.TextBox();
 			this._AddNewColumn = new System.Windows.Forms.Button();
-			this._StatusTab1 = new Views.SettingsTabControl();
+			this._StatusTab1 = new Views.DeckTabControl();
 			this._HtmlStatus = new Views.HtmlCodePanel();
 			this._CardHtmlStatus = new Views.HtmlSourcePanel();
 			this.tabPage13 = new System.Windows.Forms.TabPage();
 			this._CardExtraStatus = new Views.CardExtraStatus();
-			this._StatusTab2 = new Views.SettingsTabControl();
+			this._StatusTab2 = new Views.DeckTabControl();
 			this._GenealogyStatus = new Views.GenealogyStatusView();
 			this._AbilityStatus = new Views.AbilityStatusControl();
 			this._Splitter2 = new System.Windows.Forms.Splitter();
@@ -535,7 +535,7 @@ namespace AboutDialog {
 			this._Splitter1 = new System.Windows.Forms.Splitter();
 			this._ReserveCountLabel = new System.Windows.Forms.Label();
 			this.toolTip1 = new System.Windows.Forms.ToolTip( this.components );
-			this._MainTab = new Views.SettingsTabControl();
+			this._MainTab = new Views.DeckTabControl();
 			this.tabPage11 = new System.Windows.Forms.TabPage();
 			this._ReserveStatus = new Views.ReserveStatusControl();
 			panel1 = new System.Windows.Forms.Panel();

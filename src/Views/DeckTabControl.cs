@@ -7,7 +7,7 @@ namespace Views
     /// Hands the shared deck only to controls on the selected page, and moves Host into that page's
     /// ContainerPanel. Switching tabs repeats both steps for the new page.
     /// </summary>
-    class SettingsTabControl : System.Windows.Forms.TabControl
+    class DeckTabControl : System.Windows.Forms.TabControl
     {
         global::App.Favorites.Deck deck;
 
