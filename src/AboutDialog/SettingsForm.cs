@@ -47,11 +47,11 @@ namespace AboutDialog
 
         private void SetupItems()
         {
-            List<global::App.Settings.UserSettings.CardSetting>
-                columns = new List<global::App.Settings.UserSettings.CardSetting>(global::App.Settings.AppServices.Settings.Columns.Values);
+            List<global::App.Settings.UserSettings.ColumnSetting>
+                columns = new List<global::App.Settings.UserSettings.ColumnSetting>(global::App.Settings.AppServices.Settings.Columns.Values);
             // The list is shown in Order sequence, not in dictionary order.
             columns.Sort(
-                delegate (global::App.Settings.UserSettings.CardSetting a, global::App.Settings.UserSettings.CardSetting b)
+                delegate (global::App.Settings.UserSettings.ColumnSetting a, global::App.Settings.UserSettings.ColumnSetting b)
                 {
                     return a.Order.CompareTo(b.Order);
                 }
@@ -111,13 +111,13 @@ namespace AboutDialog
         private void OnOkClick(object sender
             , System.EventArgs e)
         {
-            global::App.Settings.UserSettings.CardSetting setting;
+            global::App.Settings.UserSettings.ColumnSetting setting;
 
             // 保存前に現在の設定内容を読み込む
             for (int i = 0; i
                 < this._ColumnHeaderSetting.Items.Count; i++)
             {
-                setting = (global::App.Settings.UserSettings.CardSetting)
+                setting = (global::App.Settings.UserSettings.ColumnSetting)
                     this._ColumnHeaderSetting.Items[i];
 
                 setting.Selected = this._ColumnHeaderSetting

@@ -1294,7 +1294,7 @@ private void OnFilterButtonClick(object sender, EventArgs e) {
 private void ApplyColumnVisibility(List<DataGridViewColumn> hiddenColumns, FilterGroup filter) {
   foreach (DataGridViewColumn column in this._List.Columns) {
     bool visible = true;
-    UserSettings.CardSetting setting;
+    UserSettings.ColumnSetting setting;
 
     if (AppServices.Settings.Columns.TryGetValue(column.HeaderText, out setting)) {
       visible = setting.Selected;

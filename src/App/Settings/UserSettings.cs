@@ -39,7 +39,7 @@ namespace App.Settings
         /// <summary>
         /// 表示項目設定
         /// </summary>
-        public Dictionary<string, CardSetting> Columns
+        public Dictionary<string, ColumnSetting> Columns
         {
             get;
             private set;
@@ -52,11 +52,11 @@ namespace App.Settings
         {
             for (int i = 0; i < columns.Length; i++)
             {
-                CardSetting setting;
+                ColumnSetting setting;
 
                 if (!this.Columns.TryGetValue(columns[i].HeaderText, out setting))
                 {
-                    setting = new CardSetting();
+                    setting = new ColumnSetting();
                     setting.Name = columns[i].HeaderText;
                     setting.Order = i;
                     this.dataStorage.LoadSettings(setting, "UserSetting_" + setting.Name);
@@ -76,7 +76,7 @@ namespace App.Settings
         {
             this.dataStorage.SaveSettings(this, "UserSetting");
 
-            foreach (CardSetting setting in this.Columns.Values)
+            foreach (ColumnSetting setting in this.Columns.Values)
                 this.dataStorage.SaveSettings(setting, "UserSetting_" + setting.Name);
 
             this.OnChanged(System.EventArgs.Empty);
@@ -106,7 +106,7 @@ namespace App.Settings
             this.dataStorage = dataStorage;
 
             this.Columns =
-                new Dictionary<string, CardSetting>();
+                new Dictionary<string, ColumnSetting>();
 
             this.dataStorage.LoadSettings(this, "UserSetting");
         }
@@ -115,7 +115,7 @@ namespace App.Settings
 
         #region 子クラス //
 
-        public class CardSetting
+        public class ColumnSetting
         {
             #region プロパティ //
 
