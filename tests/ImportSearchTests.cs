@@ -33,7 +33,7 @@ namespace DeckBuilder.Tests
 
             Invoke(form, "_AddDeck_Click", null, EventArgs.Empty);
             Assert.Equal(DialogResult.OK, form.DialogResult);
-            Assert.True(form.Accepted);
+            Assert.True(form.AsNewDeck);
 
             CardList list = Field<CardList>(new MainForm(), "_CardList");
             list.AddColumn(form.Cards, true);
@@ -135,7 +135,7 @@ namespace DeckBuilder.Tests
             Assert.Empty(ListItems(form, "_BaseList"));
             Invoke(form, "_AddColumn_Click", null, EventArgs.Empty);
             Assert.Equal(DialogResult.Cancel, form.DialogResult);
-            Assert.False(form.Accepted);
+            Assert.False(form.AsNewDeck);
         }
 
         private static string[] Search(string query)

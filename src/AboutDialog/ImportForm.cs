@@ -100,15 +100,15 @@ namespace AboutDialog
 		/// <summary>
 		/// 処理をしたかしないか(新しいデッキを作る場合はこちら)
 		/// </summary>
-		bool accepted;
+		bool asNewDeck;
 
 		/// <summary>
 		/// 処理をしたかしないか(新しいデッキを作る場合はこちら)
 		/// </summary>
-		public bool Accepted
+		public bool AsNewDeck
 		{
-			get { return accepted; }
-			private set { accepted = value; }
+			get { return asNewDeck; }
+			private set { asNewDeck = value; }
 		}
 
 		/// <summary>
@@ -160,9 +160,9 @@ namespace AboutDialog
 
 			this.RebuildCards();
 
-			// Only this button sets Accepted, so the caller can tell "new deck" from "current
+			// Only this button sets AsNewDeck, so the caller can tell "new deck" from "current
 			// deck" even when both report OK.
-			this.Accepted = true;
+			this.AsNewDeck = true;
 
 			this.Close();
 		}

@@ -419,7 +419,7 @@ namespace AboutDialog {
 				Dialog.ImportText( SourceText );
 			}
 			DialogResult Ret = Dialog.ShowDialog( this );
-			// A closed modal dialog is not disposed by itself; Cards and Accepted stay readable.
+			// A closed modal dialog is not disposed by itself; Cards and AsNewDeck stay readable.
 			Dialog.Dispose();
 			if ( Ret != DialogResult.OK ) {
 				return;
@@ -428,9 +428,9 @@ namespace AboutDialog {
 
 			// 選択されているデッキのコーナーに追加
 			CardList TargetList;
-			// Accepted sends the imported deck to a new window; otherwise it is added as a column
+			// AsNewDeck sends the imported deck to a new window; otherwise it is added as a column
 			// here.
-			if ( Dialog.Accepted ) {
+			if ( Dialog.AsNewDeck ) {
 				MainForm NewWindow = this.CreateNewWindow();
 				TargetList = NewWindow._CardList;// 追加するデッキを開く
 			}
