@@ -68,14 +68,14 @@ namespace DeckBuilder.Tests
         {
             PrintDocument document = new DeckListPrinter(SmallDeck(), "赤速攻", "メモ", false).Document;
             PrintPreviewForm first = new PrintPreviewForm(document);
-            first.ShowReport(AppServices.WindowStateStore, "DeckStatus");
+            first.TrackWindowState(AppServices.WindowStateStore, "DeckStatus");
             first.Show();
             first.Bounds = new Rectangle(30, 40, 500, 400);
             first.PrintPreviewControl.Zoom = 0.5;
             first.Close();
 
             PrintPreviewForm second = new PrintPreviewForm(document);
-            second.ShowReport(AppServices.WindowStateStore, "DeckStatus");
+            second.TrackWindowState(AppServices.WindowStateStore, "DeckStatus");
             second.Show();
             try
             {

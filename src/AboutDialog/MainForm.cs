@@ -400,7 +400,7 @@ namespace AboutDialog {
 			}
 			PrintDocumentBase Printer = CreatePrinter( TargetDeck );
 			PrintPreviewForm Preview = new PrintPreviewForm( Printer.Document );
-			Preview.ShowReport( AppServices.WindowStateStore, "DeckStatus" );
+			Preview.TrackWindowState( AppServices.WindowStateStore, "DeckStatus" );
 			Preview.ShowIcon = false;
 			Preview.ShowDialog();
 			Preview.Dispose();

@@ -162,7 +162,7 @@ namespace App.Printing2
         /// Window state is stored under "report_" plus the header name, so each report keeps its
         /// own size and position.
         /// </summary>
-        public void ShowReport(global::Configuration.SettingsBinder dataStorage, string headerName)
+        public void TrackWindowState(global::Configuration.SettingsBinder dataStorage, string headerName)
         {
             this.stateBinder = new global::Configuration.ControlStateBinder(dataStorage, "report_" + headerName);
 
