@@ -27,9 +27,9 @@ namespace CardBrowser
 		public static Font LegacyTinyFont;
 		public static Font LegacyBoldLargeFont;
 		public static Font LegacyGothicSmallFont;
-		public static Font LegacyGothicSmallFontB;
+		public static Font LegacySymbolFont;
 		public static Font LegacyDefaultSmallFont;
-		public static Font LegacyDefaultSmallFontB;
+		public static Font LegacyFooterFont;
 
 		public static Font MeiryoBoldSmallFont;
 		public static Font MeiryoBoldMediumFont;
@@ -37,10 +37,10 @@ namespace CardBrowser
 		public static Font MeiryoSmallFont;
 		public static Font MeiryoTinyFont;
 		public static Font MeiryoBoldLargeFont;
-		public static Font MeiryoSmallFontB;
-		public static Font LegacyGothicSmallFontC;
-		public static Font MeiryoSmallFontC;
-		public static Font MeiryoSmallFontD;
+		public static Font MeiryoValueFont;
+		public static Font GothicSymbolFont;
+		public static Font MeiryoNoteFont;
+		public static Font MeiryoFooterFont;
 		
 		/// <summary>Meiryoフォントのリソース</summary>
 		static FontSet standardFonts;
@@ -88,9 +88,9 @@ namespace CardBrowser
 			CardTextBox.LegacyTinyFont			= new Font("ＭＳ Ｐゴシック", 6.0f);
 			CardTextBox.LegacyBoldLargeFont		= new Font("ＭＳ Ｐゴシック", 14.0f, FontStyle.Bold);
 			CardTextBox.LegacyGothicSmallFont	= new Font("ＭＳ ゴシック", 9.0f);
-			CardTextBox.LegacyGothicSmallFontB	= new Font("ＭＳ ゴシック", 9.0f);
+			CardTextBox.LegacySymbolFont	= new Font("ＭＳ ゴシック", 9.0f);
 			CardTextBox.LegacyDefaultSmallFont	= new Font("ＭＳ Ｐゴシック", 9.0f);
-			CardTextBox.LegacyDefaultSmallFontB	= new Font("ＭＳ Ｐゴシック", 9.0f);
+			CardTextBox.LegacyFooterFont	= new Font("ＭＳ Ｐゴシック", 9.0f);
 
 
 			CardTextBox.MeiryoBoldSmallFont		= new Font("メイリオ", 9.0f, FontStyle.Bold);
@@ -98,10 +98,10 @@ namespace CardBrowser
 			CardTextBox.MeiryoSmallFont			= new Font("メイリオ", 9.0f);
 			CardTextBox.MeiryoTinyFont			= new Font("メイリオ", 6.0f);
 			CardTextBox.MeiryoBoldLargeFont		= new Font("メイリオ", 14.0f, FontStyle.Bold);
-			CardTextBox.MeiryoSmallFontB		= new Font("メイリオ", 9.0f);
-			CardTextBox.LegacyGothicSmallFontC	= new Font("ＭＳ ゴシック", 9.0f);
-			CardTextBox.MeiryoSmallFontC		= new Font("メイリオ", 9.0f);
-			CardTextBox.MeiryoSmallFontD		= new Font("メイリオ", 9.0f);
+			CardTextBox.MeiryoValueFont		= new Font("メイリオ", 9.0f);
+			CardTextBox.GothicSymbolFont	= new Font("ＭＳ ゴシック", 9.0f);
+			CardTextBox.MeiryoNoteFont		= new Font("メイリオ", 9.0f);
+			CardTextBox.MeiryoFooterFont		= new Font("メイリオ", 9.0f);
 
 			// If Meiryo is not installed, GDI+ substitutes another family, so the name check
 			// fails. Every Meiryo field then points at its MS Gothic counterpart, and
@@ -113,10 +113,10 @@ namespace CardBrowser
 				CardTextBox.MeiryoSmallFont			= CardTextBox.LegacySmallFont;
 				CardTextBox.MeiryoTinyFont			= CardTextBox.LegacyTinyFont;
 				CardTextBox.MeiryoBoldLargeFont		= CardTextBox.LegacyBoldLargeFont;
-				CardTextBox.MeiryoSmallFontB		= CardTextBox.LegacyGothicSmallFont;
-				CardTextBox.LegacyGothicSmallFontC	= CardTextBox.LegacyGothicSmallFontB;
-				CardTextBox.MeiryoSmallFontC		= CardTextBox.LegacyDefaultSmallFont;
-				CardTextBox.MeiryoSmallFontD		= CardTextBox.LegacyDefaultSmallFontB;
+				CardTextBox.MeiryoValueFont		= CardTextBox.LegacyGothicSmallFont;
+				CardTextBox.GothicSymbolFont	= CardTextBox.LegacySymbolFont;
+				CardTextBox.MeiryoNoteFont		= CardTextBox.LegacyDefaultSmallFont;
+				CardTextBox.MeiryoFooterFont		= CardTextBox.LegacyFooterFont;
 			}
 			else
 			{
@@ -132,10 +132,10 @@ namespace CardBrowser
 				BodyFont = CardTextBox.MeiryoSmallFont,
 				SmallBodyFont = CardTextBox.MeiryoTinyFont,
 				HeaderFont = CardTextBox.MeiryoBoldLargeFont,
-				ValueFont = CardTextBox.MeiryoSmallFontB,
-				SymbolFont = CardTextBox.LegacyGothicSmallFontC,
-				NoteFont = CardTextBox.MeiryoSmallFontC,
-				FooterFont = CardTextBox.MeiryoSmallFontD
+				ValueFont = CardTextBox.MeiryoValueFont,
+				SymbolFont = CardTextBox.GothicSymbolFont,
+				NoteFont = CardTextBox.MeiryoNoteFont,
+				FooterFont = CardTextBox.MeiryoFooterFont
 			};
 
 			// The compact set is used while KanaEnabled is on. It has larger sizes because ruby
@@ -147,10 +147,10 @@ namespace CardBrowser
 				BodyFont = new Font(CardTextBox.MeiryoSmallFont.FontFamily, 11.25f),
 				SmallBodyFont = new Font(CardTextBox.MeiryoSmallFont.FontFamily, 8.0f),
 				HeaderFont = new Font(CardTextBox.MeiryoBoldLargeFont.FontFamily, 16.0f, FontStyle.Bold),
-				ValueFont = new Font(CardTextBox.MeiryoSmallFontB.FontFamily, 11.25f),
-				SymbolFont = new Font(CardTextBox.LegacyGothicSmallFontC.FontFamily, 11.25f),
-				NoteFont = new Font(CardTextBox.MeiryoSmallFontC.FontFamily, 11.25f),
-				FooterFont = CardTextBox.MeiryoSmallFontD
+				ValueFont = new Font(CardTextBox.MeiryoValueFont.FontFamily, 11.25f),
+				SymbolFont = new Font(CardTextBox.GothicSymbolFont.FontFamily, 11.25f),
+				NoteFont = new Font(CardTextBox.MeiryoNoteFont.FontFamily, 11.25f),
+				FooterFont = CardTextBox.MeiryoFooterFont
 			};
 		}
 
