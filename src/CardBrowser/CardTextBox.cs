@@ -247,7 +247,7 @@ namespace CardBrowser
 
 			var attributes = new List<string>();
 			// The attribute list always starts with the colours. Tribes are added only when
-			// present, and the series name always comes last.
+			// present, and the rarity name always comes last.
 			attributes.Add(Card.ElementsToText(this.card.Colors));
 			if (this.card.Tribes.Length > 0)
 			{

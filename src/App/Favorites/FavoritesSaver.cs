@@ -90,7 +90,7 @@ namespace App.Favorites
         #region イベントメソッド //
 
         /// <summary>
-        /// Any cost change marks the favorites as needing a save and raises Changed.
+        /// Any quantity change marks the favorites as needing a save and raises Changed.
         /// </summary>
         private void OnQuantityChanged(object sender, DeckCard.QuantityChangedEventArgs e)
         {
