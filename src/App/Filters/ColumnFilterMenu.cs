@@ -13,7 +13,7 @@ namespace App.Filters
         {
         }
 
-        public ColumnFilterMenu(DataGridViewColumn column, bool same) : base(column, same)
+        public ColumnFilterMenu(DataGridViewColumn column, bool rebuild) : base(column, rebuild)
         {
         }
 
