@@ -47,7 +47,7 @@ namespace CardBrowser
 		
 		private IContainer components;
 
-		static FontSet compactFonts;
+		static FontSet kanaFonts;
 
 		ImageList symbolImagesLarge;
 		ImageList reducedSymbolImages;
@@ -138,9 +138,9 @@ namespace CardBrowser
 				FooterFont = CardTextBox.MeiryoFooterFont
 			};
 
-			// The compact set is used while KanaEnabled is on. It has larger sizes because ruby
+			// The kana set is used while KanaEnabled is on. It has larger sizes because ruby
 			// readings are inserted inline. FooterFont stays the shared 9pt font.
-			CardTextBox.compactFonts = new FontSet()
+			CardTextBox.kanaFonts = new FontSet()
 			{
 				NameFont = new Font(CardTextBox.MeiryoBoldSmallFont.FontFamily, 11.25f, FontStyle.Bold),
 				TitleFont = new Font(CardTextBox.MeiryoBoldSmallFont.FontFamily, 14.0f, FontStyle.Bold),
@@ -165,7 +165,7 @@ namespace CardBrowser
 			// KanaEnabled takes effect only after RefreshDisplay is called.
 			if (AppSettings.Instance.KanaEnabled)
 			{
-				this.fontSet = CardTextBox.compactFonts;
+				this.fontSet = CardTextBox.kanaFonts;
 			}
 			else
 			{
@@ -179,7 +179,7 @@ namespace CardBrowser
 			// always re-renders and overwrites the cache entry for the current card.
 			if (AppSettings.Instance.KanaEnabled)
 			{
-				this.fontSet = CardTextBox.compactFonts;
+				this.fontSet = CardTextBox.kanaFonts;
 			}
 			else
 			{
