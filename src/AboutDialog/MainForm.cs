@@ -36,10 +36,10 @@ namespace AboutDialog {
 		private CardUpdatePanel _Version;
 		private ExternalLinkLabel _CardLink2;
 		private DeckStatus _DeckStatus;
-		private SettingsTabControl _StatusTab2;
-		private SettingsTabControl _StatusTab1;
+		private DeckTabControl _StatusTab2;
+		private DeckTabControl _StatusTab1;
 		private HtmlCodePanel _HtmlStatus;
-		private SettingsTabControl _MainTab;
+		private DeckTabControl _MainTab;
 		private ColumnSelector _ColumnSelector;
 		private Button _Copy;
 		private ExternalLinkLabel _CardLink3;
@@ -400,7 +400,7 @@ namespace AboutDialog {
 			}
 			PrintDocumentBase Printer = CreatePrinter( TargetDeck );
 			PrintPreviewForm Preview = new PrintPreviewForm( Printer.Document );
-			Preview.ShowReport( AppServices.WindowStateStore, "DeckStatus" );
+			Preview.TrackWindowState( AppServices.WindowStateStore, "DeckStatus" );
 			Preview.ShowIcon = false;
 			Preview.ShowDialog();
 			Preview.Dispose();
@@ -419,7 +419,7 @@ namespace AboutDialog {
 				Dialog.ImportText( SourceText );
 			}
 			DialogResult Ret = Dialog.ShowDialog( this );
-			// A closed modal dialog is not disposed by itself; Cards and Accepted stay readable.
+			// A closed modal dialog is not disposed by itself; Cards and AsNewDeck stay readable.
 			Dialog.Dispose();
 			if ( Ret != DialogResult.OK ) {
 				return;
@@ -428,9 +428,9 @@ namespace AboutDialog {
 
 			// 選択されているデッキのコーナーに追加
 			CardList TargetList;
-			// Accepted sends the imported deck to a new window; otherwise it is added as a column
+			// AsNewDeck sends the imported deck to a new window; otherwise it is added as a column
 			// here.
-			if ( Dialog.Accepted ) {
+			if ( Dialog.AsNewDeck ) {
 				MainForm NewWindow = this.CreateNewWindow();
 				TargetList = NewWindow._CardList;// 追加するデッキを開く
 			}
@@ -502,12 +502,12 @@ namespace AboutDialog {
 			this._Save = new System.Windows.Forms.Button();
 			this._Title = new System.Windows.Forms.TextBox();
 			this._AddNewColumn = new System.Windows.Forms.Button();
-			this._StatusTab1 = new Views.SettingsTabControl();
+			this._StatusTab1 = new Views.DeckTabControl();
 			this._HtmlStatus = new Views.HtmlCodePanel();
 			this._CardHtmlStatus = new Views.HtmlSourcePanel();
 			this.tabPage13 = new System.Windows.Forms.TabPage();
 			this._CardExtraStatus = new Views.CardExtraStatus();
-			this._StatusTab2 = new Views.SettingsTabControl();
+			this._StatusTab2 = new Views.DeckTabControl();
 			this._GenealogyStatus = new Views.GenealogyStatusView();
 			this._AbilityStatus = new Views.AbilityStatusControl();
 			this._Splitter2 = new System.Windows.Forms.Splitter();
@@ -535,7 +535,7 @@ namespace AboutDialog {
 			this._Splitter1 = new System.Windows.Forms.Splitter();
 			this._ReserveCountLabel = new System.Windows.Forms.Label();
 			this.toolTip1 = new System.Windows.Forms.ToolTip( this.components );
-			this._MainTab = new Views.SettingsTabControl();
+			this._MainTab = new Views.DeckTabControl();
 			this.tabPage11 = new System.Windows.Forms.TabPage();
 			this._ReserveStatus = new Views.ReserveStatusControl();
 			panel1 = new System.Windows.Forms.Panel();

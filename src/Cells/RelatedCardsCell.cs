@@ -34,14 +34,14 @@ namespace Cells
                 string.Join("・",
                     Array.ConvertAll<global::Cards.Tribe, string>(
                         this.Tribes,
-                        card => card.Reading)));
+                        tribe => tribe.Reading)));
         }
         public Object GetCellValue()
         {
             return string.Join("・",
                 Array.ConvertAll<global::Cards.Tribe, string>(
                     this.Tribes,
-                    card => card.Keyword));
+                    tribe => tribe.Keyword));
         }
 
         #endregion
