@@ -36,21 +36,21 @@ namespace Abilities
         }
     }
 
-    abstract class RuleBase<T0> : Ability where T0 : OrderedItem
+    abstract class RuleBase<T> : Ability where T : OrderedItem
     {
-        private T0[] items;
-        protected abstract T0[] ToEffect( CardText cardData );
+        private T[] items;
+        protected abstract T[] ToEffect( CardText cardData );
         /// <summary>
         /// Makes a skill of the same class and category that holds only the given value.
         /// </summary>
-        protected Skill ToEffect( T0 value )
+        protected Skill ToEffect( T value )
         {
-            RuleBase<T0> skill = (RuleBase<T0>)this.Resolve();
+            RuleBase<T> skill = (RuleBase<T>)this.Resolve();
             skill.Parent = this.Parent;
-            skill.Apply( this.Entry.Query , new RuleResult( null ) { Values = new T0[] { value } } );
+            skill.Apply( this.Entry.Query , new RuleResult( null ) { Values = new T[] { value } } );
             return skill;
         }
-        public T0[] Items { get { return items; } protected set { items = value; } }
+        public T[] Items { get { return items; } protected set { items = value; } }
 
         public RuleBase()
         {
@@ -70,8 +70,8 @@ namespace Abilities
 
             // Passes only when the two sets hold the same values: each rule item must be present
             // in the card, and each card value must be one of the rule items.
-            if ( Array.Exists< T0 >( Items , item => !Array.Exists< T0 >( current.Values , value => item.Equals( value ) ) ) ) return false;
-            if ( Array.Exists< T0 >( current.Values , IsNotInItems ) ) return false;
+            if ( Array.Exists< T >( Items , item => !Array.Exists< T >( current.Values , value => item.Equals( value ) ) ) ) return false;
+            if ( Array.Exists< T >( current.Values , IsNotInItems ) ) return false;
 
             return true;
         }
@@ -82,18 +82,18 @@ namespace Abilities
             RuleResult result = source as RuleResult;
             this.Items = ( result != null ) ? result.Values : this.ToEffect( source.Source );
             this.SetName( name , this.Parent.Entry.Tag );
-            this.Label = string.Join( "/" , Array.ConvertAll< T0 , string >( this.Items , item => item.Format ) );
+            this.Label = string.Join( "/" , Array.ConvertAll< T , string >( this.Items , item => item.Format ) );
         }
 
         public override bool MatchesEffects( Skill[] effects )
         {
             foreach ( Skill effect in effects )
             {
-                RuleBase<T0> other = effect as RuleBase<T0>;
+                RuleBase<T> other = effect as RuleBase<T>;
                 if ( other != null && other.Parent == this.Parent )
                 {
                     // Two rules of the same category match when they share at least one item.
-                    if ( Array.Exists< T0 >( Items , item => Array.Exists< T0 >( other.Items , value => item.Equals( value ) ) ) == true )
+                    if ( Array.Exists< T >( Items , item => Array.Exists< T >( other.Items , value => item.Equals( value ) ) ) == true )
                         return true;
                 }
             }
@@ -103,12 +103,12 @@ namespace Abilities
         /// <summary>
         /// Gathers the distinct items of all rules in the category and sorts them with CompareTo.
         /// </summary>
-        protected virtual T0[] CollectItems()
+        protected virtual T[] CollectItems()
         {
-            List<T0> collected = new List<T0>();
-            foreach ( RuleBase<T0> rule in this.Parent.SubAbilities )
+            List<T> collected = new List<T>();
+            foreach ( RuleBase<T> rule in this.Parent.SubAbilities )
             {
-                foreach ( T0 item in rule.Items )
+                foreach ( T item in rule.Items )
                     if ( !collected.Exists( existing => existing.Equals( item ) ) )
                         collected.Add( item );
             }
@@ -118,15 +118,15 @@ namespace Abilities
         }
         public override Skill[] GetVariants()
         {
-            return Array.ConvertAll< T0 , Skill >( this.CollectItems() , this.ToEffect );
+            return Array.ConvertAll< T , Skill >( this.CollectItems() , this.ToEffect );
         }
-        private bool IsNotInItems( T0 value )
+        private bool IsNotInItems( T value )
         {
-            return !Array.Exists< T0 >( Items , ( item ) => value.Equals( item ) );
+            return !Array.Exists< T >( Items , ( item ) => value.Equals( item ) );
         }
         private class RuleResult : RuleSource
         {
-            public T0[] Values { get; set; }
+            public T[] Values { get; set; }
             public RuleResult( CardText source ) : base( source ) { }
         }
     }

@@ -445,14 +445,14 @@ namespace Configuration
 		}
 
 		/// <summary>プロパティがint.Parse ()可能な型。</summary>
-		public abstract class ValueEntry <T0> : BinderEntry
-			where T0 : struct
+		public abstract class ValueEntry <T> : BinderEntry
+			where T : struct
 		{
 			public ValueEntry (SettingsBinder owner) : base (owner)
 			{
 			}
 
-			protected new abstract T0 ReadEntry (string text);
+			protected new abstract T ReadEntry (string text);
 
 			public override object ReadValue (string key, object value)
 			{
@@ -461,9 +461,9 @@ namespace Configuration
 
 			public override void WriteValue (string key, object value, object defaultValue)
 			{
-				// Value and default must both be T0 or the casts throw, so a default of a
+				// Value and default must both be T or the casts throw, so a default of a
 				// different numeric type fails here.
-				if (defaultValue != null && ((T0) value).Equals ((T0) defaultValue))
+				if (defaultValue != null && ((T) value).Equals ((T) defaultValue))
 					owner.ResetSetting (key);
 				else
 					owner.WriteSetting (key, value.ToString ());
@@ -471,12 +471,12 @@ namespace Configuration
 
 			public override bool Accepts (object value)
 			{
-				return value.GetType () == typeof (T0);
+				return value.GetType () == typeof (T);
 			}
 
 			public override bool AcceptsType (Type type)
 			{
-				return type == typeof (T0);
+				return type == typeof (T);
 			}
 		}
 	}

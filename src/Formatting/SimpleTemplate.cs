@@ -6,15 +6,15 @@ namespace Formatting
   /// <summary>
   /// Like TemplateText, but it always substitutes, with no check on whether a context is loaded.
   /// </summary>
-  class SimpleTemplate<T0> : ITextProvider where T0 : TemplateContext
+  class SimpleTemplate<T> : ITextProvider where T : TemplateContext
   {
     #region _プロパティ
     public string Template;
-    private SectionedTemplate<T0> source;
+    private SectionedTemplate<T> source;
     private static Regex keyPattern = new Regex(@"\<%(?<key>[^\>]+)\>");
     #endregion
 
-    public SimpleTemplate(string template, SectionedTemplate<T0> source)
+    public SimpleTemplate(string template, SectionedTemplate<T> source)
     {
       this.Template = template;
       this.source = source;

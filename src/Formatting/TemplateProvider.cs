@@ -7,27 +7,27 @@ namespace Formatting
   /// Holds the current item and queued actions for a sectioned template; subclasses override
   /// Resolve, GetItems and RenderItem.
   /// </summary>
-  abstract class TemplateProvider<T0, T1> : SectionedTemplate<T1> where T1 : TemplateContext
+  abstract class TemplateProvider<TItem, T> : SectionedTemplate<T> where T : TemplateContext
   {
     #region _プロパティ
-    protected T0 currentValue;
-    protected List<Action<T0>> pendingActions;
+    protected TItem currentValue;
+    protected List<Action<TItem>> pendingActions;
     private string text;
     #endregion
 
-    protected TemplateProvider(string template, T1 context)
+    protected TemplateProvider(string template, T context)
     {
       this.context = context;
-      this.pendingActions = new List<Action<T0>>();
+      this.pendingActions = new List<Action<TItem>>();
       this.AddSections(template);
     }
 
     /// <summary>
     /// 繰り返す項目。既定では項目なし
     /// </summary>
-    protected virtual T0[] GetItems()
+    protected virtual TItem[] GetItems()
     {
-      return new T0[0];
+      return new TItem[0];
     }
 
     /// <summary>
@@ -36,7 +36,7 @@ namespace Formatting
     public override string Render()
     {
       this.text = string.Empty;
-      foreach (T0 item in this.GetItems())
+      foreach (TItem item in this.GetItems())
       {
         this.currentValue = item;
         this.pendingActions.ForEach(action => action(item));

@@ -3,12 +3,12 @@ using System.Text.RegularExpressions;
 
 namespace Formatting
 {
-  class TemplateText<T0> : ITextProvider where T0 : TemplateContext
+  class TemplateText<T> : ITextProvider where T : TemplateContext
   {
     #region _プロパティ
     public string Template;
-    private SectionedTemplate<T0> source;
-    private T0 context;
+    private SectionedTemplate<T> source;
+    private T context;
     /// <summary>
     /// Matches "&lt;%key&gt;" placeholders; the key runs up to the first '&gt;' and cannot be
     /// empty.
@@ -16,7 +16,7 @@ namespace Formatting
     private static Regex keyPattern = new Regex(@"\<%(?<key>[^\>]+)\>");
     #endregion
 
-    public TemplateText(string template, SectionedTemplate<T0> source, T0 context)
+    public TemplateText(string template, SectionedTemplate<T> source, T context)
     {
       this.Template = template;
       this.source = source;
