@@ -170,10 +170,10 @@ namespace Configuration
 		/// <summary>セーブのカスタマイズを行います。</summary>
 		public void AddEntryProvider <T> () where T : IEntryProvider, new ()
 		{
-			T _Instance = default (T) != null ? default (T) : new T ();
+			T provider = new T ();
 			// Custom entries are inserted at the front, so they are checked before the built-in
 			// ones.
-			entries.InsertRange (0, _Instance.CreateEntries (this));
+			entries.InsertRange (0, provider.CreateEntries (this));
 		}
 
 		/// <summary>セーブのカスタマイズに会わせ、派生クラスに実装してください。</summary>
